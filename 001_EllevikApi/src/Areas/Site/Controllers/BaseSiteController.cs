@@ -1,0 +1,18 @@
+using Ellevik.Core;
+using Ellevik.Core.Domain.Stores;
+using Ellevik.Core.Infrastructure;
+using Microsoft.AspNetCore.Mvc;
+
+namespace Ellevik.Api.Areas.Site.Controllers;
+
+/// <summary>
+/// 公共前台控制器
+/// </summary>
+[Area("site")]
+public abstract class BaseSiteController : Api.Framework.Controllers.BaseController
+{
+    /// <summary>
+    /// 当前商店
+    /// </summary>
+    protected Store CurrentStore => EngineContext.Current.Resolve<IStoreContext>().GetCurrentStoreAsync().Result;
+}

@@ -1,0 +1,41 @@
+using Ellevik.Api.Framework.Models;
+
+namespace Ellevik.Api.Models.Configuration
+{
+    /// <summary>
+    /// Customer switches, all false unless set. Unlike the other settings models, this one derives
+    /// from BaseEllevikModel rather than BaseEllevikEntityModel.
+    /// </summary>
+    public record CustomerSettingsModel : BaseEllevikModel, ISettingsModel
+    {
+        /// <summary>
+        /// 启用客户编号
+        /// </summary>
+        public bool CustomerNoEnabled { get; set; }
+
+        /// <summary>
+        /// 启用客户编号自动排序
+        /// </summary>
+        public bool AutoCustomerNoEnabled { get; set; }
+
+        /// <summary>
+        /// 启用客户商品订货单
+        /// </summary>
+        public bool CustomerProductEnabled { get; set; }
+
+        /// <summary>
+        /// 启用国家
+        /// </summary>
+        public bool CountryEnabled { get; set; }
+
+        /// <summary>
+        /// 启用省市
+        /// </summary>
+        public bool CityEnabled { get; set; }
+
+        /// <summary>
+        /// 启用区域
+        /// </summary>
+        public bool CityAreaEnabled { get; set; }
+    }
+}

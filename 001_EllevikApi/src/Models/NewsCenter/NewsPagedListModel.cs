@@ -1,0 +1,10 @@
+using Ellevik.Api.Framework.Models;
+
+namespace Ellevik.Api.Models.NewsCenter;
+
+/// <summary>
+/// 新闻分页实体类
+/// </summary>
+public record NewsPagedListModel : BasePagedModel
+{
+}

@@ -1,0 +1,25 @@
+using Ellevik.Api.Framework.Models;
+
+namespace Ellevik.Api.Models.Topics;
+
+/// <summary>
+/// Per-language texts of a topic item, one entry per LanguageId, including a subtitle.
+/// </summary>
+public record TopicItemLocalizedModel : ILocalizedLocaleModel
+{
+    #region Properties
+
+    public int LanguageId { get; set; }
+
+    public string UniqueCode { get; set; }
+
+    public string FlagImage { get; set; }
+
+    public string Title { get; set; }
+
+    public string Subtitle { get; set; }
+
+    public string Description { get; set; }
+
+    #endregion
+}

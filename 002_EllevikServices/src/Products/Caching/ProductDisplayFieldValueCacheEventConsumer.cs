@@ -1,0 +1,22 @@
+using Ellevik.Core.Domain.Products;
+using Ellevik.Services.Caching;
+
+namespace Ellevik.Services.Products.Caching;
+
+/// <summary>
+/// Represents product display field value cache event consumer
+/// </summary>
+public class ProductDisplayFieldValueCacheEventConsumer : CacheEventConsumer<ProductDisplayFieldValue>
+{
+    /// <summary>
+    /// Clear cache data
+    /// </summary>
+    /// <param name="entity">Entity</param>
+    /// <param name="entityEventType">Entity event type</param>
+    /// <returns>A task that represents the asynchronous operation</returns>
+    protected override async Task ClearCacheAsync(ProductDisplayFieldValue entity, EntityEventType entityEventType)
+    {
+        // Only the base clearing runs. Display field value changes remove no product cache keys.
+        await base.ClearCacheAsync(entity, entityEventType);
+    }
+}
