@@ -1,7 +1,5 @@
 using FluentMigrator.Builders.Create.Table;
 using Ellevik.Core;
-using Ellevik.Core.Domain.Standard;
-using Ellevik.Data.Mapping.Standard;
 
 namespace Ellevik.Data.Mapping.Builders
 {

@@ -148,7 +148,7 @@ namespace Ellevik.Api.Controllers
         [HttpGet("list")]
         public async Task<IActionResult> GetList(string contractGid)
         {
-            await _permissionService.AuthorizeAsync("contract_charge", PermissionType.Security);
+            await _permissionService.AuthorizeAsync("contract_charge", PermissionType.Read);
 
             var contract = await _contractService.GetContractByGuidAsync(contractGid.ToGuid());
             if (contract == null)
@@ -175,7 +175,7 @@ namespace Ellevik.Api.Controllers
 
             var data = new
             {
-                deletable = contract.ContractStatus != Core.Domain.Contracts.ContractStatus.Effective,
+                deletable = contract.ContractStatus != Core.Domain.Contracts.ContractStatus.ExecutingOrder,
                 contractCharges
             };
 

@@ -258,7 +258,7 @@ namespace Ellevik.Api.Controllers
             orderModel.ViewerContract = contractAccess;
             orderModel.ViewOverView = exnewenergyPurchaseAccess;
 
-            orderModel.DisplayWarehouseReturned = order.OrderStatus >= OrderStatus.订单待执行 && order.OrderStatus <= OrderStatus.订单待回款;
+            orderModel.DisplayWarehouseReturned = order.OrderStatus >= OrderStatus.订单待执行 && order.OrderStatus <= OrderStatus.FullyShippedGoods;
 
             return Json(orderModel);
         }
@@ -271,7 +271,7 @@ namespace Ellevik.Api.Controllers
             if (contract == null)
                 return Error(ResponseCode.Status404NotFound, "该合同信息不存在或已删除");
 
-            var displayConfirmOverview = contract.ContractStatus == ContractStatus.订单中;
+            var displayConfirmOverview = contract.ContractStatus == ContractStatus.Approved;
 
             var model = new
             {
@@ -297,7 +297,7 @@ namespace Ellevik.Api.Controllers
             {
                 ContractGid = contract.Gid.ToString("N"),
                 ContractNo = contract.ContractNo,
-                TableOptions = await _productDisplayFieldFactory.PrepareTableOptionsModelAsync(productCategoryId, ProductDisplayFieldType.报价风采模块, true, true, false, false, contract.ContractStatus >= ContractStatus.待交付)
+                TableOptions = await _productDisplayFieldFactory.PrepareTableOptionsModelAsync(productCategoryId, ProductDisplayFieldType.报价风采模块, true, true, false, false, contract.ContractStatus >= ContractStatus.ExecutingOrder)
             };
 
             return Json(model);

@@ -101,7 +101,7 @@ namespace Ellevik.Api.Controllers
             {
                 return await ErrorAsync(ResponseCode.NOT_FOUND);
             }
-            if (order.OrderStatus != OrderStatus.WaitShipped && order.OrderStatus != OrderStatus.Shipped)
+            if (order.OrderStatus != OrderStatus.CompletedProductionCollectingAndAwaitingProductAllocation && order.OrderStatus != OrderStatus.PartiallyShippedGoods)
             {
                 return Error(ResponseCode.ERROR, "当前订单状态不能发起配用");
             }
@@ -179,9 +179,9 @@ namespace Ellevik.Api.Controllers
             }
 
             //订单状态调整为等待交付
-            if (order.OrderStatus == OrderStatus.WaitShipped || order.OrderStatus == OrderStatus.Shipped)
+            if (order.OrderStatus == OrderStatus.CompletedProductionCollectingAndAwaitingProductAllocation || order.OrderStatus == OrderStatus.PartiallyShippedGoods)
             {
-                order.OrderStatus = OrderStatus.WaitDelivery;
+                order.OrderStatus = OrderStatus.CompletedProductionCollectingAndAwaitingProductAllocation;
                 await _orderService.UpdateAsync(order);
 
                 await _orderService.CalculateOrderTotalAsync(order.Id);

@@ -504,7 +504,7 @@ namespace Ellevik.Api.Controllers
             var order = await orderService.GetEntityByIdAsync(production.OrderId);
             if (order.ProductCategoryId == production.ProductCategoryId)
             {
-                order.OrderStatus = OrderStatus.PartProduced;
+                order.OrderStatus = OrderStatus.CompletedProductionCollectingAndAwaitingProductAllocation;
                 await orderService.UpdateAsync(order);
             }
             return Success();

@@ -220,13 +220,13 @@ public class OrderModelFactory : IOrderModelFactory
             // DateTime.Parse uses the current culture and throws on null or unparseable text. A
             // value with no zone is treated as local time before it is converted to UTC.
             order.PlannedCompletionDateUtc = DateTime.Parse(model.PlannedCompletionDate).ToUniversalTime();
-            order.OrderStatusId = (int)OrderStatus.New;
+            order.OrderStatusId = (int)OrderStatus.Enquiry;
             order.CreatedUtc = DateTime.UtcNow;
             order.ModifiedUtc = DateTime.UtcNow;
             await _orderService.InsertAsync(order);
 
             //合同状态，处于等待确认，订单创建完成后，合同进入确认状态
-            contract.ContractStatusId = (int)ContractStatus.Pending;
+            contract.ContractStatusId = (int)ContractStatus.Draft;
             await _contractService.UpdateAsync(contract);
             _contractLogService.Information(contract.Id, currentUserinfo.Id,
                 $"创建订单，订单号：{order.OrderNo}");
@@ -443,7 +443,7 @@ public class OrderModelFactory : IOrderModelFactory
         model.OrderStatusId = order.OrderStatusId;
         model.OrderStatus = ((OrderStatus)order.OrderStatusId).GetDescription();
         // Product editing on the detail page is allowed only while the order is New.
-        model.UnlockOperate = model.OrderStatusId == (int)OrderStatus.New;
+        model.UnlockOperate = model.OrderStatusId == (int)OrderStatus.Enquiry;
 
         //订单产品清单
         await PrepareOrderDetailProductListAsync(model, order);
@@ -779,7 +779,7 @@ public class OrderModelFactory : IOrderModelFactory
         };
 
         var listModel = await _productDisplayFieldFactory.PrepareProductDisplayFieldPagedListModelAsync(
-            productDisplayFieldPagedListModel, orderProducts, ProductDisplayFieldType.QuoteOrder);
+            productDisplayFieldPagedListModel, orderProducts, ProductDisplayFieldType.报价风采模块);
 
         //dataSource
         model.DataSource = listModel.DataSource;

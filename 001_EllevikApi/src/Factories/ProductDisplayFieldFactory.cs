@@ -219,7 +219,7 @@ namespace Ellevik.Api.Factories
             if (productDisplayFieldType == ProductDisplayFieldType.RevieworderList || productDisplayFieldType == ProductDisplayFieldType.WarehousearrivalOrder)
             {
                 //板型板号
-                if (categoryPara.StockClassificationStatus.Equals(StockClassification.FinishedProduct.ToString()))
+                if (categoryPara.StockClassificationStatus.Equals(StockClassificationStatus.Finished.ToString()))
                 {
                     tableOptions.Add(new TableOptionsModel()
                     {

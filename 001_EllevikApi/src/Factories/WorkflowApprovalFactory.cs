@@ -227,9 +227,9 @@ namespace Ellevik.Api.Factories
                     // Only a contract still 审核中 is changed, and its orders and customer products
                     // follow it only in that case.
                     if ((contract != null) &&
-                        (contract.ContractStatus == ContractStatus.审核中))
+                        (contract.ContractStatus == ContractStatus.Auditing))
                     {
-                        contract.ContractStatus = workflowApproval.Passed ? ContractStatus.待完成订单 : ContractStatus.草稿;
+                        contract.ContractStatus = workflowApproval.Passed ? ContractStatus.Approved : ContractStatus.Draft;
                         await _contractService.UpdateAsync(contract);
 
                         _contractLogService.Information(contract.Id, currentUserinfo.Id, workflowApproval.Passed ? "合同审核通过" : "合同审核驳回");
@@ -238,10 +238,10 @@ namespace Ellevik.Api.Factories
 
                         // Only the contract's orders still 审核中 move: to 生成进货单 on pass, or back to
                         // 草稿 on reject.
-                        foreach (var order1 in orderList.FindAll(m => (m.OrderStatus == OrderStatus.审核中)))
+                        foreach (var order1 in orderList.FindAll(m => (m.OrderStatus == OrderStatus.Submitted)))
                         {
                             var order = await _orderService.GetEntityByIdAsync(order1.Id);
-                            order.OrderStatus = workflowApproval.Passed ? OrderStatus.生成进货单 : OrderStatus.草稿;
+                            order.OrderStatus = workflowApproval.Passed ? OrderStatus.Executing : OrderStatus.Enquiry;
                             await _orderService.UpdateAsync(order);
 
                             if (workflowApproval.Passed)
@@ -255,9 +255,9 @@ namespace Ellevik.Api.Factories
                                 {
                                     var customerProduct = customerProducts.Find(cp => (cp.ProductId == orderProduct.ProductId));
                                     if ((customerProduct != null) &&
-                                        (customerProduct.CustomerProductStatus == CustomerProductStatus.待审批))
+                                        (customerProduct.CustomerProductStatus == CustomerProductStatus.OnAudit))
                                     {
-                                        customerProduct.CustomerProductStatus = CustomerProductStatus.审批通过;
+                                        customerProduct.CustomerProductStatus = CustomerProductStatus.Approved;
                                         await _customerProductService.UpdateAsync(customerProduct);
                                     }
                                 }
@@ -288,13 +288,13 @@ namespace Ellevik.Api.Factories
                     // 待审批 become 审批通过 on pass or 草稿 on reject.
                     var freightForwarder = await _freightForwarderService.GetEntityByIdAsync(workflowApproval.EntityId);
 
-                    var logisticsList = (await _logisticsService.GetListByClearingStatusAsync(freightForwarder.Id, LogisticsClearingStatus.待审批)).ToList();
+                    var logisticsList = (await _logisticsService.GetListByClearingStatusAsync(freightForwarder.Id, LogisticsClearingStatus.WorkflowSubmit)).ToList();
 
                     foreach (var logistics in logisticsList)
                     {
-                        if (logistics.LogisticsClearingStatus == LogisticsClearingStatus.待审批)
+                        if (logistics.LogisticsClearingStatus == LogisticsClearingStatus.WorkflowSubmit)
                         {
-                            logistics.LogisticsClearingStatus = workflowApproval.Passed ? LogisticsClearingStatus.审批通过 : LogisticsClearingStatus.草稿;
+                            logistics.LogisticsClearingStatus = workflowApproval.Passed ? LogisticsClearingStatus.WorkflowAllow : LogisticsClearingStatus.草稿;
                             await _logisticsService.UpdateAsync(logistics);
                         }
                     }

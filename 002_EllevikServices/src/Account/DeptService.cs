@@ -144,8 +144,8 @@ namespace Ellevik.Services.Account {
 			int[] userIds;
 			// The all-users permission is checked first and wins, so a user holding both
 			// permissions gets the all-users branch.
-			var hasAll = await _permissionService.AuthorizeAsync("userinfo_dept_all_sales", PermissionType.Access);
-			var hasSub = await _permissionService.AuthorizeAsync("userinfo_dept_subordinate_users", PermissionType.Access);
+			var hasAll = await _permissionService.AuthorizeAsync("userinfo_dept_all_sales", PermissionType.Read);
+			var hasSub = await _permissionService.AuthorizeAsync("userinfo_dept_subordinate_users", PermissionType.Read);
 
 			//如果拥有查看全部的userinfo_dept_all_sales权限则查找所有用户
 			if (hasAll) {
@@ -183,8 +183,8 @@ namespace Ellevik.Services.Account {
 		/// <param name="userinfo">用戶对象</param>
 		/// <param name="includeSelf">是否包含自己</param>
 		public virtual async Task<IEnumerable<SelectListItem>> GetUserinfoSelectListAsync(Userinfo userinfo, bool includeSelf = true) {
-			var hasAll = await _permissionService.AuthorizeAsync("userinfo_dept_all_sales", PermissionType.Access);
-			var hasSub = await _permissionService.AuthorizeAsync("userinfo_dept_subordinate_users", PermissionType.Access);
+			var hasAll = await _permissionService.AuthorizeAsync("userinfo_dept_all_sales", PermissionType.Read);
+			var hasSub = await _permissionService.AuthorizeAsync("userinfo_dept_subordinate_users", PermissionType.Read);
 			var userList = new List<Userinfo>();
 			//如果拥有查看全部的userinfo_dept_all_sales权限则查找所有用户
 			if (hasAll) {

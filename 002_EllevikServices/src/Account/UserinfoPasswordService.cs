@@ -82,7 +82,7 @@ public class UserinfoPasswordService : IUserinfoPasswordService {
     /// <param name="password">Passsord</param>
     /// <param name="passwordFormat">Password format</param>
     /// <returns>A task that represents the asynchronous operation</returns>
-    public virtual async Task SetUserinfoPasswordAsync(int userinfoId, string password, PasswordFormat passwordFormat = PasswordFormat.Sha512) {
+    public virtual async Task SetUserinfoPasswordAsync(int userinfoId, string password, PasswordFormat passwordFormat = PasswordFormat.Encrypted) {
         //get current userinfo password
         var userinfoPassword = await GetUserinfoPasswordByUserinfoIdAsync(userinfoId);
 
@@ -98,7 +98,7 @@ public class UserinfoPasswordService : IUserinfoPasswordService {
                 case PasswordFormat.Clear:
                 userinfoPassword.Password = password;
                 break;
-                case PasswordFormat.Sha512:
+                case PasswordFormat.Encrypted:
                 userinfoPassword.Password = _encryptionService.EncryptText(password, "");
                 break;
                 case PasswordFormat.Hashed: {
@@ -118,7 +118,7 @@ public class UserinfoPasswordService : IUserinfoPasswordService {
                 case PasswordFormat.Clear:
                 userinfoPassword.Password = password;
                 break;
-                case PasswordFormat.Sha512:
+                case PasswordFormat.Encrypted:
                 userinfoPassword.Password = _encryptionService.EncryptText(password, "");
                 break;
                 case PasswordFormat.Hashed: {

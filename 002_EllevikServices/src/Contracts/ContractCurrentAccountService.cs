@@ -132,7 +132,7 @@ public partial class ContractCurrentAccountService : IContractCurrentAccountServ
                 combined => combined.cca.CurrentAccountId,
                 ca => ca.Id,
                 (combined, ca) => new { combined.cca, combined.c, ca })
-            .Where(combined2 => salesIds.Contains(combined2.c.SalesUserinfoId));
+            .Where(combined2 => salesIds.Contains(combined2.c.UserinfoId));
 
         // So far the rows are links created within startDateUtc to endDateUtc, both ends
         // inclusive, and not Deleted. Their contract must be in storeId with a SalesUserinfoId in
@@ -159,8 +159,8 @@ public partial class ContractCurrentAccountService : IContractCurrentAccountServ
 
         // Query to sum relevant Summ values
         var query = combinedQuery.Select(combined => combined.ca.Type == (int)CurrentAccountType.Credit
-            ? combined.cca.Summ
-            : (combined.ca.ToCurrentAccountId == null && combined.ca.Type == (int)CurrentAccountType.Debit ? -combined.cca.Summ : 0));
+            ? combined.cca.Money
+            : (combined.ca.ToCurrentAccountId == null && combined.ca.Type == (int)CurrentAccountType.Debit ? -combined.cca.Money : 0));
 
         // Execute the query asynchronously
         var result = await Task.Run(() => query.Sum());

@@ -247,11 +247,11 @@ namespace Ellevik.Services.Contracts
             {
                 SortType.Default => contracts.OrderByDescending(c => c.ModifiedUtc),
                 SortType.IdAsc => contracts.OrderBy(c => c.Id),
-                SortType.IdDes => contracts.OrderByDescending(c => c.Id),
+                SortType.IdDesc => contracts.OrderByDescending(c => c.Id),
                 SortType.CreatedOnAsc => contracts.OrderBy(c => c.CreatedUtc),
-                SortType.CreatedOnDes => contracts.OrderByDescending(c => c.CreatedUtc),
-                SortType.LaunchAsc => contracts.OrderBy(c => c.ExecutionStartDateUtc),
-                SortType.LaunchDes => contracts.OrderByDescending(c => c.ExecutionStartDateUtc),
+                SortType.CreatedOnDesc => contracts.OrderByDescending(c => c.CreatedUtc),
+                SortType.ExecutionStartDateAsc => contracts.OrderBy(c => c.ExecutionStartDateUtc),
+                SortType.LaunchDateDESC => contracts.OrderByDescending(c => c.ExecutionStartDateUtc),
                 _ => contracts.OrderByDescending(c => c.ModifiedUtc),
             };
 
@@ -689,7 +689,7 @@ namespace Ellevik.Services.Contracts
 
             // Only a Submitted contract can be approved. A missing contract or any other status
             // returns false and changes nothing.
-            if (contractRecord is not null && contractRecord.ContractStatus == ContractStatus.Submitted)
+            if (contractRecord is not null && contractRecord.ContractStatus == ContractStatus.Auditing)
             {
                 contractRecord.ContractStatus = ContractStatus.Approved;
 
@@ -698,7 +698,7 @@ namespace Ellevik.Services.Contracts
                 // Only orders still Submitted are moved to Approved, and orders in other states
                 // are left as they are.
                 var list = (await _orderService.GetListByContractIdAsync(contractRecord.Id)).ToList().FindAll(c => c.OrderStatus == OrderStatus.Submitted);
-                list.ForEach(m => m.OrderStatusId = (int)OrderStatus.Approved);
+                list.ForEach(m => m.OrderStatusId = (int)OrderStatus.Executing);
 
                 await _orderService.UpdateAsync(list);
                 return true;
@@ -717,14 +717,14 @@ namespace Ellevik.Services.Contracts
 
             // Only a Submitted contract can be rejected, and only its Submitted orders follow it
             // to NotApproved.
-            if (contractRecord is not null && contractRecord.ContractStatus == ContractStatus.Submitted)
+            if (contractRecord is not null && contractRecord.ContractStatus == ContractStatus.Auditing)
             {
-                contractRecord.ContractStatus = ContractStatus.NotApproved;
+                contractRecord.ContractStatus = ContractStatus.Draft;
 
                 await _contractRepository.UpdateAsync(contractRecord);
 
                 var list = (await _orderService.GetListByContractIdAsync(contractRecord.Id)).ToList().FindAll(c => c.OrderStatus == OrderStatus.Submitted);
-                list.ForEach(m => m.OrderStatusId = (int)OrderStatus.NotApproved);
+                list.ForEach(m => m.OrderStatusId = (int)OrderStatus.Enquiry);
 
                 await _orderService.UpdateAsync(list);
 
@@ -840,7 +840,7 @@ namespace Ellevik.Services.Contracts
             var items = new List<SelectListItem>(2)
                 {
                     new() { Text = await _localizationService.GetResourceAsync("common.sorttype.default"), Value = ((int)SortType.Default).ToString() },
-                    new() { Text = await _localizationService.GetResourceAsync("common.sorttype.createdTimeDes"), Value = ((int)SortType.CreatedOnDes).ToString() }
+                    new() { Text = await _localizationService.GetResourceAsync("common.sorttype.createdTimeDes"), Value = ((int)SortType.CreatedOnDesc).ToString() }
                 };
 
             return items;

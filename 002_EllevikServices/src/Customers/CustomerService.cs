@@ -179,7 +179,7 @@ public class CustomerService : ICustomerService
     /// <returns></returns>
     public virtual async Task<IList<Ellevik.Core.Domain.Customers.Customer>> GetListAsync(int userinfoId,
         string searchText = "",
-        int number = 8, bool onlyActive = true, SortType sortType = SortType.ModifiedTime)
+        int number = 8, bool onlyActive = true, SortType sortType = SortType.ModifiedOnDes)
     {
         var query = _customerRepository.Table.Where(c => !c.Deleted);
 
@@ -316,7 +316,7 @@ public class CustomerService : ICustomerService
         var filterItems = new List<SelectListItem>(2)
           {
             new SelectListItem { Text = await _localizationService.GetResourceAsync("common.sorttype.default"), Value = "0" },
-            new SelectListItem {Text = await _localizationService.GetResourceAsync("common.sorttype.createdTimeDes"), Value = ((int)SortType.CreatedTime).ToString() }
+            new SelectListItem {Text = await _localizationService.GetResourceAsync("common.sorttype.createdTimeDes"), Value = ((int)SortType.CreatedOnDesc).ToString() }
           };
 
         return filterItems;

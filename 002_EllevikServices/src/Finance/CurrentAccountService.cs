@@ -117,7 +117,7 @@ public class CurrentAccountService : ICurrentAccountService
     /// <param name="pageSize">分页数</param>
     /// <returns>分页列表</returns>
     public virtual async Task<IPagedList<CurrentAccount>> GetPagedListAsync(int currentAccountTypeId = default, int bankId = default, int? customerId = 0, decimal minMoney = default, decimal maxMoney = default,
-        DateTime? startDate = default, DateTime? endDate = default, int userinfoId = default, int[] salesIds = default, bool isContractIncome = false, int status = default, string searchText = "", int pageIndex = 0, int pageSize = int.MaxValue, SortType sortType = SortType.CreatedUtcOrderByDesc)
+        DateTime? startDate = default, DateTime? endDate = default, int userinfoId = default, int[] salesIds = default, bool isContractIncome = false, int status = default, string searchText = "", int pageIndex = 0, int pageSize = int.MaxValue, SortType sortType = SortType.CreatedOnDesc)
     {
         // Entries marked deleted are always excluded from every listing.
         var query = _currentAccountRepository.Table.Where(ca => ca.Deleted == false);
@@ -204,8 +204,8 @@ public class CurrentAccountService : ICurrentAccountService
         // In the default sort, Id breaks ties in CreatedUtc so that page boundaries stay stable.
         query = sortType switch
         {
-            SortType.IdOrderByAsc => query.OrderBy(c => c.Id),
-            SortType.IdOrderByDesc => query.OrderByDescending(c => c.Id),
+            SortType.IdAsc => query.OrderBy(c => c.Id),
+            SortType.IdDesc => query.OrderByDescending(c => c.Id),
             _ => query.OrderByDescending(c => c.CreatedUtc).ThenByDescending(ca => ca.Id),
         };
 

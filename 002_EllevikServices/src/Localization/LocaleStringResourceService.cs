@@ -98,7 +98,7 @@ public class LocaleStringResourceService : ILocaleStringResourceService
     /// <param name="pageSize">Page size</param>
     /// <returns>Locale string resources</returns>
     public virtual async Task<IPagedList<LocaleStringResource>> GetPagedListAsync(int languageId,
-        string searchText = "", int pageIndex = 0, int pageSize = int.MaxValue, SortType sortType = SortType.None)
+        string searchText = "", int pageIndex = 0, int pageSize = int.MaxValue, SortType sortType = SortType.Default)
     {
         var query = _localeStringResourceRepository.Table.Where(lsr => lsr.LanguageId == languageId);
 
@@ -108,13 +108,13 @@ public class LocaleStringResourceService : ILocaleStringResourceService
             query = query.Where(lsr => lsr.ResourceName.Contains(searchText)
                 || lsr.ResourceValue.Contains(searchText));
 
-        // Sorting comes before paging so that each page is cut from one fixed order. SortType.None
+        // Sorting comes before paging so that each page is cut from one fixed order. SortType.Default
         // and any value not listed here fall back to highest Id first. Equal resource names have
         // no tie-break, so under name order their rows may move between pages.
         query = sortType switch
         {
-            SortType.Id => query.OrderBy(c => c.Id),
-            SortType.ResourceName => query.OrderBy(c => c.ResourceName),
+            SortType.IdAsc => query.OrderBy(c => c.Id),
+            SortType.NameAsc => query.OrderBy(c => c.ResourceName),
             _ => query.OrderByDescending(lsr => lsr.Id)
         };
 

@@ -10,7 +10,7 @@ using Microsoft.AspNetCore.Http;
 using Ellevik.Core.Utility;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
-using Ellevik.Core.CommonHelper;
+using static Ellevik.Core.CommonHelper;
 using Ellevik.Core.Caching;
 namespace Ellevik.Services.Media
 {

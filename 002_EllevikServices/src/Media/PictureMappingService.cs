@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Ellevik.Core;
-using Ellevik.Core.CommonHelper;
+using static Ellevik.Core.CommonHelper;
 using Ellevik.Core.Domain.Media;
 using Ellevik.Data;
 using Microsoft.AspNetCore.Http;

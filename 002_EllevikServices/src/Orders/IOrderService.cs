@@ -28,13 +28,13 @@ public interface IOrderService
 
     /// <summary>
     /// Every filter is optional: arrays default to null, strings to empty, and the default sort is
-    /// SortType.DateTimeCreatedOnDesc.
+    /// SortType.CreatedOnDesc.
     /// </summary>
     Task<IPagedList<Order>> GetPagedListAsync(
         int[] userinfoIds = null, int[] productCategoryIds = null, int[] orderStatusIds = null,
         int customerId = 0,
         string searchText = "", string filterStr = "",
-        int pageIndex = 0, int pageSize = int.MaxValue, SortType sortType = SortType.DateTimeCreatedOnDesc);
+        int pageIndex = 0, int pageSize = int.MaxValue, SortType sortType = SortType.CreatedOnDesc);
 
     /// <summary>
     /// GetListAsync and GetList2Async share the same parameter list, so a call compiles against

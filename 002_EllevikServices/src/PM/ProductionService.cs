@@ -106,7 +106,7 @@ namespace Ellevik.Services.PM
             int productionStatusId = 0,
             string searchText = "",
             int pageIndex = 0,
-            int pageSize = int.MaxValue, bool showHidden = false, SortType sortType = SortType.CreatedOnUtcDesc)
+            int pageSize = int.MaxValue, bool showHidden = false, SortType sortType = SortType.CreatedOnDesc)
         {
             IQueryable<Production> query = _productionRepository.Table;
             // A storeId of zero or less means every store. A productionStatusId of 0 means any

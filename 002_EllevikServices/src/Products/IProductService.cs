@@ -86,7 +86,7 @@ public partial interface IProductService
     /// <param name="sortType">排序类型</param>
     /// <returns>IPagedList</returns>
     Task<IPagedList<Product>> GetPagedListAsync(int productCategoryId = 0, int? brandId = null, string searchText = "", bool showWarehouseProduct = false,
-        int pageIndex = 0, int pageSize = int.MaxValue, bool showHidden = false, SortType sortType = SortType.SortKeyASC);
+        int pageIndex = 0, int pageSize = int.MaxValue, bool showHidden = false, SortType sortType = SortType.DisplayOrder);
 
     /// <summary>
     /// 获取分页列表

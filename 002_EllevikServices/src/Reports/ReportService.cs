@@ -300,14 +300,14 @@ public class ReportService : IReportService
         // List type 1 is unclaimed. All pages are read (page size int.MaxValue) with null dates,
         // so this is the current balance whatever month is requested. When storeId is 0 and no
         // salesperson is given, the sum is subtracted from the receivable amount.
-        var positiveCurrentAccountList = await _currentAccountService.GetPagedListAsync(0, 0, 0, 0, 0, null, null, 0, salesIds, true, 1, "", 0, int.MaxValue, SortType.CreatedUtcDesc);//未认领
+        var positiveCurrentAccountList = await _currentAccountService.GetPagedListAsync(0, 0, 0, 0, 0, null, null, 0, salesIds, true, 1, "", 0, int.MaxValue, SortType.CreatedOnDesc);//未认领
         // Each entry is converted and rounded to 2 places before summing, so the total is a sum of
         // rounded amounts. For example, two entries of 10.00 at rate 7.1234 give 71.23 + 71.23 =
         // 142.46, not 142.47. Math.Round defaults to banker's rounding, so 0.125 becomes 0.12.
         decimal unclaimedAmountSum = positiveCurrentAccountList.Sum(ca => Math.Round(ca.Money * ca.Rate, 2));
         // List type 3 is unallocated. When storeId is 0, this sum is subtracted from the
         // receivable amount even for a single salesperson.
-        var negativeCurrentAccountList = await _currentAccountService.GetPagedListAsync(0, 0, 0, 0, 0, null, null, 0, salesIds, true, 3, "", 0, int.MaxValue, SortType.CreatedUtcDesc);//未分配
+        var negativeCurrentAccountList = await _currentAccountService.GetPagedListAsync(0, 0, 0, 0, 0, null, null, 0, salesIds, true, 3, "", 0, int.MaxValue, SortType.CreatedOnDesc);//未分配
         decimal unAllotmentAmountSum = negativeCurrentAccountList.Sum(ca => Math.Round(ca.UnAllotmentAmount * ca.Rate, 2));
         // Unused money is unclaimed plus unallocated.
         decimal unusedAmount = unclaimedAmountSum + unAllotmentAmountSum;//未使用
@@ -543,7 +543,7 @@ public class ReportService : IReportService
         decimal contractTotalMoney = contractAmountList.Sum(c => c.TotalMoney * c.Rate);
 
         //取得时间范围内流水帐的金额
-        var currentAccountAmountList = (await _currentAccountService.GetPagedListAsync(0, 0, 0, 0, 0, startDate, endDate, 0, salesIds, true, 0, "", 0, int.MaxValue, SortType.CreatedUtcDesc))
+        var currentAccountAmountList = (await _currentAccountService.GetPagedListAsync(0, 0, 0, 0, 0, startDate, endDate, 0, salesIds, true, 0, "", 0, int.MaxValue, SortType.CreatedOnDesc))
             .ToList();
         //计算流水帐金额
         decimal receivedAmount = currentAccountAmountList.Sum(ca => ca.Money * ca.Rate);
@@ -555,11 +555,11 @@ public class ReportService : IReportService
         decimal shippedCostTotal = await GetShippedCostTotal(storeId, salesIds, startDate, endDate);
 
         //取得未分配的流水总和:待认领
-        var positiveCurrentAccountList = await _currentAccountService.GetPagedListAsync(0, 0, 0, 0, 0, null, null, 0, salesIds, true, 1, "", 0, int.MaxValue, SortType.CreatedUtcDesc);//未认领
+        var positiveCurrentAccountList = await _currentAccountService.GetPagedListAsync(0, 0, 0, 0, 0, null, null, 0, salesIds, true, 1, "", 0, int.MaxValue, SortType.CreatedOnDesc);//未认领
         decimal unclaimedAmountSum = positiveCurrentAccountList.Sum(ca => Math.Round(ca.Money * ca.Rate, 2));
 
         //取得未分配的流水总和:待分配
-        var negativeCurrentAccountList = await _currentAccountService.GetPagedListAsync(0, 0, 0, 0, 0, null, null, 0, salesIds, true, 3, "", 0, int.MaxValue, SortType.CreatedUtcDesc);//未分配
+        var negativeCurrentAccountList = await _currentAccountService.GetPagedListAsync(0, 0, 0, 0, 0, null, null, 0, salesIds, true, 3, "", 0, int.MaxValue, SortType.CreatedOnDesc);//未分配
         decimal unAllotmentAmountSum = negativeCurrentAccountList.Sum(ca => Math.Round(ca.UnAllotmentAmount * ca.Rate, 2));
 
         //未使用金额

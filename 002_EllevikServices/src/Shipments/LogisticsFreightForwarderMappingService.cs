@@ -153,7 +153,7 @@ public class LogisticsFreightForwarderMappingService : ILogisticsFreightForwarde
             // The inner join also drops mappings whose shipment row cannot be found.
             query = from lff in query
                     join l in _logisticsRepository.Table on lff.LogisticsId equals l.Id
-                    where l.LogisticsClearingStatusId == (int)L.LogisticsClearingStatusId.Nothing
+                    where l.LogisticsClearingStatusId == (int)LogisticsClearingStatus.NotClearance
                     select lff;
         }
 
@@ -171,7 +171,7 @@ public class LogisticsFreightForwarderMappingService : ILogisticsFreightForwarde
         var query = from lff in _logisticsFreightForwarderMappingRepository.Table
                     join l in _logisticsRepository.Table on lff.LogisticsId equals l.Id
                     where l.ContractId == contractId && 
-                    l.LogisticsStatusId == (int)L.LogisticsStatusId.Finished
+                    l.LogisticsStatusId == (int)LogisticsStatus.Completed
                     select lff;
         return await query.ToListAsync();
     }

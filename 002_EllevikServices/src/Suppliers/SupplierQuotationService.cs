@@ -65,7 +65,7 @@ public class SupplierQuotationService : ISupplierQuotationService
     public virtual async Task<SupplierQuotation> GetEntityByIdAsync(int id)
     {
         return await _supplierQuotationRepository
-            .GetByIdAsync(id, cache => null!, usingCache: true);
+            .GetByIdAsync(id, cache => null!);
     }
 
     /// <summary>

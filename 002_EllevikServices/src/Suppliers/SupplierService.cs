@@ -92,7 +92,7 @@ public class SupplierService : ISupplierService
     public virtual async Task<Core.Domain.Suppliers.Supplier> GetEntityByIdAsync(int id)
     {
         return await _supplierRepository
-            .GetByIdAsync(id, cache => null!, usingCache: true);
+            .GetByIdAsync(id, cache => null!);
     }
 
     /// <summary>

@@ -96,7 +96,7 @@ namespace Ellevik.Api.Controllers.Brands
                 PageSize = pageSize
             };
 
-            var brands = await _brandService.GetPagedListAsync(0, searchText, model.PageIndex, model.PageSize, showHidden: true);
+            var brands = await _brandService.GetPagedListAsync(0, searchText, model.PageIndex, model.PageSize, onlyPublished: false);
             model = await _brandModelFactory.PrepareBrandPagedListModelAsync(model, brands);
             return Json(model);
         }
@@ -106,7 +106,7 @@ namespace Ellevik.Api.Controllers.Brands
         {
             var customer = await _customerService.GetCustomerByGuidAsync(customerGid.ToGuid());
             int customerId = customer == null ? 0 : customer.Id;
-            var items = await _brandService.GetPagedListAsync(customerId, searchText, 0, pageSize: 20, showHidden: true);            
+            var items = await _brandService.GetPagedListAsync(customerId, searchText, 0, pageSize: 20, onlyPublished: false);            
 
             var result = from brand in items
                         select new SelectListItem() { Text = brand.BrandName, Value = brand.Id.ToString() };

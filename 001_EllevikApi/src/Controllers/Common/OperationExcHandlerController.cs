@@ -133,13 +133,13 @@ namespace Ellevik.Api.Controllers.Common
             }
             // Each update is saved by its own call, so a failure inside the loop leaves the
             // contract New with only the earlier orders reset.
-            contract.ContractStatus = ContractStatus.New;
+            contract.ContractStatus = ContractStatus.Draft;
             await _contractService.UpdateAsync(contract);
 
             var orders = await _orderService.GetListByContractIdAsync(contract.Id);
             foreach (var order in orders)
             {
-                order.OrderStatus = Core.Domain.Orders.OrderStatus.New;
+                order.OrderStatus = Core.Domain.Orders.OrderStatus.Enquiry;
                 await _orderService.UpdateAsync(order);
 
                 // Purchase and production records of every order are deleted rather than moved
@@ -170,7 +170,7 @@ namespace Ellevik.Api.Controllers.Common
             }
             // Only the contract status changes. Orders, purchases and productions are left as they
             // are.
-            contract.ContractStatus = ContractStatus.NoComplete;
+            contract.ContractStatus = ContractStatus.ExecutingOrder;
             await _contractService.UpdateAsync(contract);
 
             return (true, "合同已退回到未结清");

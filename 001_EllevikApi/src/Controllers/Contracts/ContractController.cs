@@ -203,7 +203,7 @@ namespace Ellevik.Api.Controllers.Contracts
                 salesIds = new int[] { salesId };
             }
             int[] contractStatusIds = null;
-            SortType sortType = SortType.Latest;
+            SortType sortType = SortType.CreatedOnDesc;
             switch (type)
             {
                 case "1":
@@ -311,7 +311,7 @@ namespace Ellevik.Api.Controllers.Contracts
             var customerProducts = (await _customerProductService.GetListByCustomerIdAsync(contract.CustomerId)).ToList();
             foreach (var order in orderList)
             {
-                order.OrderStatus = OrderStatus.Affirmed;
+                order.OrderStatus = OrderStatus.Submitted;
                 await _orderService.UpdateAsync(order);
                 var orderProducts = await _orderProductService.GetListByOrderIdAsync(order.Id);
                 foreach (var orderProduct in orderProducts)
@@ -326,10 +326,10 @@ namespace Ellevik.Api.Controllers.Contracts
                         if (customerProduct != null
                            && customerProduct.CustomerProductStatus == CustomerProductStatus.NotAdd)
                         {
-                            customerProduct.CustomerProductStatus = CustomerProductStatus.NotAudit;
+                            customerProduct.CustomerProductStatus = CustomerProductStatus.OnAudit;
                             await _customerProductService.UpdateAsync(customerProduct);
                         }
-                        if (customerProduct.CustomerProductStatus != CustomerProductStatus.Audited)
+                        if (customerProduct.CustomerProductStatus != CustomerProductStatus.Approved)
                         {
                             mustAudit = true;
                         }
@@ -378,7 +378,7 @@ namespace Ellevik.Api.Controllers.Contracts
         [HttpGet("confirmation/{gid}")]
         public async Task<IActionResult> Confirmation(string gid)
         {
-            bool isLeader = await _permissionService.AuthorizeAsync("contract_confirmation_leader", PermissionType.Action);
+            bool isLeader = await _permissionService.AuthorizeAsync("contract_confirmation_leader", PermissionType.Edit);
             var contract = await _contractService.GetContractByGuidAsync(gid.ToGuid());
             if (contract == null)
             {

@@ -250,7 +250,7 @@ public class CustomerController : BaseAuthorizeController
     [HttpGet("filter")]
     public async Task<IActionResult> Filter(string searchText = "", bool onlySelf = false)
     {
-        await _permissionService.AuthorizeAsync("customer_list", PermissionType.View);
+        await _permissionService.AuthorizeAsync("customer_list", PermissionType.Read);
 
         var usierinfoId = onlySelf ? CurrentUserinfo.Id : 0;
         var list = await (await _customerService.GetListAsync(usierinfoId, searchText, 8))

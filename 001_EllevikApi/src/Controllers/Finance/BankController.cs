@@ -104,7 +104,7 @@ namespace Ellevik.Api.Controllers.Finance
                 return await ErrorAsync(ResponseCode.Status403Forbidden, "");
 
             //无查看全部权限则默认查看自己创建的信息
-            var createById = await _permissionService.AuthorizeAsync("finance_bank", PermissionType.IsBankListAuth) ? 0 : CurrentUserinfo.Id;
+            var createById = await _permissionService.AuthorizeAsync("finance_bank", PermissionType.ViewList) ? 0 : CurrentUserinfo.Id;
 
 
             var query = await _bankService.GetListAsync(createById,searchText);

@@ -89,13 +89,13 @@ namespace Ellevik.Api.Controllers.Finance
             switch (status)
             {
                 case 1:
-                    contractStatusIds = new int[] { (int)ContractStatus.Delivering };
+                    contractStatusIds = new int[] { (int)ContractStatus.ExecutingOrder };
                     break;
                 case 2:
                     contractStatusIds = new int[] { (int)ContractStatus.Completed };
                     break;
                 default:
-                    contractStatusIds = new int[] { (int)ContractStatus.Delivering, (int)ContractStatus.Completed };
+                    contractStatusIds = new int[] { (int)ContractStatus.ExecutingOrder, (int)ContractStatus.Completed };
                     break;
             }
 

@@ -133,7 +133,7 @@ namespace Ellevik.Api.Controllers.Finance
         public async Task<IActionResult> ClearingContract([FromBody] string[] contractGids)
         {
             //权限验证
-            if (!await _permissionService.AuthorizeAsync("finance_contractsettlement", PermissionType.Operate))
+            if (!await _permissionService.AuthorizeAsync("finance_contractsettlement", PermissionType.Edit))
             {
                 return await ErrorAsync(ResponseCode.Forbidden, "");
             }

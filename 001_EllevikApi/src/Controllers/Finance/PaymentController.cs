@@ -208,7 +208,7 @@ namespace Ellevik.Api.Controllers.Finance
             // gives canModify false.
             var data = new
             {
-                canModify = contract.ContractStatus == ContractStatus.Dispatched,
+                canModify = contract.ContractStatus == ContractStatus.Draft,
                 items
             };
             return Json(data);

@@ -66,7 +66,7 @@ namespace Ellevik.Api.Controllers.Localization
             };
 
 
-            var locales = await _localeStringResourceService.GetPagedListAsync(language.Id, searchText, model.PageIndex, model.PageSize, Core.Domain.Common.SortType.OrderById);
+            var locales = await _localeStringResourceService.GetPagedListAsync(language.Id, searchText, model.PageIndex, model.PageSize, Core.Domain.Common.SortType.IdAsc);
 
             model = await _localeStringResourceFactory.PrepareLocaleStringResourcePagedListModelAsync(model, locales);
 
@@ -205,7 +205,7 @@ namespace Ellevik.Api.Controllers.Localization
             if (language == null)
                 return Error(ResponseCode.Status404NotFound, "信息为空或已删除");
 
-            var resources = await _localeStringResourceService.GetPagedListAsync(language.Id, "", 0, int.MaxValue, Core.Domain.Common.SortType.OrderById);
+            var resources = await _localeStringResourceService.GetPagedListAsync(language.Id, "", 0, int.MaxValue, Core.Domain.Common.SortType.IdAsc);
             await _localeStringResourceService.DeleteAsync(resources);
 
             return Success();

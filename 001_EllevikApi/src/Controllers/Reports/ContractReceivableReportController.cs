@@ -79,7 +79,7 @@ public class ContractReceivableReportController : BaseAuthorizeController
         }
         var model = new ContractReceivableReportPagedListModel();
         // Only contracts with the signed status count toward receivables.
-        var signedStatuses = new[] {(int)ContractStatus.已签合同};
+        var signedStatuses = new[] {(int)ContractStatus.ExecutingOrder};
         var contracts = await _reportService.GetContractListAsync(storeId, userinfoIds, signedStatuses, searchText);
         model = await _reportModelFactory.PrepareContractReceivableReportPagedListModelAsync(model, userinfoIds, contracts, storeId, salesId, searchText);
         return Json(model);
@@ -101,7 +101,7 @@ public class ContractReceivableReportController : BaseAuthorizeController
         }
 
         var model = new ContractReceivableReportPagedListModel();
-        var signedStatuses = new[] {(int)ContractStatus.已签合同};
+        var signedStatuses = new[] {(int)ContractStatus.ExecutingOrder};
         var contracts = await _reportService.GetContractListAsync(storeId, userinfoIds, signedStatuses, searchText);
         // Same preparation as GetList except for the trailing true argument.
         model = await _reportModelFactory.PrepareContractReceivableReportPagedListModelAsync(model, userinfoIds, contracts, storeId, salesId, searchText, true);

@@ -97,11 +97,11 @@ namespace Ellevik.Api.Controllers.Reports
                 {
                     freightForwarderId = ff.Id,
                     freightForwarderName = ff.Name,
-                    freight = logisticsFreightForwarderList.FindAll(l => l.FreightForwarderId == ff.Id).Sum(l => l.Freight).MoneyToString(code: "$"),
-                    telexRelease = logisticsFreightForwarderList.FindAll(l => l.FreightForwarderId == ff.Id).Sum(l => l.TelexRelease).MoneyToString(code: "¥")
+                    freight = logisticsFreightForwarderList.FindAll(l => l.FreightForwarderId == ff.Id).Sum(l => l.Freight).MoneyToString(currencyCode: "$"),
+                    telexRelease = logisticsFreightForwarderList.FindAll(l => l.FreightForwarderId == ff.Id).Sum(l => l.TelexRelease).MoneyToString(currencyCode: "¥")
                 }),
-                totalFreight = logisticsFreightForwarderList.Sum(l => l.Freight).MoneyToString(code: "$"),
-                totalTelexRelease = logisticsFreightForwarderList.Sum(l => l.TelexRelease).MoneyToString(code: "¥")
+                totalFreight = logisticsFreightForwarderList.Sum(l => l.Freight).MoneyToString(currencyCode: "$"),
+                totalTelexRelease = logisticsFreightForwarderList.Sum(l => l.TelexRelease).MoneyToString(currencyCode: "¥")
             };
 
             return Json(modelResult);

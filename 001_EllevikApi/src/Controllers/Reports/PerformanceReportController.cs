@@ -67,7 +67,7 @@ public class PerformanceReportController : BaseAuthorizeController {
 		};
 		// Only finished contracts count toward performance, and the date range filters on their
 		// finish date.
-		var states = new int[] { (int)ContractState.Finished };
+		var states = new int[] { (int)ContractStatus.Completed };
 		var items = await _contractService.GetPagedListAsync(
 			userinfoIds: userinfoIds,
 			states: states,
@@ -101,7 +101,7 @@ public class PerformanceReportController : BaseAuthorizeController {
 		var model = new PerformanceReportPagedListModel {
 			PageSize = int.MaxValue
 		};
-		var states = new int[] { (int)ContractState.Finished };
+		var states = new int[] { (int)ContractStatus.Completed };
 		var items = await _contractService.GetPagedListAsync(
 			userinfoIds: userinfoIds,
 			states: states,

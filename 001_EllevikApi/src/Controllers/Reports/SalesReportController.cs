@@ -67,7 +67,6 @@ public class SalesReportController : BaseAuthorizeController {
 			pageIndex: model.PageIndex,
 			pageSize: model.PageSize,
 			searchText: searchText,
-			searchRtxsn: false,
 			userinfoIds: userinfoIds);
 
 		// The full subordinate id set is passed along with the page of users.

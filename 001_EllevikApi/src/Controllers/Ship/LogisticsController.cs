@@ -170,7 +170,7 @@ namespace Ellevik.Api.Controllers.Ship
                     EstimatedPremium = model.EstimatedPremium.Value,
                     Description = model.Description,
                     LogisticsClearingStatus = Core.Domain.Shipments.LogisticsClearingStatus.PendingClearance,
-                    LogisticsStatus = LogisticsStatus.PendingLoad,
+                    LogisticsStatus = LogisticsStatus.WaitingForLoading,
                     CreatedUtc = DateTime.UtcNow
                 };
                 if (logistics.DeliveryTypeId == (int)DeliveryType.FullContainerLoad && model.Files.Count > 0)
@@ -262,14 +262,14 @@ namespace Ellevik.Api.Controllers.Ship
         {
             var model = new LogisticsPagedListModel { Page = page, PageSize = pageSize };
 
-            var hasAuth = await _permissionService.AuthorizeAsync("logistics_pendingLoad", PermissionType.PageView);
+            var hasAuth = await _permissionService.AuthorizeAsync("logistics_pendingLoad", PermissionType.ViewList);
             var userId = CurrentUserinfo.Id;
             if (hasAuth) userId = 0;
             int[]? logisticsStatusIds = null;
             switch (type)
             {
                 case 1:
-                    logisticsStatusIds = new int[] { (int)LogisticsStatus.PendingLoad };
+                    logisticsStatusIds = new int[] { (int)LogisticsStatus.WaitingForLoading };
                     break;
                 case 2:
                     logisticsStatusIds = new int[] { (int)LogisticsStatus.PendingClearance };

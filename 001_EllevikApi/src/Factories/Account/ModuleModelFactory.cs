@@ -64,7 +64,7 @@ namespace Ellevik.Api.Factories.Account
                 // A new module gets its parent from the caller, the BackEnd purpose and active
                 // state as defaults.
                 model.ParentModuleId = parentModuleId;
-                model.ModulePurposeId = (int)ModulePurpose.BackEnd;
+                model.ModulePurposeId = (int)ModulePurpose.InternalSystem;
                 model.Active = true;
             }
 
@@ -105,7 +105,7 @@ namespace Ellevik.Api.Factories.Account
             if (method == SubmitMethod.Create)
             {
                 // 插入前
-                var m = (await _moduleService.GetListAsync(ModulePurpose.BackEnd, model.ParentModuleId)).ToList();
+                var m = (await _moduleService.GetListAsync(ModulePurpose.InternalSystem, model.ParentModuleId)).ToList();
                 // This assumes siblings come back ordered by DisplayOrder, so the last one has the
                 // highest value. With no siblings it is 0, so the first child gets 1; with
                 // siblings at 1, 2 and 5 the new module gets 6.

@@ -166,7 +166,7 @@ namespace Ellevik.Api.Factories.Account
             var workingLanguage = await _workContext.GetWorkingLanguageAsync();
             // Only BackEnd modules of type Page are loaded, and the whole menu tree is built from
             // this single list.
-            var backModules = await _moduleService.GetPagedListAsync(ModulePurpose.BackEnd, (int)ModuleType.Page, null, 0, int.MaxValue, true);
+            var backModules = await _moduleService.GetPagedListAsync(ModulePurpose.InternalSystem, (int)ModuleType.Page, null, 0, int.MaxValue, true);
             return await RecursionUserMenuModel(backModules.ToList(), userPermissions.ToList(), 0, workingLanguage.Id);
         }
 

@@ -71,12 +71,12 @@ namespace Ellevik.Api.Factories.Account
             foreach (var roleModuleTree in roleModuleTrees)
             {
                 //contains menu and function node
-                if (roleModuleTree.ModuleTypeId == (int)ModuleType.Menu || roleModuleTree.ModuleTypeId == (int)ModuleType.Function)
+                if (roleModuleTree.ModuleTypeId == (int)ModuleType.Module || roleModuleTree.ModuleTypeId == (int)ModuleType.Function)
                 {
                     await RecursiveSaveRoleModuleModelAsync(role.Id, roleModuleTree, modelList.ToList());
 
                     //save first menu
-                    if (roleModuleTree.Children.ToList().FindAll(smt => smt.ModuleTypeId == (int)ModuleType.Menu || smt.ModuleTypeId == (int)ModuleType.Function).Count > 0)
+                    if (roleModuleTree.Children.ToList().FindAll(smt => smt.ModuleTypeId == (int)ModuleType.Module || smt.ModuleTypeId == (int)ModuleType.Function).Count > 0)
                     {
                         var roleValue = roleModuleTree.IsChecked ? 1 : 0;
                         await _roleModuleService.SaveRoleModuleAsync(new RoleModule
@@ -106,7 +106,7 @@ namespace Ellevik.Api.Factories.Account
             {
                 var thisModule = await _moduleService.GetEntityByIdAsync(parentModuleId);
                 //contains page or menu node
-                if (thisModule.ModuleType == ModuleType.Menu || thisModule.ModuleType == ModuleType.Function)
+                if (thisModule.ModuleType == ModuleType.Module || thisModule.ModuleType == ModuleType.Function)
                 {
                     var buttonModuleList = modules.FindAll(m => m.ParentModuleId == parentModuleId && m.ModuleTypeId == (int)ModuleType.Button);
 
@@ -165,7 +165,7 @@ namespace Ellevik.Api.Factories.Account
             {
                 var children = roleModuleTree.Children.ToList();
                 //功能节点
-                var functionNodes = children.FindAll(rmt => rmt.ModuleTypeId == (int)ModuleType.Menu || rmt.ModuleTypeId == (int)ModuleType.Function);
+                var functionNodes = children.FindAll(rmt => rmt.ModuleTypeId == (int)ModuleType.Module || rmt.ModuleTypeId == (int)ModuleType.Function);
                 // A node with no menu or function children is a leaf menu, so its children are
                 // only permission nodes and buttons.
                 if (functionNodes == null || functionNodes.Count == 0)
@@ -211,7 +211,7 @@ namespace Ellevik.Api.Factories.Account
                     {
                         await RecursiveSaveRoleModuleModelAsync(roleId, roleModulechild, modelList);
 
-                        if (roleModulechild.Children.ToList().FindAll(smt => smt.ModuleTypeId == (int)ModuleType.Menu || smt.ModuleTypeId == (int)ModuleType.Function).Count > 0)
+                        if (roleModulechild.Children.ToList().FindAll(smt => smt.ModuleTypeId == (int)ModuleType.Module || smt.ModuleTypeId == (int)ModuleType.Function).Count > 0)
                         {
                             var roleValue = roleModulechild.IsChecked ? 1 : 0;
                             await _roleModuleService.SaveRoleModuleAsync(new RoleModule

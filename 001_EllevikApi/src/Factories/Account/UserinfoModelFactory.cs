@@ -122,12 +122,12 @@ namespace Ellevik.Api.Factories.Account
             {
                 // Page size int.MaxValue loads all modules in one page, so the whole tree can be
                 // built in memory.
-                moduleAllList = (await _moduleService.GetPagedListAsync(ModulePurpose.Admin, 0, null, 0, int.MaxValue)).ToList();
+                moduleAllList = (await _moduleService.GetPagedListAsync(ModulePurpose.InternalSystem, 0, null, 0, int.MaxValue)).ToList();
                 return await CalculateAdminSubAffiliateAsync(moduleAllList, 0);
             }
             var userRoleIds = await _userRoleService.GetListAsync(userinfoId);
             var roleCorrList = await _roleModuleService.GetListAsync(userRoleIds.Select(m => m.RoleId).ToArray());
-            moduleAllList = (await _moduleService.GetPagedListAsync(ModulePurpose.Admin, 0, null, 0, int.MaxValue)).ToList();
+            moduleAllList = (await _moduleService.GetPagedListAsync(ModulePurpose.InternalSystem, 0, null, 0, int.MaxValue)).ToList();
             return await CalculateSubAffiliateAsync(moduleAllList, roleCorrList.ToList(), 0);
         }
 

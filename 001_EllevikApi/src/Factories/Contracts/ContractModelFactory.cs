@@ -359,7 +359,7 @@ namespace Ellevik.Api.Factories.Contracts
                 contract.ModifiedUtc = DateTime.UtcNow;
                 contract.CreatedUtc = DateTime.UtcNow;
                 // A new contract always starts in BeingReviewed, whatever status was posted.
-                contract.ContractStatus = ContractStatus.BeingReviewed;
+                contract.ContractStatus = ContractStatus.Draft;
 
                 // The insert comes first so the attribute records and the log entry below refer to
                 // the stored contract.
@@ -631,11 +631,11 @@ namespace Ellevik.Api.Factories.Contracts
                     string value = "";
                     switch (item.AttributeControlType)
                     {
-                        case AttributeControlType.Dropdownlist:
+                        case AttributeControlType.DropdownList:
                             value = await GetAttributeValueAsync(record);
                             break;
 
-                        case AttributeControlType.Date:
+                        case AttributeControlType.DateSelect:
                             // Dates are shown as yyyy/MM/dd. A value that does not parse is shown
                             // as empty.
                             value = DateTime.TryParse(record.Value, out DateTime time) ? DateTime.Parse(record.Value).ToString("yyyy/MM/dd") : "";

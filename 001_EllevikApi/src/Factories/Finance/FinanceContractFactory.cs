@@ -203,7 +203,7 @@ namespace Ellevik.Api.Factories.Finance
                     {"receivedMoney", contract.ReceivedAmount},
                     {"balance", 0},
                     {"realname",await _userinfoService.GetUserinfoByIdAsync(contract.UserinfoId).GetAsync(m=>m.Realname)},
-                    {"completed", contract.ContractStatus == ContractStatus.NoContractCost}
+                    {"completed", contract.ContractStatus == ContractStatus.Completed}
                 };
             }).ToListAsync();
 

@@ -94,7 +94,7 @@ namespace Ellevik.Api.Factories.Finance
                 // (exclusive), which can include the current contract.
                 var activeContracts = (await _contractService
                     .GetListByCustomerIdAsync(customer.Id)).ToList()
-                    .FindAll(c => c.ContractStatusId >= (int)ContractStatus.OrderConfirmed && c.ContractStatusId < (int)ContractStatus.Delivered);
+                    .FindAll(c => c.ContractStatusId >= (int)ContractStatus.ExecutingOrder && c.ContractStatusId < (int)ContractStatus.Completed);
                 foreach (var c in activeContracts)
                 {
                     var existingPayments = (await _paymentService

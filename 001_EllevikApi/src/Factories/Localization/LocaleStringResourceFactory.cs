@@ -90,7 +90,7 @@ namespace Ellevik.Api.Factories.Localization
             // can be matched in memory. These same tracked objects are edited below and written
             // back.
             var beforeLocaleStringResourceList = (await _localeStringResourceService
-                        .GetPagedListAsync(language.Id, "", 0, int.MaxValue, SortType.名称A))
+                        .GetPagedListAsync(language.Id, "", 0, int.MaxValue, SortType.NameAsc))
                     .ToList();
 
             var importLocaleStringResourceList = new List<LocaleStringResource>();

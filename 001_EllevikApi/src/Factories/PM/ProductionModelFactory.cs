@@ -144,7 +144,7 @@ namespace Ellevik.Api.Factories.PM
         {
             // Only Confirmed orders produce anything. Any other status returns false without
             // writing.
-            if (order.OrderStatus != OrderStatus.Confirmed) return false;
+            if (order.OrderStatus != OrderStatus.Executing) return false;
             var orderProductList = await _orderProductService.GetListByOrderIdAsync(order.Id);
 
             var productionTypeList = await _productionTypeService.GetListAsync(order.ProductCategoryId);
@@ -521,7 +521,7 @@ namespace Ellevik.Api.Factories.PM
             {
                 // Gift rows are shown only for categories 1, 14 and 37. They come from the first
                 // gift order on the same contract, with orders taken in ascending order.
-                var orderList = (await _orderService.GetListByContractIdAsync(order.ContractId, OrderByDirection.Asc))?.ToList();
+                var orderList = (await _orderService.GetListByContractIdAsync(order.ContractId, "asc"))?.ToList();
                 var purchaseGiftOrder = orderList?.Find(o => o.ProductCategoryId == Convert.ToInt32(ELLEVIKProductCategory.Gift));
                 if (purchaseGiftOrder != null)
                 {

@@ -1728,10 +1728,10 @@ namespace Ellevik.Api.Factories.Products
                         case AttributeControlType.TextBox:
                             value = await GetAttributeValueAsync(productAttributeRecord);
                             break;
-                        case AttributeControlType.Dropdownlist:
+                        case AttributeControlType.DropdownList:
                             value = await GetAttributeValueAsync(productAttributeRecord);
                             break;
-                        case AttributeControlType.Date:
+                        case AttributeControlType.DateSelect:
                             // Dates display as yyyy/MM/dd. Parsing uses the current culture, and
                             // unparsable text shows empty.
                             value = DateTime.TryParse(productAttributeRecord.Value, out DateTime parsedDate) ? parsedDate.ToString("yyyy/MM/dd") : "";

@@ -178,7 +178,7 @@ namespace Ellevik.Api.Factories.Purchases
         public virtual async Task<bool> CreatePurchaseAsync(Order order)
         {
             //分配采购
-            if (order.OrderStatus != OrderStatus.Designed && order.OrderStatus != OrderStatus.NoSupporIrectionsRequest)
+            if (order.OrderStatus != OrderStatus.Executing && order.OrderStatus != OrderStatus.ProductionPlan)
                 return false;
 
             var contract = await _contractService.GetEntityByIdAsync(order.ContractId);

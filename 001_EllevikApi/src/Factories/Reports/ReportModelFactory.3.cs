@@ -233,8 +233,8 @@ namespace Ellevik.Api.Factories.Reports
             string title = month == 0 ? $"{ year}年度" : $"{ year}年{ month}月份";
 
             var dateRanges = Core.CommonHelper.GetDateTimeRange(year, month);
-            var firstDay = dateRanges.firstDay;
-            var lastDay = dateRanges.lastDay;
+            var firstDay = dateRanges.start;
+            var lastDay = dateRanges.end;
 
             var logisticsList = (await eku.GetCompletedListAsync(firstDay, lastDay, freightForwarder.Id)).ToList();
 

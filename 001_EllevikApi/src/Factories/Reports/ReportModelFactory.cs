@@ -113,7 +113,7 @@ namespace Ellevik.Api.Factories.Reports
             var userinfo = await _workContext.GetCurrentUserinfoAsync();
 
             //prepare available userinfos
-            preModel.UserinfoList = await _deptService.GetUserinfoSelectListAsync(userinfo, showHidden: true);
+            preModel.UserinfoList = await _deptService.GetUserinfoSelectListAsync(userinfo, includeSelf: true);
 
             return preModel;
         }
@@ -195,7 +195,7 @@ namespace Ellevik.Api.Factories.Reports
             var userinfo = await _workContext.GetCurrentUserinfoAsync();
 
             //prepare available userinfos
-            preModel.UserinfoList = await _deptService.GetUserinfoSelectListAsync(userinfo, showHidden: true);
+            preModel.UserinfoList = await _deptService.GetUserinfoSelectListAsync(userinfo, includeSelf: true);
 
             return preModel;
         }
@@ -357,7 +357,7 @@ namespace Ellevik.Api.Factories.Reports
             preModel.HeaderData = headerList;
 
             //prepare available userinfos
-            preModel.UserinfoList = await _deptService.GetUserinfoSelectListAsync(userinfo, showHidden: true);
+            preModel.UserinfoList = await _deptService.GetUserinfoSelectListAsync(userinfo, includeSelf: true);
 
             return preModel;
         }

@@ -171,7 +171,7 @@ namespace Ellevik.Api.Factories.Suppliers
                     // parse shows as "". Any other control type shows the raw stored text.
                     var val = item.AttributeControlType switch
                     {
-                        AttributeControlType.Dropdown => await GetAttributeValueAsync(record),
+                        AttributeControlType.DropdownList => await GetAttributeValueAsync(record),
                         AttributeControlType.DateSelect => DateTime.TryParse(record.Value, out var datetimes) ? DateTime.Parse(record.Value).ToString("yyyy/MM/dd") : "",
                         _ => record.Value,
                     };

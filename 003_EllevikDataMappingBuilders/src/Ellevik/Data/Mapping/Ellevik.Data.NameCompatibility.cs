@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Ellevik.Core.Attributes;
 using Ellevik.Core.Domain.Contracts;
 using Ellevik.Core.Domain.Finance;
-using Ellevik.Core.Domain.Standard;
-using Ellevik.Data.Mapping.Standard;
 namespace Ellevik.Data.Mapping
 {
     public class BaseNameCompatibility : INameCompatibility

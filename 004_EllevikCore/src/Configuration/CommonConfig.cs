@@ -1,0 +1,12 @@
+namespace Ellevik.Core.Configuration;
+
+/// <summary>
+/// 通用配置
+/// </summary>
+public partial class CommonConfig : IConfig
+{
+    /// <summary>
+    /// 是否使用 Autofac 作为依赖注入容器
+    /// </summary>
+    public bool UseAutofac { get; set; }
+}

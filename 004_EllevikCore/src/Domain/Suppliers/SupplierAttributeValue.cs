@@ -1,0 +1,29 @@
+using Ellevik.Core.Domain.Localization;
+
+namespace Ellevik.Core.Domain.Suppliers;
+
+/// <summary>
+/// 供应商属性值
+/// </summary>
+public partial class SupplierAttributeValue : BaseEntity, ILocalizedEntity
+{
+    /// <summary>
+    /// 名称
+    /// </summary>
+    public string Name { get; set; }
+
+    /// <summary>
+    /// 属性标识
+    /// </summary>
+    public int AttributeId { get; set; }
+
+    /// <summary>
+    /// 是否预选
+    /// </summary>
+    public bool IsPreSelected { get; set; }
+
+    /// <summary>
+    /// 显示顺序
+    /// </summary>
+    public int DisplayOrder { get; set; }
+}
