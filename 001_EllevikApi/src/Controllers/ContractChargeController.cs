@@ -60,17 +60,17 @@ namespace Ellevik.Api.Controllers
             var contract = await _contractService.GetContractByGuidAsync(contractGid.ToGuid());
             if (contract == null)
             {
-                return await ErrorAsync(ResponseCode.Status404, "");
+                return await ErrorAsync(ResponseCode.NotFound, "");
             }
             int.TryParse(idString, out int id);
             var contractCharge = await _contractChargeService.GetEntityByIdAsync(id);
             if (contractCharge == null&& !idString.ToLower().Equals("create"))
             {
-                return await ErrorAsync(ResponseCode.Status404, "");
+                return await ErrorAsync(ResponseCode.NotFound, "");
             }
             if (contractCharge != null && contractCharge.ContractId != contract.Id)
             {
-                return await ErrorAsync(ResponseCode.Status404, "");
+                return await ErrorAsync(ResponseCode.NotFound, "");
             }
 
             var model = new ContractChargeModel { IsIncome = isIncome };
@@ -85,7 +85,7 @@ namespace Ellevik.Api.Controllers
             var contract = await _contractService.GetContractByGuidAsync(model.ContractGid.ToGuid());
             if (contract == null)
             {
-                return await ErrorAsync(ResponseCode.Status404, "");
+                return await ErrorAsync(ResponseCode.NotFound, "");
             }
 
             var currency = await _currencyService.GetCurrencyByIdAsync(model.CurrencyId);
@@ -106,13 +106,13 @@ namespace Ellevik.Api.Controllers
             var contract = await _contractService.GetContractByGuidAsync(model.ContractGid.ToGuid());
             if (contract == null)
             {
-                return await ErrorAsync(ResponseCode.Status404, "");
+                return await ErrorAsync(ResponseCode.NotFound, "");
             }
 
             var entity = await _contractChargeService.GetEntityByIdAsync(id);
             if (entity == null || entity.ContractId != contract.Id)
             {
-                return await ErrorAsync(ResponseCode.Status404, "");
+                return await ErrorAsync(ResponseCode.NotFound, "");
             }
 
             var currency = await _currencyService.GetCurrencyByIdAsync(model.CurrencyId);
@@ -131,13 +131,13 @@ namespace Ellevik.Api.Controllers
             var contract = await _contractService.GetContractByGuidAsync(contractGid.ToGuid());
             if (contract == null)
             {
-                return await ErrorAsync(ResponseCode.Status404, "");
+                return await ErrorAsync(ResponseCode.NotFound, "");
             }
 
             var contractCharge = await _contractChargeService.GetEntityByIdAsync(id);
             if (contractCharge == null || contractCharge.ContractId != contract.Id)
             {
-                return await ErrorAsync(ResponseCode.Status404, "");
+                return await ErrorAsync(ResponseCode.NotFound, "");
             }
 
             await _contractChargeService.DeleteAsync(contractCharge);
@@ -153,7 +153,7 @@ namespace Ellevik.Api.Controllers
             var contract = await _contractService.GetContractByGuidAsync(contractGid.ToGuid());
             if (contract == null)
             {
-                return await ErrorAsync(ResponseCode.Status404, "");
+                return await ErrorAsync(ResponseCode.NotFound, "");
             }
 
             var contractCharges = await (await _contractChargeService.GetListAsync(contract.Id)).SelectAwait(

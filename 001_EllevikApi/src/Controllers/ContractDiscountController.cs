@@ -55,17 +55,17 @@ namespace Ellevik.Api.Controllers
             var contract = await _contractService.GetContractByGuidAsync(contractGid.ToGuid());
             if (contract == null)
             {
-                return await ErrorAsync(ResponseCode.Status404, "");
+                return await ErrorAsync(ResponseCode.NotFound, "");
             }
             int.TryParse(idString, out var id);
             var contractDiscount = await _contractDiscountService.GetEntityByIdAsync(id);
             if (contractDiscount == null && !idString.ToLower().Equals("create"))
             {
-                return await ErrorAsync(ResponseCode.Status404, "");
+                return await ErrorAsync(ResponseCode.NotFound, "");
             }
             if (contractDiscount != null && contractDiscount.ContractId != contract.Id)
             {
-                return await ErrorAsync(ResponseCode.Status404, "");
+                return await ErrorAsync(ResponseCode.NotFound, "");
             }
 
             var model = new ContractDiscountModel();
@@ -80,7 +80,7 @@ namespace Ellevik.Api.Controllers
             var contract = await _contractService.GetContractByGuidAsync(model.ContractGid.ToGuid());
             if (contract == null)
             {
-                return await ErrorAsync(ResponseCode.Status404, "");
+                return await ErrorAsync(ResponseCode.NotFound, "");
             }
             
             var entity = model.ToEntity<ContractDiscount>();
@@ -101,19 +101,19 @@ namespace Ellevik.Api.Controllers
             var contract = await _contractService.GetContractByGuidAsync(model.ContractGid.ToGuid());
             if (contract == null)
             {
-                return await ErrorAsync(ResponseCode.Status404, "");
+                return await ErrorAsync(ResponseCode.NotFound, "");
             }
 
             var entity = await _contractDiscountService.GetEntityByIdAsync(id);
             if (entity == null || entity.ContractId != contract.Id)
             {
-                return await ErrorAsync(ResponseCode.Status404, "");
+                return await ErrorAsync(ResponseCode.NotFound, "");
             }
 
             entity = await _contractDiscountService.GetEntityByIdAsync(model.Id);
             if (entity == null || entity.ContractId != contract.Id)
             {
-                return await ErrorAsync(ResponseCode.Status404, "");
+                return await ErrorAsync(ResponseCode.NotFound, "");
             }
             entity = model.ToEntity(entity);
 
@@ -130,12 +130,12 @@ namespace Ellevik.Api.Controllers
             var contract = await _contractService.GetContractByGuidAsync(contractGid.ToGuid());
             if (contract == null)
             {
-                return await ErrorAsync(ResponseCode.Status404, "");
+                return await ErrorAsync(ResponseCode.NotFound, "");
             }
             var contractDiscount = await _contractDiscountService.GetEntityByIdAsync(id);
             if (contractDiscount == null || contractDiscount.ContractId != contract.Id)
             {
-                return await ErrorAsync(ResponseCode.Status404, "");
+                return await ErrorAsync(ResponseCode.NotFound, "");
             }
 
             await _contractDiscountService.DeleteAsync(contractDiscount);
@@ -151,7 +151,7 @@ namespace Ellevik.Api.Controllers
             var contract = await _contractService.GetContractByGuidAsync(contractGid.ToGuid());
             if (contract == null)
             {
-                return await ErrorAsync(ResponseCode.Status404, "");
+                return await ErrorAsync(ResponseCode.NotFound, "");
             }
 
             var contractDiscounts = await (await _contractDiscountService.GetListAsync(contract.Id)).SelectAwait(

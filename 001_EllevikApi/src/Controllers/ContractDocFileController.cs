@@ -47,7 +47,7 @@ namespace Ellevik.Api.Controllers
             var contract = await _contractService.GetContractByGuidAsync(contractGid.ToGuid());
             if (contract == null)
             {
-                return await ErrorAsync(ResponseCode.Status404, "");
+                return await ErrorAsync(ResponseCode.NotFound, "");
             }
             
             foreach (var file in files)
@@ -55,7 +55,7 @@ namespace Ellevik.Api.Controllers
                 var contractDocFile = await _docFileMappingService.InsertAsync(contract, file, 0, "", "");
                 if (contractDocFile == null)
                 {
-                    return await ErrorAsync(ResponseCode.Status1008, "文件上传失败");
+                    return await ErrorAsync(ResponseCode.InternalServerError, "文件上传失败");
                 }
             }
 
@@ -68,7 +68,7 @@ namespace Ellevik.Api.Controllers
             var docFileMapping = await _docFileMappingService.GetDocFileMappingByGidAsync(fileGid.ToGuid());
             if (docFileMapping == null)
             {
-                return await ErrorAsync(ResponseCode.Status404, "");
+                return await ErrorAsync(ResponseCode.NotFound, "");
             }
 
             await _docFileMappingService.DeleteAsync(docFileMapping);
@@ -82,7 +82,7 @@ namespace Ellevik.Api.Controllers
             var contract = await _contractService.GetContractByGuidAsync(contractGid.ToGuid());
             if (contract == null)
             {
-                return await ErrorAsync(ResponseCode.Status404, "");
+                return await ErrorAsync(ResponseCode.NotFound, "");
             }
 
             var contractDocFiles = await (await _docFileMappingService.GetListAsync(contract)).SelectAwait(

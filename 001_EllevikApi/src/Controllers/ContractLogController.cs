@@ -43,7 +43,7 @@ namespace Ellevik.Api.Controllers
             var contract = await _contractService.GetContractByGuidAsync(contractGid.ToGuid());
             if (contract == null)
             {
-                return await ErrorAsync(ResponseCode.Status404, "");
+                return await ErrorAsync(ResponseCode.NotFound, "");
             }
 
             var model = new ContractLogPagedListModel() { Page = page, PageSize = pageSize };

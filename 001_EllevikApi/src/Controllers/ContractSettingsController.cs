@@ -173,7 +173,7 @@ namespace Ellevik.Api.Controllers
             {
                 if (!model.Key.Contains("contract_"))
                 {
-                    return Error(ResponseCode.异常, "Key必须以“contract_”开头命名");
+                    return Error(ResponseCode.InternalServerError, "Key必须以“contract_”开头命名");
                 }
             }
 

@@ -93,12 +93,12 @@ namespace Ellevik.Api.Controllers
             var orders = await _orderService.GetListByContractIdAsync(contract.Id);
             if (orders.Count == 0)
             {
-                return await ErrorAsync(ResponseCode.DataIncomplete, "请先添加合同订单信息");
+                return await ErrorAsync(ResponseCode.BadRequest, "请先添加合同订单信息");
             }
 
             if ((await _orderProductService.GetListByOrderIdsAsync(orders.Select(o => o.Id).ToArray())).ToList().Count == 0)
             {
-                return await ErrorAsync(ResponseCode.DataIncomplete, "请先添加订单商品信息");
+                return await ErrorAsync(ResponseCode.BadRequest, "请先添加订单商品信息");
             }
 
             //封装logisticsModel对象
@@ -124,7 +124,7 @@ namespace Ellevik.Api.Controllers
             {
                 if (list.FirstOrDefault().IsSplitShipment == false)
                 {
-                    return await ErrorAsync(ResponseCode.Exception, "发货信息已存在：不分批发货只能添加一条发货信息");
+                    return await ErrorAsync(ResponseCode.InternalServerError, "发货信息已存在：不分批发货只能添加一条发货信息");
                 }
             }
 
@@ -138,7 +138,7 @@ namespace Ellevik.Api.Controllers
                     var file = await _docFileService.InsertDocFileAsync(model.Files[0]);
                     if (file == null)
                     {
-                        return await ErrorAsync(ResponseCode.DocFileInsertError, "文件上传失败");
+                        return await ErrorAsync(ResponseCode.InternalServerError, "文件上传失败");
                     }
 
                     docfileId = file.Id;

@@ -49,7 +49,7 @@ namespace Ellevik.Api.Controllers
             {
                 if (await _docFileMappingService.InsertAsync(customer, file) == null)
                 {
-                    return await ErrorAsync(ResponseCode.DocFileInsertError, "文件上传失败");
+                    return await ErrorAsync(ResponseCode.InternalServerError, "文件上传失败");
                 }
             }
 

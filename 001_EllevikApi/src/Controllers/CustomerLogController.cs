@@ -52,7 +52,7 @@ namespace Ellevik.Api.Controllers
         {
             var customer = await _customerService.GetCustomerByGuidAsync(model.CustomerGid.ToGuid());
             if (customer == null)
-                return await ErrorAsync(ResponseCode.Status404NotFound);
+                return await ErrorAsync(ResponseCode.NotFound);
 
             var customerLog = new CustomerLog()
             {
@@ -77,9 +77,9 @@ namespace Ellevik.Api.Controllers
             var customer = await _customerService.GetCustomerByGuidAsync(customerGid.ToGuid());                    
             var customerLog = await _customerLogService.GetEntityByIdAsync(customerLogId);
             if (customer == null || customerLog == null)
-                return await ErrorAsync(ResponseCode.Status404NotFound);
+                return await ErrorAsync(ResponseCode.NotFound);
             if (customerLog.CustomerId != customer.Id)
-                return Error(ResponseCode.Status500InternalServerError,"没有权限");
+                return Error(ResponseCode.InternalServerError,"没有权限");
 
             await _customerLogService.DeleteAsync(customerLog);
 
@@ -92,7 +92,7 @@ namespace Ellevik.Api.Controllers
         {
             var customer = await _customerService.GetCustomerByGuidAsync(customerGid.ToGuid());
             if (customer == null)
-                return await ErrorAsync(ResponseCode.Status404NotFound);           
+                return await ErrorAsync(ResponseCode.NotFound);           
 
             var model = new CustomerLogPagedListModel() 
             {

@@ -36,7 +36,7 @@ namespace Ellevik.Api.Controllers
         {
             if (DataSettingsManager.IsDatabaseInstalled(false))
             {
-                return Json(new ResponseResult<ResponseCode, string>(ResponseCode.Status500InternalServerError, "数据库已安装"));
+                return Json(new ResponseResult<ResponseCode, string>(ResponseCode.InternalServerError, "数据库已安装"));
             }
 
             try
@@ -44,7 +44,7 @@ namespace Ellevik.Api.Controllers
                 var dataSettings = DataSettingsManager.LoadSettings(null, true);
                 if(string.IsNullOrWhiteSpace(dataSettings.ConnectionString))
                 {
-                    return Json(new ResponseResult<ResponseCode, string>(ResponseCode.Status500InternalServerError, "数据库连接信息不存在"));
+                    return Json(new ResponseResult<ResponseCode, string>(ResponseCode.InternalServerError, "数据库连接信息不存在"));
                 }
 
                 var dataProvider = DataProviderManager.GetDataProvider(dataSettings.DataProvider);
@@ -60,11 +60,11 @@ namespace Ellevik.Api.Controllers
 
                 AppSettingsHelper.SaveAppSettings(new List<IConfig>(1) { dataSettings }, _fileProvider,true);
 
-                return Json(new ResponseResult<ResponseCode>(ResponseCode.Status200OK));
+                return Json(new ResponseResult<ResponseCode>(ResponseCode.OK));
             }
             catch( Exception ex)
             {
-                return Json(new ResponseResult<ResponseCode,string>(ResponseCode.Status500InternalServerError,ex.Message));
+                return Json(new ResponseResult<ResponseCode,string>(ResponseCode.InternalServerError,ex.Message));
             }
         }
 
@@ -79,10 +79,10 @@ namespace Ellevik.Api.Controllers
             }
             else
             {
-                return Json(new ResponseResult<ResponseCode, string>(ResponseCode.Status500InternalServerError, "请先执行系统安装程序"));
+                return Json(new ResponseResult<ResponseCode, string>(ResponseCode.InternalServerError, "请先执行系统安装程序"));
             }
 
-            return Json(new ResponseResult<ResponseCode>(ResponseCode.Status200OK));
+            return Json(new ResponseResult<ResponseCode>(ResponseCode.OK));
         }
     }
 }

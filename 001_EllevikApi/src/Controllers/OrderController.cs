@@ -90,11 +90,11 @@ namespace Ellevik.Api.Controllers
         {
             var order = await _orderService.GetOrderByGuidAsync(gid.ToGuid());
             if (order == null && !gid.ToLower().Equals("create"))
-                return await ErrorAsync(ResponseCode.Status404NotFound, "products.product.Name");
+                return await ErrorAsync(ResponseCode.NotFound, "products.product.Name");
 
             var contract = await _contractService.GetContractByGuidAsync(contractGid.ToGuid());
             if (order == null && contract == null)
-                return await ErrorAsync(ResponseCode.Status404NotFound, "contracts.contract.Name");
+                return await ErrorAsync(ResponseCode.NotFound, "contracts.contract.Name");
 
             var model = new OrderModel();
             model = await _orderModelFactory.PrepareOrderModelAsync(contractGid, model, order);
@@ -108,14 +108,14 @@ namespace Ellevik.Api.Controllers
         {
             var contract = await _contractService.GetContractByGuidAsync(model.ContractGid.ToGuid());
             if (contract == null)
-                return await ErrorAsync(ResponseCode.Status404NotFound);
+                return await ErrorAsync(ResponseCode.NotFound);
 
             var pc = await _productCategoryService.GetProductCategoryBySystemNameAsync(model.SystemName);
             var orders = (await _orderService.GetListByContractIdAsync(contract.Id)).ToList();
             if (orders.Find(o => o.ProductCategoryId == pc.Id) != null)
-                return await ErrorAsync(ResponseCode.Status500InternalServerError, "同一业务类型，相同生产地或外采购订单不能重复添加");
+                return await ErrorAsync(ResponseCode.InternalServerError, "同一业务类型，相同生产地或外采购订单不能重复添加");
 
-            model = await _orderModelFactory.PostOrderModelAsync(model, SubmitMethod.Post);
+            model = await _orderModelFactory.PostOrderModelAsync(model, SubmitMethod.Create);
             return Success(new ResponseResult<string>(model.ContractGid));
         }
 
@@ -124,7 +124,7 @@ namespace Ellevik.Api.Controllers
         {
             var order = await _orderService.GetOrderByGuidAsync(gid.ToGuid());
             if (order == null)
-                return await ErrorAsync(ResponseCode.Status404NotFound, "orders.Product.Name");
+                return await ErrorAsync(ResponseCode.NotFound, "orders.Product.Name");
 
             var pc = await _productCategoryService.GetProductCategoryBySystemNameAsync(model.SystemName);           
 
@@ -138,9 +138,9 @@ namespace Ellevik.Api.Controllers
             var orders = (await _orderService.GetListByContractIdAsync(order.ContractId)).ToList();
             
             if (orders.Find(o => o.ProductCategoryId == pc.Id && o.Id != order.Id) != null)
-                return await ErrorAsync(ResponseCode.Status404NotFound, "同一业务类型，相同生产地或外采购订单不能重复添加");
+                return await ErrorAsync(ResponseCode.NotFound, "同一业务类型，相同生产地或外采购订单不能重复添加");
            
-            model = await _orderModelFactory.PostOrderModelAsync(model, SubmitMethod.Put);
+            model = await _orderModelFactory.PostOrderModelAsync(model, SubmitMethod.Edit);
             
             return Success(new ResponseResult<string>(model.ContractGid));
         }
@@ -150,7 +150,7 @@ namespace Ellevik.Api.Controllers
         {
             var order = await _orderService.GetOrderByGuidAsync(gid.ToGuid());
             if (order == null) 
-                return await ErrorAsync(ResponseCode.Status404NotFound);           
+                return await ErrorAsync(ResponseCode.NotFound);           
 
             await _orderService.DeleteAsync(order);
 
@@ -250,7 +250,7 @@ namespace Ellevik.Api.Controllers
 
             var order = await _orderService.GetOrderByGuidAsync(gid.ToGuid());
             if (order == null)
-                return Error(ResponseCode.Status404NotFound, "对象不存在");
+                return Error(ResponseCode.NotFound, "对象不存在");
             
             var orderModel = await _orderModelFactory.PrepareOrderDetailModelAsync(new OrderDetailModel(), order);
             bool contractAccess = await _permissionService.AuthorizeAsync("contract_list");
@@ -269,7 +269,7 @@ namespace Ellevik.Api.Controllers
         {
             var contract = await _contractService.GetContractByGuidAsync(contractGid.ToGuid());
             if (contract == null)
-                return Error(ResponseCode.Status404NotFound, "该合同信息不存在或已删除");
+                return Error(ResponseCode.NotFound, "该合同信息不存在或已删除");
 
             var displayConfirmOverview = contract.ContractStatus == ContractStatus.Approved;
 
@@ -289,7 +289,7 @@ namespace Ellevik.Api.Controllers
         {
             var order = await _orderService.GetOrderByGuidAsync(orderGid.ToGuid());            
             if (order == null)
-                return await ErrorAsync(ResponseCode.Status404NotFound);
+                return await ErrorAsync(ResponseCode.NotFound);
             var contract = await _contractService.GetEntityByIdAsync(order.ContractId);
 
             var productCategoryId = order?.ProductCategoryId ?? 0;
@@ -309,7 +309,7 @@ namespace Ellevik.Api.Controllers
         {
             var order = await _orderService.GetOrderByGuidAsync(orderGid.ToGuid());
             if (order == null)
-                return await ErrorAsync(ResponseCode.Status404NotFound);            
+                return await ErrorAsync(ResponseCode.NotFound);            
 
             var model = await _orderModelFactory.PrepareOrderOverviewModelAsync(new OrderOverviewModel(), order);
 
@@ -324,9 +324,9 @@ namespace Ellevik.Api.Controllers
         {
             var order = await _orderService.GetOrderByGuidAsync(orderGuid.ToGuid());
             if (order == null)
-                return Error(ResponseCode.Status404NotFound, "对象不存在");
+                return Error(ResponseCode.NotFound, "对象不存在");
 
-            var processguideId = (int)WorkFlowProcessGuide.报价风采审批;
+            var processguideId = (int)Ellevik.Core.Domain.Workflows.WorkflowType.报价风采审批;
             var comment = $"订单号：{order.OrderNo}，订单信息审批。";
 
             var remarks = $"order/detail?guid={order.Gid.ToString("N")}";
@@ -346,19 +346,19 @@ namespace Ellevik.Api.Controllers
         {
             var order = await _orderService.GetOrderByGuidAsync(orderGid.ToGuid());
             if(order == null)
-                return Error(ResponseCode.Status404NotFound, "对象不存在");
+                return Error(ResponseCode.NotFound, "对象不存在");
 
             var copyOrder = await _orderService.GetOrderByOrderNoAsync(copyOrderNo);
             if(copyOrder == null)
-                return Error(ResponseCode.Status404NotFound, "复制订单信息不存在");            
+                return Error(ResponseCode.NotFound, "复制订单信息不存在");            
 
             var orderContract = await _contractService.GetEntityByIdAsync(order.ContractId);            
             var copyOrderContract = await _contractService.GetEntityByIdAsync(copyOrder.ContractId);
             if (orderContract.CustomerId != copyOrderContract.CustomerId)
-                return Error(ResponseCode.Status404NotFound, "只能复制相同客户信息下面的订单");
+                return Error(ResponseCode.NotFound, "只能复制相同客户信息下面的订单");
 
             if(order.ProductCategoryId != copyOrder.ProductCategoryId)
-                return Error(ResponseCode.Status404NotFound, "复制订单业务类型不一致");
+                return Error(ResponseCode.NotFound, "复制订单业务类型不一致");
 
 
             var orderProductList = (await _orderProductService.GetListByOrderIdAsync(order.Id)).ToList();

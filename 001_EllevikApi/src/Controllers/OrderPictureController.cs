@@ -49,7 +49,7 @@ public class OrderPictureController : BaseAuthorizeController
     {
         var order = await this._orderService.GetOrderByGuidAsync(orderGid.ToGuid());
         if (order == null)
-            return await this.ErrorAsync(ResponseCode.接口不存在, "");
+            return await this.ErrorAsync(ResponseCode.NotFound, "");
 
         var model = new OrderPictureModel();
         model = await this._orderModelFactory.PrepareOrderPictureModelAsync(orderGid, model);
@@ -61,14 +61,14 @@ public class OrderPictureController : BaseAuthorizeController
     {
         var order = await this._orderService.GetOrderByGuidAsync(model.OrderGid.ToGuid());
         if (order == null)
-            return await this.ErrorAsync(ResponseCode.接口不存在, "");
+            return await this.ErrorAsync(ResponseCode.NotFound, "");
 
         //验证是否有文件上传
         if (model.Files.Sum(f => f.Length) > 0)
         {
             if (await this._pictureMappingService.InsertAsync(order, model.Files[0], model.OrderPictureTypeId, "", "") == null)
             {
-                return await this.ErrorAsync(ResponseCode.文件上传失败, "文件上传失败");
+                return await this.ErrorAsync(ResponseCode.InternalServerError, "文件上传失败");
             }
         }
 
@@ -80,7 +80,7 @@ public class OrderPictureController : BaseAuthorizeController
     {
         var orderPicture = await this._pictureMappingService.GetPictureMappingByGidAsync(pictureGid.ToGuid());
         if (orderPicture == null)
-            return await this.ErrorAsync(ResponseCode.接口不存在, "");
+            return await this.ErrorAsync(ResponseCode.NotFound, "");
 
         await this._pictureMappingService.DeleteAsync(orderPicture);
 
@@ -92,7 +92,7 @@ public class OrderPictureController : BaseAuthorizeController
     {
         var order = await this._orderService.GetOrderByGuidAsync(orderGid.ToGuid());
         if (order == null)
-            return await this.ErrorAsync(ResponseCode.接口不存在, "");
+            return await this.ErrorAsync(ResponseCode.NotFound, "");
 
         // 获取与当前订单关联的所有图片映射
         var orderPictures = await this._pictureMappingService.GetListAsync(order);

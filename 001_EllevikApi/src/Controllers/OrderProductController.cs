@@ -136,7 +136,7 @@ namespace Ellevik.Api.Controllers
                 return await ErrorAsync(ResponseCode.NotFound, "");
             }
             
-            await _orderProductModelFactory.PostOrderProductModelAsync(model, SubmitMethod.Insert);
+            await _orderProductModelFactory.PostOrderProductModelAsync(model, SubmitMethod.Create);
             //添加到客户电池库
             if((await _customerProductService.GetListByCustomerIdAsync(contract.CustomerId))
                 .ToList().Find(m => m.ProductId == product.Id) == null)
@@ -175,7 +175,7 @@ namespace Ellevik.Api.Controllers
             }
             
 
-            await _orderProductModelFactory.PostOrderProductModelAsync(model, SubmitMethod.Update);
+            await _orderProductModelFactory.PostOrderProductModelAsync(model, SubmitMethod.Edit);
             var contractId = (await _contractService.GetEntityByIdAsync(order.ContractId)).Gid.ToString("N");
 
             var r = new { contractId };
@@ -318,7 +318,7 @@ namespace Ellevik.Api.Controllers
             }
             if (order.OrderStatus != OrderStatus.Enquiry)
             {
-                return Error(ResponseCode.ServerError, "订单已提交，不可编辑");
+                return Error(ResponseCode.InternalServerError, "订单已提交，不可编辑");
             }
 
             int productCategoryId = order.ProductCategoryId;
@@ -368,7 +368,7 @@ namespace Ellevik.Api.Controllers
             }
             if (order.OrderStatus != OrderStatus.Enquiry)
             {
-                return Error(ResponseCode.ServerError, "订单已提交，不可编辑");
+                return Error(ResponseCode.InternalServerError, "订单已提交，不可编辑");
             }
             //查看bom表
             var bom = (await _categoryBomService.GetListAsync(order.ProductCategoryId))
@@ -478,7 +478,7 @@ namespace Ellevik.Api.Controllers
             }
             if (order.OrderStatus != OrderStatus.Enquiry)
             {
-                return Error(ResponseCode.ServerError, "订单已提交，不可编辑");
+                return Error(ResponseCode.InternalServerError, "订单已提交，不可编辑");
             }
 
             ProductDisplayFieldPagedListModel model = new ProductDisplayFieldPagedListModel
@@ -531,7 +531,7 @@ namespace Ellevik.Api.Controllers
             }
             if (order.OrderStatus != OrderStatus.Enquiry)
             {
-                return Error(ResponseCode.ServerError, "订单已提交，不可编辑");
+                return Error(ResponseCode.InternalServerError, "订单已提交，不可编辑");
             }
             var contract = await _contractService.GetEntityByIdAsync(order.ContractId);
             var model = new CustomerProductPagedListModel { Page = page, PageSize = pageSize };

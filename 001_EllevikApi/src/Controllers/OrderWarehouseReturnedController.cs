@@ -63,7 +63,7 @@ namespace Ellevik.Api.Controllers
             var order = await _orderService.GetOrderByGuidAsync(orderGid.ToGuid());
             if (order == null)
             {
-                return await ErrorAsync(ResponseCode.NOT_FOUND);
+                return await ErrorAsync(ResponseCode.NotFound);
             }
             var tableOptionsModel = await _productDisplayFieldFactory.PrepareTableOptionsModelForWarehouseReturnedAsync(order.ProductCategoryId, ProductDisplayFieldType.OrderWarehouseReturned);
             return Json(tableOptionsModel);
@@ -75,7 +75,7 @@ namespace Ellevik.Api.Controllers
             var order = await _orderService.GetOrderByGuidAsync(orderGid.ToGuid());
             if (order == null)
             {
-                return await ErrorAsync(ResponseCode.NOT_FOUND);
+                return await ErrorAsync(ResponseCode.NotFound);
             }
             var productDisplayFieldPagedListModel = new ProductDisplayFieldPagedListModel
             {
@@ -99,11 +99,11 @@ namespace Ellevik.Api.Controllers
 
             if (order == null)
             {
-                return await ErrorAsync(ResponseCode.NOT_FOUND);
+                return await ErrorAsync(ResponseCode.NotFound);
             }
             if (order.OrderStatus != OrderStatus.CompletedProductionCollectingAndAwaitingProductAllocation && order.OrderStatus != OrderStatus.PartiallyShippedGoods)
             {
-                return Error(ResponseCode.ERROR, "当前订单状态不能发起配用");
+                return Error(ResponseCode.InternalServerError, "当前订单状态不能发起配用");
             }
             int warehouseId = 1;
 
@@ -124,12 +124,12 @@ namespace Ellevik.Api.Controllers
                 {
                     if (!int.TryParse(dic["id"].ToString(), out int itemId) || !orderProductIds.Contains(itemId))
                     {
-                        return Error(ResponseCode.ERROR, "订单商品不属于当前订单");
+                        return Error(ResponseCode.InternalServerError, "订单商品不属于当前订单");
                     }
 
                     if (quantity > unshippedQuantity)
                     {
-                        return Error(ResponseCode.ERROR, "配用数量不能超过未发货数量");
+                        return Error(ResponseCode.InternalServerError, "配用数量不能超过未发货数量");
                     }
 
                     totoalQuantity += quantity;
@@ -138,7 +138,7 @@ namespace Ellevik.Api.Controllers
             }
             if (totoalQuantity == 0)
             {
-                return Error(ResponseCode.ERROR, "配用数量不能必须大于零");
+                return Error(ResponseCode.InternalServerError, "配用数量不能必须大于零");
             }
 
             foreach (var dic in dicList)
@@ -162,7 +162,7 @@ namespace Ellevik.Api.Controllers
                     var product = await _productService.GetProductByProductNoAsync(upbatteryProductNo);
                     if (product == null)
                     {
-                        return Error(ResponseCode.ERROR, $"配用待包装电池不存在，编号：{upbatteryProductNo}");
+                        return Error(ResponseCode.InternalServerError, $"配用待包装电池不存在，编号：{upbatteryProductNo}");
                     }
 
                     //待包装仓库入库

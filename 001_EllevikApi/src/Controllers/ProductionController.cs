@@ -215,17 +215,17 @@ namespace Ellevik.Api.Controllers
             {
                 return Error(ResponseCode.NotFound, "信息不存在");
             }
-            if (production.ProductionStatus != ProductionStatus.Planned)
+            if (production.ProductionStatus != ProductionStatus.Waitting)
             {
-                return Error(ResponseCode.Error, "当前生产任务不可操作");
+                return Error(ResponseCode.InternalServerError, "当前生产任务不可操作");
             }
             if (!DateTime.TryParse(planCompletedDate, out var planCompleted))
             {
-                return Error(ResponseCode.Error, "日期格式不正确");
+                return Error(ResponseCode.InternalServerError, "日期格式不正确");
             }
             if (planCompleted.EarlierThanToday())
             {
-                return Error(ResponseCode.Error, "预计完成日期不能早于今天");
+                return Error(ResponseCode.InternalServerError, "预计完成日期不能早于今天");
             }
             //是自产
             if ((await productionTypeService.GetEntityByIdAsync(production.ProductionTypeId)).SelfProduction)
@@ -246,7 +246,7 @@ namespace Ellevik.Api.Controllers
                         ProductCategoryId = production.ProductCategoryId,
                         ContractId = production.ContractId,
                         OrderId = production.OrderId,
-                        PurchaseStatusId = (int)PurchaseStatus.Saved,
+                        PurchaseStatusId = (int)PurchaseStatus.ToBePurchased,
                         CreatedUtc = DateTime.UtcNow
                     };
                     await purchaseService.InsertAsync(purchase);
@@ -273,7 +273,7 @@ namespace Ellevik.Api.Controllers
                 }
             }
             production.PlannedCompletionUtcTime = planCompleted;
-            production.ProductionStatus = ProductionStatus.Producing;
+            production.ProductionStatus = ProductionStatus.Processing;
             await productionService.UpdateAsync(production);
             var order = await orderService.GetEntityByIdAsync(production.OrderId);
             if (order.ProductCategoryId == production.ProductCategoryId)
@@ -300,11 +300,11 @@ namespace Ellevik.Api.Controllers
             }
             if (!DateTime.TryParse(planCompletedDate, out var planCompleted))
             {
-                return Error(ResponseCode.Error, "日期格式不正确");
+                return Error(ResponseCode.InternalServerError, "日期格式不正确");
             }
             if (DateTime.Compare(planCompleted, DateTime.Today) < 0)
             {
-                return Error(ResponseCode.Error, "预计完成日期不能早于今天");
+                return Error(ResponseCode.InternalServerError, "预计完成日期不能早于今天");
             }
             foreach (var productionId in strIds)
             {
@@ -326,18 +326,18 @@ namespace Ellevik.Api.Controllers
             }
             if (!DateTime.TryParse(model.PlannedCompletionDate, out var planCompleted))
             {
-                return Error(ResponseCode.Error, "日期格式不正确");
+                return Error(ResponseCode.InternalServerError, "日期格式不正确");
             }
             if (DateTime.Compare(planCompleted, DateTime.Today) < 0)
             {
-                return Error(ResponseCode.Error, "预计完成日期不能早于今天");
+                return Error(ResponseCode.InternalServerError, "预计完成日期不能早于今天");
             }
             var dic = JsonConvert.DeserializeObject<Dictionary<int, decimal>>(model.JsonData);
             foreach (var kv in dic)
             {
                 if (kv.Value < 0)
                 {
-                    return Error(ResponseCode.Error, "申购数量不能小于零");
+                    return Error(ResponseCode.InternalServerError, "申购数量不能小于零");
                 }
             }
             var productionDetailList = (await productionProductService.GetListAsync(production.Id)).ToList();
@@ -357,7 +357,7 @@ namespace Ellevik.Api.Controllers
                 UserinfoId = CurrentUserinfo.Id,
                 OrderId = production.OrderId,
                 ProductCategoryId = production.ProductCategoryId,
-                PurchaseStatus = PurchaseStatus.Saved,
+                PurchaseStatus = PurchaseStatus.ToBePurchased,
                 CreatedUtc = DateTime.UtcNow
             };
             await purchaseService.InsertAsync(purchase);
@@ -375,7 +375,7 @@ namespace Ellevik.Api.Controllers
             await purchaseProductService.InsertAsync(purchaseProducts);
 
             production.PlannedCompletionUtcTime = planCompleted.ToString().StringToUtcDateTime();
-            production.ProductionStatus = ProductionStatus.Producing;
+            production.ProductionStatus = ProductionStatus.Processing;
             await productionService.UpdateAsync(production);
             return Success();
         }
@@ -412,7 +412,7 @@ namespace Ellevik.Api.Controllers
                 }
                 if (!bomComplete)
                 {
-                    return Error(ResponseCode.Error, $"请先完成BOM的生产任务：{notFinished}");
+                    return Error(ResponseCode.InternalServerError, $"请先完成BOM的生产任务：{notFinished}");
                 }
             }
             if (string.IsNullOrWhiteSpace(model.LockQuantityString) || string.IsNullOrWhiteSpace(model.ProductionLineString))
@@ -428,7 +428,7 @@ namespace Ellevik.Api.Controllers
                 {
                     if (decimal.Parse(kv.Value) < 0)
                     {
-                        return Error(ResponseCode.Error, "申购数量不能小于零");
+                        return Error(ResponseCode.InternalServerError, "申购数量不能小于零");
                     }
                 }
             }
@@ -448,7 +448,7 @@ namespace Ellevik.Api.Controllers
                         if (product is null || product.LockQuantity < productBom.Number * inStockQuantity)
                         {
                             var bomProduct = await productService.GetEntityByIdAsync(productBom.ProductId);
-                            return Error(ResponseCode.Error, $"BOM商品编号:{bomProduct.ProductNo}的商品锁定库存不足");
+                            return Error(ResponseCode.InternalServerError, $"BOM商品编号:{bomProduct.ProductNo}的商品锁定库存不足");
                         }
                     }
                 }
@@ -491,11 +491,11 @@ namespace Ellevik.Api.Controllers
             }
             if (!DateTime.TryParse(completedDate, out var cel))
             {
-                return Error(ResponseCode.Error, "日期格式不正确");
+                return Error(ResponseCode.InternalServerError, "日期格式不正确");
             }
             if (DateTime.Compare(cel, DateTime.Today) > 0)
             {
-                return Error(ResponseCode.Error, "实际完成日期不能晚于今天");
+                return Error(ResponseCode.InternalServerError, "实际完成日期不能晚于今天");
             }
             await productionModelFactory.OutAndInWarehouseAsync(production.Id);
             production.CompletionUtcTime = completedDate.StringToUtcDateTime();
@@ -526,11 +526,11 @@ namespace Ellevik.Api.Controllers
             }
             if (!DateTime.TryParse(completedDate, out var cel))
             {
-                return Error(ResponseCode.Error, "日期格式不正确");
+                return Error(ResponseCode.InternalServerError, "日期格式不正确");
             }
             if (DateTime.Compare(cel, DateTime.Today) > 0)
             {
-                return Error(ResponseCode.Error, "实际完成日期不能晚于今天");
+                return Error(ResponseCode.InternalServerError, "实际完成日期不能晚于今天");
             }
             foreach (var productionId in strIds)
             {
@@ -577,7 +577,7 @@ namespace Ellevik.Api.Controllers
             }
             if (!adequateStock)
             {
-                return Error(ResponseCode.Error, "库存数量不足");
+                return Error(ResponseCode.InternalServerError, "库存数量不足");
             }
             //验证分类BOM生产完成状态
             var categoryBomList = await categoryBomService.GetListAsync(production.ProductCategoryId);
@@ -589,7 +589,7 @@ namespace Ellevik.Api.Controllers
                     continue;
                 if (productionBom.ProductionStatus != ProductionStatus.Completed)
                 {
-                    return Error(ResponseCode.Error, $"请先完成BOM的生产任务");
+                    return Error(ResponseCode.InternalServerError, $"请先完成BOM的生产任务");
                 }
             }
             foreach (var productionDetail in productionDetailList)
@@ -742,7 +742,7 @@ namespace Ellevik.Api.Controllers
                         ProductCategoryId = productCategoryBom.ProductCategoryId,
                         ContractId = production.ContractId,
                         OrderId = production.OrderId,
-                        PurchaseStatusId = (int)PurchaseStatus.Saved,
+                        PurchaseStatusId = (int)PurchaseStatus.ToBePurchased,
                         Description = production.Description,
                         StoreId = production.StoreId,
                         CreatedUtc = DateTime.UtcNow

@@ -49,7 +49,7 @@ namespace Ellevik.Api.Controllers
             var production = await _productionService.GetProductionByGuidAsync(productionGuid.ToGuid());
             if (production == null)
             {
-                return Error(ResponseCode.DataNoFound, "生产单不存在");
+                return Error(ResponseCode.NotFound, "生产单不存在");
             }
 
             var productionProduct = await _productionProductService.GetEntityByIdAsync(productionProductId);
@@ -57,7 +57,7 @@ namespace Ellevik.Api.Controllers
             // through this order's guid.
             if (productionProduct == null || productionProduct.ProductionId != production.Id)
             {
-                return Error(ResponseCode.DataNoFound, "生产单商品信息不存在");
+                return Error(ResponseCode.NotFound, "生产单商品信息不存在");
             }
 
             var productionProductModel = new ProductionProductModel
@@ -76,19 +76,19 @@ namespace Ellevik.Api.Controllers
             var production = await _productionService.GetProductionByGuidAsync(model.Gid.ToGuid());
             if (production == null)
             {
-                return Error(ResponseCode.DataNoFound, "生产单不存在");
+                return Error(ResponseCode.NotFound, "生产单不存在");
             }
             // Completed orders are frozen. The status is checked before the line is loaded, so a
             // completed order refuses changes even for a valid line id.
             if (production.ProductionStatus == ProductionStatus.Completed)
             {
-                return Error(ResponseCode.DataNoFound, "生产单已完成，不能修改数量");
+                return Error(ResponseCode.NotFound, "生产单已完成，不能修改数量");
             }
 
             var productionProduct = await _productionProductService.GetEntityByIdAsync(model.Id);
             if (productionProduct == null || productionProduct.ProductionId != production.Id)
             {
-                return Error(ResponseCode.DataNoFound, "生产单商品信息不存在");
+                return Error(ResponseCode.NotFound, "生产单商品信息不存在");
             }
             // Only the planned quantity is replaced. The product and the production order link
             // stay as stored.
@@ -104,7 +104,7 @@ namespace Ellevik.Api.Controllers
             var production = await _productionService.GetProductionByGuidAsync(productionGuid.ToGuid());
             if (production == null)
             {
-                return Error(ResponseCode.DataNoFound, "生产单不存在");
+                return Error(ResponseCode.NotFound, "生产单不存在");
             }
 
             // Page and PageSize go through the paged model, and the service receives the model's
@@ -143,12 +143,12 @@ namespace Ellevik.Api.Controllers
             var production = await _productionService.GetProductionByGuidAsync(model.Gid.ToGuid());
             if (production == null)
             {
-                return Error(ResponseCode.DataNoFound, "生产单不存在");
+                return Error(ResponseCode.NotFound, "生产单不存在");
             }
 
             if (model.ProductionDic.Count == 0)
             {
-                return Error(ResponseCode.DataNoFound, "请勾选商品信息");
+                return Error(ResponseCode.NotFound, "请勾选商品信息");
             }
             // Every quantity is validated before anything is inserted. One zero or negative value
             // rejects the whole request with nothing written.
@@ -156,7 +156,7 @@ namespace Ellevik.Api.Controllers
             {
                 if (pair.Value <= 0)
                 {
-                    return Error(ResponseCode.DataNoFound, "数量必须大于零");
+                    return Error(ResponseCode.NotFound, "数量必须大于零");
                 }
             }
 
@@ -189,7 +189,7 @@ namespace Ellevik.Api.Controllers
             var productionProduct = await _productionProductService.GetEntityByIdAsync(productionProductId);
             if (productionProduct == null)
             {
-                return Error(ResponseCode.DataNoFound, "生产单商品信息不存在");
+                return Error(ResponseCode.NotFound, "生产单商品信息不存在");
             }
             await _productionProductService.DeleteAsync(productionProduct);
 

@@ -75,7 +75,7 @@ public class PurchaseController : BaseAuthorizeController
         var purchase = await _purchaseService.GetPurchaseByGuidAsync(purchaseGuid.ToGuid());
         if (purchase == null)
             //No purchase found with the specified id
-            return Error(ResponseCode.DataNoFound, "对象不存在");
+            return Error(ResponseCode.NotFound, "对象不存在");
 
         _ = (await _purchaseProductService.GetPagedListAsync(purchase.Id, 0, int.MaxValue, false));
 
@@ -100,20 +100,20 @@ public class PurchaseController : BaseAuthorizeController
     {
         var sourceEntity = await _purchaseService.GetPurchaseByGuidAsync(model.Gid.ToGuid());
         if (sourceEntity == null)
-            return Error(ResponseCode.DataNoFound, "采购单不存在");
+            return Error(ResponseCode.NotFound, "采购单不存在");
         // Submitting is allowed only from New. A second submit or a stale page gets the refresh
         // message, so New to Committed happens once.
-        if (sourceEntity.PurchaseStatus != PurchaseStatus.New)
-            return Error(ResponseCode.DataNoFound, "采购单状态不匹配，请刷新重试");
+        if (sourceEntity.PurchaseStatus != PurchaseStatus.ToBePurchased)
+            return Error(ResponseCode.NotFound, "采购单状态不匹配，请刷新重试");
 
         // DateTime.TryParse uses the current culture, and unparseable text is rejected before
         // anything changes.
         if (!DateTime.TryParse(model.PlannedCompletionDate, out DateTime plannedCompletionDateUtc))
-            return Error(ResponseCode.RequestFormatError, "日期格式不正确");
+            return Error(ResponseCode.BadRequest, "日期格式不正确");
         // DateTime.Today is local midnight, so today's date is accepted. For example, at 15:00 an
         // input of today parses to 00:00 and compares equal.
         if (DateTime.Compare(plannedCompletionDateUtc, DateTime.Today) < 0)
-            return Error(ResponseCode.RequestFormatError, "预计完成日期不能早于今天");
+            return Error(ResponseCode.BadRequest, "预计完成日期不能早于今天");
 
         // The submitting user is recorded together with the status change.
         sourceEntity.PurchaseUserinfoId = CurrentUserinfo.Id;
@@ -137,7 +137,7 @@ public class PurchaseController : BaseAuthorizeController
         var purchase = await _purchaseService.GetPurchaseByGuidAsync(purchaseGuid.ToGuid());
         if (purchase == null)
             //No purchase found with the specified id
-            return Error(ResponseCode.DataNoFound, "对象不存在");
+            return Error(ResponseCode.NotFound, "对象不存在");
 
         // Header definitions for the client grid: data is the field key and title is the displayed
         // heading.
@@ -223,7 +223,7 @@ public class PurchaseController : BaseAuthorizeController
         var productCategory = await _productCategoryService.GetProductCategoryBySystemNameAsync(s);
         if (productCategory == null)
             //No product category found with the specified system name
-            return await ErrorAsync(ResponseCode.DataNoFound, "products.productCategory.name");
+            return await ErrorAsync(ResponseCode.NotFound, "products.productCategory.name");
         // Only Page goes through the model here, while pageSize is passed to the service as
         // received.
         var model = new PurchasePagedListModel { Page = page };
@@ -252,7 +252,7 @@ public class PurchaseController : BaseAuthorizeController
         //validate
         var purchase = await _purchaseService.GetPurchaseByGuidAsync(gid.ToGuid());
         if (purchase == null)
-            return Error(ResponseCode.DataNoFound, "对象不存在");
+            return Error(ResponseCode.NotFound, "对象不存在");
 
         var detail = await _purchaseFactory.PreparePurchaseDetailModelAsync(null, purchase);
 
@@ -269,14 +269,14 @@ public class PurchaseController : BaseAuthorizeController
         var productCategory = await _productCategoryService.GetProductCategoryBySystemNameAsync(s);
         if (productCategory == null)
             //No product category found with the specified system name
-            return await ErrorAsync(ResponseCode.DataNoFound, "products.productCategory.name");
+            return await ErrorAsync(ResponseCode.NotFound, "products.productCategory.name");
 
         // selectedIds is a comma-separated list of purchase product ids. int.Parse throws on any
         // empty or non-numeric entry, for example "3,,5" or "3,a".
         var strArray = selectedIds.Split(',');
         if (strArray.Length == 0)
         {
-            return Error(ResponseCode.DataNoFound, "对象不存在");
+            return Error(ResponseCode.NotFound, "对象不存在");
         }
         var ids = Array.ConvertAll(strArray, int.Parse);
         var purchaseProducts = await _purchaseProductService.GetListAsync(ids);
@@ -301,20 +301,20 @@ public class PurchaseController : BaseAuthorizeController
         // before the order is loaded.
         if (string.IsNullOrWhiteSpace(model.SupervisorPlannedCompletionDate))
         {
-            return Error(ResponseCode.ValidatedFail, "请选择预计完成日期");
+            return Error(ResponseCode.BadRequest, "请选择预计完成日期");
         }
         var supervisorPlannedCompletionDateUtc = model.SupervisorPlannedCompletionDate.StringToUtcDateTime();
         // The check is against the current UTC instant, time of day included, unlike
         // StartPurchase, which compares with local DateTime.Today.
         if (DateTime.Compare(supervisorPlannedCompletionDateUtc, DateTime.UtcNow) < 0)
         {
-            return Error(ResponseCode.RequestFormatError, "预计完成日期不能早于今天");
+            return Error(ResponseCode.BadRequest, "预计完成日期不能早于今天");
         }
 
         var order = await _orderService.GetOrderByGuidAsync(model.Gid.ToGuid());
         if (order == null)
         {
-            return Error(ResponseCode.DataNoFound, "对象不存在");
+            return Error(ResponseCode.NotFound, "对象不存在");
         }
 
         order.SupervisorPlannedCompletionDateUtc = supervisorPlannedCompletionDateUtc;
@@ -333,21 +333,21 @@ public class PurchaseController : BaseAuthorizeController
     {
         var sourceEntity = await _purchaseService.GetPurchaseByGuidAsync(model.Gid.ToGuid());
         if (sourceEntity == null)
-            return Error(ResponseCode.DataNoFound, "采购单不存在");
+            return Error(ResponseCode.NotFound, "采购单不存在");
         // Only a Committed purchase can be completed, so New and Completed purchases are refused
         // here.
         if (sourceEntity.PurchaseStatus != PurchaseStatus.Committed)
-            return Error(ResponseCode.DataNoFound, "采购单状态不匹配，请刷新重试");
+            return Error(ResponseCode.NotFound, "采购单状态不匹配，请刷新重试");
 
         // A blank CompletedDate returns Success without saving, and the purchase stays Committed.
         if (!string.IsNullOrWhiteSpace(model.CompletedDate))
         {
             if (!DateTime.TryParse(model.CompletedDate, out DateTime completionDateUtc))
-                return Error(ResponseCode.RequestFormatError, "日期格式不正确");
+                return Error(ResponseCode.BadRequest, "日期格式不正确");
             // Future dates are refused. Today's date is allowed because it parses to midnight,
             // which equals DateTime.Today.
             if (DateTime.Compare(completionDateUtc, DateTime.Today) > 0)
-                return Error(ResponseCode.RequestFormatError, "完成日期不能晚于今天");
+                return Error(ResponseCode.BadRequest, "完成日期不能晚于今天");
 
             if (sourceEntity.PurchaseStatus == PurchaseStatus.Committed)
             {
@@ -370,7 +370,7 @@ public class PurchaseController : BaseAuthorizeController
         //validate
         var purchase = await _purchaseService.GetPurchaseByGuidAsync(gid.ToGuid());
         if (purchase == null)
-            return Error(ResponseCode.DataNoFound, "对象不存在");
+            return Error(ResponseCode.NotFound, "对象不存在");
 
         //导出采购单
         var downloadUrl = await _purchaseFactory.ExportToExcelAsync(purchase);
@@ -389,12 +389,12 @@ public class PurchaseController : BaseAuthorizeController
         var productCategory = await _productCategoryService.GetProductCategoryBySystemNameAsync(s);
         if (productCategory == null)
             //No product category found with the specified system name
-            return await ErrorAsync(ResponseCode.DataNoFound, "products.productCategory.name");
+            return await ErrorAsync(ResponseCode.NotFound, "products.productCategory.name");
 
         var strArray = selectedIds.Split(',');
         if (strArray.Length == 0)
         {
-            return Error(ResponseCode.DataNoFound, "对象不存在");
+            return Error(ResponseCode.NotFound, "对象不存在");
         }
         var ids = Array.ConvertAll(strArray, int.Parse);
 
@@ -412,13 +412,13 @@ public class PurchaseController : BaseAuthorizeController
         //validate
         var purchase = await _purchaseService.GetPurchaseByGuidAsync(gid.ToGuid());
         if (purchase == null)
-            return Error(ResponseCode.DataNoFound, "对象不存在");
+            return Error(ResponseCode.NotFound, "对象不存在");
         // Custom export needs both the purchase and a product category. A missing category fails
         // after the purchase lookup succeeds.
         var productCategory = await _productCategoryService.GetProductCategoryBySystemNameAsync(s);
         if (productCategory == null)
             //No product category found with the specified system name
-            return await ErrorAsync(ResponseCode.DataNoFound, "products.productCategory.name");
+            return await ErrorAsync(ResponseCode.NotFound, "products.productCategory.name");
 
         //自定义导出采购单
         var downloadUrl = await _purchaseFactory.ExportCustomToExcelAsync(purchase, productCategory);
@@ -438,13 +438,13 @@ public class PurchaseController : BaseAuthorizeController
         var productCategory = await _productCategoryService.GetProductCategoryBySystemNameAsync(s);
         if (productCategory == null)
             //No product category found with the specified system name
-            return await ErrorAsync(ResponseCode.DataNoFound, "products.productCategory.name");
+            return await ErrorAsync(ResponseCode.NotFound, "products.productCategory.name");
 
         // The ids are parsed the same way as in the summary endpoint, so the same entries throw.
         var strArray = selectedIds.Split(',');
         if (strArray.Length == 0)
         {
-            return Error(ResponseCode.DataNoFound, "对象不存在");
+            return Error(ResponseCode.NotFound, "对象不存在");
         }
         var ids = Array.ConvertAll(strArray, int.Parse);
 

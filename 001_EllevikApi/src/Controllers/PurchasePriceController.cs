@@ -105,7 +105,7 @@ namespace Ellevik.Api.Controllers
             Purchase purchase = await _purchaseService.GetPurchaseByGuidAsync(model.Gid.ToGuid());
             if (purchase == null)
                 return Error(ResponseCode.NotFound, "采购单不存在");
-            if (purchase.PurchaseStatus != PurchaseStatus.OnOrder)
+            if (purchase.PurchaseStatus != PurchaseStatus.Committed)
                 return Error(ResponseCode.NotFound, "采购单状态不匹配，请刷新重试");
 
             Core.Domain.Orders.Order order =await _orderService.GetEntityByIdAsync(purchase.OrderId);
@@ -164,16 +164,16 @@ namespace Ellevik.Api.Controllers
             {
                 if (!DateTime.TryParse(model.CompletedDate, out DateTime parsedDate))
                 {
-                    return Error(ResponseCode.ERROR, "日期格式不正确");
+                    return Error(ResponseCode.InternalServerError, "日期格式不正确");
                 }
 
                 if (DateTime.Compare(parsedDate, DateTime.Today) > 0)
                 {
-                    return Error(ResponseCode.ERROR, "完成日期不能晚于今天");
+                    return Error(ResponseCode.InternalServerError, "完成日期不能晚于今天");
                 }
 
 
-                if (purchase.PurchaseStatus == PurchaseStatus.OnOrder)
+                if (purchase.PurchaseStatus == PurchaseStatus.Committed)
                 {
                     purchase.CompletionDateUtc = parsedDate.ToUniversalTime();
                     purchase.PurchaseStatus = PurchaseStatus.Completed;

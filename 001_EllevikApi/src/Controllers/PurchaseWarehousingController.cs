@@ -90,7 +90,7 @@ namespace Ellevik.Api.Controllers
             };
             productTitleList.Add(options7);
 
-            var purchaseIdList = (await _PurchaseService.GetPagedListAsync(parentProductCategory.Id, (int)PurchaseStatus.OnOrder, 0, "", 0, int.MaxValue, false)).Select(p => p.Id).ToArray();
+            var purchaseIdList = (await _PurchaseService.GetPagedListAsync(parentProductCategory.Id, (int)PurchaseStatus.Committed, 0, "", 0, int.MaxValue, false)).Select(p => p.Id).ToArray();
 
             var purchaseProducts = (await _IPurchaseProductService.GetListAsync(purchaseIdList)).ToList();
 
@@ -132,12 +132,12 @@ namespace Ellevik.Api.Controllers
         {
             if (!DateTime.TryParse(model.CompletedDate, out DateTime parsedDate))
             {
-                return Error(ResponseCode.ERROR, "日期格式不正确");
+                return Error(ResponseCode.InternalServerError, "日期格式不正确");
             }
 
             if (DateTime.Compare(parsedDate, DateTime.Today) > 0)
             {
-                return Error(ResponseCode.ERROR, "入库日期不能晚于今天");
+                return Error(ResponseCode.InternalServerError, "入库日期不能晚于今天");
             }
 
             foreach (var item in model.InStorageQuantityDic)
@@ -154,7 +154,7 @@ namespace Ellevik.Api.Controllers
 
                 if (purchaseProduct == null)
                 {
-                    return Error(ResponseCode.ERROR, "商品入库错误");
+                    return Error(ResponseCode.InternalServerError, "商品入库错误");
                 }
 
                 var productEntity = await _productService.GetEntityByIdAsync(purchaseProduct.ProductId);

@@ -85,7 +85,7 @@ namespace Ellevik.Api.Controllers
         {
             if (model.Money is not null && model.Money <= decimal.Zero)
             {
-                return Error(ResponseCode.Error, "付款总额必须大于零");
+                return Error(ResponseCode.InternalServerError, "付款总额必须大于零");
             }
 
             var entity = model.ToEntity<WorkflowApproval>();
@@ -102,7 +102,7 @@ namespace Ellevik.Api.Controllers
                 workflowApprovalUser.WorkflowApprovalId = entity.Id;
                 workflowApprovalUser.UserinfoId = predefinedApproval.UserinfoId;
                 workflowApprovalUser.StepNumber = stepNumber;
-                workflowApprovalUser.WorkflowAuditStatus = WorkflowAuditStatus.Auditing;
+                workflowApprovalUser.WorkflowAuditStatus = WorkflowAuditStatus.Pending;
                 workflowApprovalUser.Read = false;
                 workflowApprovalUser.Active = stepNumber == 1;
                 await _workflowApprovalUserService.InsertAsync(workflowApprovalUser);
@@ -315,7 +315,7 @@ namespace Ellevik.Api.Controllers
             var workflowApproval = await _workflowApprovalService.GetWorkflowApprovalByGuidAsync(workflowApprovalGid.ToGuid());
             if (workflowApproval.UserinfoId != CurrentUserinfo.Id)
             {
-                return Error(ResponseCode.Error, "没有权限");
+                return Error(ResponseCode.InternalServerError, "没有权限");
             }
             workflowApproval.Canceled = true;
             workflowApproval.Finished = true;
@@ -344,11 +344,11 @@ namespace Ellevik.Api.Controllers
             }
             else if (workflowApproval.Finished || workflowApproval.Canceled)
             {
-                return Error(ResponseCode.Error, "审批流程已结束");
+                return Error(ResponseCode.InternalServerError, "审批流程已结束");
             }
             else if (workflowApproval.Money <= decimal.Zero)
             {
-                return Error(ResponseCode.Error, "支出金额必须大于零");
+                return Error(ResponseCode.InternalServerError, "支出金额必须大于零");
             }
 
             var model = new CurrentAccountModel();
@@ -369,11 +369,11 @@ namespace Ellevik.Api.Controllers
             }
             if (workflowApprovalUser.UserinfoId != CurrentUserinfo.Id)
             {
-                return Error(ResponseCode.Error, "没有权限");
+                return Error(ResponseCode.InternalServerError, "没有权限");
             }
             else if (!await _currentAccountFactory.PostCurrentAccountModelAsync(model))
             {
-                return Error(ResponseCode.Error, "");
+                return Error(ResponseCode.InternalServerError, "");
             }
 
             var auditModel = new AuditModel
@@ -384,7 +384,7 @@ namespace Ellevik.Api.Controllers
             };
             if (!await _workflowApprovalFactory.PostAuditAsync(auditModel, workflowApprovalUser))
             {
-                return Error(ResponseCode.Error, "审批提交失败");
+                return Error(ResponseCode.InternalServerError, "审批提交失败");
             }
 
             return Success();

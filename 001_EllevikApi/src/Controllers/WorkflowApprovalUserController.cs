@@ -56,14 +56,14 @@ namespace Ellevik.Api.Controllers
                 return Error(ResponseCode.NotFound, "审核流程信息不存在");
 
             if (workflowApprovalUser.UserinfoId != userinfoId)
-                return Error(ResponseCode.ServerError, "当前用户没有审核权限");
+                return Error(ResponseCode.InternalServerError, "当前用户没有审核权限");
 
             if (model.WorkflowAuditStatusId == 0)
                 return Error(ResponseCode.NotFound, "请选择批复结果");
 
             var success = await _workflowApprovalFactory.PostAuditAsync(model, workflowApprovalUser);
             if (!success)
-                return Error(ResponseCode.ServerError, "审批提交失败");
+                return Error(ResponseCode.InternalServerError, "审批提交失败");
 
             return Success();
         }

@@ -198,13 +198,13 @@ public class OrderModelFactory : IOrderModelFactory
     /// <param name="model"></param>
     /// <param name="method"></param>
     /// <returns></returns>
-    public virtual async Task<OrderModel> PostOrderModelAsync(OrderModel model, SubmitMethod method = SubmitMethod.Add)
+    public virtual async Task<OrderModel> PostOrderModelAsync(OrderModel model, SubmitMethod method = SubmitMethod.Create)
     {
         var contract = await _contractService.GetContractByGuidAsync(model.ContractGid.ToGuid());
 
         var currentUserinfo = await _authService.GetAuthUserinfoAsync();
         Order order;
-        if (method == SubmitMethod.Add)
+        if (method == SubmitMethod.Create)
         {
             var productCategory = await _productCategoryService.GetProductCategoryBySystemNameAsync(model.SystemName);
             order = model.ToEntity<Order>();

@@ -275,7 +275,7 @@ public class OrderProductModelFactory : IOrderProductModelFactory
     /// </summary>
     /// <param name="model">订单商品模型</param>
     /// <param name="submitMethod">提交方式</param>
-    public virtual async Task<bool> PostOrderProductModelAsync(OrderProductModel model, SubmitMethod submitMethod = SubmitMethod.New)
+    public virtual async Task<bool> PostOrderProductModelAsync(OrderProductModel model, SubmitMethod submitMethod = SubmitMethod.Create)
     {
         var order = await _orderService.GetOrderByGuidAsync(model.OrderGid.ToGuid());
         var contract = await _contractService.GetEntityByIdAsync(order.ContractId);
@@ -289,7 +289,7 @@ public class OrderProductModelFactory : IOrderProductModelFactory
         // non-zero. For example, 700 / 7 gives 100.00 and 10 / 3 gives 3.33. Math.Round defaults
         // to banker's rounding, so a midpoint such as 2.345 becomes 2.34.
         productCost = Math.Round(productCost / contract.Rate, 2);
-        if (submitMethod == SubmitMethod.New)
+        if (submitMethod == SubmitMethod.Create)
         {
             var orderProduct = model.ToEntity<OrderProduct>();
             orderProduct.ContractId = contract.Id;

@@ -166,7 +166,7 @@ namespace Ellevik.Api.Factories
                     WorkflowApprovalId = workflowApproval.Id,
                     UserinfoId = userinfoId2,
                     StepNumber = stepNumber,
-                    WorkflowAuditStatus = WorkflowAuditStatus.待验证,
+                    WorkflowAuditStatus = WorkflowAuditStatus.Pending,
                     Read = false,
                     Active = stepNumber == 1
                 };

@@ -52,7 +52,7 @@ public partial interface ICurrentAccountService
     /// <param name="pageIndex">分页号</param>
     /// <param name="pageSize">分页数</param>
     /// <returns>分页列表</returns>
-    Task<IPagedList<CurrentAccount>> GetPagedListAsync(int currentAccountTypeId = default, int bankId = default, int? customerId = 0, decimal minMoney = default, decimal maxMoney = default, DateTime? startDate = default, DateTime? endDate = default, int userinfoId = default, int[] salesIds = default, bool isContractIncome = false, int status = default, string searchText = "", int pageIndex = 0, int pageSize = int.MaxValue, SortType sortType = SortType.CreatedUtcOrderByDesc);
+    Task<IPagedList<CurrentAccount>> GetPagedListAsync(int currentAccountTypeId = default, int bankId = default, int? customerId = 0, decimal minMoney = default, decimal maxMoney = default, DateTime? startDate = default, DateTime? endDate = default, int userinfoId = default, int[] salesIds = default, bool isContractIncome = false, int status = default, string searchText = "", int pageIndex = 0, int pageSize = int.MaxValue, SortType sortType = SortType.CreatedOnDesc);
 
     /// <summary>
     /// 生成银行流水号

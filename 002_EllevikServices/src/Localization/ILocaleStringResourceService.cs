@@ -41,5 +41,5 @@ public partial interface ILocaleStringResourceService
     /// <param name="pageIndex">Page index</param>
     /// <param name="pageSize">Page size</param>
     /// <returns>Locale string resources</returns>
-    Task<IPagedList<LocaleStringResource>> GetPagedListAsync(int languageId, string searchText = "", int pageIndex = 0, int pageSize = int.MaxValue, SortType sortType = SortType.None);
+    Task<IPagedList<LocaleStringResource>> GetPagedListAsync(int languageId, string searchText = "", int pageIndex = 0, int pageSize = int.MaxValue, SortType sortType = SortType.Default);
 }

@@ -54,7 +54,7 @@ namespace Ellevik.Services.PM
                     Gid = Guid.NewGuid(),
                     OrderId = orderId,
                     ProductCategoryId = productCategoryId,
-                    ProductionStatus = ProductionStatus.Pending,
+                    ProductionStatus = ProductionStatus.Waitting,
                     CreatedUtc = DateTime.UtcNow
                 };
                 await _productionRepository.InsertAsync(entity);

@@ -87,14 +87,14 @@ public partial interface ILogisticsContainerProductService
     /// 获取分页列表
     /// </summary>
     /// <param name="userinfoIds">用户Id集合</param>
-    /// <param name="loadingStartDateUtc">装柜开始时间</param>
-    /// <param name="loadingEndDateUtc">装柜结束时间</param>
+    /// <param name="shippedStartDateUtc">装柜开始时间</param>
+    /// <param name="shippedEndDateUtc">装柜结束时间</param>
     /// <param name="storeId">门店编号</param>
     /// <param name="pageIndex">分页索引</param>
     /// <param name="pageSize">分页大小</param>
     /// <param name="showHidden">指示是否检索隐藏记录的值</param>
     /// <returns>IPagedList</returns>
-    Task<IPagedList<LogisticsContainerProduct>> GetPagedListAsync(int[] userinfoIds, DateTime loadingStartDateUtc, DateTime loadingEndDateUtc
+    Task<IPagedList<LogisticsContainerProduct>> GetPagedListAsync(int[] userinfoIds, DateTime shippedStartDateUtc, DateTime shippedEndDateUtc
         , int storeId = 0, int pageIndex = 0, int pageSize = int.MaxValue, bool showHidden = false);
 
     /// <summary>

@@ -42,7 +42,7 @@ namespace Ellevik.Api.Controllers.Account
             var dept = await _deptService.GetEntityByIdAsync(id);
             if (dept == null && idString.ToLower().Equals("create") == false)
             {
-                return await ErrorAsync(ResponseCode.NOTFOUND);
+                return await ErrorAsync(ResponseCode.NotFound);
             }
             var model = await _deptModelFactory.PrepareDeptModelAsync(new DeptModel(), dept);
             return Json(model);
@@ -56,7 +56,7 @@ namespace Ellevik.Api.Controllers.Account
         {
             if (string.IsNullOrWhiteSpace(model.DeptName))
             {
-                return Error(ResponseCode.NOTFOUND, "部门名称不能为空");
+                return Error(ResponseCode.NotFound, "部门名称不能为空");
             }
             var entity = model.ToEntity<Dept>();
             await _deptService.InsertAsync(entity);
@@ -72,7 +72,7 @@ namespace Ellevik.Api.Controllers.Account
             var entity = await _deptService.GetEntityByIdAsync(id);
             if (entity == null)
             {
-                return Error(ResponseCode.NOTFOUND, "部门信息不存在");
+                return Error(ResponseCode.NotFound, "部门信息不存在");
             }
             entity = model.ToEntity(entity);
             await _deptService.UpdateAsync(entity);
@@ -88,15 +88,15 @@ namespace Ellevik.Api.Controllers.Account
             var entity = await _deptService.GetEntityByIdAsync(id);
             if (entity == null)
             {
-                return Error(ResponseCode.NOTFOUND, "部门信息不存在");
+                return Error(ResponseCode.NotFound, "部门信息不存在");
             }
             if ((await _deptService.GetPagedListAsync(entity.Id, 0, int.MaxValue, false)).Count > 0)
             {
-                return Error(ResponseCode.ERROR, "删除失败，请先移除下级部门");
+                return Error(ResponseCode.InternalServerError, "删除失败，请先移除下级部门");
             }
             if ((await _userinfoService.GetPagedListAsync(0, entity.Id, null, null, null, 0, int.MaxValue)).Count > 0)
             {
-                return Error(ResponseCode.ERROR, "删除失败，请先移除部门所属用户");
+                return Error(ResponseCode.InternalServerError, "删除失败，请先移除部门所属用户");
             }
             await _deptService.DeleteAsync(entity);
             return Success();

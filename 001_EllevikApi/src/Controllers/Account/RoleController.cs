@@ -42,7 +42,7 @@ namespace Ellevik.Api.Controllers.Account
             }
             if (role == null && gid.ToLower().Equals("create") == false)
             {
-                return await ErrorAsync(ResponseCode.NOTFOUND);
+                return await ErrorAsync(ResponseCode.NotFound);
             }
             var model = await _roleModelFactory.PrepareRoleModelAsync(new RoleModel(), role);
             return Json(model);
@@ -57,12 +57,12 @@ namespace Ellevik.Api.Controllers.Account
         {
             if (string.IsNullOrWhiteSpace(model.RoleName))
             {
-                return Error(ResponseCode.NOTFOUND, "用户角色名称不能为空");
+                return Error(ResponseCode.NotFound, "用户角色名称不能为空");
             }
 
             if (await _roleService.GetRoleByNameAsync(CurrentStore.Id, model.RoleName) != null)
             {
-                return Error(ResponseCode.NOTFOUND, "该角色名称已存在");
+                return Error(ResponseCode.NotFound, "该角色名称已存在");
             }
 
             var role = model.ToEntity<Role>();
@@ -82,18 +82,18 @@ namespace Ellevik.Api.Controllers.Account
             var role = await _roleService.GetRoleByGuidAsync(guid.ToGuid());
             if (role == null || role.StoreId != CurrentStore.Id)
             {
-                return Error(ResponseCode.NOTFOUND, "该用户角色信息不存在");
+                return Error(ResponseCode.NotFound, "该用户角色信息不存在");
             }
 
             if (role.Id == 1)
             {
-                return Error(ResponseCode.NOTFOUND, "不能修改管理员权限");
+                return Error(ResponseCode.NotFound, "不能修改管理员权限");
             }
 
             var role2 = await _roleService.GetRoleByNameAsync(CurrentStore.Id, model.RoleName);
             if (role2 != null && role2.Id != role.Id)
             {
-                return Error(ResponseCode.NOTFOUND, "该角色名称已存在");
+                return Error(ResponseCode.NotFound, "该角色名称已存在");
             }
 
             role = model.ToEntity(role);
@@ -110,11 +110,11 @@ namespace Ellevik.Api.Controllers.Account
             var role = await _roleService.GetRoleByGuidAsync(guid.ToGuid());
             if (role == null || role.StoreId != CurrentStore.Id)
             {
-                return Error(ResponseCode.NOTFOUND, "该用户角色信息不存在");
+                return Error(ResponseCode.NotFound, "该用户角色信息不存在");
             }
             if (role.Id == 1)
             {
-                return Error(ResponseCode.NOTFOUND, "管理员不能删除");
+                return Error(ResponseCode.NotFound, "管理员不能删除");
             }
             await _roleService.DeleteRoleAsync(role);
             return Success();

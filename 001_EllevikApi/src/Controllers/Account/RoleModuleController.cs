@@ -33,7 +33,7 @@ namespace Ellevik.Api.Controllers.Account
             var role = await _roleService.GetRoleByGuidAsync(roleGid.ToGuid());
             if (role == null || role.StoreId != CurrentStore.Id)
             {
-                return await ErrorAsync(ResponseCode.NOTFOUND);
+                return await ErrorAsync(ResponseCode.NotFound);
             }
             var list = await _roleModuleModelFactory.PrepareRoleModuleTreeListModelAsync(role);
             return Json(list);
@@ -45,7 +45,7 @@ namespace Ellevik.Api.Controllers.Account
             var role = await _roleService.GetRoleByGuidAsync(gid.ToGuid());
             if (role == null || role.StoreId != CurrentStore.Id)
             {
-                return Error(ResponseCode.NOTFOUND, "信息不存在");
+                return Error(ResponseCode.NotFound, "信息不存在");
             }
             await _roleModuleModelFactory.PostRoleModuleAsync(role, modelList);
             return Success();

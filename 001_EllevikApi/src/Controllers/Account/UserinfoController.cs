@@ -60,7 +60,7 @@ namespace Ellevik.Api.Controllers.Account
         {
             if (string.IsNullOrWhiteSpace(model.Username))
             {
-                return Error(ResponseCode.NOTFOUND, "用户名不能为空");
+                return Error(ResponseCode.NotFound, "用户名不能为空");
             }
             var userinfo = model.ToEntity<Userinfo>();
             userinfo.StoreId = CurrentStore.Id;
@@ -87,7 +87,7 @@ namespace Ellevik.Api.Controllers.Account
             var userinfo = await _userinfoService.GetUserinfoByGuidAsync(gid.ToGuid());
             if (userinfo == null || userinfo.StoreId != CurrentStore.Id)
             {
-                return Error(ResponseCode.NOTFOUND, "该用户信息信息不存在");
+                return Error(ResponseCode.NotFound, "该用户信息信息不存在");
             }
             userinfo = model.ToEntity(userinfo);
             userinfo.RequireReLogin = true;
@@ -108,7 +108,7 @@ namespace Ellevik.Api.Controllers.Account
             var userinfo = await _userinfoService.GetUserinfoByGuidAsync(gid.ToGuid());
             if (userinfo == null || userinfo.StoreId != CurrentStore.Id)
             {
-                return Error(ResponseCode.NOTFOUND, "该用户信息信息不存在");
+                return Error(ResponseCode.NotFound, "该用户信息信息不存在");
             }
             await _userinfoService.DeleteUserinfoAsync(userinfo);
             return Success();

@@ -45,7 +45,7 @@ public class UserinfoPasswordController : BaseAuthorizeController
         var userinfo = await this._userinfoService.GetUserinfoByGuidAsync(gid.ToGuid());
         if (userinfo == null || userinfo.Deleted)
         {
-            return Error(ResponseCode.Status404_Code, "用户信息不存在"); ;
+            return Error(ResponseCode.NotFound, "用户信息不存在"); ;
         }
         var model = await this._userinfoPasswordModelFactory.PrepareUserinfoPasswordModelAsync(new Models.Account.UserinfoPasswordModel(), userinfo);
         return Json(model);
@@ -62,7 +62,7 @@ public class UserinfoPasswordController : BaseAuthorizeController
         var userinfo = await this._userinfoService.GetUserinfoByGuidAsync(gid.ToGuid());
         if (userinfo == null || userinfo.Deleted)
         {
-            return Error(ResponseCode.Status404_Code, "该用户信息信息不存在");
+            return Error(ResponseCode.NotFound, "该用户信息信息不存在");
         }
         await this._userinfoPasswordService.SetUserinfoPasswordAsync(userinfo.Id, model.NewUserinfoPassword, PasswordFormat.Hashed);
         return Success();

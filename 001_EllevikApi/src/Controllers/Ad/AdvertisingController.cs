@@ -68,7 +68,7 @@ namespace Ellevik.Api.Controllers.Ad
                 return Error(ResponseCode.NotFound, "该广告信息不存在");
             }
 
-            await _advertisingModelFactory.PostAdvertisingModelAsync(model, SubmitMethod.Update);
+            await _advertisingModelFactory.PostAdvertisingModelAsync(model, SubmitMethod.Edit);
             return Success(null);
         }
 

@@ -36,7 +36,7 @@ namespace Ellevik.Api.Controllers.Ad
             var advertisingType = await _advertisingTypeService.GetEntityByIdAsync(id);
             if (advertisingType == null && id > 0)
             {
-                return Error(ResponseCode.NOTFOUND, "该广告分类不存在或已删除");
+                return Error(ResponseCode.NotFound, "该广告分类不存在或已删除");
             }
             var model = await _advertisingTypeModelFactory.PrepareAdvertisingTypeModelAsync(new AdvertisingTypeModel(), advertisingType);
             return Json(model);
@@ -50,14 +50,14 @@ namespace Ellevik.Api.Controllers.Ad
         {
             if (string.IsNullOrWhiteSpace(model.AdvertisingTypeName))
             {
-                return Error(ResponseCode.NOTFOUND, "广告分类名称不能为空");
+                return Error(ResponseCode.NotFound, "广告分类名称不能为空");
             }
 
             if (await _advertisingTypeService.GetEntityByNameAsync(model.AdvertisingTypeName) != null)
             {
-                return Error(ResponseCode.NOTFOUND, "该广告分类名称已存在");
+                return Error(ResponseCode.NotFound, "该广告分类名称已存在");
             }
-            await _advertisingTypeModelFactory.PostAdvertisingTypeModelAsync(model, SubmitMethod.Add);
+            await _advertisingTypeModelFactory.PostAdvertisingTypeModelAsync(model, SubmitMethod.Create);
             return Success();
         }
 
@@ -70,13 +70,13 @@ namespace Ellevik.Api.Controllers.Ad
             var advertisingType = await _advertisingTypeService.GetEntityByIdAsync(id);
             if (advertisingType == null)
             {
-                return Error(ResponseCode.NOTFOUND, "该广告分类不存在");
+                return Error(ResponseCode.NotFound, "该广告分类不存在");
             }
 
             var advertisingType2 = await _advertisingTypeService.GetEntityByNameAsync(model.AdvertisingTypeName);
             if (advertisingType2 != null && advertisingType2.Id != advertisingType.Id)
             {
-                return Error(ResponseCode.NOTFOUND, "该广告分类名称已存在");
+                return Error(ResponseCode.NotFound, "该广告分类名称已存在");
             }
 
             await _advertisingTypeModelFactory.PostAdvertisingTypeModelAsync(model, SubmitMethod.Edit);
@@ -92,7 +92,7 @@ namespace Ellevik.Api.Controllers.Ad
             var advertisingType = await _advertisingTypeService.GetEntityByIdAsync(id);
             if (advertisingType == null || advertisingType.Deleted)
             {
-                return Error(ResponseCode.NOTFOUND, "该广告分类信息不存在");
+                return Error(ResponseCode.NotFound, "该广告分类信息不存在");
             }
             await _advertisingTypeService.DeleteAsync(advertisingType);
             return Success();

@@ -70,7 +70,7 @@ namespace Ellevik.Api.Controllers.Brands
                 return await ErrorAsync(ResponseCode.NotFound, "brands.brand.fields.BrandName");
             }
 
-            await _brandModelFactory.PostBrandModelAsync(model, SubmitMethod.Update);
+            await _brandModelFactory.PostBrandModelAsync(model, SubmitMethod.Edit);
             return Success(null);
         }
 

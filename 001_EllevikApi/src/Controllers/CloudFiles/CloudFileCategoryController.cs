@@ -42,7 +42,7 @@ namespace Ellevik.Api.Controllers.CloudFiles
             var cloudFileCategory = await _cloudFileCategoryService.GetCloudFileCategoryByGuidAsync(guid.ToGuid());
             if (cloudFileCategory is null && !guid.ToLower().Equals("create"))
             {
-                return Error(ResponseCode.Error404, "该云文件分类信息不存在或已删除");
+                return Error(ResponseCode.NotFound, "该云文件分类信息不存在或已删除");
             }
             var model = await _cloudFileCategoryModelFactory.PrepareCloudFileCategoryModelAsync(new CloudFileCategoryModel(), cloudFileCategory, lang);
             return Json(model);
@@ -59,7 +59,7 @@ namespace Ellevik.Api.Controllers.CloudFiles
             // A name is required. The failure uses the Error404 code.
             if (string.IsNullOrWhiteSpace(model.CloudFileCategoryName))
             {
-                return Error(ResponseCode.Error404, "云文件分类名称不能为空");
+                return Error(ResponseCode.NotFound, "云文件分类名称不能为空");
             }
             // Only the last entry of the selected array becomes the parent; for ["a","b"] the
             // parent is "b". An empty array selects no parent.
@@ -92,7 +92,7 @@ namespace Ellevik.Api.Controllers.CloudFiles
             var cloudFileCategory = await _cloudFileCategoryService.GetCloudFileCategoryByGuidAsync(guid.ToGuid());
             if (cloudFileCategory is null)
             {
-                return Error(ResponseCode.Error404, "该云文件分类信息不存在或已删除");
+                return Error(ResponseCode.NotFound, "该云文件分类信息不存在或已删除");
             }
             // Same rule as Post: only the last selected entry is used as the parent.
             var selectParentCloudFileCategory = model.SelectParentCloudFileCategory.Length == 0 ? "" : model.SelectParentCloudFileCategory[model.SelectParentCloudFileCategory.Length - 1];
@@ -115,7 +115,7 @@ namespace Ellevik.Api.Controllers.CloudFiles
             var cloudFileCategory = await _cloudFileCategoryService.GetCloudFileCategoryByGuidAsync(guid.ToGuid());
             if (cloudFileCategory is null)
             {
-                return Error(ResponseCode.Error404, "该云文件分类信息不存在或已删除");
+                return Error(ResponseCode.NotFound, "该云文件分类信息不存在或已删除");
             }
             await _cloudFileCategoryService.DeleteCloudFileCategoryAsync(cloudFileCategory);
             return Success();

@@ -54,7 +54,7 @@ namespace Ellevik.Api.Controllers.CloudFiles
             // called with a null file.
             if (cloudFile is null && !guid.ToLower().Equals("create"))
             {
-                return Error(ResponseCode.Error404, "该云文件信息不存在或已删除");
+                return Error(ResponseCode.NotFound, "该云文件信息不存在或已删除");
             }
 
             var model = await _cloudFileModelFactory.PrepareCloudFileModelAsync(new CloudFileModel(), cloudFile, lang);
@@ -72,7 +72,7 @@ namespace Ellevik.Api.Controllers.CloudFiles
             // A title is required. The failure uses the Error404 code.
             if (string.IsNullOrWhiteSpace(model.Title))
             {
-                return Error(ResponseCode.Error404, "云文件标题不能为空");
+                return Error(ResponseCode.NotFound, "云文件标题不能为空");
             }
             // Only the last entry of the selected category array is used; an empty array selects
             // nothing.
@@ -84,7 +84,7 @@ namespace Ellevik.Api.Controllers.CloudFiles
             var existingNamedCategoryBudget = await _cloudFileService.GetCloudFileByTitleAsync(model.Title, cloudFileCategory.Id);
             if (existingNamedCategoryBudget is not null)
             {
-                return Error(ResponseCode.Error404, "云文件标题已存在");
+                return Error(ResponseCode.NotFound, "云文件标题已存在");
             }
 
             var cloudFile = model.ToEntity<Core.Domain.CloudFiles.CloudFile>();
@@ -110,13 +110,13 @@ namespace Ellevik.Api.Controllers.CloudFiles
         {
             if (string.IsNullOrWhiteSpace(model.Title))
             {
-                return Error(ResponseCode.Error404, "云文件标题不能为空");
+                return Error(ResponseCode.NotFound, "云文件标题不能为空");
             }
             var cloudFile = await _cloudFileService.GetCloudFileByGuidAsync(guid.ToGuid());
 
             if (cloudFile is null)
             {
-                return Error(ResponseCode.Error404, "该云文件信息不存在或已删除");
+                return Error(ResponseCode.NotFound, "该云文件信息不存在或已删除");
             }
             // Same rule as Post: only the last selected entry picks the category.
             var selectCloudFileCategory = model.SelectCloudFileCategory.Length == 0 ? "" : model.SelectCloudFileCategory[model.SelectCloudFileCategory.Length - 1];
@@ -142,7 +142,7 @@ namespace Ellevik.Api.Controllers.CloudFiles
             var cloudFile = await _cloudFileService.GetCloudFileByGuidAsync(guid.ToGuid());
             if (cloudFile is null)
             {
-                return Error(ResponseCode.Error404, "该云文件信息不存在或已删除");
+                return Error(ResponseCode.NotFound, "该云文件信息不存在或已删除");
             }
             await _cloudFileService.DeleteCloudFileAsync(cloudFile);
             return Success();

@@ -108,7 +108,7 @@ namespace Ellevik.Api.Controllers.Common
             // ContractNoOrBatch, 11 to 13 only OrderNo, and 21 to 23 only LogisticsNo.
             if (!success)
             {
-                return await ErrorAsync(ResponseCode.Failed, message);
+                return await ErrorAsync(ResponseCode.InternalServerError, message);
             }
             return Success();
         }
@@ -266,7 +266,7 @@ namespace Ellevik.Api.Controllers.Common
                 model = await _orderProductModelFactory.PrepareOrderProductModelAsync(model, orderProduct);
                 // Posting as Put sends the rebuilt model through the same path as an edit, which
                 // recomputes the stored cost.
-                await _orderProductModelFactory.PostOrderProductModelAsync(model, Framework.SubmitMethod.Put);
+                await _orderProductModelFactory.PostOrderProductModelAsync(model, Framework.SubmitMethod.Edit);
             }
 
             return (true, "订单成本刷新成功");

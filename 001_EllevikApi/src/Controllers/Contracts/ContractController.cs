@@ -151,7 +151,7 @@ namespace Ellevik.Api.Controllers.Contracts
             {
                 return Error(ResponseCode.NotFound, "该合同信息不存在或已删除");
             }
-            model = await _contractModelFactory.PostContractModelAsync(model, Framework.SubmitMethod.Update);
+            model = await _contractModelFactory.PostContractModelAsync(model, Framework.SubmitMethod.Edit);
             return Success(new { gid = model.Gid });
         }
 

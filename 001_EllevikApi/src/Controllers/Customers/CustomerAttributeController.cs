@@ -77,7 +77,7 @@ namespace Ellevik.Api.Controllers.Customers
             // passes. An empty key skips this check and is generated later.
             if (!string.IsNullOrEmpty(model.Key) && !model.Key.Contains("customer_"))
             {
-                return Error(ResponseCode.ServerError, "Key必须以“customer_”开头命名");
+                return Error(ResponseCode.InternalServerError, "Key必须以“customer_”开头命名");
             }
             // The full list feeds the duplicate checks and the next DisplayOrder.
             var existingCustomerAttributes = (await _customerAttributeService.GetListAsync(false)).ToList();
@@ -86,13 +86,13 @@ namespace Ellevik.Api.Controllers.Customers
             // "level" count as different.
             if (existingCustomerAttributes.Find(ca => ca.Name.Equals(model.Name)) != null)
             {
-                return Error(ResponseCode.ServerError, "属性名称已存在");
+                return Error(ResponseCode.InternalServerError, "属性名称已存在");
             }
             // Key uniqueness is checked only when a key was supplied. Generated keys are built
             // from the new Id.
             if (!string.IsNullOrEmpty(model.Key) && existingCustomerAttributes.Find(ca => ca.Key.Equals(model.Key)) != null)
             {
-                return Error(ResponseCode.ServerError, "Key名称已存在");
+                return Error(ResponseCode.InternalServerError, "Key名称已存在");
             }
 
             var customerAttribute = model.ToEntity<CustomerAttribute>();
@@ -146,12 +146,12 @@ namespace Ellevik.Api.Controllers.Customers
             // A name match on the same Id is this attribute itself and is allowed.
             if (existingCustomerAttribute != null && existingCustomerAttribute.Id != customerAttribute.Id)
             {
-                return Error(ResponseCode.ServerError, "属性名称已存在");
+                return Error(ResponseCode.InternalServerError, "属性名称已存在");
             }
             existingCustomerAttribute = existingCustomerAttributes.Find(ca => ca.Key.Equals(model.Key));
             if (existingCustomerAttribute != null && existingCustomerAttribute.Id != customerAttribute.Id)
             {
-                return Error(ResponseCode.ServerError, "Key名称已存在");
+                return Error(ResponseCode.InternalServerError, "Key名称已存在");
             }
 
             customerAttribute = model.ToEntity(customerAttribute);

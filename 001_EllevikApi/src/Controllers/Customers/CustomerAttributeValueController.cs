@@ -55,10 +55,10 @@ namespace Ellevik.Api.Controllers.Customers
         {
             var customerAttribute = await _customerAttributeService.GetEntityByIdAsync(attributeId);
             if (customerAttribute == null)
-                return Error(ResponseCode.资源不存在, msg: "信息不存在或已删除");
+                return Error(ResponseCode.NotFound, msg: "信息不存在或已删除");
             var customerAttributeValue = await _customerAttributeValueService.GetEntityByIdAsync(id);
             if (customerAttributeValue == null && id > 0)
-                return Error(ResponseCode.资源不存在, msg: "信息不存在或已删除");
+                return Error(ResponseCode.NotFound, msg: "信息不存在或已删除");
             var model = new CustomerAttributeValueModel() { AttributeId = attributeId };
             model = await _customerAttributeModelFactory.PrepareCustomerAttributeValueModelAsync(model, customerAttributeValue);
             return Json(model);
@@ -74,13 +74,13 @@ namespace Ellevik.Api.Controllers.Customers
         {
             var customerAttribute = await _customerAttributeService.GetEntityByIdAsync(model.AttributeId);
             if (customerAttribute == null)
-                return await ErrorAsync(ResponseCode.资源不存在, "customers.CustomerAttribute.name");
+                return await ErrorAsync(ResponseCode.NotFound, "customers.CustomerAttribute.name");
             if (string.IsNullOrWhiteSpace(model.Name))
-                return await ErrorAsync(ResponseCode.资源不存在, "customers.CustomerAttributeValue.Field.name");
+                return await ErrorAsync(ResponseCode.NotFound, "customers.CustomerAttributeValue.Field.name");
             var customerAttributeValues = (await _customerAttributeValueService.GetListAsync(customerAttribute.Id)).ToList();
             var repeate = customerAttributeValues.Find(ca => ca.Name.Equals(model.Name));
             if (repeate != null)
-                return await ErrorAsync(ResponseCode.资源已存在, "customers.CustomerAttributeValue.Field.name");
+                return await ErrorAsync(ResponseCode.Conflict, "customers.CustomerAttributeValue.Field.name");
             var customerAttributeValue = model.ToEntity<CustomerAttributeValue>();
             customerAttributeValue.DisplayOrder = customerAttributeValues.Count == 0 ? 1 : customerAttributeValues.LastOrDefault().DisplayOrder + 1;
             await _customerAttributeValueService.InsertAsync(customerAttributeValue);
@@ -99,18 +99,18 @@ namespace Ellevik.Api.Controllers.Customers
         {
             var customerAttribute = await _customerAttributeService.GetEntityByIdAsync(model.AttributeId);
             if (customerAttribute == null)
-                return Error(ResponseCode.资源不存在, msg: "属性信息不存在或已删除");
+                return Error(ResponseCode.NotFound, msg: "属性信息不存在或已删除");
 
             if (string.IsNullOrWhiteSpace(model.Name))
-                return Error(ResponseCode.资源不存在, msg: "属性值不能为空");
+                return Error(ResponseCode.NotFound, msg: "属性值不能为空");
 
             var customerAttributeValue = await _customerAttributeValueService.GetEntityByIdAsync(id);
             if (customerAttributeValue == null)
-                return Error(ResponseCode.资源不存在, msg: "属性值不存在或已删除");
+                return Error(ResponseCode.NotFound, msg: "属性值不存在或已删除");
             var allValues = (await _customerAttributeValueService.GetListAsync(customerAttribute.Id)).ToList();
             var repeate = allValues.Find(ca => ca.Name.Equals(model.Name));
             if (repeate != null && repeate.Id != customerAttributeValue.Id)
-                return Error(ResponseCode.请求出现异常, msg: "属性值已存在");
+                return Error(ResponseCode.InternalServerError, msg: "属性值已存在");
             customerAttributeValue = model.ToEntity(customerAttributeValue);
             await _customerAttributeValueService.UpdateAsync(customerAttributeValue);
             await UpdateLocalesAsync(customerAttributeValue, model);
@@ -127,7 +127,7 @@ namespace Ellevik.Api.Controllers.Customers
         {
             var customerAttributeValue = await _customerAttributeValueService.GetEntityByIdAsync(id);
             if (customerAttributeValue == null)
-                return Error(ResponseCode.资源不存在, msg: "属性值不存在或已删除");
+                return Error(ResponseCode.NotFound, msg: "属性值不存在或已删除");
             await _customerAttributeValueService.DeleteAsync(customerAttributeValue);
             return Success(null);
         }
@@ -145,7 +145,7 @@ namespace Ellevik.Api.Controllers.Customers
         {
             var customerAttribute = await _customerAttributeService.GetEntityByIdAsync(attributeId);
             if (customerAttribute == null)
-                return Error(ResponseCode.资源不存在, msg: "信息不存在或已删除");
+                return Error(ResponseCode.NotFound, msg: "信息不存在或已删除");
 
             var model = new CustomerAttributeValuePagedListModel { Page = page, PageSize = pageSize };            
             var values = await _customerAttributeValueService.GetListAsync(attributeId);
@@ -162,7 +162,7 @@ namespace Ellevik.Api.Controllers.Customers
         public async Task<IActionResult> PostDrag([FromBody] IList<CustomerAttributeValueModel> models)
         {
             if (models == null || models.Count == 0)
-                return Error(ResponseCode.资源不存在, msg: "信息不能为空");
+                return Error(ResponseCode.NotFound, msg: "信息不能为空");
             var customerAttributeValDrags = new List<CustomerAttributeValue>();
             int displayOrder = 1;
             foreach (var item in models)

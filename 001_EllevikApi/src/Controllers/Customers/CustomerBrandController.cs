@@ -54,17 +54,17 @@ namespace Ellevik.Api.Controllers.Customers
         {
             var customer = await _customerService.GetCustomerByGuidAsync(model.CustomerGid.ToGuid());
             if (customer == null)
-                return await ErrorAsync(ResponseCode.资源不存在, "customers.Customer.InvalidCustomerGid");
+                return await ErrorAsync(ResponseCode.NotFound, "customers.Customer.InvalidCustomerGid");
             var brandId = int.Parse(model.SelectedBrand.Value);
             var brand = await _brandService.GetEntityByIdAsync(brandId);
             var customerBrands = (await _customerBrandService.GetListAsync(customer.Id)).ToList();
             var exists = customerBrands.Find(cb => cb.BrandId == brandId);
             if (exists != null)
-                return Error(ResponseCode.资源不存在, msg: "该品牌已添加，无需重复添加");
+                return Error(ResponseCode.NotFound, msg: "该品牌已添加，无需重复添加");
             const int WorkflowId = 8;
             var approval = (await _workflowApprovalService.GetListByWorkflowIdAsync(WorkflowId, customer.Id)).ToList().Find(wa=>wa.AssoData == brandId.ToString());
             if (approval != null)
-                return Error(ResponseCode.资源不存在, msg: "该品牌正在审核中，请关注审批流");
+                return Error(ResponseCode.NotFound, msg: "该品牌正在审核中，请关注审批流");
             var title = $"客户：{customer.CustomerName}，申请关联使用品牌“{brand.BrandName}”";
             var remark = model.Description;
             var url = $"/pages/customer/detail/{customer.Gid.ToString("N")}";
@@ -82,7 +82,7 @@ namespace Ellevik.Api.Controllers.Customers
         {
             var customerBrand = await _customerBrandService.GetEntityByIdAsync(id);
             if (customerBrand == null)
-                return await ErrorAsync(ResponseCode.资源不存在, "customers.CustomerBrand.NotFound");
+                return await ErrorAsync(ResponseCode.NotFound, "customers.CustomerBrand.NotFound");
             await _customerBrandService.DeleteAsync(customerBrand);
             return Success(null);
         }
@@ -97,7 +97,7 @@ namespace Ellevik.Api.Controllers.Customers
         {
             var customer = await _customerService.GetCustomerByGuidAsync(customerGid.ToGuid());
             if (customer == null)
-                return await ErrorAsync(ResponseCode.资源不存在, "customers.Customer.InvalidCustomerGid");
+                return await ErrorAsync(ResponseCode.NotFound, "customers.Customer.InvalidCustomerGid");
             var cbs = (await _customerBrandService.GetListAsync(customer.Id)).ToList();
             var result = new ResultModel<List<Tuple<int, string, string, bool>>>(await cbs.SelectAwait(async cb =>
              {

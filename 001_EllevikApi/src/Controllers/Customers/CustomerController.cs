@@ -79,7 +79,7 @@ public class CustomerController : BaseAuthorizeController
     {
         var customer = await _customerService.GetCustomerByGuidAsync(gid.ToGuid());
         if (customer == null && !gid.ToLower().Equals("create"))
-            return await ErrorAsync(ResponseCode.Status_404NotFound, "");
+            return await ErrorAsync(ResponseCode.NotFound, "");
 
         var model = await _customerModelFactory.PrepareCustomerModelAsync(new CustomerModel(), customer);
 
@@ -91,7 +91,7 @@ public class CustomerController : BaseAuthorizeController
     public async Task<IActionResult> Post([FromBody]CustomerModel model)
     {
         if (string.IsNullOrWhiteSpace(model.CustomerName))
-            return await ErrorAsync(ResponseCode.Status_404NotFound, "");
+            return await ErrorAsync(ResponseCode.NotFound, "");
 
         var customer = model.ToEntity<Customer>();
         customer.Gid = Guid.NewGuid();
@@ -121,11 +121,11 @@ public class CustomerController : BaseAuthorizeController
     public async Task<IActionResult> Put(string gid, [FromBody]CustomerModel model)
     {
         if (string.IsNullOrWhiteSpace(model.CustomerName))
-            return await ErrorAsync(ResponseCode.Status_404NotFound, "customers.customer.fields.CustomerName");
+            return await ErrorAsync(ResponseCode.NotFound, "customers.customer.fields.CustomerName");
 
         var customer = await _customerService.GetCustomerByGuidAsync(gid.ToGuid());
         if (customer == null)
-            return await ErrorAsync(ResponseCode.Status_404NotFound, "customers.Customer.Name");
+            return await ErrorAsync(ResponseCode.NotFound, "customers.Customer.Name");
 
         customer = model.ToEntity(customer);
         customer.ModifiedUtc = DateTime.UtcNow;
@@ -173,7 +173,7 @@ public class CustomerController : BaseAuthorizeController
     {
         var category = await _customerService.GetCustomerByGuidAsync(gid.ToGuid());
         if (category == null)
-            return await ErrorAsync(ResponseCode.Status_404NotFound, "");
+            return await ErrorAsync(ResponseCode.NotFound, "");
         else
             await _customerService.DeleteAsync(category);
 
@@ -227,7 +227,7 @@ public class CustomerController : BaseAuthorizeController
     {
         var customer = await _customerService.GetCustomerByGuidAsync(gid.ToGuid());
         if (customer == null)
-            return await ErrorAsync(ResponseCode.Status_404NotFound, "customers.Customer.Name");
+            return await ErrorAsync(ResponseCode.NotFound, "customers.Customer.Name");
 
         var model = await _customerModelFactory.PrepareCustomerDetailModelAsync(new CustomerDetailModel(), customer);
 

@@ -46,7 +46,7 @@ public class CustomerGeneralProductController : BaseAuthorizeController
     {
         var customer = await _customerService.GetCustomerByGuidAsync(customerGid.ToGuid());
         if (customer == null)
-            return Error(ResponseCode.Status_404NotFound, "对象不存在");
+            return Error(ResponseCode.NotFound, "对象不存在");
 
         var pageIndex = page > 0 ? page - 1 : 0;
         var products = await _productService.GetPagedListAsync(categoryId, brandId, searchText: searchText
@@ -66,11 +66,11 @@ public class CustomerGeneralProductController : BaseAuthorizeController
     {
         var customer = await _customerService.GetCustomerByGuidAsync(customerGid.ToGuid());
         if (customer == null)
-            return Error(ResponseCode.Status_404NotFound, "对象不存在");
+            return Error(ResponseCode.NotFound, "对象不存在");
 
         var product = await _productService.GetProductByGuidAsync(productGuid.ToGuid());
         if (product == null)
-            return Error(ResponseCode.Status_404NotFound, "对象不存在");
+            return Error(ResponseCode.NotFound, "对象不存在");
 
         var item = new CustomerProduct()
         {

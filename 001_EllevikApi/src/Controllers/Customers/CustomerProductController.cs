@@ -170,7 +170,7 @@ public class CustomerProductController : BaseAuthorizeController
 
         if (brand != null &&brand.InHouseBrand && product.Audited)
         {
-            return await ErrorAsync(ResponseCode.InternalError, $"不能修改已审核的自主品牌商品信息");
+            return await ErrorAsync(ResponseCode.InternalServerError, $"不能修改已审核的自主品牌商品信息");
         }
         
         model = await _productModelFactory.PostProductModelAsync(model, SubmitMethod.Edit, true);
@@ -199,7 +199,7 @@ public class CustomerProductController : BaseAuthorizeController
         var product = await _productService.GetProductByGuidAsync(model.Gid.ToGuid());
         if (product != null && product.BrandId == brandId)
         {
-            return await ErrorAsync(ResponseCode.InternalError, "请选择需要复制的品牌");
+            return await ErrorAsync(ResponseCode.InternalServerError, "请选择需要复制的品牌");
         }
         
         model.ProductNo = "";
@@ -374,7 +374,7 @@ public class CustomerProductController : BaseAuthorizeController
 
         if (customerProductList.FindAll(m => m.CustomerProductStatusId == (int)CustomerProductStatus.OnEditing).Count() == 0)
         {
-            return Error(ResponseCode.InternalError, $"请先添加商品信息");
+            return Error(ResponseCode.InternalServerError, $"请先添加商品信息");
         }
         
         var workflowTypeId = (int)WorkflowType.Audit;

@@ -139,7 +139,7 @@ namespace Ellevik.Api.Controllers.Customers
             {
                 if (!model.Key.StartsWith("customer_", StringComparison.Ordinal))
                 {
-                    return Error(ResponseCode.ERROR, "Key必须以“customer_”开头命名");
+                    return Error(ResponseCode.InternalServerError, "Key必须以“customer_”开头命名");
                 }                
             }
             CustomerAttribute customerAttribute;
@@ -190,7 +190,7 @@ namespace Ellevik.Api.Controllers.Customers
             var model = await this._customerAttributeService.GetEntityByIdAsync(id);
             if (model == null)
             {
-                return Error(ResponseCode.ERROR_404, "信息不能为空");
+                return Error(ResponseCode.NotFound, "信息不能为空");
             }
             await this._customerAttributeService.DeleteAsync(model);
 
@@ -205,7 +205,7 @@ namespace Ellevik.Api.Controllers.Customers
             var attribute = await this._customerAttributeService.GetEntityByIdAsync(customerAttributeId);
             if (attribute == null)
             {
-                return Error(ResponseCode.ERROR_404, "信息不能为空");
+                return Error(ResponseCode.NotFound, "信息不能为空");
             }
             var entity = new CustomerAttributeValue()
             {
@@ -225,7 +225,7 @@ namespace Ellevik.Api.Controllers.Customers
             var entity = await this._customerAttributeValueService.GetEntityByIdAsync(customerAttributeValueId);
             if (entity == null)
             {
-                return Error(ResponseCode.ERROR_404, "信息不能为空");
+                return Error(ResponseCode.NotFound, "信息不能为空");
             }
 
             await this._customerAttributeValueService.DeleteAsync(entity);

@@ -39,7 +39,7 @@ namespace Ellevik.Api.Controllers.Finance
 
             var bank = await _bankService.GetEntityByIdAsync(id);
             if (bank == null && !idString.ToLower().Equals("create"))
-                return await ErrorAsync(ResponseCode.Status404NotFound, "");//银行账户为空
+                return await ErrorAsync(ResponseCode.NotFound, "");//银行账户为空
             var model = new BankModel();
             return Json(model);
         }
@@ -54,7 +54,7 @@ namespace Ellevik.Api.Controllers.Finance
         {
             //账户金额小于零
             if (model.IncomeMoney < 0)
-                return await ErrorAsync(ResponseCode.Status404NotFound, "");
+                return await ErrorAsync(ResponseCode.NotFound, "");
 
             return Success();
         }
@@ -70,7 +70,7 @@ namespace Ellevik.Api.Controllers.Finance
         {
             var bank = await _bankService.GetEntityByIdAsync(id);
             if (bank == null)
-                return await ErrorAsync(ResponseCode.Status404NotFound, "");
+                return await ErrorAsync(ResponseCode.NotFound, "");
             
             return Success();
         }
@@ -85,7 +85,7 @@ namespace Ellevik.Api.Controllers.Finance
         {
             var bank = await _bankService.GetEntityByIdAsync(id);
             if (bank == null)
-                return await ErrorAsync(ResponseCode.Status404NotFound, "");
+                return await ErrorAsync(ResponseCode.NotFound, "");
 
             await _bankService.DeleteAsync(bank);
             return Success();
@@ -101,7 +101,7 @@ namespace Ellevik.Api.Controllers.Finance
         {
             //权限验证
             if (!await _permissionService.AuthorizeAsync("finance_bank"))
-                return await ErrorAsync(ResponseCode.Status403Forbidden, "");
+                return await ErrorAsync(ResponseCode.Forbidden, "");
 
             //无查看全部权限则默认查看自己创建的信息
             var createById = await _permissionService.AuthorizeAsync("finance_bank", PermissionType.ViewList) ? 0 : CurrentUserinfo.Id;

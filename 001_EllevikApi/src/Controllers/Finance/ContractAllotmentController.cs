@@ -46,7 +46,7 @@ namespace Ellevik.Api.Controllers.Finance
             var currentAccount = await _currentAccountService.GetCurrentAccountByGuidAsync(currentAccountGid.ToGuid());
             if (currentAccount == null)
             {
-                return await ErrorAsync(ResponseCode.NoFind);
+                return await ErrorAsync(ResponseCode.NotFound);
             }
 
             IList<ContractCurrentAccount>? contractCurrentAccounts = await _contractCurrentAccountMappingService.GetListByCurrentAccountIdAsync(currentAccount.Id);
@@ -107,7 +107,7 @@ namespace Ellevik.Api.Controllers.Finance
             var currentAccount = await _currentAccountService.GetCurrentAccountByGuidAsync(currentAccountGid.ToGuid());
             if (currentAccount == null)
             {
-                return await ErrorAsync(ResponseCode.NoFind);
+                return await ErrorAsync(ResponseCode.NotFound);
             }
 
             decimal allotmentMoneyTotal = 0;
@@ -172,7 +172,7 @@ namespace Ellevik.Api.Controllers.Finance
             var contractCurrentAccountMapping = await _contractCurrentAccountMappingService.GetEntityByIdAsync(contractCurrentAccountId);
             if (contractCurrentAccountMapping == null)
             {
-                return await ErrorAsync(ResponseCode.NoFind);
+                return await ErrorAsync(ResponseCode.NotFound);
             }
 
             var contract = await _contractService.GetEntityByIdAsync(contractCurrentAccountMapping.ContractId);

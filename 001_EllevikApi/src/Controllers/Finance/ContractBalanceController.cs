@@ -116,7 +116,7 @@ namespace Ellevik.Api.Controllers.Finance
             var entity = await _contractService.GetContractByGuidAsync(gid.ToGuid());
             if (entity == null)
             {
-                return await ErrorAsync(ResponseCode.NoFind, "contracts.Contract.Name");
+                return await ErrorAsync(ResponseCode.NotFound, "contracts.Contract.Name");
             }
 
             var model = await _financeContractFactory.PrepareContractBalanceDetailModelAsync(new ContractBalanceDetailModel(), entity);
@@ -133,7 +133,7 @@ namespace Ellevik.Api.Controllers.Finance
             var contract = await _contractService.GetContractByGuidAsync(gid.ToGuid());
             if (contract == null)
             {
-                return await ErrorAsync(ResponseCode.NoFind, "contracts.Contract.Name");
+                return await ErrorAsync(ResponseCode.NotFound, "contracts.Contract.Name");
             }
             var currency = await _currencyService.GetCurrencyByIdAsync(contract.CurrencyId);
 

@@ -209,7 +209,7 @@ namespace Ellevik.Api.Controllers.Finance
             var ccMappings = await _contractCurrentAccountMappingService.GetListByCurrentAccountIdAsync(currentAccount.Id);
             if (ccMappings.ToList().Sum(ac => ac.Money) > 0)
             {
-                return await ErrorAsync(ResponseCode.Error, "请先删除已分配金额");
+                return await ErrorAsync(ResponseCode.InternalServerError, "请先删除已分配金额");
             }
 
             var customerId = currentAccount.CustomerId;

@@ -140,7 +140,7 @@ namespace Ellevik.Api.Controllers.Finance
 
             if (contractGids == null || contractGids.Length == 0)
             {
-                return await ErrorAsync(ResponseCode.Error, "请选择需要结算的合同");
+                return await ErrorAsync(ResponseCode.InternalServerError, "请选择需要结算的合同");
             }
 
             foreach (var contractGid in contractGids)

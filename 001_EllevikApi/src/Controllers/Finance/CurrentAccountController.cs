@@ -78,7 +78,7 @@ namespace Ellevik.Api.Controllers.Finance
         {
 
             // 保存
-            await _currentAccountModelFactory.PostCurrentAccountModelAsync(model, SubmitMethod.Add);
+            await _currentAccountModelFactory.PostCurrentAccountModelAsync(model, SubmitMethod.Create);
 
             return Success();
         }
@@ -102,7 +102,7 @@ namespace Ellevik.Api.Controllers.Finance
             //验证
             if (model.Money <= 0)
             {
-                return await ErrorAsync(ResponseCode.InvalidParameters, "");
+                return await ErrorAsync(ResponseCode.BadRequest, "");
             }
 
             // 保存
@@ -128,7 +128,7 @@ namespace Ellevik.Api.Controllers.Finance
 
             if (currentAccount.SalesId > 0)
             {
-                return await ErrorAsync(ResponseCode.Error, "已领用到款不能作废，请先退回");
+                return await ErrorAsync(ResponseCode.InternalServerError, "已领用到款不能作废，请先退回");
             }
 
             //获取银行账户
@@ -176,7 +176,7 @@ namespace Ellevik.Api.Controllers.Finance
                 var customer = await _customerService.GetEntityByIdAsync(currentAccount.CustomerId);
                 if (customer == null)
                 {
-                    return await ErrorAsync(ResponseCode.Error, "客户不存在");
+                    return await ErrorAsync(ResponseCode.InternalServerError, "客户不存在");
                 }
 
                 var moneyWithRate = Math.Round(currentAccount.Money * currentAccount.Rate, 2);

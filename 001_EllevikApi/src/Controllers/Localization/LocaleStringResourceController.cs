@@ -56,7 +56,7 @@ namespace Ellevik.Api.Controllers.Localization
         {
             var language = await _languageService.GetLanguageByCodeAsync(lang, false);
             if (language == null)
-                return Error(ResponseCode.Status404NotFound, "信息为空或已删除");
+                return Error(ResponseCode.NotFound, "信息为空或已删除");
 
             //prepare model
             var model = new LocaleStringResourcePagedListModel
@@ -79,7 +79,7 @@ namespace Ellevik.Api.Controllers.Localization
         {
             var language = await _languageService.GetLanguageByCodeAsync(lang, false);
             if (language == null)
-                return Error(ResponseCode.Status404NotFound, "信息为空或已删除");
+                return Error(ResponseCode.NotFound, "信息为空或已删除");
             LocaleStringResourceModel model;
             var localeStringResource = await _localeStringResourceService.GetEntityByIdAsync(id);
             if (localeStringResource == null)
@@ -102,16 +102,16 @@ namespace Ellevik.Api.Controllers.Localization
         {
             //check name
             if (string.IsNullOrWhiteSpace(model.ResourceName))
-                return Error(ResponseCode.Status404NotFound, "字符串资源名称不能为空");
+                return Error(ResponseCode.NotFound, "字符串资源名称不能为空");
 
             //check value
             if (string.IsNullOrWhiteSpace(model.ResourceValue))
-                return Error(ResponseCode.Status404NotFound, "字符串资源值不能为空");
+                return Error(ResponseCode.NotFound, "字符串资源值不能为空");
 
             //check duplicate resource
             var resource = await _localeStringResourceService.GetLocaleStringResourceByNameAsync(model.LanguageId, model.ResourceName);
             if (resource != null)
-                return Error(ResponseCode.Status500InternalServerError, "资源名称已存在");
+                return Error(ResponseCode.InternalServerError, "资源名称已存在");
 
             var localeStringResource = model.ToEntity<LocaleStringResource>();
 
@@ -126,21 +126,21 @@ namespace Ellevik.Api.Controllers.Localization
         {
             //check name
             if (string.IsNullOrWhiteSpace(model.ResourceName))
-                return Error(ResponseCode.Status404NotFound, "字符串资源名称不能为空");
+                return Error(ResponseCode.NotFound, "字符串资源名称不能为空");
 
             //check value
             if (string.IsNullOrWhiteSpace(model.ResourceValue))
-                return Error(ResponseCode.Status404NotFound, "字符串资源值不能为空");
+                return Error(ResponseCode.NotFound, "字符串资源值不能为空");
 
 
             var localeStringResource = await _localeStringResourceService.GetEntityByIdAsync(id);
             if (localeStringResource == null)
-                return Error(ResponseCode.Status404NotFound, "字符串资源不存在或已删除");
+                return Error(ResponseCode.NotFound, "字符串资源不存在或已删除");
 
             //check duplicate resource
             var resource = await _localeStringResourceService.GetLocaleStringResourceByNameAsync(model.LanguageId, model.ResourceName);
             if (resource != null && resource.Id != id)
-                return Error(ResponseCode.Status500InternalServerError, "资源名称已存在");
+                return Error(ResponseCode.InternalServerError, "资源名称已存在");
 
             localeStringResource = model.ToEntity(localeStringResource);
             await _localeStringResourceService.UpdateAsync(localeStringResource);
@@ -153,7 +153,7 @@ namespace Ellevik.Api.Controllers.Localization
         {
             var localeStringResource = await _localeStringResourceService.GetEntityByIdAsync(id);
             if (localeStringResource == null)
-                return Error(ResponseCode.Status404NotFound, "字符串资源不存在或已删除");
+                return Error(ResponseCode.NotFound, "字符串资源不存在或已删除");
 
             await _localeStringResourceService.DeleteAsync(localeStringResource);
 
@@ -166,7 +166,7 @@ namespace Ellevik.Api.Controllers.Localization
         {
             var language = await _languageService.GetLanguageByCodeAsync(lang, false);
             if (language == null)
-                return Error(ResponseCode.Status404NotFound, "信息为空或已删除");
+                return Error(ResponseCode.NotFound, "信息为空或已删除");
 
             int updatedCount = 0;
             if (model.Files.Sum(f => f.Length) > 0)
@@ -187,11 +187,11 @@ namespace Ellevik.Api.Controllers.Localization
         {
             var language = await _languageService.GetLanguageByCodeAsync(lang, false);
             if (language == null)
-                return Error(ResponseCode.Status404NotFound, "信息为空或已删除");
+                return Error(ResponseCode.NotFound, "信息为空或已删除");
 
             var resources = await _localeStringResourceService.GetPagedListAsync(language.Id, "", 0, int.MaxValue);
             if (resources.Count == 0)
-                return Error(ResponseCode.Status404NotFound, "当前信息为空，没有可以导出的信息");
+                return Error(ResponseCode.NotFound, "当前信息为空，没有可以导出的信息");
 
             var xml = await _localizationService.ExportResourcesToXmlAsync(language);
             return File(Encoding.UTF8.GetBytes(xml), "application/xml", "language_pack.xml");
@@ -203,7 +203,7 @@ namespace Ellevik.Api.Controllers.Localization
         {
             var language = await _languageService.GetLanguageByCodeAsync(lang, false);
             if (language == null)
-                return Error(ResponseCode.Status404NotFound, "信息为空或已删除");
+                return Error(ResponseCode.NotFound, "信息为空或已删除");
 
             var resources = await _localeStringResourceService.GetPagedListAsync(language.Id, "", 0, int.MaxValue, Core.Domain.Common.SortType.IdAsc);
             await _localeStringResourceService.DeleteAsync(resources);

@@ -72,12 +72,12 @@ namespace Ellevik.Api.Controllers.Products
             // The literal "create" in place of a gid, in any letter case, asks for a blank model
             // for a new attribute. Any other gid that matches nothing is rejected.
             if (productCategoryAttribute == null && gid.ToLower().Equals("create") == false)
-                return await ErrorAsync(ResponseCode.错误请求, "products.productCategoryAttribute.Name");
+                return await ErrorAsync(ResponseCode.BadRequest, "products.productCategoryAttribute.Name");
             var productCategory = await _productCategoryService.GetProductCategoryByGidAsync(productCategoryGid.ToGuid());
             // The category is needed only for a new attribute. When an existing attribute is
             // found, the category gid may be missing or match nothing.
             if (productCategoryAttribute == null && productCategory == null)
-                return await ErrorAsync(ResponseCode.错误请求, "products.productCategory.Name");
+                return await ErrorAsync(ResponseCode.BadRequest, "products.productCategory.Name");
 
             var productCategoryAttributeModel = new ProductCategoryAttributeModel()
             {
@@ -104,25 +104,25 @@ namespace Ellevik.Api.Controllers.Products
             // The category is found by its system name here, while Get and GetList take its gid.
             var productCategory = await _productCategoryService.GetProductCategoryBySystemNameAsync(model.ProductCategorySystemName);
             if (productCategory == null)
-                return await ErrorAsync(ResponseCode.错误请求, "products.productCategory.Name");
+                return await ErrorAsync(ResponseCode.BadRequest, "products.productCategory.Name");
             if (string.IsNullOrWhiteSpace(model.Name))
-                return Error(ResponseCode.错误请求, "属性名称不能为空");
+                return Error(ResponseCode.BadRequest, "属性名称不能为空");
             // The key was stripped of spaces and lowercased above, so the prefix check and the
             // duplicate check both see that form. An empty key is allowed on create and is
             // generated after the insert.
             if (string.IsNullOrEmpty(model.Key) == false)
             {
                 if (!model.Key.Contains("product_"))
-                    return Error(ResponseCode.服务器内部错误, "Key必须以“product_”开头命名");
+                    return Error(ResponseCode.InternalServerError, "Key必须以“product_”开头命名");
             }
 
             var productCategoryAttributeList = (await _productCategoryAttributeService.GetListAsync(productCategory.Id)).ToList();
             // Names and keys are unique only within one category and are compared exactly, so case
             // matters. The key check is skipped when no key was given.
             if (productCategoryAttributeList.Find(ca => ca.Name.Equals(model.Name)) != null)
-                return Error(ResponseCode.服务器内部错误, "属性名称已存在");
+                return Error(ResponseCode.InternalServerError, "属性名称已存在");
             if (!string.IsNullOrEmpty(model.Key) && productCategoryAttributeList.Find(ca => ca.Key.Equals(model.Key)) != null)
-                return Error(ResponseCode.服务器内部错误, "Key名称已存在");
+                return Error(ResponseCode.InternalServerError, "Key名称已存在");
 
             var entity = model.ToEntity<ProductCategoryAttribute>();
             entity.Gid = Guid.NewGuid();
@@ -158,17 +158,17 @@ namespace Ellevik.Api.Controllers.Products
             model.Key = CommonHelper.RemoveSpaces(model.Key).ToLower();
 
             if (string.IsNullOrWhiteSpace(model.Name))
-                return Error(ResponseCode.错误请求, "属性名称不能为空");
+                return Error(ResponseCode.BadRequest, "属性名称不能为空");
             // Unlike Post, an edit must carry a key, because none is generated here.
             if (string.IsNullOrWhiteSpace(model.Key))
-                return Error(ResponseCode.错误请求, "Key不能为空");
+                return Error(ResponseCode.BadRequest, "Key不能为空");
 
             if (!model.Key.Contains("product_"))
-                return Error(ResponseCode.服务器内部错误, "Key必须以“product_”开头命名");
+                return Error(ResponseCode.InternalServerError, "Key必须以“product_”开头命名");
 
             var productCategoryAttribute = await _productCategoryAttributeService.GetProductCategoryAttributeByGuidAsync(gid.ToGuid());
             if (productCategoryAttribute == null)
-                return Error(ResponseCode.错误请求, "属性信息不存在或已删除");
+                return Error(ResponseCode.BadRequest, "属性信息不存在或已删除");
 
             //原值和当前值不一致时才修改产品字段记录中的属性记录Key
             var original_key = productCategoryAttribute.Key;
@@ -179,11 +179,11 @@ namespace Ellevik.Api.Controllers.Products
             // A match on the attribute being edited is not a duplicate. Only another attribute in
             // the same category with that name counts.
             if (temp != null && temp.Id != productCategoryAttribute.Id)
-                return Error(ResponseCode.服务器内部错误, "属性名称已存在");
+                return Error(ResponseCode.InternalServerError, "属性名称已存在");
             //判断Key是否重复
             temp = productCategoryAttributeList.Find(ca => ca.Key.Equals(model.Key));
             if (temp != null && temp.Id != productCategoryAttribute.Id)
-                return Error(ResponseCode.服务器内部错误, "Key名称已存在");
+                return Error(ResponseCode.InternalServerError, "Key名称已存在");
 
             // The mapping overwrites Key on the loaded entity, so the old key had to be copied
             // before this line for the comparison below.
@@ -217,7 +217,7 @@ namespace Ellevik.Api.Controllers.Products
             //检查
             var productCategoryAttribute = await _productCategoryAttributeService.GetProductCategoryAttributeByGuidAsync(gid.ToGuid());
             if (productCategoryAttribute == null)
-                return Error(ResponseCode.错误请求, "属性信息不存在或已删除");
+                return Error(ResponseCode.BadRequest, "属性信息不存在或已删除");
 
             await _productCategoryAttributeService.DeleteAsync(productCategoryAttribute);
 
@@ -235,7 +235,7 @@ namespace Ellevik.Api.Controllers.Products
         {
             var productCategory = await _productCategoryService.GetProductCategoryByGidAsync(productCategoryGid.ToGuid());
             if (productCategory == null)
-                return await ErrorAsync(ResponseCode.错误请求, "products.productCategory.Name");
+                return await ErrorAsync(ResponseCode.BadRequest, "products.productCategory.Name");
 
             var productCategoryAttributes = await _productCategoryAttributeService.GetListAsync(productCategory.Id, default);
 
@@ -253,7 +253,7 @@ namespace Ellevik.Api.Controllers.Products
         public async Task<IActionResult> PostDrag([FromBody] IList<ProductCategoryAttributeModel> models)
         {
             if (models == null || models.Count == 0)
-                return Error(ResponseCode.错误请求, "信息不能为空");
+                return Error(ResponseCode.BadRequest, "信息不能为空");
 
             var productCategoryAttributeList = new List<ProductCategoryAttribute>();
             var displayOrder = 1;

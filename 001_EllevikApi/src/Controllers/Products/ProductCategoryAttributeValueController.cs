@@ -56,12 +56,12 @@ namespace Ellevik.Api.Controllers.Products
             //检查
             var productCategoryAttribute = await _productCategoryAttributeService.GetProductCategoryAttributeByGuidAsync(productCategoryAttributeGid.ToGuid());
             if (productCategoryAttribute == null)
-                return await ErrorAsync(ResponseCode.错误请求, "products.productCategoryAttribute.Name");
+                return await ErrorAsync(ResponseCode.BadRequest, "products.productCategoryAttribute.Name");
             var productCategoryAttributeValue = await _productCategoryAttributeValueService.GetEntityByIdAsync(id);
             // An id of 0 or less asks for a blank model for a new value, and a positive id must
             // exist. The attribute gid is checked first in both cases.
             if (productCategoryAttributeValue == null && id > 0)
-                return await ErrorAsync(ResponseCode.错误请求, "products.productCategoryAttributeValue.Name");
+                return await ErrorAsync(ResponseCode.BadRequest, "products.productCategoryAttributeValue.Name");
 
             var productCategoryAttributeValueModel = new ProductCategoryAttributeValueModel();
             productCategoryAttributeValueModel = await _productCategoryAttributeModelFactory.PrepareProductCategoryAttributeValueModelAsync(productCategoryAttributeValueModel, productCategoryAttributeValue);
@@ -85,15 +85,15 @@ namespace Ellevik.Api.Controllers.Products
             // Post and Put find the attribute by the integer AttributeId in the body, while Get
             // and GetList take its gid.
             if (productCategoryAttribute == null)
-                return await ErrorAsync(ResponseCode.错误请求, "customers.ProductCategoryValue.name");
+                return await ErrorAsync(ResponseCode.BadRequest, "customers.ProductCategoryValue.name");
             if (string.IsNullOrWhiteSpace(model.Name))
-                return await ErrorAsync(ResponseCode.错误请求, "customers.ProductCategoryValueValue.Field.name");
+                return await ErrorAsync(ResponseCode.BadRequest, "customers.ProductCategoryValueValue.Field.name");
 
             var list = (await _productCategoryAttributeValueService.GetListAsync(productCategoryAttribute.Id)).ToList();
             // Value names are unique only within one attribute and are compared exactly, so case
             // matters.
             if (list.Find(ca => ca.Name.Equals(model.Name)) != null)
-                return await ErrorAsync(ResponseCode.资源已创建, "customers.ProductCategoryValueValue.Field.name");
+                return await ErrorAsync(ResponseCode.Conflict, "customers.ProductCategoryValueValue.Field.name");
 
             var entity = model.ToEntity<ProductCategoryAttributeValue>();
             // The link is taken from the attribute found above rather than from the mapping.
@@ -119,22 +119,22 @@ namespace Ellevik.Api.Controllers.Products
             //检查
             var productCategoryAttribute = await _productCategoryAttributeService.GetEntityByIdAsync(model.AttributeId);
             if (productCategoryAttribute == null)
-                return Error(ResponseCode.错误请求, "属性信息不存在或已删除");
+                return Error(ResponseCode.BadRequest, "属性信息不存在或已删除");
 
             if (string.IsNullOrWhiteSpace(model.Name))
-                return Error(ResponseCode.错误请求, "属性值不能为空");
+                return Error(ResponseCode.BadRequest, "属性值不能为空");
 
             // The value is found by the route id, but the duplicate search below runs over the
             // values of the body's AttributeId.
             var productCategoryAttributeValue = await _productCategoryAttributeValueService.GetEntityByIdAsync(id);
             if (productCategoryAttributeValue == null)
-                return Error(ResponseCode.错误请求, "属性值不存在或已删除");
+                return Error(ResponseCode.BadRequest, "属性值不存在或已删除");
 
             //判断名称是否重复
             var temp = (await _productCategoryAttributeValueService.GetListAsync(productCategoryAttribute.Id)).ToList().Find(ca => ca.Name.Equals(model.Name));
             // A match on the value being edited is not a duplicate.
             if (temp != null && temp.Id != productCategoryAttributeValue.Id)
-                return Error(ResponseCode.服务器内部错误, "属性值已存在");
+                return Error(ResponseCode.InternalServerError, "属性值已存在");
 
             productCategoryAttributeValue = model.ToEntity(productCategoryAttributeValue);
 
@@ -155,7 +155,7 @@ namespace Ellevik.Api.Controllers.Products
             //检查
             var productCategoryAttributeValue = await _productCategoryAttributeValueService.GetEntityByIdAsync(id);
             if (productCategoryAttributeValue == null)
-                return Error(ResponseCode.错误请求, "属性值不存在或已删除");
+                return Error(ResponseCode.BadRequest, "属性值不存在或已删除");
 
             await _productCategoryAttributeValueService.DeleteAsync(productCategoryAttributeValue);
 
@@ -173,7 +173,7 @@ namespace Ellevik.Api.Controllers.Products
         {
             var productCategoryAttribute = await _productCategoryAttributeService.GetProductCategoryAttributeByGuidAsync(productCategoryAttributeGid.ToGuid());
             if (productCategoryAttribute == null)
-                return await ErrorAsync(ResponseCode.错误请求, "products.productCategoryAttribute.Name");
+                return await ErrorAsync(ResponseCode.BadRequest, "products.productCategoryAttribute.Name");
 
             var productCategoryAttributeValues = await _productCategoryAttributeValueService.GetListAsync(productCategoryAttribute.Id);
 
@@ -191,7 +191,7 @@ namespace Ellevik.Api.Controllers.Products
         public async Task<IActionResult> PostDrag([FromBody] IList<ProductCategoryAttributeValueModel> models)
         {
             if (models == null || models.Count == 0)
-                return Error(ResponseCode.错误请求, "信息不能为空");
+                return Error(ResponseCode.BadRequest, "信息不能为空");
 
             var productCategoryAttributeValueList = new List<ProductCategoryAttributeValue>();
             var displayOrder = 1;

@@ -96,18 +96,18 @@ namespace Ellevik.Api.Controllers.Products
             // With id 0, the only accepted value is "create" in any letter case. That value asks
             // for a blank form for a new item.
             if (id == 0 && !idString.ToLower().Equals("create"))
-                return await ErrorAsync(ResponseCode.处理错误, "products.productCategoryBom.Name");
+                return await ErrorAsync(ResponseCode.InternalServerError, "products.productCategoryBom.Name");
 
             // A positive id must match a stored item. Only the "create" path may go on with a null
             // item.
             if (id > 0 && productCategoryBom == null)
-                return await ErrorAsync(ResponseCode.处理错误, "products.productCategoryBom.Name");
+                return await ErrorAsync(ResponseCode.InternalServerError, "products.productCategoryBom.Name");
 
             // The parent category is checked only for a new item. An existing item is accepted
             // even if parentProductCategoryGid does not resolve.
             var parentProductCategory = await _productCategoryService.GetProductCategoryByGidAsync(parentProductCategoryGid.ToGuid());
             if (productCategoryBom == null && parentProductCategory == null)
-                return await ErrorAsync(ResponseCode.处理错误, "products.productCategory.Name");
+                return await ErrorAsync(ResponseCode.InternalServerError, "products.productCategory.Name");
 
             var model = new ProductCategoryBomModel();
             // The item is null when creating, so the factory builds the model from the parent gid
@@ -130,10 +130,10 @@ namespace Ellevik.Api.Controllers.Products
             // The owning category is looked up by system name, not by gid, and must exist.
             var productCategory = await _productCategoryService.GetProductCategoryBySystemNameAsync(model.ProductCategorySystemName);
             if (productCategory == null)
-                return await ErrorAsync(ResponseCode.处理错误, "products.productCategory.Name");
+                return await ErrorAsync(ResponseCode.InternalServerError, "products.productCategory.Name");
             if (string.IsNullOrWhiteSpace(model.Name))
             {
-                return Error(ResponseCode.处理错误, "属性名称不能为空");
+                return Error(ResponseCode.InternalServerError, "属性名称不能为空");
             }
 
             var parentProductCategory = await _productCategoryService.GetProductCategoryByGidAsync(model.ParentProductCategoryGid.ToGuid());
@@ -143,7 +143,7 @@ namespace Ellevik.Api.Controllers.Products
             var existProductCategoryBoms = (await _productCategoryBomService.GetListAsync(productCategory.Id)).ToList();
             if (existProductCategoryBoms.Find(ca => ca.Name.Equals(model.Name)) != null)
             {
-                return Error(ResponseCode.系统错误, "属性名称已存在");
+                return Error(ResponseCode.InternalServerError, "属性名称已存在");
             }
 
             var productCategoryBom = model.ToEntity<ProductCategoryBom>();
@@ -175,11 +175,11 @@ namespace Ellevik.Api.Controllers.Products
         {
             if (string.IsNullOrWhiteSpace(model.Name))
             {
-                return Error(ResponseCode.处理错误, "属性名称不能为空");
+                return Error(ResponseCode.InternalServerError, "属性名称不能为空");
             }
             var productCategoryBom = await _productCategoryBomService.GetEntityByIdAsync(id);
             if (productCategoryBom == null)
-                return Error(ResponseCode.处理错误, "属性信息不存在或已删除");
+                return Error(ResponseCode.InternalServerError, "属性信息不存在或已删除");
             var productCategory = await _productCategoryService.GetProductCategoryBySystemNameAsync(model.ProductCategorySystemName);
             // The duplicate check uses the item's current category, not the one named in the
             // model.
@@ -188,7 +188,7 @@ namespace Ellevik.Api.Controllers.Products
             // A match on the item itself is allowed, so saving with an unchanged name passes.
             if (productCategoryBomIsExists != null && productCategoryBomIsExists.Id != productCategoryBom.Id)
             {
-                return Error(ResponseCode.系统错误, "属性名称已存在");
+                return Error(ResponseCode.InternalServerError, "属性名称已存在");
             }
             // The model is mapped onto the loaded entity, so the update targets the same stored
             // row.
@@ -212,7 +212,7 @@ namespace Ellevik.Api.Controllers.Products
         {
             var productCategoryBom = await _productCategoryBomService.GetEntityByIdAsync(id);
             if (productCategoryBom == null)
-                return Error(ResponseCode.处理错误, "属性信息不存在或已删除");
+                return Error(ResponseCode.InternalServerError, "属性信息不存在或已删除");
 
             await _productCategoryBomService.DeleteAsync(productCategoryBom);
 
@@ -233,7 +233,7 @@ namespace Ellevik.Api.Controllers.Products
         {
             var productCategory = await _productCategoryService.GetProductCategoryByGidAsync(productCategoryGid.ToGuid());
             if (productCategory == null)
-                return await ErrorAsync(ResponseCode.处理错误, "products.productCategory.Name");
+                return await ErrorAsync(ResponseCode.InternalServerError, "products.productCategory.Name");
 
             var items = await _productCategoryBomService.GetListAsync(productCategory.Id);
             // Items are passed in as already loaded for the category.
@@ -255,7 +255,7 @@ namespace Ellevik.Api.Controllers.Products
         {
             // A null or empty list is rejected before anything is changed.
             if (models == null || models.Count == 0)
-                return Error(ResponseCode.处理错误, "信息不能为空");
+                return Error(ResponseCode.InternalServerError, "信息不能为空");
 
             List<ProductCategoryBom> productCategoryBomList = new List<ProductCategoryBom>();
 

@@ -115,7 +115,7 @@ namespace Ellevik.Api.Controllers.Products
             // "create" in any letter case is the only gid allowed to match no category. The
             // factory then prepares a blank model.
             if (productCategory == null && !gid.ToLower().Equals("create"))
-                return Error(ResponseCode.处理错误, "该商品分类信息不存在或已删除");
+                return Error(ResponseCode.InternalServerError, "该商品分类信息不存在或已删除");
 
             var model = new ProductCategoryModel();
             model = await _productCategoryModelFactory.PrepareProductCategoryModelAsync(model, productCategory);
@@ -131,7 +131,7 @@ namespace Ellevik.Api.Controllers.Products
         {
             if (string.IsNullOrWhiteSpace(model.Name))
             {
-                return Error(ResponseCode.处理错误, "商品分类名称不能为空");
+                return Error(ResponseCode.InternalServerError, "商品分类名称不能为空");
             }
 
             var parentGid = "";
@@ -173,7 +173,7 @@ namespace Ellevik.Api.Controllers.Products
         {
             var productCategory = await _productCategoryService.GetProductCategoryByGidAsync(gid.ToGuid());
             if (productCategory == null)
-                return Error(ResponseCode.处理错误, "该商品分类信息不存在或已删除");
+                return Error(ResponseCode.InternalServerError, "该商品分类信息不存在或已删除");
 
             var parentGid = "";
             // The parent is worked out again on every update. Sending an empty selection moves the
@@ -208,7 +208,7 @@ namespace Ellevik.Api.Controllers.Products
             var productCategory = await _productCategoryService.GetProductCategoryByGidAsync(guid.ToGuid());
 
             if (productCategory == null)
-                return Error(ResponseCode.处理错误, "该商品分类信息不存在");
+                return Error(ResponseCode.InternalServerError, "该商品分类信息不存在");
 
             // Every category is loaded in one page (pageSize int.MaxValue) to look for direct
             // children.
@@ -217,7 +217,7 @@ namespace Ellevik.Api.Controllers.Products
             // Deletion is refused while any category names this one as its parent. Only direct
             // children are checked.
             if (pList.Any())
-                return Error(ResponseCode.处理错误, "请先删除下级分类信息");
+                return Error(ResponseCode.InternalServerError, "请先删除下级分类信息");
 
             await _productCategoryService.DeleteAsync(productCategory);
 

@@ -98,7 +98,7 @@ namespace Ellevik.Api.Controllers.Products
             // "create" in any letter case is the only gid allowed to match no product. The factory
             // then prepares a blank model, using s as documented above.
             if (product == null && !gid.ToLower().Equals("create"))
-                return await ErrorAsync(ResponseCode.处理错误, "products.product.Name");
+                return await ErrorAsync(ResponseCode.InternalServerError, "products.product.Name");
 
             var model = new Ellevik.Api.Models.Products.ProductModel();
             model = await _productModelFactory.PrepareProductModelAsync(model, s, product);
@@ -130,11 +130,11 @@ namespace Ellevik.Api.Controllers.Products
             // duplicate check.
             var checkProduct = await _productService.GetProductByProductNoAsync(model.ProductNo, 0);
             if (checkProduct != null)
-                return await ErrorAsync(ResponseCode.系统错误, "商品信息已存在");
+                return await ErrorAsync(ResponseCode.InternalServerError, "商品信息已存在");
 
             // Saving is left to the factory. The returned model carries the Gid that is sent back
             // to the client.
-            model = await _productModelFactory.PostProductModelAsync(model, SubmitMethod.Add);
+            model = await _productModelFactory.PostProductModelAsync(model, SubmitMethod.Create);
 
             return Success(new
             {
@@ -155,12 +155,12 @@ namespace Ellevik.Api.Controllers.Products
             // model.CategoryParas before the product is loaded.
             if (model.CategoryParas.ProductNameEnable && string.IsNullOrWhiteSpace(model.ProductName))
             {
-                return await ErrorAsync(ResponseCode.处理错误, "products.product.fields.ProductName");
+                return await ErrorAsync(ResponseCode.InternalServerError, "products.product.fields.ProductName");
             }
             //try getting a product with the specified id
             var product = await _productService.GetProductByGuidAsync(gid.ToGuid());
             if (product == null)
-                return await ErrorAsync(ResponseCode.处理错误, "products.Product.Name");
+                return await ErrorAsync(ResponseCode.InternalServerError, "products.Product.Name");
             // The loaded product is used only to confirm it exists. The factory receives just the
             // model and the Edit mode.
             model = await _productModelFactory.PostProductModelAsync(model, SubmitMethod.Edit);
@@ -183,7 +183,7 @@ namespace Ellevik.Api.Controllers.Products
             //try to get a product with the specified id
             var product = await _productService.GetProductByGuidAsync(gid.ToGuid());
             if (product == null)
-                return await ErrorAsync(ResponseCode.处理错误, "products.Product.Name");
+                return await ErrorAsync(ResponseCode.InternalServerError, "products.Product.Name");
 
             await _productService.DeleteAsync(product);
 
@@ -245,7 +245,7 @@ namespace Ellevik.Api.Controllers.Products
         {
             var product = await _productService.GetProductByGuidAsync(gid.ToGuid());
             if (product == null)
-                return await ErrorAsync(ResponseCode.处理错误, "products.Product.Name");
+                return await ErrorAsync(ResponseCode.InternalServerError, "products.Product.Name");
 
             var productCategoryModel = new ProductDetailModel();
             productCategoryModel = await _productModelFactory.PrepareProductDetailModelAsync(new ProductDetailModel(), product);

@@ -127,7 +127,7 @@ namespace Ellevik.Api.Controllers.Reports
             }
             if (year <= 0)
             {
-                return await ErrorAsync(ResponseCode.InvalidParameter, "请选择统计年份");
+                return await ErrorAsync(ResponseCode.BadRequest, "请选择统计年份");
             }
             var modelResult = await _reportModelFactory.PrepareFreightForwarderStatsDetailAsync(freightForwarder, year, month, status);
             return Json(modelResult);
@@ -145,7 +145,7 @@ namespace Ellevik.Api.Controllers.Reports
         {
             if (string.IsNullOrEmpty(selectedIds))
             {
-                return Error(ResponseCode.InvalidNullParameter, "请选择需要结算的合同货运信息");
+                return Error(ResponseCode.BadRequest, "请选择需要结算的合同货运信息");
             }
             // int.Parse throws FormatException on a non-numeric or empty entry such as "1,,2".
             // This happens before any lookup, so the client gets no error response for it.
@@ -162,14 +162,14 @@ namespace Ellevik.Api.Controllers.Reports
             // WorkflowSubmit blocks a new request.
             if (logisticsList.FindAll(l => l.LogisticsClearingStatus == LogisticsClearingStatus.WorkflowSubmit).Count > 0)
             {
-                return Error(ResponseCode.Duplicated, "该货代公司的付款申请正在审核，无法发起新的申请");
+                return Error(ResponseCode.Conflict, "该货代公司的付款申请正在审核，无法发起新的申请");
             }
             // Selected ids that are not completed shipments of this forwarder are dropped without
             // notice.
             logisticsList = logisticsList.FindAll(l => logisticsIds.Contains(l.Id));
             if (logisticsList.Count == 0)
             {
-                return Error(ResponseCode.Duplicated, "货运信息不存在或已结算");
+                return Error(ResponseCode.Conflict, "货运信息不存在或已结算");
             }
             var freightForwarderMappingList = await _logisticsFreightForwarderMappingService.GetListAsync(freightForwarderId,
                 logisticsList.Select(l => l.Id).ToArray(), true);
@@ -177,7 +177,7 @@ namespace Ellevik.Api.Controllers.Reports
 
             if (!logisticsFreightForwarderMappingList.Any())
             {
-                return Error(ResponseCode.InvalidNullParameter, "请选择需要结算的合同货运信息");
+                return Error(ResponseCode.BadRequest, "请选择需要结算的合同货运信息");
             }
             var totalInland = logisticsFreightForwarderMappingList.Sum(l => l.Inland);//内陆费合计
             var totalFreight = logisticsFreightForwarderMappingList.Sum(l => l.Freight);//海运费合计
@@ -191,7 +191,7 @@ namespace Ellevik.Api.Controllers.Reports
             // zero or less means there is nothing to request.
             if (totalFreight + totalPremium + totalInland <= 0.0M)
             {
-                return Error(ResponseCode.InvalidNullParameter, "当前运费保险内陆费合计等于零，无需支付");
+                return Error(ResponseCode.BadRequest, "当前运费保险内陆费合计等于零，无需支付");
             }
             // The workflow entity is looked up by the enum value used as its id.
             var workflow = await _workflowService.GetEntityByIdAsync((int)WorkflowType.运费支付申请单);
@@ -239,22 +239,22 @@ namespace Ellevik.Api.Controllers.Reports
         {
             if (string.IsNullOrEmpty(selectedIds))
             {
-                return Error(ResponseCode.InvalidNullParameter, "请选择需要结算的合同货运信息");
+                return Error(ResponseCode.BadRequest, "请选择需要结算的合同货运信息");
             }
             // decimal.TryParse uses the current culture, so the decimal separator follows the
             // server's culture.
             if (!decimal.TryParse(applyMoney, out decimal payableMoney))
             {
-                return Error(ResponseCode.InvalidParameter, "金额格式不正确，必须是数字");
+                return Error(ResponseCode.BadRequest, "金额格式不正确，必须是数字");
             }
             if (!decimal.TryParse(applyInlandMoney, out decimal payableInlandMoney))
             {
-                return Error(ResponseCode.InvalidParameter, "金额格式不正确，必须是数字");
+                return Error(ResponseCode.BadRequest, "金额格式不正确，必须是数字");
             }
             // Zero amounts pass this check. Only negative amounts are refused.
             if (payableMoney < 0.0M || payableInlandMoney < 0.0M)
             {
-                return Error(ResponseCode.InvalidParameter, "付款金额不能小于零");
+                return Error(ResponseCode.BadRequest, "付款金额不能小于零");
             }
             var logisticsIds = Array.ConvertAll(selectedIds.Split(','), int.Parse);
             var freightForwarder = await _freightForwarderService.GetEntityByIdAsync(freightForwarderId);
@@ -266,12 +266,12 @@ namespace Ellevik.Api.Controllers.Reports
             var logisticsList = pList.ToList();
             if (logisticsList.FindAll(l => l.LogisticsClearingStatus == LogisticsClearingStatus.WorkflowSubmit).Count > 0)
             {
-                return Error(ResponseCode.Duplicated, "该货代公司的付款申请正在审核，无法发起新的申请");
+                return Error(ResponseCode.Conflict, "该货代公司的付款申请正在审核，无法发起新的申请");
             }
             logisticsList = logisticsList.FindAll(l => logisticsIds.Contains(l.Id));
             if (logisticsList.Count == 0)
             {
-                return Error(ResponseCode.Duplicated, "货运信息不存在或已结算");
+                return Error(ResponseCode.Conflict, "货运信息不存在或已结算");
             }
             var freightForwarderMappingList = await _logisticsFreightForwarderMappingService.GetListAsync(freightForwarderId,
                 logisticsList.Select(l => l.Id).ToArray(), true);

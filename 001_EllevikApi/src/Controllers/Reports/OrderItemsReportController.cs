@@ -81,7 +81,7 @@ namespace Ellevik.Api.Controllers.Reports
                 // and a valid one narrows the query to that single id.
                 if (!subordinateSaleIds.Contains(salesId))
                 {
-                    return Error(ResponseCode.InvalidParameter, "业务员不存在或不是下级业务员");
+                    return Error(ResponseCode.BadRequest, "业务员不存在或不是下级业务员");
                 }
                 subordinateSaleIds = new[] { salesId };
             }
@@ -124,7 +124,7 @@ namespace Ellevik.Api.Controllers.Reports
             {
                 if (!subordinateSaleIds.Contains(salesId))
                 {
-                    return Error(ResponseCode.InvalidParameter, "业务员不存在或不是下级业务员");
+                    return Error(ResponseCode.BadRequest, "业务员不存在或不是下级业务员");
                 }
                 subordinateSaleIds = new[] { salesId };
             }

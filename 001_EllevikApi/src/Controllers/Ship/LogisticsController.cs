@@ -181,7 +181,7 @@ namespace Ellevik.Api.Controllers.Ship
                         var docFile = await _docFileService.InsertDocFileAsync(file);
                         if (docFile == null)
                         {
-                            return await ErrorAsync(Framework.Controllers.ResponseCode.CannotAccessFile, "文件上传失败");
+                            return await ErrorAsync(Framework.Controllers.ResponseCode.InternalServerError, "文件上传失败");
                         }
                         logistics.DocFileId = docFile.Id;
                     }

@@ -52,7 +52,7 @@ public class SupplierContactsController : BaseAuthorizeController
         var supplier = await _supplierService.GetSupplierByGuidAsync(supplierGid.ToGuid());
         if (supplier == null)
         {
-            return await ErrorAsync(ResponseCode.NotFond, "");
+            return await ErrorAsync(ResponseCode.NotFound, "");
         }
 
         var supplierContacts = await _supplierContactsService.GetEntityByGuidAsync(gid.ToGuid());
@@ -60,7 +60,7 @@ public class SupplierContactsController : BaseAuthorizeController
         // is an error only for other gids.
         if (supplierContacts == null && !gid.ToLower().Equals("create"))
         {
-            return await ErrorAsync(ResponseCode.NotFond, "");
+            return await ErrorAsync(ResponseCode.NotFound, "");
         }
 
         var model = new SupplierContactsModel();
@@ -93,7 +93,7 @@ public class SupplierContactsController : BaseAuthorizeController
         var supplier = await _supplierService.GetSupplierByGuidAsync(model.SupplierGid.ToGuid());
         if (supplier == null)
         {
-            return await ErrorAsync(ResponseCode.NotFond, "");
+            return await ErrorAsync(ResponseCode.NotFound, "");
         }
 
 
@@ -124,7 +124,7 @@ public class SupplierContactsController : BaseAuthorizeController
         var supplierContacts = await _supplierContactsService.GetEntityByGuidAsync(gid.ToGuid());
         if (supplierContacts == null)
         {
-            return await ErrorAsync(ResponseCode.NotFond, "");
+            return await ErrorAsync(ResponseCode.NotFound, "");
         }
 
 
@@ -148,7 +148,7 @@ public class SupplierContactsController : BaseAuthorizeController
         var supplierContacts = await _supplierContactsService.GetEntityByGuidAsync(gid.ToGuid());
         if (supplierContacts == null)
         {
-            return await ErrorAsync(ResponseCode.NotFond, "");
+            return await ErrorAsync(ResponseCode.NotFound, "");
         }
 
         await _supplierContactsService.DeleteAsync(supplierContacts);
@@ -170,7 +170,7 @@ public class SupplierContactsController : BaseAuthorizeController
         var supplier = await _supplierService.GetSupplierByGuidAsync(supplierGid.ToGuid());
         if (supplier == null)
         {
-            return await ErrorAsync(ResponseCode.NotFond, "");
+            return await ErrorAsync(ResponseCode.NotFound, "");
         }
 
         var model = new SupplierContactsPagedListModel()

@@ -57,7 +57,7 @@ public class SupplierController : BaseAuthorizeController
         // gets a null supplier and returns an empty model to fill in for a new record. That is why
         // gid is taken as a string.
         if (supplier == null && !gid.ToLower().Equals("create"))
-            return await ErrorAsync(ResponseCode.NODATA);
+            return await ErrorAsync(ResponseCode.NotFound);
 
         var model = await _supplierModelFactory.PrepareSupplierModelAsync(new SupplierModel(), supplier);
 
@@ -68,7 +68,7 @@ public class SupplierController : BaseAuthorizeController
     public async Task<IActionResult> Post([FromBody] SupplierModel model)
     {
         if (string.IsNullOrWhiteSpace(model.SupplierName))
-            return await ErrorAsync(ResponseCode.NODATA);
+            return await ErrorAsync(ResponseCode.NotFound);
 
         var supplier = model.ToEntity<Supplier>();
         // Records are addressed by this Guid in every route, so a new one is assigned here and any
@@ -109,12 +109,12 @@ public class SupplierController : BaseAuthorizeController
     public async Task<IActionResult> Put(string gid, [FromBody] SupplierModel model)
     {
         if (string.IsNullOrWhiteSpace(model.SupplierName))
-            return await ErrorAsync(ResponseCode.NODATA, "suppliers.supplier.fields.SupplierName");
+            return await ErrorAsync(ResponseCode.NotFound, "suppliers.supplier.fields.SupplierName");
 
         var supplier = await _supplierService.GetSupplierByGuidAsync(gid.ToGuid());
 
         if (supplier == null)
-            return await ErrorAsync(ResponseCode.NODATA, "suppliers.Supplier.Name");
+            return await ErrorAsync(ResponseCode.NotFound, "suppliers.Supplier.Name");
 
         // The model is mapped onto the loaded entity instead of into a new one, so its Gid and
         // identity stay the same.
@@ -149,7 +149,7 @@ public class SupplierController : BaseAuthorizeController
 
         if (supplier == null)
         {
-            return await ErrorAsync(ResponseCode.NODATA);
+            return await ErrorAsync(ResponseCode.NotFound);
         }
 
         await _supplierService.DeleteAsync(supplier);
@@ -189,7 +189,7 @@ public class SupplierController : BaseAuthorizeController
 
         if (supplier == null)
         {
-            return await ErrorAsync(ResponseCode.NODATA, "suppliers.Supplier.Name");
+            return await ErrorAsync(ResponseCode.NotFound, "suppliers.Supplier.Name");
         }
 
         var model = await _supplierModelFactory.PrepareSupplierDetailModelAsync(new SupplierDetailModel(), supplier);

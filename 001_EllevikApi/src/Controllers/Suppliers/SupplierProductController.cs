@@ -41,7 +41,7 @@ namespace Ellevik.Api.Controllers.Suppliers
         {
             CustomerAttribute customerAttribute = await _customerAttributeService.GetEntityByIdAsync(id);
             if (customerAttribute == null && id > 0)
-                return Error(ResponseCode._404, "信息不存在或已删除");
+                return Error(ResponseCode.NotFound, "信息不存在或已删除");
 
             CustomerAttributeModel model = await _customerAttributeModelFactory.PrepareCustomerAttributeModelAsync(new CustomerAttributeModel(), customerAttribute);
             return Json(model);
@@ -51,17 +51,17 @@ namespace Ellevik.Api.Controllers.Suppliers
         public async Task<IActionResult> Post([FromBody]CustomerAttributeModel model)
         {
             if (string.IsNullOrWhiteSpace(model.Name))
-                return Error(ResponseCode._404, "属性名称不能为空");
+                return Error(ResponseCode.NotFound, "属性名称不能为空");
 
             if (!string.IsNullOrEmpty(model.Key) && !model.Key.Contains("customer_"))
-                return Error(ResponseCode._500, "Key必须以“customer_”开头命名");
+                return Error(ResponseCode.InternalServerError, "Key必须以“customer_”开头命名");
 
             var customerAttributeList = (await _customerAttributeService.GetListAsync(false)).ToList();
             if (customerAttributeList.Find((CustomerAttribute ca) => ca.Name.Equals(model.Name)) != null)
-                return Error(ResponseCode._500, "属性名称已存在");
+                return Error(ResponseCode.InternalServerError, "属性名称已存在");
 
             if (!string.IsNullOrEmpty(model.Key) && customerAttributeList.Find((CustomerAttribute ca) => ca.Key.Equals(model.Key)) != null)
-                return Error(ResponseCode._500, "Key名称已存在");
+                return Error(ResponseCode.InternalServerError, "Key名称已存在");
 
             var customerAttribute = model.ToEntity<CustomerAttribute>();
             customerAttribute.DisplayOrder = (customerAttributeList.Count == 0 ? 1 : customerAttributeList.LastOrDefault().DisplayOrder + 1);
@@ -84,25 +84,25 @@ namespace Ellevik.Api.Controllers.Suppliers
         public async Task<IActionResult> Put(int id, [FromBody]CustomerAttributeModel model)
         {
             if (string.IsNullOrWhiteSpace(model.Name))
-                return Error(ResponseCode._404, "属性名称不能为空");
+                return Error(ResponseCode.NotFound, "属性名称不能为空");
 
             if (string.IsNullOrWhiteSpace(model.Key))
-                return Error(ResponseCode._404, "Key不能为空");
+                return Error(ResponseCode.NotFound, "Key不能为空");
 
             var customerAttribute = await _customerAttributeService.GetEntityByIdAsync(id);
             if (customerAttribute == null)
-                return Error(ResponseCode._404, "属性信息不存在或已删除");
+                return Error(ResponseCode.NotFound, "属性信息不存在或已删除");
 
             string original_key = customerAttribute.Key;
             
             var customerAttributeList = (await _customerAttributeService.GetListAsync(false)).ToList();
             var find = customerAttributeList.Find((CustomerAttribute ca) => ca.Name.Equals(model.Name));
             if (find != null && find.Id != customerAttribute.Id)
-                return Error(ResponseCode._500, "属性名称已存在");
+                return Error(ResponseCode.InternalServerError, "属性名称已存在");
 
             find = customerAttributeList.Find((CustomerAttribute ca) => ca.Key.Equals(model.Key));
             if (find != null && find.Id != customerAttribute.Id)
-                return Error(ResponseCode._500, "Key名称已存在");
+                return Error(ResponseCode.InternalServerError, "Key名称已存在");
 
             customerAttribute = model.ToEntity(customerAttribute);
             await _customerAttributeService.UpdateAsync(customerAttribute);
@@ -118,7 +118,7 @@ namespace Ellevik.Api.Controllers.Suppliers
         {
             var customerAttribute = await _customerAttributeService.GetEntityByIdAsync(id);
             if (customerAttribute == null)
-                return Error(ResponseCode._404, "属性信息不存在或已删除");
+                return Error(ResponseCode.NotFound, "属性信息不存在或已删除");
 
             await _customerAttributeService.DeleteAsync(customerAttribute);
 
@@ -151,7 +151,7 @@ namespace Ellevik.Api.Controllers.Suppliers
         public async Task<IActionResult> PostDrag([FromBody] System.Collections.Generic.IList<CustomerAttributeModel> models)
         {
             if (models == null || models.Count == 0)
-                return Error(ResponseCode._404, "信息不能为空");
+                return Error(ResponseCode.NotFound, "信息不能为空");
 
             System.Collections.Generic.List<CustomerAttribute> customerAttributeList = new System.Collections.Generic.List<CustomerAttribute>();
 

@@ -67,7 +67,7 @@ namespace Ellevik.Api.Controllers.Suppliers
         {
             var supplier= await _supplierService.GetSupplierByGuidAsync(model.SelectedSupplier.Value.ToGuid());
             if (supplier == null)
-                return await ErrorAsync(ResponseCode._404, "请选择供应商");
+                return await ErrorAsync(ResponseCode.NotFound, "请选择供应商");
             var productCategory = await _productCategoryService.GetProductCategoryBySystemNameAsync(model.SystemName);
            
             var entity = model.ToEntity<SupplierQuotation>();
@@ -115,11 +115,11 @@ namespace Ellevik.Api.Controllers.Suppliers
         {
             var supplierQuotation = await _supplierQuotationService.GetEntityByIdAsync(supplierQuotationId);
             if (supplierQuotation == null)
-                return await ErrorAsync(ResponseCode._404);
+                return await ErrorAsync(ResponseCode.NotFound);
 
             var supplierproductprices = await _supplierProductPriceService.GetListAsync(supplierQuotation.Id);
             if (supplierproductprices.Count == 0)
-                return await ErrorAsync(ResponseCode._500,"商品清单不能为空");
+                return await ErrorAsync(ResponseCode.InternalServerError,"商品清单不能为空");
 
             var currency = await _currencyService.GetCurrencyByIdAsync(supplierQuotation.CurrencyId);
 
@@ -157,7 +157,7 @@ namespace Ellevik.Api.Controllers.Suppliers
         {
             var supplierQuotation = await _supplierQuotationService.GetEntityByIdAsync(supplierQuotationId);
             if (supplierQuotation == null)
-                return await ErrorAsync(ResponseCode._404);
+                return await ErrorAsync(ResponseCode.NotFound);
 
             var model = new SupplierProductPricePagedListModel()
             {
@@ -178,7 +178,7 @@ namespace Ellevik.Api.Controllers.Suppliers
         {
             var supplierQuotation = await _supplierQuotationService.GetEntityByIdAsync(supplierQuotationId);
             if (supplierQuotation == null)
-                return await ErrorAsync(ResponseCode._404);
+                return await ErrorAsync(ResponseCode.NotFound);
 
             await _supplierQuotationService.DeleteAsync(supplierQuotation);
 
@@ -189,7 +189,7 @@ namespace Ellevik.Api.Controllers.Suppliers
         {
             var supplierQuotation = await _supplierQuotationService.GetEntityByIdAsync(supplierQuotationId);
             if (supplierQuotation == null)
-                return await ErrorAsync(ResponseCode._404);
+                return await ErrorAsync(ResponseCode.NotFound);
 
             supplierQuotation.SupplierQuotationStatus = SupplierQuotationStatus.Cancel;
             await _supplierQuotationService.UpdateAsync(supplierQuotation);
@@ -204,7 +204,7 @@ namespace Ellevik.Api.Controllers.Suppliers
         {
             var supplierQuotation = await _supplierQuotationService.GetEntityByIdAsync(supplierQuotationId);
             if (supplierQuotation == null)
-                return await ErrorAsync(ResponseCode._404);
+                return await ErrorAsync(ResponseCode.NotFound);
 
             //获取该供应商的所有的SKU清单
             var supplierProducts = (await _supplierProductService.GetListBySupplierIdAsync(supplierQuotation.SupplierId,0,"", 0,int.MaxValue)).ToList();
@@ -230,10 +230,10 @@ namespace Ellevik.Api.Controllers.Suppliers
         {
             var supplierQuotation = await _supplierQuotationService.GetEntityByIdAsync(supplierQuotationId);
             if (supplierQuotation == null)
-                return await ErrorAsync(ResponseCode._404);
+                return await ErrorAsync(ResponseCode.NotFound);
 
             if (price<=0)
-                return await ErrorAsync(ResponseCode._500,"商品单价必须大于零");
+                return await ErrorAsync(ResponseCode.InternalServerError,"商品单价必须大于零");
 
             var supplierProductPrice = new SupplierProductPrice()
             {
@@ -250,7 +250,7 @@ namespace Ellevik.Api.Controllers.Suppliers
         {
             var supplierQuotation = await _supplierQuotationService.GetEntityByIdAsync(model.SupplierQuotationId);
             if (supplierQuotation == null|| supplierQuotation.SupplierQuotationStatus != SupplierQuotationStatus.Draft)
-                return await ErrorAsync(ResponseCode._404);
+                return await ErrorAsync(ResponseCode.NotFound);
 
             int success = 0;
             if (model.Files.Sum(f => f.Length) > 0)
@@ -269,7 +269,7 @@ namespace Ellevik.Api.Controllers.Suppliers
         {
             var supplierQuotation = await _supplierQuotationService.GetEntityByIdAsync(supplierQuotationId);
             if (supplierQuotation == null || supplierQuotation.SupplierQuotationStatus != SupplierQuotationStatus.Draft)
-                return await ErrorAsync(ResponseCode._404, "报价单为空或已提交");
+                return await ErrorAsync(ResponseCode.NotFound, "报价单为空或已提交");
 
             int number = 0;
             var productids = supplierProductPriceIds.Split(',');

@@ -115,7 +115,7 @@ public class LogController : BaseAuthorizeController
         var log = await _logger.GetLogByIdAsync(id);
         if (log == null)
         {
-            return await ErrorAsync(ResponseCode.NotFond, "");
+            return await ErrorAsync(ResponseCode.NotFound, "");
         }
 
         var model = await _logFactory.PrepareLogDetailModelAsync(new LogDetailModel(), log);

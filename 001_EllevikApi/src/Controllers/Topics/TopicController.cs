@@ -59,7 +59,7 @@ namespace Ellevik.Api.Controllers.Topics
         [HttpPost]
         public async Task<IActionResult> Post([FromBody] TopicModel model)
         {
-            await _topicModelFactory.PostTopicModelAsync(model, Framework.SubmitMethod.Add);
+            await _topicModelFactory.PostTopicModelAsync(model, Framework.SubmitMethod.Create);
 
             return Success();
         }

@@ -41,7 +41,7 @@ public class TopicItemController : BaseAuthorizeController
         var topicItem = await _topicItemService.GetEntityByIdAsync(id);
         if (topicItem == null && id > 0)
         {
-            return Error(ResponseCode.NotFond, "该栏目页内容信息不存在或已删除");
+            return Error(ResponseCode.NotFound, "该栏目页内容信息不存在或已删除");
         }
         // The section id from the query is set before the factory runs, so a new item already
         // carries it.
@@ -56,7 +56,7 @@ public class TopicItemController : BaseAuthorizeController
     [HttpPost]
     public async Task<IActionResult> Post([FromForm] TopicItemModel model)
     {
-        await _topicItemModelFactory.PostTopicItemModelAsync(model, SubmitMethod.Post);
+        await _topicItemModelFactory.PostTopicItemModelAsync(model, SubmitMethod.Create);
         return Success();
     }
 
@@ -64,13 +64,13 @@ public class TopicItemController : BaseAuthorizeController
     public async Task<IActionResult> Put(int id, [FromForm] TopicItemModel model)
     {
         // The update is rejected with NotFond when no item has this id. The model itself is passed
-        // to the factory with SubmitMethod.Put.
+        // to the factory with SubmitMethod.Edit.
         var topicItem = await _topicItemService.GetEntityByIdAsync(id);
         if (topicItem == null)
         {
-            return Error(ResponseCode.NotFond, "该栏目页内容信息不存在或已删除");
+            return Error(ResponseCode.NotFound, "该栏目页内容信息不存在或已删除");
         }
-        await _topicItemModelFactory.PostTopicItemModelAsync(model, SubmitMethod.Put);
+        await _topicItemModelFactory.PostTopicItemModelAsync(model, SubmitMethod.Edit);
         return Success();
     }
 
@@ -80,7 +80,7 @@ public class TopicItemController : BaseAuthorizeController
         var topicItem = await _topicItemService.GetEntityByIdAsync(id);
         if (topicItem == null)
         {
-            return await ErrorAsync(ResponseCode.NotFond, "topics.topic.fields.title");
+            return await ErrorAsync(ResponseCode.NotFound, "topics.topic.fields.title");
         }
         await _topicItemService.DeleteAsync(topicItem);
         return Success();

@@ -32,10 +32,10 @@ namespace Ellevik.Api.Factories.Account
         Task<IList<ModuleTreeListModel>> PrepareModuleTreeListModelAsync(ModulePurpose modulePurpose);
 
         /// <summary>
-        /// SubmitMethod.Add is the default. A caller editing an existing module must pass the
+        /// SubmitMethod.Create is the default. A caller editing an existing module must pass the
         /// method explicitly, or the submit goes through as Add. Returns the module model rather
         /// than a ResultModel.
         /// </summary>
-        Task<ModuleModel> PostModuleModelAsync(ModuleModel model, SubmitMethod method = SubmitMethod.Add);
+        Task<ModuleModel> PostModuleModelAsync(ModuleModel model, SubmitMethod method = SubmitMethod.Create);
     }
 }

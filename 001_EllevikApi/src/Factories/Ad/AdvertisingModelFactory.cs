@@ -90,7 +90,7 @@ public class AdvertisingModelFactory : IAdvertisingModelFactory
     }
 
     public virtual async Task<ResultModel> PostAdvertisingModelAsync(AdvertisingModel model,
-        SubmitMethod method = SubmitMethod.Insert)
+        SubmitMethod method = SubmitMethod.Create)
 
     {
         var result = new ResultModel();
@@ -101,7 +101,7 @@ public class AdvertisingModelFactory : IAdvertisingModelFactory
             file = model.Files[0];
         }
 
-        if (method == SubmitMethod.Insert)
+        if (method == SubmitMethod.Create)
         {
             //fill entity from model
             var advertising = model.ToEntity<Advertising>();

@@ -60,14 +60,14 @@ public class AdvertisingTypeModelFactory : IAdvertisingTypeModelFactory
     }
 
     public virtual async Task<ResultModel> PostAdvertisingTypeModelAsync(AdvertisingTypeModel model,
-        SubmitMethod method = SubmitMethod.Insert)
+        SubmitMethod method = SubmitMethod.Create)
 
     {
         var result = new ResultModel();
 
         AdvertisingType advertisingType;
 
-        if (method == SubmitMethod.Insert)
+        if (method == SubmitMethod.Create)
         {
             //fill entity from model
             advertisingType = model.ToEntity<AdvertisingType>();

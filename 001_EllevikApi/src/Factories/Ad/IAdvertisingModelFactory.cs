@@ -22,9 +22,9 @@ namespace Ellevik.Api.Factories.Ad
         Task<AdvertisingModel> PrepareAdvertisingModelAsync(AdvertisingModel model, Advertising advertising);
         /// <summary>
         /// Unlike PrepareAdvertisingModelAsync, this returns a ResultModel, not the ad model.
-        /// SubmitMethod.Add is the default, so an edit must pass the method explicitly.
+        /// SubmitMethod.Create is the default, so an edit must pass the method explicitly.
         /// </summary>
-        Task<ResultModel> PostAdvertisingModelAsync(AdvertisingModel model, SubmitMethod method = SubmitMethod.Add);
+        Task<ResultModel> PostAdvertisingModelAsync(AdvertisingModel model, SubmitMethod method = SubmitMethod.Create);
 
         /// <summary>
         /// 准备 广告 预载入 模型

@@ -24,10 +24,10 @@ namespace Ellevik.Api.Factories.Ad
         Task<AdvertisingTypeModel> PrepareAdvertisingTypeModelAsync(AdvertisingTypeModel model, AdvertisingType advertisingType);
 
         /// <summary>
-        /// Returns a ResultModel, as the ad submit does. SubmitMethod.Add is the default, so an
+        /// Returns a ResultModel, as the ad submit does. SubmitMethod.Create is the default, so an
         /// edit of an existing type must pass the method explicitly.
         /// </summary>
-        Task<ResultModel> PostAdvertisingTypeModelAsync(AdvertisingTypeModel model, SubmitMethod method = SubmitMethod.Add);
+        Task<ResultModel> PostAdvertisingTypeModelAsync(AdvertisingTypeModel model, SubmitMethod method = SubmitMethod.Create);
 
         /// <summary>
         /// 准备 广告类型 列表

@@ -91,13 +91,13 @@ public class BrandModelFactory : IBrandModelFactory
         return model;
     }
 
-    public virtual async Task<BrandModel> PostBrandModelAsync(BrandModel model, SubmitMethod method = SubmitMethod.Insert)
+    public virtual async Task<BrandModel> PostBrandModelAsync(BrandModel model, SubmitMethod method = SubmitMethod.Create)
 
     {
 
         Brand brand;
 
-        if (method == SubmitMethod.Insert)
+        if (method == SubmitMethod.Create)
         {
             //fill entity from model
             brand = model.ToEntity<Brand>();

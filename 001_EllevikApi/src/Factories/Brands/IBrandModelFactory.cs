@@ -25,9 +25,9 @@ namespace Ellevik.Api.Factories.Brands
 
         /// <summary>
         /// Returns the brand model, unlike the ad factories, which return a ResultModel.
-        /// SubmitMethod.Add is the default, so an edit must pass the method explicitly.
+        /// SubmitMethod.Create is the default, so an edit must pass the method explicitly.
         /// </summary>
-        Task<BrandModel> PostBrandModelAsync(BrandModel model, SubmitMethod method = SubmitMethod.Add);
+        Task<BrandModel> PostBrandModelAsync(BrandModel model, SubmitMethod method = SubmitMethod.Create);
 
         /// <summary>
         /// 准备 商品品牌 下拉框

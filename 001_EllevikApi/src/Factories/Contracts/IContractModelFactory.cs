@@ -44,11 +44,11 @@ namespace Ellevik.Api.Factories.Contracts
         Task<ContractDetailModel> PrepareContractDetailModelAsync(ContractDetailModel model, Contract contract);
 
         /// <summary>
-        /// SubmitMethod.Add is the default. A caller updating an existing contract must pass the
+        /// SubmitMethod.Create is the default. A caller updating an existing contract must pass the
         /// method explicitly, or the submit goes through as Add. The contract model is returned,
         /// not a ResultModel.
         /// </summary>
-        Task<ContractModel> PostContractModelAsync(ContractModel model, SubmitMethod method = SubmitMethod.Add);
+        Task<ContractModel> PostContractModelAsync(ContractModel model, SubmitMethod method = SubmitMethod.Create);
 
         /// <summary>
         /// Prepare contract order model list

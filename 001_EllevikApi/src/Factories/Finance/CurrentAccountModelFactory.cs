@@ -275,7 +275,7 @@ namespace Ellevik.Api.Factories.Finance
         /// <summary>
         /// Returns false only when a new expense would overdraw the bank. Edits always return true.
         /// </summary>
-        public virtual async Task<bool> PostCurrentAccountModelAsync(CurrentAccountModel model, SubmitMethod method = SubmitMethod.Add)
+        public virtual async Task<bool> PostCurrentAccountModelAsync(CurrentAccountModel model, SubmitMethod method = SubmitMethod.Create)
         {
             var bank = await _bankService.GetEntityByIdAsync(model.BankId);
 
@@ -283,7 +283,7 @@ namespace Ellevik.Api.Factories.Finance
 
             CurrentAccount currentAccount;
 
-            if (method == SubmitMethod.Add)
+            if (method == SubmitMethod.Create)
             {
                 // Only a new expense is checked against the bank's current money, and only a
                 // larger amount is refused. Equal is allowed and leaves zero: with 500 in the

@@ -44,7 +44,7 @@ namespace Ellevik.Api.Factories.Finance
         /// <param name="model">模型</param>
         /// <param name="method">提交方法</param>
         /// <returns></returns>
-        Task<bool> PostCurrentAccountModelAsync(CurrentAccountModel model, SubmitMethod method = SubmitMethod.Add);
+        Task<bool> PostCurrentAccountModelAsync(CurrentAccountModel model, SubmitMethod method = SubmitMethod.Create);
 
 
         /// <summary>

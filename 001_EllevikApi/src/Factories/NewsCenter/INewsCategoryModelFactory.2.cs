@@ -40,7 +40,7 @@ namespace Ellevik.Api.Factories.NewsCenter
         /// <summary>
         /// 提交 新闻分类 模型 
         /// </summary>
-        Task<NewsCategoryModel> PostNewsCategoryModelAsync(NewsCategoryModel model, SubmitMethod method = SubmitMethod.Add);
+        Task<NewsCategoryModel> PostNewsCategoryModelAsync(NewsCategoryModel model, SubmitMethod method = SubmitMethod.Create);
         /// <summary>
         /// Returns a Task despite the missing Async suffix, so callers must await it. The id is
         /// nullable, and the result comes back as a string array.

@@ -376,49 +376,49 @@ namespace Ellevik.Api.Factories.PM
             {
                 Field = "contractBatch",
                 Header = await _localizationService.GetResourceAsync("contracts.contract.fields.contractBatch"),
-                FieldType = FieldType.Text
+                FieldType = "text"
             });
 
             tableOptions.Add(new TableOptionsModel
             {
                 Field = "productionType",
                 Header = await _localizationService.GetResourceAsync("pm.production.fields.productionType"),
-                FieldType = FieldType.Text
+                FieldType = "text"
             });
             
             tableOptions.Add(new TableOptionsModel
             {
                 Field = "createdTime",
                 Header = await _localizationService.GetResourceAsync("pm.production.fields.createdtime"),
-                FieldType = FieldType.Date
+                FieldType = "date"
             });
 
             tableOptions.Add(new TableOptionsModel
             {
                 Field = "planCompletionTime",
                 Header = await _localizationService.GetResourceAsync("pm.production.planCompletiontime"),
-                FieldType = FieldType.Date
+                FieldType = "date"
             });
 
             tableOptions.Add(new TableOptionsModel
             {
                 Field = "completionTime",
                 Header = await _localizationService.GetResourceAsync("pm.production.completiontime"),
-                FieldType = FieldType.Date
+                FieldType = "date"
             });
 
             tableOptions.Add(new TableOptionsModel
             {
                 Field = "tag",
                 Header = await _localizationService.GetResourceAsync("pm.production.tag"),
-                FieldType = FieldType.Boole
+                FieldType = "boole"
             });
 
             tableOptions.Add(new TableOptionsModel
             {
                 Field = "productionStatusText",
                 Header = await _localizationService.GetResourceAsync("pm.production.productionstatustext"),
-                FieldType = FieldType.Text
+                FieldType = "text"
             });
 
             // The list header is a fixed set of seven columns, with only the header text
@@ -479,7 +479,7 @@ namespace Ellevik.Api.Factories.PM
                 {
                     Field = "stockQuantity",
                     Header = await _localizationService.GetResourceAsync("warehouses.warehouse.fields.StockQuantity"),
-                    FieldType = FieldType.Text,
+                    FieldType = "text",
                     Width = "100px"
                 });
             }
@@ -507,7 +507,7 @@ namespace Ellevik.Api.Factories.PM
             {
                 Field = "salesQuantity",
                 Header = await _localizationService.GetResourceAsync("productions.production.fields.salesQuantity"),
-                FieldType = FieldType.Text,
+                FieldType = "text",
                 Width = "100px"
             });
 
@@ -545,7 +545,7 @@ namespace Ellevik.Api.Factories.PM
                             {
                                 Field = "stockQuantity",
                                 Header = await _localizationService.GetResourceAsync("warehouses.warehouse.fields.StockQuantity"),
-                                FieldType = FieldType.Text,
+                                FieldType = "text",
                                 Width = "100px"
                             });
                         }
@@ -554,7 +554,7 @@ namespace Ellevik.Api.Factories.PM
                         {
                             Field = "purchaseQuantity",
                             Header = await _localizationService.GetResourceAsync("productions.production.fields.purchaseQuantity"),
-                            FieldType = FieldType.Text,
+                            FieldType = "text",
                             Width = "100px"
                         });
 
@@ -677,7 +677,7 @@ namespace Ellevik.Api.Factories.PM
             {
                 Field = "salesQuantity",
                 Header = await _localizationService.GetResourceAsync("productions.production.fields.salesquantity"),
-                FieldType = FieldType.Text,
+                FieldType = "text",
                 Width = "100px"
             });
 
@@ -773,7 +773,7 @@ namespace Ellevik.Api.Factories.PM
                 UserinfoId = currentUserinfo.Id,
                 OrderId = production.OrderId,
                 ProductCategoryId = production.ProductCategoryId,
-                PurchaseStatus = PurchaseStatus.Waitting,
+                PurchaseStatus = PurchaseStatus.ToBePurchased,
                 CreatedUtc = DateTime.UtcNow,
             };
             // The purchase is inserted before its products, because each product row takes

@@ -27,7 +27,7 @@ namespace Ellevik.Api.Factories.Products
         /// <param name="method">Submit method</param>
         /// <param name="isCustomerProduct">Whether to sel customer product</param>
         /// <returns>Product model</returns>
-        Task<ProductModel> PostProductModelAsync(ProductModel model, SubmitMethod method = SubmitMethod.Insert, bool isCustomerProduct = false);
+        Task<ProductModel> PostProductModelAsync(ProductModel model, SubmitMethod method = SubmitMethod.Create, bool isCustomerProduct = false);
 
         /// <summary>
         /// Prepare the product list pre model

@@ -193,7 +193,7 @@ namespace Ellevik.Api.Factories.Products
         /// <param name="model">提交的商品模型</param>
         /// <param name="method">提交的方法(1:添加，2:修改)</param>
         /// <returns></returns>
-        public virtual async Task<ProductModel> PostProductModelAsync(ProductModel model, SubmitMethod method = SubmitMethod.Add, bool isCustomerProduct = false)
+        public virtual async Task<ProductModel> PostProductModelAsync(ProductModel model, SubmitMethod method = SubmitMethod.Create, bool isCustomerProduct = false)
         {
             // The cascader sends the whole category path, and the last element is the leaf
             // category. An empty path gives "".
@@ -210,7 +210,7 @@ namespace Ellevik.Api.Factories.Products
             // No brand gives 0. A non-numeric Value throws FormatException from int.Parse.
             int brandId = model.SelectedBrand == null ? 0 : int.Parse(model.SelectedBrand?.Value ?? "0");
             Product product;
-            if (method == SubmitMethod.Add)
+            if (method == SubmitMethod.Create)
             {
                 product = model.ToEntity<Product>();
                 product.Gid = Guid.NewGuid();

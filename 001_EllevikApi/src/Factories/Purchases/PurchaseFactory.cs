@@ -419,7 +419,7 @@ namespace Ellevik.Api.Factories.Purchases
 
                 row.Add("purchaseQuantity", purchaseProduct.PurchaseQuantity);
 
-                if (purchase.PurchaseStatus == PurchaseStatus.InStorage)
+                if (purchase.PurchaseStatus == PurchaseStatus.PartReturned)
                 {
                     // Under InStorage the inStorageQuantity cell shows what is still to be stored,
                     // floored at 0. For example, 10 purchased with 4 stored shows 6, and 10

@@ -22,7 +22,7 @@ public partial class ReportModelFactory : IReportModelFactory
     public virtual async Task<PerformanceReportPagedListModel> PreparePerformanceReportPagedListModelAsync(PerformanceReportPagedListModel model, IPagedList<Contract> contractPagedList, bool forExcel = false)
     {
         //货币
-        var defaultCurrency = await eko.GetDefaultCurrencyAsync();
+        var defaultCurrency = await _currencyService.GetDefaultCurrencyAsync();
 
         var orderTotalCostSum = 0m;
         
@@ -30,9 +30,9 @@ public partial class ReportModelFactory : IReportModelFactory
         // orderTotalCostSum is updated one contract at a time. The sum covers only this page.
         model.DataSource = await contractPagedList.SelectAwait(async contract =>
         {
-            var orderList = (await eki.GetListByContractIdAsync(contract.Id, "asc")).ToList();
+            var orderList = (await _orderService.GetListByContractIdAsync(contract.Id, "asc")).ToList();
         
-            var contractChargeList = (await ekg.GetListAsync(contract.Id)).ToList();
+            var contractChargeList = (await _contractChargeService.GetListAsync(contract.Id)).ToList();
         
             //采购总成本金额
             var totalOrderCostMoney = orderList.FindAll(o => o.ProductCategoryId != 5).Sum(o => o.OrderTotalCostMoney);
@@ -56,7 +56,7 @@ public partial class ReportModelFactory : IReportModelFactory
                 {"gid", contract.Gid.ToString("N")},  
                 {"contractNo", contract.ContractNo}, 
                 {"contractBatch", contract.ContractBatch},
-                {"salesName", await ekp.GetUserinfoByIdAsync(contract.UserinfoId).GetAsync(m => m.Realname)},
+                {"salesName", await _userinfoService.GetUserinfoByIdAsync(contract.UserinfoId).GetAsync(m => m.Realname)},
                 {"totalMoney", contract.TotalMoney},
                 {"receivableMoney", 0}, 
                 {"receivedMoney", contract.ReceivedAmount},
@@ -67,15 +67,15 @@ public partial class ReportModelFactory : IReportModelFactory
                 {"profit", 0},
                 {"profitRate", 0},
                 {"salesCommissions", 0},
-                {"symbol", await eko.GetCurrencyByIdAsync(contract.CurrencyId).GetAsync(m => m.CurrencyCode)},
-                {"currencyCode", await eko.GetCurrencyByIdAsync(contract.CurrencyId).GetAsync(m => m.CurrencyCode)},
+                {"symbol", await _currencyService.GetCurrencyByIdAsync(contract.CurrencyId).GetAsync(m => m.CurrencyCode)},
+                {"currencyCode", await _currencyService.GetCurrencyByIdAsync(contract.CurrencyId).GetAsync(m => m.CurrencyCode)},
                 { "clearing", contract.Clearing },
-                {"countryName", (await ekq.GetEntityByIdAsync(contract.CountryId).GetAsync(m => m?.CountryName)).ToPlaceHolderString("-")}
+                {"countryName", (await _countryService.GetEntityByIdAsync(contract.CountryId).GetAsync(m => m?.CountryName)).ToPlaceHolderString("-")}
             };
         
             if (forExcel)
             {
-                var logisticsFreightForwarder = await ekv.GetListByContractIdAsync(contract.Id);
+                var logisticsFreightForwarder = await _logisticsFreightForwarderMappingService.GetListByContractIdAsync(contract.Id);
                 
                 // Telex release and other charges are converted with RateOfInland before summing,
                 // and the whole sum is then multiplied by contract.Rate. Inland is exported but
@@ -149,7 +149,7 @@ public partial class ReportModelFactory : IReportModelFactory
             File.Delete(newFilePath);
 
         //空数据显示文本
-        var noneText = await ekt.GetResourceAsync("common.exportExcel.None");
+        var noneText = await _localizationService.GetResourceAsync("common.exportExcel.None");
         
         // EPPlus throws when a package is created before LicenseContext is set, so this must come
         // before the ExcelPackage below.
@@ -240,7 +240,7 @@ public partial class ReportModelFactory : IReportModelFactory
     public virtual async Task<ContractReceivableReportListPreModel> PrepareContractReceivableReportListPreModelAsync(ContractReceivableReportListPreModel preModel, bool forExcel = false)
     {
         //当前用户
-        var loginUser = await eks.GetCurrentUserinfoAsync();
+        var loginUser = await _workContext.GetCurrentUserinfoAsync();
         
         var headerData = new List<TableOptionsModel>
         {
@@ -273,7 +273,7 @@ public partial class ReportModelFactory : IReportModelFactory
         preModel.HeaderData = headerData;
         
         //准备业务员（所有人员）选项列表项
-        preModel.UserinfoList = await ekn.GetUserinfoSelectListAsync(loginUser, true);
+        preModel.UserinfoList = await _deptService.GetUserinfoSelectListAsync(loginUser, true);
         
         //发货状态列表
         preModel.StatusList = PrepareShippedStatusList();  
@@ -294,7 +294,7 @@ public partial class ReportModelFactory : IReportModelFactory
     /// <returns>销售合同应收报表页面列表分页模型</returns>
     public virtual async Task<ContractReceivableReportPagedListModel> PrepareContractReceivableReportPagedListModelAsync(ContractReceivableReportPagedListModel model, int[] userinfoIds, IList<Contract> contractList, int storeId = 0, int salesId = 0, string searchText = "", bool forExcel = false)
     {
-        var defaultCurrency = await eko.GetDefaultCurrencyAsync();
+        var defaultCurrency = await _currencyService.GetDefaultCurrencyAsync();
 
         // Each contract is converted with its own Rate and not rounded before summing, unlike the
         // per-row export values.
@@ -310,12 +310,12 @@ public partial class ReportModelFactory : IReportModelFactory
         model.DataSource = await contractList.SelectAwait(async contract =>
         {
             var orderProductList =
-                (await ekj.GetListByContractIdAsync(contract.Id, deleted: false)).ToList();
+                (await _orderProductService.GetListByContractIdAsync(contract.Id)).ToList();
 
             //已发系统合同商品总金额
             var shippedContractTotalMoney = orderProductList.Sum(op => op.ShippedQuantity * op.DiscountPrice);
             
-            var logisticsList = await eku.GetListAsync(contract.Id, loadFreightForwarder: true);
+            var logisticsList = await _logisticsService.GetListAsync(contract.Id);
 
             var receivableFreight = logisticsList.Sum(l => l.ReceivableFreight);
 
@@ -330,15 +330,15 @@ public partial class ReportModelFactory : IReportModelFactory
                 {"gid", contract.Gid.ToString("N")},
                 {"contractNo", contract.ContractNo},
                 {"contractBatch", contract.ContractBatch},
-                {"salesName", await ekp.GetUserinfoByIdAsync(contract.UserinfoId).GetAsync(m => m.Realname)},
+                {"salesName", await _userinfoService.GetUserinfoByIdAsync(contract.UserinfoId).GetAsync(m => m.Realname)},
                 {"launchDate", !contract.ExecutionStartDateUtc.HasValue ? "-" : contract.ExecutionStartDateUtc.Value.ToString("yyyy/MM/dd")},
                 {"receivableMoney", 0},
                 {"receivedMoney", contract.ReceivedAmount},
                 {"shippedContractTotalMoney", shippedContractTotalMoney},
                 {"receivableFreight", receivableFreight},
-                {"symbol", await eko.GetCurrencyByIdAsync(contract.CurrencyId).GetAsync(m => m.CurrencyCode)},
-                {"currencyCode", await eko.GetCurrencyByIdAsync(contract.CurrencyId).GetAsync(m => m.CurrencyCode)},
-                {"countryName", (await ekq.GetEntityByIdAsync(contract.CountryId).GetAsync(m => m?.CountryName)).ToPlaceHolderString("-")}
+                {"symbol", await _currencyService.GetCurrencyByIdAsync(contract.CurrencyId).GetAsync(m => m.CurrencyCode)},
+                {"currencyCode", await _currencyService.GetCurrencyByIdAsync(contract.CurrencyId).GetAsync(m => m.CurrencyCode)},
+                {"countryName", (await _countryService.GetEntityByIdAsync(contract.CountryId).GetAsync(m => m?.CountryName)).ToPlaceHolderString("-")}
             };
 
             if (forExcel)
@@ -354,14 +354,14 @@ public partial class ReportModelFactory : IReportModelFactory
         // Unclaimed payments are fetched for all users, because no userinfoIds are passed.
         // int.MaxValue returns every match in one page.
         var unclaimedAmountPagedList =
-            await ekh.GetPagedListAsync(status: (int)CurrentAccountStatus.Unclaimed, paymentType: 0, pageSize: int.MaxValue);
+            await _currentAccountService.GetPagedListAsync(status: (int)CurrentAccountStatus.Unclaimed, pageSize: int.MaxValue);
 
         var unclaimedAmountSum = unclaimedAmountPagedList.Sum(ca => Math.Round(ca.Money * ca.Rate, 2));
 
         // Unlike the unclaimed query, this one is limited to userinfoIds.
         var unAllotmentAmountPagedList =
-            await ekh.GetPagedListAsync(status: (int)CurrentAccountStatus.UnAllotment, paymentType: 0,
-                userinfoIds: userinfoIds, pageSize: int.MaxValue);
+            await _currentAccountService.GetPagedListAsync(status: (int)CurrentAccountStatus.UnAllotment,
+                salesIds: userinfoIds, pageSize: int.MaxValue);
         
         var unAllotmentAmountSum = unAllotmentAmountPagedList.Sum(ca => Math.Round(ca.UnAllotmentAmount * ca.Rate, 2));
         

@@ -1,14 +1,10 @@
 using Ellevik.Api.Framework;
 using Ellevik.Api.Framework.Extensions;
 using Ellevik.Api.Framework.Models;
-using Ellevik.Api.Models.Finances;
-using Ellevik.Api.Models.Personnels;
-using Ellevik.Api.Models.Productions;
 using Ellevik.Api.Models.Reports;
 using Ellevik.Core;
 using Ellevik.Core.Domain.Common;
 using Ellevik.Core.Domain.Directory;
-using Ellevik.Core.Domain.Personnels;
 using Ellevik.Core.Domain.Shipments;
 using Ellevik.Core.Utility;
 using Ellevik.Services;
@@ -60,7 +56,7 @@ namespace Ellevik.Api.Factories.Reports
                 File.Delete(newFilePath);
             }
 
-            var noneDefault = await ekt.GetResourceAsync("common.exportExcel.None");
+            var noneDefault = await _localizationService.GetResourceAsync("common.exportExcel.None");
 
             // EPPlus requires the license context to be set before a package is created.
             ExcelPackage.LicenseContext = LicenseContext.Commercial;
@@ -156,9 +152,9 @@ namespace Ellevik.Api.Factories.Reports
                 return model;
 
             //货币
-            var defaultCurrency = await eko.GetDefaultCurrencyAsync();
+            var defaultCurrency = await _currencyService.GetDefaultCurrencyAsync();
 
-            var logisticsContainerProducts = (await ekw.GetLoadingListAsync(0, begin, end)).ToList();
+            var logisticsContainerProducts = (await _logisticsContainerProductService.GetLoadingListAsync(0, begin, end)).ToList();
 
 
 
@@ -170,7 +166,7 @@ namespace Ellevik.Api.Factories.Reports
             //list
             var items = await countryList.SelectAwait(async country =>
             {
-                var logisticsList = await eku.GetListByCountryIdAsync(country.Id, begin, end);
+                var logisticsList = await _logisticsService.GetListByCountryIdAsync(country.Id, begin, end);
 
                 // An empty id array is passed when the country has no logistics records in the
                 // range.
@@ -181,17 +177,17 @@ namespace Ellevik.Api.Factories.Reports
                     logisticsIds = logisticsList.Select(l => l.Id).ToArray();
                 }
 
-                var logisticsContainerProductList = await ekw.GetListByLogisticsIdAsync(logisticsIds);
+                var logisticsContainerProductList = await _logisticsContainerProductService.GetListByLogisticsIdAsync(logisticsIds);
 
                 decimal contractMoneyAmount = 0;
 
                 foreach (var item in logisticsContainerProductList)
                 {
-                    var orderProduct = await ekj.GetEntityByIdAsync(item.OrderProductId);
+                    var orderProduct = await _orderProductService.GetEntityByIdAsync(item.OrderProductId);
 
-                    var order = await eki.GetEntityByIdAsync(orderProduct.OrderId);
+                    var order = await _orderService.GetEntityByIdAsync(orderProduct.OrderId);
 
-                    var contract = await ekf.GetEntityByIdAsync(order.ContractId);
+                    var contract = await _contractService.GetEntityByIdAsync(order.ContractId);
 
                     // The amount is quantity times contract price times the contract rate. For
                     // example, 100 × 2.50 × 7 gives 1750, reported against the default currency
@@ -236,7 +232,7 @@ namespace Ellevik.Api.Factories.Reports
             var firstDay = dateRanges.start;
             var lastDay = dateRanges.end;
 
-            var logisticsList = (await eku.GetCompletedListAsync(firstDay, lastDay, freightForwarder.Id)).ToList();
+            var logisticsList = (await _logisticsService.GetCompletedListAsync(firstDay, lastDay, freightForwarder.Id)).ToList();
 
             // The status filter applies only when at least one record has that status. If none
             // match, the whole unfiltered list is returned rather than an empty one.
@@ -247,7 +243,7 @@ namespace Ellevik.Api.Factories.Reports
 
             
             //货代内陆费
-            var list1 = await ekv.GetListAsync(freightForwarder.Id, logisticsList.Select(l => l.Id).ToArray(), false);
+            var list1 = await _logisticsFreightForwarderMappingService.GetListAsync(freightForwarder.Id, logisticsList.Select(l => l.Id).ToArray(), false);
             var logisticsFreightForwarderList = list1.ToList();
 
             // Every inland amount, estimated or actual, is formatted with the currency of the
@@ -265,12 +261,12 @@ namespace Ellevik.Api.Factories.Reports
                     id = l.Id,
                     isDetailDisplay = false,
                     Gid = l.Gid.ToString("N"),
-                    contractNo = await ekf.GetEntityByIdAsync(l.ContractId).GetAsync(m => m.ContractNo),
+                    contractNo = await _contractService.GetEntityByIdAsync(l.ContractId).GetAsync(m => m.ContractNo),
                     orderShipDate = l.OrderShipDate.DateTimeToString(),
                     shippingDate = l.ShippingDate.DateTimeToString(),
                     shippingDays = l.ShippingDays,
-                    inland = l.EstimatedInland.MoneyToString(false, await eko.GetCurrencyByIdAsync(currencyIdOfInland).GetAsync(m => m.CurrencyCode)),
-                    inlandActual = logisticsFreightForwarderList.FindAll(lff => lff.LogisticsId == l.Id).Sum(lff => lff.Inland).MoneyToString(false, await eko.GetCurrencyByIdAsync(currencyIdOfInland).GetAsync(m => m.CurrencyCode)),
+                    inland = l.EstimatedInland.MoneyToString(false, await _currencyService.GetCurrencyByIdAsync(currencyIdOfInland).GetAsync(m => m.CurrencyCode)),
+                    inlandActual = logisticsFreightForwarderList.FindAll(lff => lff.LogisticsId == l.Id).Sum(lff => lff.Inland).MoneyToString(false, await _currencyService.GetCurrencyByIdAsync(currencyIdOfInland).GetAsync(m => m.CurrencyCode)),
                     freight = l.EstimatedFreight.MoneyToString(),
                     freightActual = logisticsFreightForwarderList.FindAll(lff => lff.LogisticsId == l.Id).Sum(lff => lff.Freight).MoneyToString(),
                     freightWarningIcon = (logisticsFreightForwarderList.FindAll(lff => lff.LogisticsId == l.Id).Sum(lff => lff.Freight) - l.EstimatedFreight) > 0 ? true : false,
@@ -280,8 +276,8 @@ namespace Ellevik.Api.Factories.Reports
                     orderStatus = l.LogisticsClearingStatusId,
                     orderStatusText = l.LogisticsClearingStatus.GetDescription()
                 }).ToListAsync(),
-                inlandTotal = logisticsList.Sum(l => l.EstimatedInland).MoneyToString(false, await eko.GetCurrencyByIdAsync(currencyIdOfInland).GetAsync(m => m.CurrencyCode)),
-                inlandActualTotal = logisticsFreightForwarderList.Sum(lff => lff.Inland).MoneyToString(false, await eko.GetCurrencyByIdAsync(currencyIdOfInland).GetAsync(m => m.CurrencyCode)),
+                inlandTotal = logisticsList.Sum(l => l.EstimatedInland).MoneyToString(false, await _currencyService.GetCurrencyByIdAsync(currencyIdOfInland).GetAsync(m => m.CurrencyCode)),
+                inlandActualTotal = logisticsFreightForwarderList.Sum(lff => lff.Inland).MoneyToString(false, await _currencyService.GetCurrencyByIdAsync(currencyIdOfInland).GetAsync(m => m.CurrencyCode)),
                 freightTotal = logisticsList.Sum(l => l.EstimatedFreight).MoneyToString(),
                 freightActualTotal = logisticsFreightForwarderList.Sum(lff => lff.Freight).MoneyToString(),
                 premiumTotal = logisticsList.Sum(l => l.EstimatedPremium).MoneyToString(),
@@ -292,7 +288,7 @@ namespace Ellevik.Api.Factories.Reports
         public virtual async Task<ShipmentReportListPreModel> PrepareShipmentReportListPreModelAsync(ShipmentReportListPreModel preModel, bool forExcel = false)
         {
             //获取业务员列表
-            var loginedUser = await eks.GetCurrentUserinfoAsync();
+            var loginedUser = await _workContext.GetCurrentUserinfoAsync();
 
             // Column order here is the output order. The Excel variant adds contract number,
             // customer, currency and rate at fixed positions that the web list does not show.
@@ -340,7 +336,7 @@ namespace Ellevik.Api.Factories.Reports
             preModel.HeaderData = headerData;
 
             // The salesperson list is built for the logged-in user.
-            preModel.UserinfoList = await ekn.GetUserinfoSelectListAsync(loginedUser, true);
+            preModel.UserinfoList = await _deptService.GetUserinfoSelectListAsync(loginedUser, true);
 
             preModel.StatusList = PrepareShippedStatusList();
 
@@ -350,7 +346,7 @@ namespace Ellevik.Api.Factories.Reports
         public virtual async Task<ShipmentReportPagedListModel> PrepareShipmentReportPagedListModelAsync(ShipmentReportPagedListModel model, IPagedList<LogisticsContainerProduct> logisticsContainerProductPagedList, bool forExcel = false)
         {
             //货币
-            var defaultCurrency = await eko.GetDefaultCurrencyAsync();
+            var defaultCurrency = await _currencyService.GetDefaultCurrencyAsync();
 
             decimal shippedQuantitySum = 0;
 
@@ -363,11 +359,11 @@ namespace Ellevik.Api.Factories.Reports
             //数据list
             var items = await (logisticsContainerProductPagedList as IEnumerable<LogisticsContainerProduct>).SelectAwait(async x =>
             {      
-                var orderProduct = await ekj.GetOrderProductByIdAsync(x.OrderProductId);
+                var orderProduct = await _orderProductService.GetEntityByIdAsync(x.OrderProductId);
 
-                var order = await eki.GetOrderByIdAsync(orderProduct.OrderId);
+                var order = await _orderService.GetEntityByIdAsync(orderProduct.OrderId);
 
-                var contract = await ekf.GetContractByIdAsync(order.ContractId);
+                var contract = await _contractService.GetEntityByIdAsync(order.ContractId);
 
                 // NetWeight is converted so the product stays in decimal arithmetic.
                 decimal netWeightTotal = x.ShippedQuantity * (decimal)orderProduct.NetWeight;
@@ -395,26 +391,28 @@ namespace Ellevik.Api.Factories.Reports
                 productCostTotalSum += productCostTotal;
                 contractPriceTotalSum += contractPriceTotal;
 
-                var product = await ekj.GetOrderProductByIdAsync(x.OrderProductId).GetAsync(op => op.Product);
+                var salesman = await _userinfoService.GetUserinfoByIdAsync(contract.UserinfoId);
+
+                var records = (await _orderProductRecordService.GetPagedListAsync(orderProduct.Id)).ToList();
 
                 return new Dictionary<string, object>
                 {
                     ["id"] = x.Id,
-                    ["customerName"] = await ekf.GetContractByIdAsync(order.ContractId).GetAsync(c => c.Customer.CustomerName),
-                    ["salesName"] = await ekf.GetContractByIdAsync(order.ContractId).GetAsync(c => c.Salesman.RealName),
-                    ["contractNo"] = await ekf.GetContractByIdAsync(order.ContractId).GetAsync(c => c.ContractNo),
-                    ["contractBatch"] = await ekf.GetContractByIdAsync(order.ContractId).GetAsync(c => c.ContractBatch),
-                    ["currencyCode"] = await eko.GetCurrencyByIdAsync(contract.CurrencyId).GetAsync(m => m.CurrencyCode),
+                    ["customerName"] = await _customerService.GetEntityByIdAsync(contract.CustomerId).GetAsync(c => c.CustomerName),
+                    ["salesName"] = salesman?.Realname,
+                    ["contractNo"] = contract.ContractNo,
+                    ["contractBatch"] = contract.ContractBatch,
+                    ["currencyCode"] = await _currencyService.GetCurrencyByIdAsync(contract.CurrencyId).GetAsync(m => m.CurrencyCode),
                     ["rate"] = contract.Rate,
                     ["loadingDate"] = x.ActualGoOutTime.DateTimeToString(),
-                    ["countryName"] = await ekj.GetOrderProductByIdAsync(x.OrderProductId).GetAsync(op => op.OrderProductMapCountries.Select(m => m.Country.CountryName).ToList().JoinToString("/")),
-                    ["productCategoryName"] = await (product).GetAsync(p => p.ProductCategory.CategoryName),
-                    ["productNo"] = await (product).GetAsync(n => n.ProductNo),
-                    ["product_model"] = await (product).GetAsync(p => p.ProductModel),
-                    ["upbattery"] = await (product).GetAsync(async p => await p.GetUpBatteryteriesAsync().GetAsync(m => m.FullModel)),
-                    ["shellconfig"] = await (product).GetAsync(async p => await p.GetShellconfigAsync().GetAsync(m => m.FullModel)),
-                    ["product_battery_type"] = await (product).GetAsync(async p => await (await p.GetUpBatteryteriesAsync()).GetAsync(async m => await m.GetBatteryTypeAsync().GetAsync(n => n.Name))),
-                    ["supplierName"] = await (product).GetAsync(p => p.Supplier.Name),
+                    ["countryName"] = (await _countryService.GetEntityByIdAsync(contract.CountryId).GetAsync(m => m?.CountryName)).ToPlaceHolderString("-"),
+                    ["productCategoryName"] = await _productCategoryService.GetEntityByIdAsync(orderProduct.ProductCategoryId).GetAsync(m => m?.Name),
+                    ["productNo"] = orderProduct.ProductNo,
+                    ["product_model"] = records.Find(r => r.Key == "product_model")?.Value,
+                    ["upbattery"] = records.Find(r => r.Key == "upbattery")?.Value,
+                    ["shellconfig"] = records.Find(r => r.Key == "shellconfig")?.Value,
+                    ["product_battery_type"] = records.Find(r => r.Key == "product_battery_type")?.Value,
+                    ["supplierName"] = await _supplierService.GetEntityByIdAsync(orderProduct.SupplierId).GetAsync(m => m?.SupplierName),
                     ["shippedQuantity"] = x.ShippedQuantity,
                     ["netWeight"] = orderProduct.NetWeight,
                     ["netWeightTotal"] = netWeightTotal,
@@ -425,9 +423,9 @@ namespace Ellevik.Api.Factories.Reports
                     ["productCostUSDTotal"] = productCostUSDTotal,
                     ["contractPriceUSDTotal"] = contractPriceUSDTotal,
                     ["currencyId"] = contract.CurrencyId,
-                    ["orderStatus"] = await eku.GetLogisticsByIdAsync(x.LogisticsId).GetAsync(l => l.LogisticsClearingStatusId),
-                    ["deptName"] = await ekf.GetContractByIdAsync(order.ContractId).GetAsync(c => c.Salesman.Department.DeptName), //业务员所属部门
-                    ["deptId"] = await ekf.GetContractByIdAsync(order.ContractId).GetAsync(c => c.Salesman.DepartmentId),
+                    ["orderStatus"] = await _logisticsService.GetEntityByIdAsync(x.LogisticsId).GetAsync(l => l.LogisticsClearingStatusId),
+                    ["deptName"] = await _deptService.GetDeptNameAsync(salesman?.DeptId ?? 0), //业务员所属部门
+                    ["deptId"] = salesman?.DeptId ?? 0,
                     ["clearing"] = false //默认为false
                 };
             }).ToListAsync();

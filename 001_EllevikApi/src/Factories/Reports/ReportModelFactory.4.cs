@@ -3,10 +3,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Ellevik.Api.Framework.Extensions;
 using Ellevik.Api.Framework.Models;
 using Ellevik.Api.Models.Reports;
 using Ellevik.Core;
 using Ellevik.Core.Domain.Orders;
+using Ellevik.Core.Utility;
 using Ellevik.Services.Account;
 using Ellevik.Services.Common;
 using Ellevik.Services.Localization;
@@ -200,10 +202,13 @@ public partial class ReportModelFactory : IReportModelFactory
         // the rows of this page. They are complete only after the whole page has been enumerated.
         async ValueTask<Dictionary<string, object>> fun(OrderProduct x)
         {
-            var rate = x.Rate;
-            // A missing cost or price counts as zero, so that row adds nothing to the money sums.
-            var productCost = x.ProductCost ?? 0;
-            var contractPrice = x.ContractPrice ?? 0;
+            var order = await _orderService.GetEntityByIdAsync(x.OrderId);
+            var contract = await _contractService.GetEntityByIdAsync(order.ContractId);
+            var records = (await _orderProductRecordService.GetPagedListAsync(x.Id)).ToList();
+            var rate = contract.Rate;
+            var productCost = x.ProductCost;
+            var contractPrice = x.ContractPrice;
+            var netWeightTotal = x.NetWeight * x.SalesQuantity;
             // Totals are rounded to four places per row, and the rounded values are what get
             // summed, so the page sums match the cells shown.
             var productCostTotal = Convert.ToDecimal(Math.Round((productCost * x.SalesQuantity), 4));
@@ -213,36 +218,35 @@ public partial class ReportModelFactory : IReportModelFactory
             var productCostUSDTotal = Convert.ToDecimal(Math.Round((productCost / rate) * x.SalesQuantity, 4));
             var contractPriceUSDTotal = Convert.ToDecimal(Math.Round((contractPrice / rate) * x.SalesQuantity, 4));
             salesQuantitySum += x.SalesQuantity;
-            netWeightTotalSum += x.NetWeightTotal ?? 0;
+            netWeightTotalSum += netWeightTotal;
             productCostTotalSum += productCostTotal;
             contractPriceTotalSum += contractPriceTotal;
 
             var columnData = new Dictionary<string, object>();
-            columnData["salesName"] = x.UserName;
+            columnData["salesName"] = await _userinfoService.GetUserinfoByIdAsync(contract.UserinfoId).GetAsync(m => m.Realname);
             if (forExcel)
             {
-                columnData["contractNo"] = x.Order?.ContractNo;
+                columnData["contractNo"] = contract.ContractNo;
             }
-            // When Order is null, both parts are empty and the cell shows just "-".
-            columnData["contractBatch"] = $"{x.Order?.ContractBatch}-{x.Order?.OrderBatch}";
+            columnData["contractBatch"] = contract.ContractBatch;
             if (forExcel)
             {
-                columnData["customerName"] = $"{x.Customer?.CustomerName}";
+                columnData["customerName"] = await _customerService.GetEntityByIdAsync(contract.CustomerId).GetAsync(m => m.CustomerName);
             }
-            columnData["productCategoryName"] = $"{x.Product?.ProductCategory?.ProductCategoryName}";
-            columnData["productNo"] = $"{x.Product?.ProductNo}";
-            columnData["product_model"] = $"{x.Product?.ProductModel}";
-            columnData["upbattery"] = $"{x.Product?.Upbattery}";
-            columnData["shellconfig"] = $"{x.Product?.Shellconfig}";
-            columnData["product_battery_type"] = $"{x.Product?.ProductBatteryType}";
-            columnData["supplierName"] = $"{x.Product?.Supplier?.SupplierName}";
+            columnData["productCategoryName"] = await _productCategoryService.GetEntityByIdAsync(x.ProductCategoryId).GetAsync(m => m?.Name);
+            columnData["productNo"] = x.ProductNo;
+            columnData["product_model"] = records.Find(r => r.Key == "product_model")?.Value;
+            columnData["upbattery"] = records.Find(r => r.Key == "upbattery")?.Value;
+            columnData["shellconfig"] = records.Find(r => r.Key == "shellconfig")?.Value;
+            columnData["product_battery_type"] = records.Find(r => r.Key == "product_battery_type")?.Value;
+            columnData["supplierName"] = await _supplierService.GetEntityByIdAsync(x.SupplierId).GetAsync(m => m?.SupplierName);
             columnData["salesQuantity"] = x.SalesQuantity;
-            columnData["netWeight"] = x.Product?.NetWeight;
-            columnData["netWeightTotal"] = x.NetWeightTotal;
+            columnData["netWeight"] = x.NetWeight;
+            columnData["netWeightTotal"] = netWeightTotal;
             if (forExcel)
             {
-                columnData["currencyCode"] = $"{x.Currency?.CurrencyCode}";
-                columnData["rate"] = x.Rate;
+                columnData["currencyCode"] = await _currencyService.GetCurrencyByIdAsync(contract.CurrencyId).GetAsync(m => m.CurrencyCode);
+                columnData["rate"] = contract.Rate;
             }
             columnData["productCost"] = x.ProductCost;
             columnData["productCostTotal"] = productCostTotal;
@@ -250,10 +254,9 @@ public partial class ReportModelFactory : IReportModelFactory
             columnData["contractPriceTotal"] = contractPriceTotal;
             columnData["productCostUSDTotal"] = productCostUSDTotal;
             columnData["contractPriceUSDTotal"] = contractPriceUSDTotal;
-            columnData["launchDate"] = $"{x.Order?.LaunchDate?.ToString("yyyy-MM-dd")}";
-            columnData["countryName"] = $"{x.Customer?.Country?.CountryName}";
-            // A null IsClosing turns into the placeholder and then into "否" in Excel.
-            columnData["clearing"] = x.Order?.IsClosing;
+            columnData["launchDate"] = CommonHelper.UtcDateTimeToToLocalTime(contract.ExecutionStartDateUtc)?.ToString("yyyy-MM-dd");
+            columnData["countryName"] = (await _countryService.GetEntityByIdAsync(contract.CountryId).GetAsync(m => m?.CountryName)).ToPlaceHolderString("-");
+            columnData["clearing"] = contract.Clearing;
             return columnData;
         }
         #endregion

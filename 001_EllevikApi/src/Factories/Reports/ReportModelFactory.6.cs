@@ -5,7 +5,6 @@ using AutoMapper;
 using FluentValidation;
 using Ellevik.Api.Framework.Extensions;
 using Microsoft.AspNetCore.Mvc.Rendering;
-using Ellevik.Api.Factories.Reports.Interfaces;
 using Ellevik.Api.Models.Reports;
 using Ellevik.Core;
 using Ellevik.Core.Domain.Account;
@@ -45,7 +44,7 @@ namespace Ellevik.Api.Factories.Reports
             {
                 File.Delete(newFilePath);
             }
-            var n_a = await ekt.GetResourceAsync("common.exportExcel.None");
+            var n_a = await _localizationService.GetResourceAsync("common.exportExcel.None");
             // EPPlus needs the license context set before any package is created, or it throws.
             ExcelPackage.LicenseContext = LicenseContext.Commercial;
             // The template is loaded from its own path and the result saved under temp, so the
@@ -58,7 +57,7 @@ namespace Ellevik.Api.Factories.Reports
 
                 // SalesId 0 means no salesperson filter, so the title gets no name suffix; a
                 // missing user gives an empty name.
-                var strSalesName = model.SalesId == 0 ? "" : "-" + await ekp.GetUserinfoByIdAsync(model.SalesId).GetAsync(m => m?.Realname);
+                var strSalesName = model.SalesId == 0 ? "" : "-" + await _userinfoService.GetUserinfoByIdAsync(model.SalesId).GetAsync(m => m?.Realname);
                 sheet.Cells[1, 1].Value = $"应收统计报表（{model.Year}年{model.Month}月{strSalesName}）";
 
                 // Rows 3 to 6 hold balances for Store_dq, Store_lx, Store_ml and all stores, in
@@ -215,7 +214,7 @@ namespace Ellevik.Api.Factories.Reports
         /// <returns></returns>
         public virtual async Task<CustomerReceivableReportListPreModel> PrepareCustomerReceivableReportListPreModelAsync(CustomerReceivableReportListPreModel preModel, bool forExcel = false)
         {
-            var currentUserinfo = await eks.GetCurrentUserinfoAsync();
+            var currentUserinfo = await _workContext.GetCurrentUserinfoAsync();
 
             List<TableOptionsModel> headerData = new List<TableOptionsModel>();
             // List order sets the column order of both the on-screen table and the Excel export.
@@ -237,7 +236,7 @@ namespace Ellevik.Api.Factories.Reports
             preModel.HeaderData = headerData;
 
             // The salesperson options depend on the current user.
-            preModel.UserinfoList = await ekn.GetUserinfoSelectListAsync(currentUserinfo, true);
+            preModel.UserinfoList = await _deptService.GetUserinfoSelectListAsync(currentUserinfo, true);
 
             return preModel;
         }
@@ -254,12 +253,12 @@ namespace Ellevik.Api.Factories.Reports
         public virtual async Task<CustomerReceivableReportPagedListModel> PrepareCustomerReceivableReportPagedListModelAsync(CustomerReceivableReportPagedListModel model, IPagedList<Customer> customerPagedList, int storeId, int year, int month, int salesId)
         {
             var (startDate, endDate) = CommonHelper.GetDateTimeRange(year, month);
-            var defaultCurrency = await eko.GetDefaultCurrencyAsync();
-            var contractList = (await ekf.GetListForReportAsync(customerPagedList.Select(c => c.Id).ToArray(), startDate, endDate)).ToList();
+            var defaultCurrency = await _currencyService.GetDefaultCurrencyAsync();
+            var contractList = (await _contractService.GetListForReportAsync(customerPagedList.Select(c => c.Id).ToArray(), startDate, endDate)).ToList();
             var customerIds = customerPagedList.Select(c => c.Id).ToArray();
             // Monthly records are limited to this store, year, month and the customers on this
             // page.
-            var customerMonthlyRecordList = (await eke.GetListAsync(storeId, year, month, customerIds)).ToList();
+            var customerMonthlyRecordList = (await _customerMonthlyRecordService.GetListAsync(storeId, year, month, customerIds)).ToList();
             decimal beginingReceivableSum = 0;
             decimal endingReceivableSum = 0;
 
@@ -282,7 +281,7 @@ namespace Ellevik.Api.Factories.Reports
                  {
                      { "gid", customer.Gid.ToString("N") },
                      { "customerName", customer.CustomerName },
-                     { "realname", await ekp.GetUserinfoByIdAsync(customer.UserinfoId).GetAsync(m => m.Realname) },
+                     { "realname", await _userinfoService.GetUserinfoByIdAsync(customer.UserinfoId).GetAsync(m => m.Realname) },
                      { "beginingReceivable", customerMonthlyRecord.BeginingReceivable },
                      { "shippedQuantity", customerMonthlyRecord.ShippedQuantity },
                      { "shippedContractTotalMoney", customerMonthlyRecord.ShippedContractTotalMoney },
@@ -337,7 +336,7 @@ namespace Ellevik.Api.Factories.Reports
             {
                 File.Delete(newFilePath);
             }
-            var n_a = await ekt.GetResourceAsync("common.exportExcel.None");
+            var n_a = await _localizationService.GetResourceAsync("common.exportExcel.None");
             ExcelPackage.LicenseContext = LicenseContext.Commercial;
             using (ExcelPackage package = new ExcelPackage(filePath))
             {

@@ -15,10 +15,8 @@ using Ellevik.Services.Directory;
 using Ellevik.Services.Orders;
 using Ellevik.Services.Products;
 using Ellevik.Services.Security;
-using Ellevik.Services.Users;
 
 using Microsoft.AspNetCore.Mvc.Rendering;
-using Microsoft.IdentityModel.Tokens;
 using OfficeOpenXml;
 
 using System.Collections.Concurrent;

@@ -16,6 +16,7 @@ using Ellevik.Services.Orders;
 using Ellevik.Services.Products;
 using Ellevik.Services.Reports;
 using Ellevik.Services.Shipments;
+using Ellevik.Services.Suppliers;
 using Microsoft.AspNetCore.Mvc.Rendering;
 
 namespace Ellevik.Api.Factories.Reports
@@ -46,6 +47,7 @@ namespace Ellevik.Api.Factories.Reports
         private readonly ILogisticsService _logisticsService;
         private readonly ILogisticsFreightForwarderMappingService _logisticsFreightForwarderMappingService;
         private readonly ILogisticsContainerProductService _logisticsContainerProductService;
+        private readonly ISupplierService _supplierService;
 
 
         #endregion Fields
@@ -71,7 +73,8 @@ namespace Ellevik.Api.Factories.Reports
             ILocalizationService localizationService,
             ILogisticsService logisticsService,
             ILogisticsFreightForwarderMappingService logisticsFreightForwarderMappingService,
-            ILogisticsContainerProductService logisticsContainerProductService)
+            ILogisticsContainerProductService logisticsContainerProductService,
+            ISupplierService supplierService)
         {
             _customerService = customerService;
             _customerMonthlyRecordService = customerMonthlyRecordService;
@@ -93,6 +96,7 @@ namespace Ellevik.Api.Factories.Reports
             _logisticsService = logisticsService;
             _logisticsFreightForwarderMappingService = logisticsFreightForwarderMappingService;
             _logisticsContainerProductService = logisticsContainerProductService;
+            _supplierService = supplierService;
         }
 
         #endregion Ctor

@@ -24,7 +24,7 @@ namespace Ellevik.Api.Factories.Topics
         /// <param name="model">Topic item model</param>
         /// <param name="method">Submit method</param>
         /// <returns>Result model</returns>
-        Task<ResultModel> PostTopicItemModelAsync(TopicItemModel model, SubmitMethod method = SubmitMethod.Insert);
+        Task<ResultModel> PostTopicItemModelAsync(TopicItemModel model, SubmitMethod method = SubmitMethod.Create);
 
         /// <summary>
         /// Prepare the topic item list model

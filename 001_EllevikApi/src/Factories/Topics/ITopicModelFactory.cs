@@ -25,7 +25,7 @@ namespace Ellevik.Api.Factories.Topics
         /// <param name="model">Topic model</param>
         /// <param name="method">Submit method</param>
         /// <returns>Result model</returns>
-        Task<ResultModel> PostTopicModelAsync(TopicModel model, SubmitMethod method = SubmitMethod.Insert);
+        Task<ResultModel> PostTopicModelAsync(TopicModel model, SubmitMethod method = SubmitMethod.Create);
 
         /// <summary>
         /// Prepare the topic paged list model

@@ -84,13 +84,13 @@ namespace Ellevik.Api.Factories.Topics
         }
 
         //提交数据
-        public virtual async Task<ResultModel> PostTopicItemModelAsync(TopicItemModel model, SubmitMethod method = SubmitMethod.Add)
+        public virtual async Task<ResultModel> PostTopicItemModelAsync(TopicItemModel model, SubmitMethod method = SubmitMethod.Create)
         {
             var result = new ResultModel();
             //图片
             IFormFile file = model.Files == null || model.Files.Sum(f => f.Length) <= 0 ? null : model.Files[0];
             TopicItem topicItem;
-            if (method == SubmitMethod.Add)
+            if (method == SubmitMethod.Create)
             {
                 topicItem = model.ToEntity<TopicItem>();
 

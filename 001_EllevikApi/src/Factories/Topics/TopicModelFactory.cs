@@ -253,7 +253,7 @@ namespace Ellevik.Api.Factories.Topics
         /// <param name="model">The topic model</param>
         /// <param name="method">The submit Method</param>
         /// <returns>A task that represents the asynchronous operation</returns>
-        public virtual async Task<ResultModel> PostTopicModelAsync(TopicModel model, SubmitMethod method = SubmitMethod.Insert)
+        public virtual async Task<ResultModel> PostTopicModelAsync(TopicModel model, SubmitMethod method = SubmitMethod.Create)
         {
             var result = new ResultModel();
             // The parent is the last element of the cascader path, so ["3","7","12"] gives 12. An
@@ -261,7 +261,7 @@ namespace Ellevik.Api.Factories.Topics
             // topic.
             var parentTopicId = int.TryParse(model.SelectParentTopic.Length == 0 ? "0" : model.SelectParentTopic[^1], out int id) ? id : 0;
             Topic category;
-            if (method == SubmitMethod.Insert)
+            if (method == SubmitMethod.Create)
             {
                 category = model.ToEntity<Topic>();
                 // The parent comes from the cascader path, not from whatever the mapper copied.

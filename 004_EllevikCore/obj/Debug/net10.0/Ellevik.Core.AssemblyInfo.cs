@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("Ellevik.Core")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+f3bd9d95e52af9b62c867e184a7e0f6149c4079b")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+ad7b40e1ddffc77b12bca6371b7d31fbff3a544c")]
 [assembly: System.Reflection.AssemblyProductAttribute("Ellevik.Core")]
 [assembly: System.Reflection.AssemblyTitleAttribute("Ellevik.Core")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]

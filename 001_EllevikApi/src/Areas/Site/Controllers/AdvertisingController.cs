@@ -44,12 +44,12 @@ public class AdvertisingController : BaseSiteController
         // The slug resolves to a URL record whose EntityId is taken as the advertising type id.
         var urlRecord = await _urlRecordService.GetBySlugAsync(slug);
         if (urlRecord == null)
-            return Error(ResponseCode.InvalidParameters, "该广告信息不存在或已删除");
+            return Error(ResponseCode.BadRequest, "该广告信息不存在或已删除");
         var advertisingType = await _advertisingTypeService.GetEntityByIdAsync(urlRecord.EntityId);
         // A missing slug and a missing type return the same error, so the caller cannot tell them
         // apart.
         if (advertisingType == null)
-            return Error(ResponseCode.InvalidParameters, "该广告信息不存在或已删除");
+            return Error(ResponseCode.BadRequest, "该广告信息不存在或已删除");
         var advertisingModelList = await _advertisingModelFactory.PrepareAdvertisingModeListAsync(advertisingType.Id);
 
         // Returns the ads of that type as JSON.

@@ -39,7 +39,7 @@ public class LanguageController : BaseSiteController
         var language = await _languageService.GetLanguageByCodeAsync(lang);
         // An unknown code gets an error instead of falling back to another language.
         if (language == null)
-            return Error(ResponseCode.LanguageTypeNotExist, "语言类型不存在");
+            return Error(ResponseCode.NotFound, "语言类型不存在");
         var keyValuePairs = await _localizationService.GetResourceValuesAsync(language.Id);
         return Json(keyValuePairs);
     }
@@ -53,7 +53,7 @@ public class LanguageController : BaseSiteController
     {
         var language = await _languageService.GetLanguageByCodeAsync(lang);
         if (language == null)
-            return Error(ResponseCode.LanguageTypeNotExist, "语言类型不存在");
+            return Error(ResponseCode.NotFound, "语言类型不存在");
         await _workContext.SetSiteWorkingLanguageAsync(language);
         return Success();
     }

@@ -49,7 +49,7 @@ public class NewsController : BaseSiteController
     {
         var news = await _newsService.GetNewsByGuidAsync(gid.ToGuid());
         if (news == null)
-            return Error(ResponseCode.DataNotExist, "该新闻信息不存在或已删除");
+            return Error(ResponseCode.NotFound, "该新闻信息不存在或已删除");
 
         var model = await _newsModelFactory.PrepareNewsModelAsync(new NewsModel(), news);
 
@@ -69,12 +69,12 @@ public class NewsController : BaseSiteController
         //查看该分类页是否存在
         var urlRecord = await _urlRecordService.GetBySlugAsync(slug);
         if (urlRecord == null)
-            return Error(ResponseCode.LanguageTypeNotExist, "");
+            return Error(ResponseCode.NotFound, "");
 
         var newsCategory = await _newsCategoryService.GetEntityByIdAsync(urlRecord.EntityId);
         // A missing or unpublished category is refused. Only a published category is listed.
         if (newsCategory is not { Published: true })
-            return Error(ResponseCode.LanguageTypeNotExist, "");
+            return Error(ResponseCode.NotFound, "");
 
         // The query reads PageIndex and PageSize from this model.
         var model = new NewsPagedListModel

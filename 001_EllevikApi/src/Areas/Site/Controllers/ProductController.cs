@@ -43,7 +43,7 @@ public class ProductController : BaseSiteController
     {
         var product = await _productService.GetProductByGuidAsync(gid.ToGuid());
         if (product is not { Published: true })
-            return Error(ResponseCode.DataNotExist, "该商品信息不存在或已删除");
+            return Error(ResponseCode.NotFound, "该商品信息不存在或已删除");
 
         var model = await _productModelFactory.PrepareProductModelAsync(new ProductModel(), product);
 
@@ -59,7 +59,7 @@ public class ProductController : BaseSiteController
         // Only an existing but unpublished category is refused. An unknown slug goes on with
         // category id 0.
         if (productCategory is { Published: false })
-            return Error(ResponseCode.LanguageTypeNotExist, "");
+            return Error(ResponseCode.NotFound, "");
 
         var model = new ProductPagedListModel
         {

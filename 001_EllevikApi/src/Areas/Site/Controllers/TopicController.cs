@@ -44,13 +44,13 @@ public class TopicController : BaseSiteController
         var urlRecord = await _urlRecordService.GetBySlugAsync(slug);
         // An inactive URL record hides the page even when its topic is published.
         if (urlRecord is not { Active: true })
-            return Error(ResponseCode.DataNotExist, "该栏目页信息不存在或已删除");
+            return Error(ResponseCode.NotFound, "该栏目页信息不存在或已删除");
 
 
         // The URL record's EntityId is the topic id.
         var topic = await _topicService.GetEntityByIdAsync(urlRecord.EntityId);
         if (topic is not { Published: true })
-            return Error(ResponseCode.DataNotExist, "该栏目页信息不存在或已删除");
+            return Error(ResponseCode.NotFound, "该栏目页信息不存在或已删除");
         var model = await _topicModelFactory.PrepareTopicModelAsync(new TopicModel(), topic);
         return Json(model);
     }
