@@ -12,7 +12,6 @@ using Ellevik.Services.Contracts;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc;
-using Ellevik.Core.Domain.Attributes;
 
 namespace Ellevik.Api.Controllers
 {

@@ -177,7 +177,7 @@ namespace Ellevik.Api.Controllers
                 var orders = await _orderService.GetListByContractIdAsync(logistics.ContractId);
                 var orderProducts = await _orderProductService.GetListByOrderIdsAsync(orders.Select(o => o.Id).ToArray());
 
-                var logisticsContainer = await _logisticsContainerService.CreateLogisticsContainerAsync(logistics.Id, logistics.ContractId, "");
+                var logisticsContainer = await _logisticsContainerService.CreateLogisticsContainerAsync(logistics.Id, logistics.ContractId, "", "");
                 foreach (var orderProduct in orderProducts)
                 {
                     await _logisticsContainerProductService.InsertOrUpdateAsync(logistics.Id, logisticsContainer.Id, orderProduct.Id, 0, orderProduct.SalesQuantity);

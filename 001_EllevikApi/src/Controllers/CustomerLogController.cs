@@ -3,7 +3,6 @@ using Ellevik.Api.Models;
 using Ellevik.Api.Models.Account;
 using Ellevik.Api.Models.Contracts;
 using Ellevik.Api.Models.Customers;
-using Ellevik.Api.Models.Invoicing;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.DataProtection.KeyManagement;
 using Microsoft.AspNetCore.Http;
@@ -11,23 +10,19 @@ using Microsoft.AspNetCore.Http.HttpResults;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
 using Ellevik.Core.Domain.Customers;
-using Ellevik.Core.Domain.Invoicing;
 using Ellevik.Core.Domain.Orders;
 using Ellevik.Core.Infrastructure;
 using Ellevik.Data;
 using Ellevik.Services.Customers;
 using Ellevik.Services.Finance;
-using Ellevik.Services.Invoicing;
 using System;
 using System.Threading.Tasks;
 using Ellevik.Core;
 using Ellevik.Api.Factories;
 using Ellevik.Core.Domain.Finance;
-using Ellevik.Api.Factories.Orders;
 using Newtonsoft.Json;
 using Ellevik.Api.Framework.Controllers;
 using Ellevik.Api.Framework.Extensions;
-using Ellevik.Core.Domain.Tasks;
 
 namespace Ellevik.Api.Controllers
 {

@@ -3,17 +3,14 @@ using Ellevik.Api.Factories.Contracts;
 using Ellevik.Api.Framework;
 using Ellevik.Api.Framework.Controllers;
 using Ellevik.Api.Framework.Extensions;
-using Ellevik.Api.Mapper.Extensions;
 using Ellevik.Api.Models;
 using Ellevik.Api.Models.Account;
 using Ellevik.Api.Models.Common;
 using Ellevik.Api.Models.Contracts;
-using Ellevik.Api.Models.Invoicing;
 using Ellevik.Api.Models.Orders;
 using Ellevik.Api.Models.Suppliers;
 using Ellevik.Core;
 using Ellevik.Core.Domain.Orders;
-using Ellevik.Core.Extensions;
 using Ellevik.Services.Account;
 using Ellevik.Services.Contracts;
 using Ellevik.Services.Customers;
@@ -21,20 +18,17 @@ using Ellevik.Services.Localization;
 using Ellevik.Services.Orders;
 using Ellevik.Services.Products;
 using Ellevik.Services.Security;
-using Ellevik.Services.Shipping;
 using Ellevik.Services.Suppliers;
 using Microsoft.AspNetCore.Mvc;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Ellevik.Core.Domain.Contracts;
-using Ellevik.Core.Domain.Invoicing;
 using Ellevik.Core.Domain.Products;
 using Ellevik.Api.Factories.Finance;
 using Ellevik.Api.Framework.Models;
 using Ellevik.Services.Media;
 using Ellevik.Api.Models.Media;
-using Ellevik.Api.Services;
 
 namespace Ellevik.Api.Controllers
 {

@@ -227,7 +227,7 @@ namespace Ellevik.Api.Controllers
             }
             var contract = await _contractService.GetEntityByIdAsync(order.ContractId);
             ProductCategoryParaModel categoryPara = await _productCategoryModelFactory.PrepareProductCategoryParaModelAsync(order.ProductCategoryId);
-            var orderProductList = await _orderProductService.GetPagedListAsync(order.Id, showHidden: false, getAllPage: false);
+            var orderProductList = await _orderProductService.GetPagedListAsync(order.Id, showHidden: false);
 
             ProductDisplayFieldPagedListModel productDisplayFieldPagedListModel = new ProductDisplayFieldPagedListModel
             {
@@ -237,7 +237,7 @@ namespace Ellevik.Api.Controllers
             var orderGidString = order.Gid.ToString("N");
             var contractGidString = contract.Gid.ToString("N");
             var productCategoryName = categoryPara.Name;
-            var tableOptionsModels = await _productDisplayFieldFactory.PrepareTableOptionsModelAsync(order.ProductCategoryId, ProductDisplayFieldType.Order, isOrder: true, isSort: false, isShow: false, isSortable: false);
+            var tableOptionsModels = await _productDisplayFieldFactory.PrepareTableOptionsModelAsync(order.ProductCategoryId, ProductDisplayFieldType.Order, orderFieldDisplay: true);
             var orderProductDisplayFieldPagedListModel = await _productDisplayFieldFactory.PrepareProductDisplayFieldPagedListModelAsync(productDisplayFieldPagedListModel, orderProductList, ProductDisplayFieldType.Order);
             
             
@@ -293,7 +293,7 @@ namespace Ellevik.Api.Controllers
             }
 
             IList<TableOptionsModel> headerData = await _productDisplayFieldFactory
-                .PrepareTableOptionsModelAsync(categoryId, (ProductDisplayFieldType)productDisplayFieldTypeId, isOrder: orderFieldDisplay);
+                .PrepareTableOptionsModelAsync(categoryId, (ProductDisplayFieldType)productDisplayFieldTypeId, orderFieldDisplay: orderFieldDisplay);
             
             var r = new { productCategoryName = (await _productCategoryService.GetEntityByIdAsync(categoryId)).Name, headerData };
 
@@ -338,7 +338,7 @@ namespace Ellevik.Api.Controllers
                 ProductCategoryId = productCategoryId
             };
 
-            var orderProductList = await _orderProductService.GetPagedListAsync(order.Id, showHidden: false, getAllPage: false);
+            var orderProductList = await _orderProductService.GetPagedListAsync(order.Id, showHidden: false);
 
             model = await _productDisplayFieldFactory.PrepareProductDisplayFieldPagedListModelAsync(
                  model, orderProductList, (ProductDisplayFieldType)productDisplayFieldTypeId);
@@ -386,7 +386,7 @@ namespace Ellevik.Api.Controllers
             };
             //产品列表展示
             IPagedList<Product> products = await _productService.GetPagedListAsync(bom.ProductCategoryId, showHidden: false,
-                    keywords: searchText, isSort: false,
+                    searchText: searchText,
                     pageIndex: model.PageIndex, pageSize: model.PageSize);
 
             model = await _productDisplayFieldFactory.PrepareProductDisplayFieldPagedListModelAsync(
@@ -442,7 +442,7 @@ namespace Ellevik.Api.Controllers
             };
 
             IList<TableOptionsModel> headerData = await _productDisplayFieldFactory.PrepareTableOptionsModelAsync(categoryId,
-                (ProductDisplayFieldType)productDisplayFieldTypeId, isOrder: orderFieldDisplay);
+                (ProductDisplayFieldType)productDisplayFieldTypeId, orderFieldDisplay: orderFieldDisplay);
 
             var r = new
             {
@@ -503,7 +503,7 @@ namespace Ellevik.Api.Controllers
             }
             else
             {
-                products = await _productService.GetPagedListAsync(order.ProductCategoryId, brandIds, searchText, isSort: false,
+                products = await _productService.GetPagedListAsync3(order.ProductCategoryId, brandIds, searchText,
                     pageIndex: model.PageIndex, pageSize: pageSize);
             }
 
@@ -538,8 +538,8 @@ namespace Ellevik.Api.Controllers
             IPagedList<CustomerProduct> customerProducts = await _customerProductService.GetPagedListAsync(
                     customerId: contract.CustomerId, productCategoryId: order.ProductCategoryId,
                     brandId: null,
-                    chargeType: 30, 
-                    selectType: 1, searchText: searchText,
+                    customerProductStatusId: 30, 
+                    stockClassificationStatusId: 1, searchText: searchText,
                     pageIndex: model.PageIndex, pageSize: model.PageSize);
 
             model = await _customerProductFactory.PrepareCustomerProductPagedListModelAsync(model, customerProducts);

@@ -11,10 +11,7 @@ using Ellevik.Services.Orders;
 using Ellevik.Services.Warehouses;
 using Microsoft.AspNetCore.Mvc;
 using System.Text.Json;
-using Ellevik.Api.Framework.Services;
 using Ellevik.Api.Framework;
-using Ellevik.Core.Domain.Batteries;
-using Ellevik.Services.Batteries;
 using Ellevik.Services.Products;
 using System.Linq;
 
@@ -168,12 +165,12 @@ namespace Ellevik.Api.Controllers
                     //待包装仓库入库
                     await _warehouseProductService.InStockAsync(
                         WarehouseType.RepairToPackaging,
-                        operationType: WarehouseOperationType.AllocateRepair,
+                        warehouseOperationType: WarehouseOperationType.AllocateRepair,
                         warehouseId: warehouseId,
                         productId: product.Id,
                         quantity: quantity,
                         order.OrderNo,
-                        remark: $"{order.OrderNo}订单商品配用"
+                        description: $"{order.OrderNo}订单商品配用"
                         );
                 }
             }

@@ -27,7 +27,6 @@ using Ellevik.Api.Framework;
 using fs = System.IO.File;
 using Microsoft.AspNetCore.Mvc;
 using OfficeOpenXml;
-using Ellevik.Framework;
 using Ellevik.Core.Domain;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json;

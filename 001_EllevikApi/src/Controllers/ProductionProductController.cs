@@ -113,7 +113,7 @@ namespace Ellevik.Api.Controllers
             var products = await _productService.GetPagedListAsync(
                 productCategoryId: productCategoryId,
                 searchText: searchText,
-                orderBy: SortType.CreatedOnDesc,
+                sortType: SortType.CreatedOnDesc,
                 pageIndex: productList.PageIndex,
                 pageSize: productList.PageSize);
 

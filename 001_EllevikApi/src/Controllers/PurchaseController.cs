@@ -1,5 +1,4 @@
 using Ellevik.Api.Models;
-using Ellevik.Api.Models.Export;
 using Ellevik.Api.Models.Purchases;
 using Ellevik.Api.Factories.Purchases;
 using Ellevik.Core.Domain.Media;
@@ -16,15 +15,10 @@ using Ellevik.Services.Media;
 using Ellevik.Core.Domain.Stores;
 using Ellevik.Api.Framework.Controllers;
 using Ellevik.Api.Framework.Extensions;
-using Ellevik.Api.Framework.Filters;
-using Ellevik.Api.Framework.UI;
 using Ellevik.Core.Enums;
 using Ellevik.Services.Security;
-using Ellevik.Core.Domain.I18N;
 using System.Linq.Expressions;
-using Ellevik.Api.Framework.ExpressionReflection;
 using Ellevik.Services.Orders;
-using Ellevik.Api.Framework.Models.Mvc;
 using Ellevik.Api.Framework;
 using Ellevik.Api.Framework.Models;
 

@@ -2,7 +2,6 @@ using System.Text;
 using System.Threading.Tasks;
 using Ellevik.Api.Factories;
 using Ellevik.Api.Models.Common;
-using Ellevik.Core.Domain.Attributes;
 using Ellevik.Api.Extensions;
 using Ellevik.Core.Domain.Contracts;
 using Ellevik.Services.Common;

@@ -57,13 +57,6 @@ public interface IProductDisplayFieldFactory
         ProductDisplayFieldType productDisplayFieldType);
 
     /// <summary>
-    /// Same result model, filled from supplier products.
-    /// </summary>
-    Task<ProductDisplayFieldPagedListModel> PrepareProductDisplayFieldPagedListModelAsync(
-        ProductDisplayFieldPagedListModel model, IPagedList<SupplierProduct> supplierProductList,
-        ProductDisplayFieldType productDisplayFieldType);
-
-    /// <summary>
     /// Same result model, filled from order products.
     /// </summary>
     Task<ProductDisplayFieldPagedListModel> PrepareProductDisplayFieldPagedListModelAsync(
@@ -93,7 +86,7 @@ public interface IProductDisplayFieldFactory
     /// </summary>
     Task<ProductDisplayFieldPagedListModel> PrepareProductDisplayFieldPagedListModelAsync(
         ProductDisplayFieldPagedListModel model, IPagedList<PurchaseProduct> purchaseProductList,
-        ProductDisplayFieldType productDisplayFieldType, bool pictureFormat = true, bool forExcel = false,
+        ProductDisplayFieldType productDisplayFieldType, bool isFormQuery = true, bool forExcel = false,
         bool merge = false);
 
 

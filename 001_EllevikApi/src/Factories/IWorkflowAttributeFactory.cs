@@ -1,8 +1,6 @@
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using System.Text.Encodings.Web;
-using Ellevik.Service.Services.Attributes;
-using Ellevik.Service.Services.Workflows;
 using Ellevik.Core.Domain.Attributes;
 using Ellevik.Core.Domain.Workflows;
 

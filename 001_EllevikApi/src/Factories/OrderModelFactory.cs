@@ -839,7 +839,7 @@ public class OrderModelFactory : IOrderModelFactory
 
         //订单详情页
         model.OrderProductListHead = await _productDisplayFieldFactory.PrepareTableOptionsModelAsync(order.ProductCategoryId,
-            ProductDisplayFieldType.OrderDetail, withIndex: true);
+            ProductDisplayFieldType.OrderDetail);
 
         model.OrderProductList = await _productDisplayFieldFactory.PrepareProductDisplayFieldPagedListModelAsync(
             productDisplayFieldPagedListModel, orderProductList, ProductDisplayFieldType.OrderDetail);

@@ -28,15 +28,15 @@ namespace Ellevik.Api.Factories
             {
                 return model;
             }
-            var workingLanguage = await _languageService.GetWorkingLanguageAsync();
+            var workingLanguage = await _workContext.GetWorkingLanguageAsync();
 
             var productIds = productList.Select(p => p.Id).ToArray();
 
-            var productCategoryParaModel = await _productModelFactory.PrepareProductCategoryParaModelAsync(model.ProductCategoryId);
+            var productCategoryParaModel = await _productCategoryModelFactory.PrepareProductCategoryParaModelAsync(model.ProductCategoryId);
 
             var productDisplayFieldList = await _productDisplayFieldService.GetListAsync(model.ProductCategoryId, productDisplayFieldType);
             //fieldValueList
-            var fieldValueList = await _productDisplayFieldModelFactory.PrepareProductDisplayFieldValueListAsync(model.ProductCategoryId,productIds,productDisplayFieldType);
+            var fieldValueList = await _productDisplayFieldValueFactory.PrepareProductDisplayFieldValueListAsync(model.ProductCategoryId,productIds,productDisplayFieldType);
             fieldValueList.ToList();
 
             var dataSource = new List<Dictionary<string, dynamic>>();
@@ -112,11 +112,11 @@ namespace Ellevik.Api.Factories
             {
                 return model;
             }
-            var workingLanguage = await _languageService.GetWorkingLanguageAsync();
+            var workingLanguage = await _workContext.GetWorkingLanguageAsync();
 
             var productIds = customerProductList.Select(p => p.ProductId).ToArray();
 
-            var productCategoryParaModel = await _productModelFactory.PrepareProductCategoryParaModelAsync(model.ProductCategoryId);
+            var productCategoryParaModel = await _productCategoryModelFactory.PrepareProductCategoryParaModelAsync(model.ProductCategoryId);
 
             var productDisplayFieldList= await _productDisplayFieldService.GetListAsync(model.ProductCategoryId, productDisplayFieldType);
 

@@ -7,7 +7,6 @@ using Ellevik.Core.Domain.PM;
 using Ellevik.Core.Utility;
 using Ellevik.Services.Customers;
 using Ellevik.Services.Orders;
-using OfficeOpenXml.Style;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -21,7 +20,7 @@ namespace Ellevik.Api.Factories
     /// </summary>
     public partial class ProductDisplayFieldFactory : IProductDisplayFieldFactory
     {
-        public async Task<ProductDisplayFieldPagedListModel> PrepareProductDisplayFieldPagedListAsync(ProductDisplayFieldPagedListModel model, IPagedList<OrderProduct> orderProductList, ProductDisplayFieldType productDisplayFieldType)
+        public async Task<ProductDisplayFieldPagedListModel> PrepareProductDisplayFieldPagedListModelAsync(ProductDisplayFieldPagedListModel model, IPagedList<OrderProduct> orderProductList, ProductDisplayFieldType productDisplayFieldType)
         {
             // An empty page returns the model unchanged, so DataSource and the paging data are
             // left unset.
@@ -30,33 +29,33 @@ namespace Ellevik.Api.Factories
                 return model;
             }
 
-            var order = await orderService.GetEntityByIdAsync(model.OrderId);
-            var contract = await contractService.GetEntityByIdAsync(order.ContractId);
-            var productCategoryPara = await productCategoryModelFactory.PrepareProductCategoryParaModelAsync(model.ProductCategoryId);
-            var productDisplayFields = await productDisplayFieldService.GetListAsync(model.ProductCategoryId, productDisplayFieldType);
-            var orderProductBomsQuery = await orderProductBomService.GetListAsync(orderProductList.Select(op => op.Id).ToArray());
+            var order = await _orderService.GetEntityByIdAsync(model.OrderId);
+            var contract = await _contractService.GetEntityByIdAsync(order.ContractId);
+            var productCategoryPara = await _productCategoryModelFactory.PrepareProductCategoryParaModelAsync(model.ProductCategoryId);
+            var productDisplayFields = await _productDisplayFieldService.GetListAsync(model.ProductCategoryId, productDisplayFieldType);
+            var orderProductBomsQuery = await _orderProductBomService.GetListAsync(orderProductList.Select(op => op.Id).ToArray());
             var orderProductBoms = orderProductBomsQuery.ToList();
-            var customerProductsQuery = await customerProductService.GetListByCustomerIdAsync(model.CustomerId);
+            var customerProductsQuery = await _customerProductService.GetListByCustomerIdAsync(model.CustomerId);
             var customerProducts = customerProductsQuery.ToList();
             var dataSource = new List<Dictionary<string, object>>();
 
             foreach (var orderProduct in orderProductList)
             {
                 // All of this product's records are read in one page.
-                var orderProductRecordQuery = await orderProductRecordService.GetPagedListAsync(orderProduct.Id, 0, int.MaxValue);
+                var orderProductRecordQuery = await _orderProductRecordService.GetPagedListAsync(orderProduct.Id, 0, int.MaxValue);
                 var orderProductRecords = orderProductRecordQuery.ToList();
-                var product = await productService.GetEntityByIdAsync(orderProduct.ProductId);
+                var product = await _productService.GetEntityByIdAsync(orderProduct.ProductId);
                 var row = new Dictionary<string, object>
                 {
                     { "id", orderProduct.Id },
-                    { "gid", (await orderService.GetEntityByIdAsync(orderProduct.OrderId)).Gid.ToString("n") },
+                    { "gid", (await _orderService.GetEntityByIdAsync(orderProduct.OrderId)).Gid.ToString("n") },
                     { "productNo", orderProduct.ProductNo }
                 };
 
-                var category = await productCategoryService.GetEntityByIdAsync(product.ProductCategoryId);
+                var category = await _productCategoryService.GetEntityByIdAsync(product.ProductCategoryId);
                 row.Add("categoryName", category.Name);
 
-                var currency = await currencyService.GetCurrencyByIdAsync(contract.CurrencyId);
+                var currency = await _currencyService.GetCurrencyByIdAsync(contract.CurrencyId);
                 row.Add("symbol", currency.CurrencyCode);
 
                 if (productCategoryPara.ProductNameEnable)
@@ -77,7 +76,7 @@ namespace Ellevik.Api.Factories
                         row.Add(item.Key, value);
                 }
 
-                var palletType = await productCategoryAttributeValueService.GetEntityByIdAsync(orderProduct.PalletTypeId);
+                var palletType = await _productCategoryAttributeValueService.GetEntityByIdAsync(orderProduct.PalletTypeId);
                 row.Add("palletType", palletType?.Name.ToPlaceHolderString("-"));
                 row.Add("palletSize", orderProduct.PalletSize);
                 row.Add("palletQuantity", orderProduct.PalletQuantity);
@@ -89,7 +88,7 @@ namespace Ellevik.Api.Factories
 
                 if (productCategoryPara.SupplierEnable)
                 {
-                    var supplier = await supplierService.GetEntityByIdAsync(orderProduct.SupplierId);
+                    var supplier = await _supplierService.GetEntityByIdAsync(orderProduct.SupplierId);
                     row.Add("supplierName", supplier?.SupplierName);
                 }
 
@@ -110,7 +109,7 @@ namespace Ellevik.Api.Factories
                     var productCost = orderProduct.ProductCost;
                     // Cost is shown in the order's cost currency. The row's symbol still shows the
                     // contract currency, and the next row fetches it again.
-                    currency = await currencyService.GetCurrencyByIdAsync(order.CostCurrencyId);
+                    currency = await _currencyService.GetCurrencyByIdAsync(order.CostCurrencyId);
                     row.Add("productCost", productCost.MoneyToString(false, currency.CurrencyCode, false));
                 }
 

@@ -1,4 +1,3 @@
-using Ellevik.Core.Infrastructure.Mapper;
 
 namespace Ellevik.Api.Infrastructure
 {

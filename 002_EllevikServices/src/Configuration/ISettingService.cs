@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.Linq.Expressions;
 using Ellevik.Core.Configuration;
 using Ellevik.Core.Domain.Configuration;

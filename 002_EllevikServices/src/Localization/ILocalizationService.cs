@@ -31,12 +31,12 @@ public partial interface ILocalizationService
     /// </summary>
     /// <param name="entity">实体</param>
     /// <param name="keySelector">属性选择</param>
-    /// <param name="languageId">语言Id（0 为当前工作语言）</param>
+    /// <param name="languageId">语言Id（空或 0 为当前工作语言）</param>
     /// <param name="returnDefaultValue">没有本地化值时是否返回实体属性值</param>
     /// <param name="ensureTwoPublishedLanguages">是否仅在启用两种以上语言时读取本地化值</param>
     /// <param name="includeGlobalInfo">没有该语言的值时是否读取通用（语言Id为 0）的值</param>
     Task<TPropType> GetLocalizedAsync<TEntity, TPropType>(TEntity entity, Expression<Func<TEntity, TPropType>> keySelector,
-        int languageId = 0, bool returnDefaultValue = true, bool ensureTwoPublishedLanguages = true, bool includeGlobalInfo = false)
+        int? languageId = null, bool returnDefaultValue = true, bool ensureTwoPublishedLanguages = true, bool includeGlobalInfo = false)
         where TEntity : BaseEntity, ILocalizedEntity;
 
     /// <summary>

@@ -31,7 +31,7 @@ public interface IOrderService
     /// SortType.CreatedOnDesc.
     /// </summary>
     Task<IPagedList<Order>> GetPagedListAsync(
-        int[] userinfoIds = null, int[] productCategoryIds = null, int[] orderStatusIds = null,
+        int[] userinfoIds = null, int[] productCategoryIds = null, int[] orderStatuss = null,
         int customerId = 0,
         string searchText = "", string filterStr = "",
         int pageIndex = 0, int pageSize = int.MaxValue, SortType sortType = SortType.CreatedOnDesc);

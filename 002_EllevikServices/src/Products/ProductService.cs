@@ -280,6 +280,8 @@ namespace Ellevik.Services.Products
             {
                 SortType.IdAsc => query.OrderBy(c => c.Id),
                 SortType.IdDesc => query.OrderByDescending(c => c.Id),
+                SortType.NameAsc => query.OrderBy(p => p.ProductName),
+                SortType.CreatedOnDesc => query.OrderByDescending(p => p.CreatedUtc),
                 _ => query.OrderBy(p => p.DisplayOrder).ThenByDescending(p => p.ModifiedUtc)
             };
             // Distinct removes repeats when one product has several attribute records matching the
@@ -660,8 +662,8 @@ namespace Ellevik.Services.Products
             // Every cost calculation needs a product numbered P-Lead-1# with latest offers from
             // suppliers 1 and 2. Both offers are read before the battery type is examined.
             var leadProduct = await GetProductByProductNoAsync("P-Lead-1#");
-            var leadPriceCNY = (await supplierProductPriceService.GetLatestOfferByProductIdAsync(2, leadProduct.Id)).Price;
-            var leadPriceUSD = (await supplierProductPriceService.GetLatestOfferByProductIdAsync(1, leadProduct.Id)).Price;
+            var leadPriceCNY = (await supplierProductPriceService.GetLatestOfferAsync(2, leadProduct.Id)).Price;
+            var leadPriceUSD = (await supplierProductPriceService.GetLatestOfferAsync(1, leadProduct.Id)).Price;
             // This is the default lead price per unit of net weight: the supplier-1 offer plus
             // 0.75. For supplier 2, the named battery types replace it with their own offer plus a
             // surcharge, converted by rate.

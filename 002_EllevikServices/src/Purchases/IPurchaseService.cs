@@ -77,14 +77,14 @@ public partial interface IPurchaseService
     /// 获取分页列表
     /// </summary>
     /// <param name="storeId">门店编号</param>
-    /// <param name="productCategory">产品分类</param>
+    /// <param name="productCategoryId">产品分类</param>
     /// <param name="purchaseStatusId">采单状态</param>
     /// <param name="searchText">搜索文本</param>
     /// <param name="pageIndex">分页索引</param>
     /// <param name="pageSize">分页大小</param>
     /// <param name="showHidden">指示是否检索隐藏记录的值</param>
     /// <returns>IPagedList</returns>
-    Task<IPagedList<Purchase>> GetPagedListAsync(int storeId, int productCategory = 0, int purchaseStatusId = 0, string searchText = "", int pageIndex = 0, int pageSize = int.MaxValue,
+    Task<IPagedList<Purchase>> GetPagedListAsync(int storeId, int productCategoryId = 0, int purchaseStatusId = 0, string searchText = "", int pageIndex = 0, int pageSize = int.MaxValue,
         bool showHidden = false);
 
     /// <summary>

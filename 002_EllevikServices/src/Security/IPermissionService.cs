@@ -15,7 +15,7 @@ public partial interface IPermissionService
     /// </summary>
     /// <param name="moduleSystemName">模块系统名称</param>
     /// <param name="permissionType">权限类型</param>
-    Task<bool> AuthorizeAsync(string moduleSystemName, PermissionType permissionType);
+    Task<bool> AuthorizeAsync(string moduleSystemName, PermissionType permissionType = PermissionType.Read);
 
     /// <summary>
     /// 获取模块权限列表

@@ -97,7 +97,7 @@ public partial interface IUrlRecordService
     /// <param name="name">产品名称；如果未提供或未验证名称则验证SEO字段</param>
     /// <param name="ensureNotEmpty">提供名至少已格式化，确保实体不为空</param>
     /// <returns>二进制准备好的产品名称</returns>
-    Task<string> ValidateSeNameAsync<T>(T entity, string seName, string name, bool ensureNotEmpty) where T : BaseEntity, ISlugSupported;
+    Task<string> ValidateSeNameAsync<T>(T entity, string seName, string name, bool ensureNotEmpty = true) where T : BaseEntity, ISlugSupported;
 
     /// <summary>
     /// 验证实体自定义SEO字段，确保唯一性，也确保产品实体的EE属性合法

@@ -6,7 +6,6 @@ using Ellevik.Core.Domain.Orders;
 using Ellevik.Core.Domain.PM;
 using Ellevik.Core.Domain.Purchases;
 using Ellevik.Core.Domain.Shipments;
-using Ellevik.Core.Domain.Stats;
 using Ellevik.Services.Contracts;
 using Ellevik.Services.Customers;
 using Ellevik.Services.Orders;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Ellevik.Api.Authorize;
 using Ellevik.Api.Factories.Configuration;
 using Ellevik.Api.Framework.Controllers;
 using Ellevik.Api.Framework.Mvc.Filters;

@@ -1,10 +1,7 @@
-using Ellevik.Api.Authorize;
-using Ellevik.Api.Factories.Planning;
 using Ellevik.Api.Framework.Controllers;
 using Ellevik.Api.Framework.Extensions;
 using Ellevik.Api.Framework.Models;
 using Ellevik.Api.Framework.Mvc.Filters;
-using Ellevik.Api.Infrastructure.Filters;
 using Ellevik.Api.Models.Customers;
 using Ellevik.Core.Domain.Customers;
 using Ellevik.Core.Domain.Workflows;

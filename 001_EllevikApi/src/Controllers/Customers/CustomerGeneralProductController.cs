@@ -50,7 +50,7 @@ public class CustomerGeneralProductController : BaseAuthorizeController
 
         var pageIndex = page > 0 ? page - 1 : 0;
         var products = await _productService.GetPagedListAsync(categoryId, brandId, searchText: searchText
-            , orderBy: Core.Domain.Common.SortType.NameAsc
+            , sortType: Core.Domain.Common.SortType.NameAsc
             ,pageIndex: pageIndex, pageSize: pageSize);
 
         var model = new

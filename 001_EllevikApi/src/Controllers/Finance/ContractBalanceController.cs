@@ -10,7 +10,6 @@ using Ellevik.Services.Account;
 using Ellevik.Services.Orders;
 using Ellevik.Services.Common;
 using Ellevik.Services.Localization;
-using Ellevik.Api.Factories.Common;
 using Ellevik.Api.Factories.Finance;
 using Ellevik.Core.Domain.Contracts;
 using Ellevik.Core.Domain.Security;
@@ -103,7 +102,7 @@ namespace Ellevik.Api.Controllers.Finance
 
             var pagedEntityList = await _contractService.GetPagedListAsync(userinfoIds, contractStatusIds,
                 searchText,null, null,null,null,
-                model.PageIndex, model.PageSize, orderByType: SortType.OrderDateDesc);
+                model.PageIndex, model.PageSize, sortType: SortType.OrderDateDesc);
             model = await _financeContractFactory.PrepareContractBalancePagedListModelAsync(model, pagedEntityList);
 
             return Json(model);

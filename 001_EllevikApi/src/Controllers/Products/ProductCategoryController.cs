@@ -1,26 +1,19 @@
 using Autofac;
 using Ellevik.Api.Factories;
 using Ellevik.Api.Infrastructure;
-using Ellevik.Api.Infrastructure.Helpers;
 using Ellevik.Api.Infrastructure.Mapper;
-using Ellevik.Api.Infrastructure.Serilog;
-using Ellevik.Api.Infrastructure.Validators;
 using Ellevik.Api.Models.Configuration;
-using Ellevik.Api.Models.Pos;
 using Ellevik.Api.Models.Products;
 using Ellevik.Core;
 using Ellevik.Core.Domain.Products;
-using Ellevik.Core.Enum;
 using Ellevik.Services.Localization;
 using Ellevik.Services.Products;
-using EllevikAutofacConfig;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
 using System;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
-using static Ellevik.Api.Infrastructure.Helpers.DeveloperHelper;
 using Ellevik.Api.Framework.Controllers;
 using Ellevik.Api.Framework.Extensions;
 

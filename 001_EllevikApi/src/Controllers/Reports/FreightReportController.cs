@@ -82,7 +82,7 @@ namespace Ellevik.Api.Controllers.Reports
             }
             // Unreleased forwarders are included so that every forwarder gets a row, even when its
             // totals are zero.
-            var freightForwarderList = await _freightForwarderService.GetListAsync(onlyReleased: false);//所有货代公司
+            var freightForwarderList = await _freightForwarderService.GetListAsync(onlyActive: false);//所有货代公司
             var logisticsList = (await _logisticsService.GetCompletedListAsync(startDate, endDate, 0)).ToList();
             var pList = await _logisticsFreightForwarderMappingService.GetListAsync(0, logisticsList.Select(l => l.Id).ToArray(), false);
                 

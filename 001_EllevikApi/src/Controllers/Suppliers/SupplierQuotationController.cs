@@ -128,7 +128,7 @@ namespace Ellevik.Api.Controllers.Suppliers
             await _supplierQuotationService.UpdateAsync(supplierQuotation);
                         
             var leadProduct = await _productService.GetProductByProductNoAsync("P-Lead-1#", 0);
-            var bomPrice =(await _supplierProductPriceService.GetLatestOfferByProductIdAsync(2,leadProduct.Id)).Price;
+            var bomPrice =(await _supplierProductPriceService.GetLatestOfferAsync(2,leadProduct.Id)).Price;
             if (bomPrice >= supplierQuotation.AreaMinPrice &&
                 bomPrice <= supplierQuotation.AreaMaxPrice)
             {

@@ -1,4 +1,3 @@
-using Ellevik.Api.Framework.Utilities;
 using Ellevik.Api.Models.Topics;
 using Ellevik.Core.Domain.Topics;
 using Ellevik.Services.Topics;

@@ -4,8 +4,6 @@ using Ellevik.Api.Models.Account;
 using Ellevik.Core.Domain.Account;
 using Ellevik.Core.Domain.Stores;
 using Microsoft.AspNetCore.Mvc.Rendering;
-using Ellevik.Service.Services.Account;
-using Ellevik.Service.Services.Stores;
 
 using System.Threading.Tasks;
 using FluentValidation.Results;

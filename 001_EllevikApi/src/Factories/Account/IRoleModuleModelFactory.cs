@@ -1,7 +1,6 @@
 using Ellevik.Api.Framework.Models;
 using Ellevik.Api.Models.Account;
 using Ellevik.Core.Domain.Account;
-using Ellevik.Service.Services.Account;
 
 using System.Threading.Tasks;
 using System.Collections.Generic;

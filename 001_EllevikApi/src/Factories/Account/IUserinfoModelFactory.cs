@@ -3,7 +3,6 @@ using Ellevik.Api.Models.Account;
 using Ellevik.Core;
 using Ellevik.Core.Domain.Account;
 using Microsoft.AspNetCore.Mvc.Rendering;
-using Ellevik.Service.Services.Account;
 
 using System.Threading.Tasks;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using Ellevik.Api.Models.Account;
 using Ellevik.Core.Domain.Account;
-using Ellevik.Service.Services.Account;
 using System.Threading.Tasks;
 
 namespace Ellevik.Api.Factories.Account

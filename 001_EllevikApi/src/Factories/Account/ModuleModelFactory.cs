@@ -5,7 +5,6 @@ using System.Linq.Expressions;
 using System.Threading.Tasks;
 using Ellevik.Api.Framework;
 using Ellevik.Api.Framework.Extensions;
-using Ellevik.Api.Framework.Models.SelectList;
 using Ellevik.Api.Infrastructure.Mapper;
 using Ellevik.Api.Models.Account;
 using Ellevik.Api.Models.Localization;

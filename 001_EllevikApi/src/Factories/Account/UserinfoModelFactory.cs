@@ -7,7 +7,6 @@ using Ellevik.Core.Domain.Account;
 using Ellevik.Services.Account;
 using Ellevik.Services.Localization;
 using Ellevik.Api.Framework.Models;
-using Ellevik.Framework.Extensions;
 
 namespace Ellevik.Api.Factories.Account
 {

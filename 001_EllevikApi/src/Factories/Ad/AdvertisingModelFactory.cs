@@ -9,7 +9,6 @@ using Ellevik.Api.Framework.Models;
 using Ellevik.Api.Infrastructure.Mapper;
 using Ellevik.Api.Models.Ad;
 using Ellevik.Core;
-using Ellevik.Core.Data;
 using Ellevik.Core.Domain.Ad;
 using Ellevik.Core.Domain.Localization;
 using Ellevik.Core.Domain.Media;

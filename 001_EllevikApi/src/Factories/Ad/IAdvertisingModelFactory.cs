@@ -2,7 +2,6 @@ using Ellevik.Api.Framework;
 using Ellevik.Api.Framework.Models;
 using Ellevik.Api.Models.Ad;
 using Ellevik.Core.Domain.Ad;
-using Ellevik.Service.Services.Ad;
 using System.Threading.Tasks;
 using Ellevik.Core;
 

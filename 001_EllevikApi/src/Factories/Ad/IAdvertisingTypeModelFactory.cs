@@ -3,7 +3,6 @@ using Ellevik.Api.Framework.Models;
 using Ellevik.Api.Models.Ad;
 using Ellevik.Core.Domain.Ad;
 using Microsoft.AspNetCore.Mvc.Rendering;
-using Ellevik.Service.Services.Ad;
 
 using System.Threading.Tasks;
 using System.Collections.Generic;

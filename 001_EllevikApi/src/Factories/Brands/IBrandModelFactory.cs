@@ -2,7 +2,6 @@ using Ellevik.Api.Framework;
 using Ellevik.Api.Models.Brands;
 using Ellevik.Core.Domain.Brands;
 using Microsoft.AspNetCore.Mvc.Rendering;
-using Ellevik.Service.Services.Brands;
 
 using System.Threading.Tasks;
 using System.Collections.Generic;

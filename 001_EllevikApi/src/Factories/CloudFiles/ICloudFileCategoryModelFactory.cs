@@ -1,7 +1,6 @@
 using Ellevik.Api.Framework.Models;
 using Ellevik.Api.Models.CloudFiles;
 using Ellevik.Core.Domain.CloudFiles;
-using Ellevik.Service.Services.CloudFiles;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

@@ -1,6 +1,5 @@
 using Ellevik.Api.Models.CloudFiles;
 using Ellevik.Core.Domain.CloudFiles;
-using Ellevik.Service.Services.CloudFiles;
 using System.Threading.Tasks;
 
 namespace Ellevik.Api.Factories.CloudFiles

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Ellevik.Api.Models.Configuration;
 using Ellevik.Core.Domain.Customers;
-using Ellevik.Service.Services.Configuration;
 
 namespace Ellevik.Api.Factories.Configuration
 {

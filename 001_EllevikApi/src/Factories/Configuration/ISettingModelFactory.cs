@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using Ellevik.Api.Models.Media;
-using Ellevik.Service.Services.Media;
 
 namespace Ellevik.Api.Factories.Configuration
 {

@@ -4,7 +4,6 @@ using Ellevik.Api.Infrastructure.Mapper;
 using Ellevik.Api.Models.Attributes;
 using Ellevik.Api.Models.Customers;
 using Ellevik.Core;
-using Ellevik.Core.Domain.Attributes;
 using Ellevik.Core.Domain.Common;
 using Ellevik.Core.Domain.Customers;
 using Ellevik.Core.Utility;

@@ -1,8 +1,5 @@
 using Ellevik.Api.Models.Customers;
-using Ellevik.Core.Domain.Attributes;
 using Ellevik.Core.Domain.Customers;
-using Ellevik.Service.Services.Attributes;
-using Ellevik.Service.Services.Customers;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Serialization;

@@ -2,10 +2,8 @@ using Ellevik.Api.Framework.Models;
 using Ellevik.Api.Models.Customers;
 using Ellevik.Core.Domain.Customers;
 using Microsoft.AspNetCore.Mvc.Rendering;
-using Ellevik.Service.Services.Customers;
 using System.Threading.Tasks;
 using Ellevik.Core;
-using Ellevik.Service.Services.CloudFiles;
 
 namespace Ellevik.Api.Factories.Customers
 {

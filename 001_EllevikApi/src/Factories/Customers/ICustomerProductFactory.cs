@@ -3,13 +3,8 @@ using Ellevik.Api.Models.Attributes;
 using Ellevik.Api.Models.Customers;
 using Ellevik.Core;
 using Ellevik.Core.Domain.Customers;
-using Ellevik.Core.Domain.Distribution;
 using Ellevik.Core.Domain.Products;
-using Ellevik.Service.Services.Configuration;
-using Ellevik.Service.Services.Customers;
-using Ellevik.Service.Services.Distribution;
 
-using Ellevik.Service.Services.Seo;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

@@ -1,5 +1,4 @@
 using Ellevik.Api.Framework.Extensions;
-using Ellevik.Api.Framework.Factories;
 using Ellevik.Api.Framework.Models;
 using Ellevik.Api.Models.Finance;
 using Ellevik.Core;

@@ -5,7 +5,6 @@ using Ellevik.Core;
 using Ellevik.Core.Domain.Contracts;
 using Ellevik.Core.Domain.Finance;
 
-using Ellevik.Service.Services.Finance;
 using System.Threading.Tasks;
 
 namespace Ellevik.Api.Factories.Finance

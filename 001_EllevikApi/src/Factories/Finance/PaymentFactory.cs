@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Ellevik.Api.Framework.Extensions;
 using Ellevik.Api.Infrastructure.Mapper;
 using Ellevik.Api.Models.Finance;
-using Ellevik.Core.Domain.Filters;
 using Ellevik.Core.Enums;
 using Ellevik.Services.Common;
 using Ellevik.Services.Contracts;

@@ -4,8 +4,6 @@ using Ellevik.Api.Models.Localization;
 using Ellevik.Core;
 using Ellevik.Core.Domain.Localization;
 using Ellevik.Core.Utility;
-using Ellevik.Service.Services.Localization;
-using Ellevik.Service.Services.Utility;
 
 namespace Ellevik.Api.Factories.Localization
 {

@@ -1,6 +1,4 @@
 using Ellevik.Api.Framework.Models;
-using Ellevik.Service.Services.Localization;
-using Ellevik.Service.Services.Messages;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -955,7 +955,7 @@ namespace Ellevik.Api.Factories.PM
                         var warehouseId = 1;
                         var orderNo = (await _orderService.GetEntityByIdAsync(production.OrderId)).OrderNo;
 
-                        await _warehouseProductService.OutStockAsync(WarehouseType.Warehouse, WarehouseOperationType.OutProduction , warehouseId, productBom.ProductId, quantity, orderNo);
+                        await _warehouseProductService.OutStockAsync(WarehouseType.Warehouse, WarehouseOperationType.OutProduction , warehouseId, productBom.ProductId, quantity, orderNo, "");
                     }
 
                 }
@@ -969,7 +969,7 @@ namespace Ellevik.Api.Factories.PM
                 var quantity = item.SalesQuantity;
                 var warehouseId = 1;
                 var orderNo = (await _orderService.GetEntityByIdAsync(production.OrderId)).OrderNo;
-                await _warehouseProductService.InStockAsync(WarehouseType.Warehouse, WarehouseOperationType.InStock, warehouseId, item.ProductId, quantity, orderNo);
+                await _warehouseProductService.InStockAsync(WarehouseType.Warehouse, WarehouseOperationType.InStock, warehouseId, item.ProductId, quantity, orderNo, "");
             }
             return true;
         }

@@ -1,5 +1,4 @@
 using Ellevik.Api.Models.Attributes;
-using Ellevik.Service.Services.Attributes;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using Ellevik.Api.Models.Attributes;
-using Ellevik.Service.Services.Attributes;
-using Ellevik.Service.Services.Customers;
-using Ellevik.Service.Services.Products;
 using System.Threading.Tasks;
 using Ellevik.Api.Models.Products;
 

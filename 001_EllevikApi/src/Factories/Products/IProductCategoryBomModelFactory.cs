@@ -1,6 +1,5 @@
 using Ellevik.Api.Models.Products;
 using Ellevik.Core.Domain.Products;
-using Ellevik.Service.Services.Products;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Ellevik.Api.Models.Attributes;
-using Ellevik.Core.Domain.Attributes;
 using Ellevik.Core.Domain.Common;
 using Ellevik.Services.Products;
 

@@ -659,7 +659,7 @@ namespace Ellevik.Api.Factories.Purchases
 
 
 
-            model.PurchaseProductListHead = await _productDisplayFieldFactory.PrepareTableOptionsModelAsync(productCategory.Id, ProductDisplayFieldType.PurchaseList, hideOperate: !merge);
+            model.PurchaseProductListHead = await _productDisplayFieldFactory.PrepareTableOptionsModelAsync(productCategory.Id, ProductDisplayFieldType.PurchaseList);
 
             model.PurchaseProductListHead.Add(new TableOptionsModel
             {

@@ -5,7 +5,6 @@ using Ellevik.Core.Domain.Contracts;
 using Ellevik.Core.Domain.Customers;
 using Ellevik.Core.Domain.Directory;
 using Ellevik.Core.Domain.Orders;
-using Ellevik.Core.Domain.Sales;
 using Ellevik.Core.Domain.Shipments;
 
 namespace Ellevik.Api.Factories.Reports

@@ -1,5 +1,4 @@
 using Ellevik.Api.Framework.Models;
-using Ellevik.Api.Models.Stores;
 using Ellevik.Core.Domain.Localization;
 using Ellevik.Services.Localization;
 using Microsoft.AspNetCore.Mvc.Rendering;

@@ -8,7 +8,6 @@ using Ellevik.Core.Domain.Localization;
 using Ellevik.Core.Domain.Products;
 using Ellevik.Core.Domain.Suppliers;
 using Ellevik.Core.Utility;
-using Ellevik.Data.Mapping.Suppliers;
 using Ellevik.Services.Common;
 using Ellevik.Services.Localization;
 using Ellevik.Services.Products;

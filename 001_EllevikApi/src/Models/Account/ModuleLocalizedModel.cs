@@ -1,9 +1,6 @@
 using FluentValidation;
-using Ellevik.Api.Framework.Localization;
 using Ellevik.Api.Framework.Mvc.ModelBinding;
-using Ellevik.Api.Framework.Mvc.ModelBinding.Validation;
 using Ellevik.Api.Framework.Models;
-using Ellevik.Api.Validators.Account;
 using Microsoft.AspNetCore.Mvc;
 
 namespace Ellevik.Api.Models.Account;

@@ -1,8 +1,5 @@
-using Ellevik.Api.Framework.Localization;
 using Ellevik.Api.Framework.Mvc.ModelBinding;
-using Ellevik.Api.Framework.Mvc.ModelBinding.Validation;
 using Ellevik.Api.Framework.Models;
-using Ellevik.Api.Validators.Account;
 using Microsoft.AspNetCore.Mvc;
 
 namespace Ellevik.Api.Models.Account;

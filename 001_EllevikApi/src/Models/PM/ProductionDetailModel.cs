@@ -1,16 +1,9 @@
 using AutoMapper;
-using Ellevik.Api.Framework.Infrastructure.Mapper;
-using Ellevik.Api.Framework.Models.PM;
-using Ellevik.Api.Models.Users;
-using Ellevik.Core.Framework.Entity.Domain.PM;
-using Ellevik.Core.Framework.Entity.Domain.Stores;
 using Microsoft.AspNetCore.Http;
 using System;
 using System.Collections.Generic;
-using Ellevik.Core.Framework.Utilities;
 using Ellevik.Api.Models.Products;
 using Ellevik.Api.Framework.Models;
-using Ellevik.Api.Models.Bakeries;
 
 namespace Ellevik.Api.Models.PM;
 

@@ -1,5 +1,3 @@
-using Ellevik.Api.Framework.Models.PM;
-using Ellevik.Api.Models.Places;
 using System.Collections.Generic;
 using Ellevik.Api.Framework.Models;
 

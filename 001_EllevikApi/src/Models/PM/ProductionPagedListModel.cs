@@ -1,5 +1,4 @@
 using Ellevik.Api.Models.Common;
-using Ellevik.Api.Models.Users;
 using Ellevik.Api.Framework.Models;
 
 namespace Ellevik.Api.Models.PM;

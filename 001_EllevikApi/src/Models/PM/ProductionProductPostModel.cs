@@ -1,4 +1,3 @@
-using Ellevik.Core.Models;
 using System.Collections.Generic;
 
 namespace Ellevik.Api.Models.PM

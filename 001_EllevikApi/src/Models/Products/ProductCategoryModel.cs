@@ -1,5 +1,4 @@
 using Ellevik.Api.Framework.Models;
-using Ellevik.Api.Framework.Models.Attributes;
 using Microsoft.AspNetCore.Mvc.Rendering;
 
 namespace Ellevik.Api.Models.Products;

@@ -14,6 +14,14 @@ public record ProductCategoryTreeListModel
 
     public bool Published { get; set; }
 
+    public string BrandEnableHtml { get; set; }
+
+    public string SupplierEnableHtml { get; set; }
+
+    public string PublishedHtml { get; set; }
+
+    public int DisplayOrder { get; set; }
+
     /// <summary>
     /// Child nodes use this same type, so the category tree can nest to any depth.
     /// </summary>

@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using Ellevik.Api.Enums;
 using Ellevik.Api.Framework.Models;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel.DataAnnotations;
-using Ellevik.Api.Enums;
 using Ellevik.Api.Framework.Models;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using System.Collections.Generic;

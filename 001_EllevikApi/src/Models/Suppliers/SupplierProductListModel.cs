@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Ellevik.Api.Framework.Models;
-using Ellevik.Api.Models.Units;
 
 namespace Ellevik.Api.Models.Suppliers
 {

@@ -56,4 +56,9 @@ public partial class Advertising : BaseEntity
     /// 创建时间（UTC）
     /// </summary>
     public DateTime CreatedUtc { get; set; }
+
+    /// <summary>
+    /// 站点标识
+    /// </summary>
+    public int StoreId { get; set; }
 }

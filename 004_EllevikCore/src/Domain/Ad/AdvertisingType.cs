@@ -31,4 +31,9 @@ public partial class AdvertisingType : BaseEntity, ISlugSupported
     /// 是否已删除
     /// </summary>
     public bool Deleted { get; set; }
+
+    /// <summary>
+    /// 站点标识
+    /// </summary>
+    public int StoreId { get; set; }
 }

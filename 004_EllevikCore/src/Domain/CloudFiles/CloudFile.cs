@@ -71,4 +71,9 @@ public partial class CloudFile : BaseEntity
     /// 修改时间（UTC）
     /// </summary>
     public DateTime ModifiedUtc { get; set; }
+
+    /// <summary>
+    /// 是否新文件
+    /// </summary>
+    public bool IsNew { get; set; }
 }
