@@ -353,7 +353,7 @@ namespace Ellevik.Api.Controllers
 
             var model = new CurrentAccountModel();
             model.IsAccountIncome = false;
-            model = await _currentAccountFactory.PrepareCurrentAccountModelAsync(model);
+            model = await _currentAccountFactory.PrepareCurrentAccountModelAsync(model, null);
             model.Money = workflowApproval.Money;
 
             return Json(model);

@@ -19,7 +19,7 @@ namespace Ellevik.Api.Extensions
     /// Static helpers that build AngularJS form markup as HTML strings. Every user-visible text is
     /// HTML-encoded before it is placed in the markup; control model names are inserted as given.
     /// </summary>
-    public class AttributeParserHelper
+    public static class AttributeParserHelper
     {
         /// <summary>
         /// Builds one custom-attribute field. Markup binds to
@@ -27,7 +27,7 @@ namespace Ellevik.Api.Extensions
         /// col-sm-6, half width in a Bootstrap grid; otherwise it takes the full width. Control
         /// types without a case here, such as ImageSquares, produce an empty string.
         /// </summary>
-        public static string ParseCustomAttributes(AttributeControlType attributeControlType, string controlModelName, string attributeTitle, bool isRequired, IEnumerable<AttributeValueModel2> attributeValues, bool displayRow = false,bool isModal=true) {
+        public static string ParseCustomAttributes(this AttributeControlType attributeControlType, string controlModelName, string attributeTitle, bool isRequired, IEnumerable<AttributeValueModel2> attributeValues, bool displayRow = false,bool isModal=true) {
             StringBuilder sb = new StringBuilder();
             // Encoded once here because the title is reused in the label and the validation
             // message. Encoding again later would double-encode it.
@@ -329,7 +329,7 @@ namespace Ellevik.Api.Extensions
         /// Read-only label/value pair for detail views, two per row via col-md-6. Both parts are
         /// encoded. A null title or value renders as empty text.
         /// </summary>
-        public static string PrepareCustomAttributesForDetail(string attributeTitle, string value) {
+        public static string PrepareCustomAttributesForDetail(this string attributeTitle, string value) {
             return string.Format("<div class=\"col-md-6\"><div class=\"p-r-4 m-b-1 b-b-1\"><strong>{0}：</strong><span>{1}</span></div></div>", HtmlEncode(attributeTitle), HtmlEncode(value));
         }
 

@@ -8,6 +8,8 @@ using Ellevik.Core.Domain.PM;
 using Ellevik.Core.Domain.Products;
 using Ellevik.Core.Domain.Purchases;
 using Ellevik.Core.Domain.Suppliers;
+using System.Collections.Generic;
+using System.Threading.Tasks;
 
 namespace Ellevik.Api.Factories;
 

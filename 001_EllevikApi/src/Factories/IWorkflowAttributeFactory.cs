@@ -1,7 +1,6 @@
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using System.Text.Encodings.Web;
-using Ellevik.Core.Domain.Attributes;
 using Ellevik.Core.Domain.Workflows;
 
 namespace Ellevik.Api.Factories;

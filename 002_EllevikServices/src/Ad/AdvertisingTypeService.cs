@@ -3,7 +3,6 @@ using Ellevik.Core.Caching;
 using Ellevik.Core.Domain.Ad;
 using Ellevik.Data;
 
-using Microsoft.Data.SqlClient;
 using System;
 using System.Collections.Generic;
 using System.Linq;

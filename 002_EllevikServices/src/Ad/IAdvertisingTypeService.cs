@@ -2,7 +2,6 @@ using Ellevik.Core.Caching;
 using Ellevik.Core.Domain.Ad;
 using Ellevik.Core;
 using Ellevik.Data;
-using Microsoft.Data.SqlClient;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;

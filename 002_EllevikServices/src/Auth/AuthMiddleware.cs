@@ -1,4 +1,5 @@
 using Ellevik.Core.Domain.Account;
+using Ellevik.Core.Domain.Authentication;
 using Ellevik.Core.Infrastructure;
 using Ellevik.Data;
 using Ellevik.Services.Logging;
@@ -17,6 +18,17 @@ namespace Ellevik.Services.Auth
         private readonly RequestDelegate _next;
 
         public IAuthenticationSchemeProvider Schemes { get; set; }
+
+        /// <summary>
+        /// Ctor
+        /// </summary>
+        /// <param name="schemes">Authentication scheme provider</param>
+        /// <param name="next">Next middleware</param>
+        public AuthMiddleware(IAuthenticationSchemeProvider schemes, RequestDelegate next)
+        {
+            Schemes = schemes;
+            _next = next;
+        }
 
         public async Task InvokeAsync(HttpContext context)
         {

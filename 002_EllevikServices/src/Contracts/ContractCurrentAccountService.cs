@@ -6,7 +6,6 @@ using Ellevik.Core.Caching;
 using Ellevik.Core.Domain.Contracts;
 using Ellevik.Core.Domain.Finance;
 using Ellevik.Data;
-using Microsoft.Data.SqlClient;
 
 namespace Ellevik.Services.Contracts;
 

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Ellevik.Core;
 using Ellevik.Core.Domain.Contracts;
 using Ellevik.Data;
-using Ellevik.Services.Users;
 using Microsoft.AspNetCore.Http;
 
 namespace Ellevik.Services.Contracts

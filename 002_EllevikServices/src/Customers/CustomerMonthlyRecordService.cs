@@ -334,8 +334,8 @@ namespace Ellevik.Services.Customers
             if (customerMonthlyRecord.StoreId == 0)
             {
                 var cas = (await _currentAccountService.GetPagedListAsync(customerId: customerMonthlyRecord.CustomerId
-               , startTime: startTime
-               , endTime: endTime)).ToList();
+               , startDate: startTime
+               , endDate: endTime)).ToList();
                 // For the combined total, receipts come from every current-account entry of the
                 // customer in the range, each converted by its rate. For example, Money 100 at
                 // Rate 7 counts as 700.
@@ -346,14 +346,14 @@ namespace Ellevik.Services.Customers
                 // For a single warehouse, receipts come from the contract-to-account mapping
                 // totals for that store instead.
                 receivedAmount = await _contractCurrentAccountMappingService.GetContractCurrentAccountTotalMoneyAsync(
-                    storeId: customerMonthlyRecord.StoreId, startTime: startTime, endTime: endTime
+                    storeId: customerMonthlyRecord.StoreId, salesIds: null, startDateUtc: startTime, endDateUtc: endTime
                 , customerId: customerMonthlyRecord.CustomerId);
             }
             #endregion
 
             #region 完结差额 
-            var customerContracts = (await _contractService.GetListAsync(storeId: customerMonthlyRecord.StoreId, states: new int[] { 60 },
-                settlementStartTime: startTime, settlementEndTime: endTime, customerId: customerMonthlyRecord.CustomerId)).ToList();
+            var customerContracts = (await _contractService.GetListAsync(storeId: customerMonthlyRecord.StoreId, contractStatusIds: new int[] { 60 },
+                finishStartDateUtc: startTime, finishEndDateUtc: endTime, customerId: customerMonthlyRecord.CustomerId)).ToList();
             var completeDifference = 0;
             #endregion
             #region 期末应收账款

@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
 using Ellevik.Core.Events;
 using Ellevik.Core.Infrastructure;
 using Ellevik.Services.Logging;

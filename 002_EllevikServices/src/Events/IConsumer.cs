@@ -1,3 +1,5 @@
+using System.Threading.Tasks;
+
 namespace Ellevik.Services.Events;
 
 public partial interface IConsumer<T>

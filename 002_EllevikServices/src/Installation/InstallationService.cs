@@ -108,7 +108,7 @@ namespace Ellevik.Services.Installation
 
                 // Website follows the Advanced sequence, including the store-language mapping, but
                 // installs the website module list.
-                case "Website":
+                case "WebSite":
                     //install required data
                     await InstallStoresAsync();
                     await InstallUserinfoAsync();

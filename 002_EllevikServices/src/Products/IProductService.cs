@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Ellevik.Core;
-using Ellevik.Core.ComponentModel;
 using Ellevik.Core.Domain.Common;
 using Ellevik.Core.Domain.Products;
 using Microsoft.AspNetCore.Mvc.Rendering;

@@ -1,5 +1,4 @@
 using Ellevik.Core.Caching;
-using Ellevik.Core.Domain.Entities;
 using Ellevik.Core.Domain.Products;
 using Ellevik.Data;
 using System;

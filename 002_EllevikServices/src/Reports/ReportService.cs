@@ -209,7 +209,7 @@ public class ReportService : IReportService
 
         //不需要查询合计的订单主表ID
         var excludedOrderIds = logisticsList.Where(l => l.CustomerOrderNo.Split(',').Length == 1)
-            .Select(l => l.CustomerOrderNo.ToInt32())
+            .Select(l => l.CustomerOrderNo.To<int>())
             .ToList();
 
         //计算装柜计划中的出运金额
@@ -317,10 +317,10 @@ public class ReportService : IReportService
         // differential, and an all-stores run then also subtracts the balances. For example,
         // 500,000 − 420,000 − 30,000 + 6,900 = 56,900 before those deductions.
         decimal shippedContractTotalMoney = await GetShippedContractPriceTotal(storeId, salesIds, startDate, endDate);//已出运合同总额
-        decimal receivedAmount = await _contractCurrentAccountMappingService.GetContractCurrentAccountTotalMoneyAsync(storeId: storeId, salesIds: salesIds, receivedDateStartUtc: startDate, receivedDateEndUtc: endDate);//已回款
+        decimal receivedAmount = await _contractCurrentAccountMappingService.GetContractCurrentAccountTotalMoneyAsync(storeId: storeId, salesIds: salesIds, startDateUtc: startDate, endDateUtc: endDate);//已回款
 
         //获取所有的完成合同
-        var finishedContracts = await _contractService.GetListAsync(storeId: storeId, salesIds: salesIds, contractStatusIds: [60], loadingStartDateUtc: null, loadingEndDateUtc: null, createDateStartUtc: startDate, createDateEndUtc: endDate);
+        var finishedContracts = await _contractService.GetListAsync(storeId: storeId, userinfoIds: salesIds, contractStatusIds: [60], launchStartDateUtc: startDate, launchEndDateUtc: endDate);
 
         //计算已完成合同的差额
         decimal finishedContractBalance = 0;
@@ -331,7 +331,7 @@ public class ReportService : IReportService
             //已出运合同总额
             decimal shippedAmount = await GetShippedContractPriceTotal(storeId: storeId, salesIds: salesIds, startDate, endDate, contractId: finishedContract.Id);
             //已回款
-            decimal accountAmount = await _contractCurrentAccountMappingService.GetContractCurrentAccountTotalMoneyAsync(storeId: storeId, salesIds: salesIds, receivedDateStartUtc: startDate, receivedDateEndUtc: endDate, contractId: finishedContract.Id);
+            decimal accountAmount = await _contractCurrentAccountMappingService.GetContractCurrentAccountTotalMoneyAsync(storeId: storeId, salesIds: salesIds, startDateUtc: startDate, endDateUtc: endDate, contractId: finishedContract.Id);
             // A positive balance means more was shipped than collected on that contract. It is
             // rounded per contract and later subtracted from the receivable amount.
             finishedContractBalance += Math.Round(shippedAmount - accountAmount, 2);
@@ -339,7 +339,7 @@ public class ReportService : IReportService
 
         //计算预支订金,如果出运已完成，但预支金额尚未到账，则从预支订金中减去尾款
         //获取所有的进行中且出运商品大于零的合同
-        var contractList = await _contractService.GetUnfinishedListAsync(storeId: storeId, salesIds: salesIds, checkDateEndUtc: endDate);
+        var contractList = await _contractService.GetUnfinishedListAsync(storeId: storeId, userinfoIds: salesIds, launchEndDateUtc: endDate);
 
         //计算进行中合同的差额
         decimal differentialMoney = 0;
@@ -392,7 +392,7 @@ public class ReportService : IReportService
         }
 
         //取得时间范围内涉及合同的金额
-        var contractAmountList = (await _contractService.GetListAsync(storeId: storeId, salesIds: salesIds, contractStatusIds: null, loadingStartDateUtc: startDate, loadingEndDateUtc: endDate)).ToList();
+        var contractAmountList = (await _contractService.GetListAsync(storeId: storeId, userinfoIds: salesIds, contractStatusIds: null, launchStartDateUtc: startDate, launchEndDateUtc: endDate)).ToList();
 
         //计算合同统计
         decimal contractTotalMoney = contractAmountList.Sum(c => c.TotalMoney * c.Rate);
@@ -401,7 +401,7 @@ public class ReportService : IReportService
         decimal shippedCostTotal = await GetShippedCostTotal(storeId: storeId, salesIds: salesIds, loadingStartDateUtc: startDate, loadingEndDateUtc: endDate);
 
         //取得时间范围内进行中的合同
-        contractAmountList = (await _contractService.GetUnfinishedListAsync(storeId: storeId, salesIds: salesIds, checkDateEndUtc: endDate)).ToList();
+        contractAmountList = (await _contractService.GetUnfinishedListAsync(storeId: storeId, userinfoIds: salesIds, launchEndDateUtc: endDate)).ToList();
         // Each unfinished contract adds to deposit or to outstanding, never to both.
         foreach (var contract in contractAmountList)
         {
@@ -537,7 +537,7 @@ public class ReportService : IReportService
         decimal shippedReceivedAmount = 0;
 
         //取得时间范围内涉及合同的金额
-        var contractAmountList = (await _contractService.GetListAsync(storeId: storeId, salesIds: null, contractStatusIds: null, loadingStartDateUtc: startDate, loadingEndDateUtc: endDate)).ToList();
+        var contractAmountList = (await _contractService.GetListAsync(storeId: storeId, userinfoIds: null, contractStatusIds: null, launchStartDateUtc: startDate, launchEndDateUtc: endDate)).ToList();
 
         //计算合同金额
         decimal contractTotalMoney = contractAmountList.Sum(c => c.TotalMoney * c.Rate);
@@ -570,7 +570,7 @@ public class ReportService : IReportService
 
         //计算预支订金,如果出运已完成，但预支金额尚未到账，则从预支订金中减去尾款
         //获取所有的进行中且出运商品大于零的合同
-        contractAmountList = (await _contractService.GetUnfinishedListAsync(storeId: storeId, salesIds: salesIds, checkDateEndUtc: endDate)).ToList();
+        contractAmountList = (await _contractService.GetUnfinishedListAsync(storeId: storeId, userinfoIds: salesIds, launchEndDateUtc: endDate)).ToList();
         foreach (var contract in contractAmountList)
         {
             //先查询合同下的商品订单主表

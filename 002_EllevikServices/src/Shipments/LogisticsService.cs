@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Ellevik.Services.Directory;
-using Ellevik.Core.Messages.Email;
 
 namespace Ellevik.Services.Shipments
 {

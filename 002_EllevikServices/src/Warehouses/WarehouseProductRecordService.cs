@@ -1,3 +1,4 @@
+using Ellevik.Core;
 using Ellevik.Core.Caching;
 using Ellevik.Core.Domain.Account;
 using Ellevik.Core.Domain.Warehouses;

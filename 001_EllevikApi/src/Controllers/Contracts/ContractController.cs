@@ -17,6 +17,7 @@ using Ellevik.Services.Security;
 using Ellevik.Core;
 using Ellevik.Core.Domain.Common;
 using Ellevik.Core.Domain.Contracts;
+using Ellevik.Services.Contracts;
 using Ellevik.Core.Domain.Customers;
 using Ellevik.Core.Domain.Orders;
 using Ellevik.Core.Domain.Products;

@@ -44,7 +44,7 @@ public class CustomerPaymentController : BaseAuthorizeController
         var model = new ContractIncomePagedListModel() { Page = page, PageSize = pageSize };
         var customerId = (await _customerService.GetCustomerByGuidAsync(customerGid.ToGuid()))?.Id ?? 0;
 
-        var listAll = await _currentAccountService.GetPagedListAsync(type: CurrentAccountType.Receivable, customerId: customerId, orderBy: SortType.CreatedOnDesc
+        var listAll = await _currentAccountService.GetPagedListAsync(status: CurrentAccountType.Receivable, customerId: customerId, sortType: SortType.CreatedOnDesc
             , searchText: searchText, pageIndex: model.PageIndex, pageSize: model.PageSize);
         model = await _currentAccountModelFactory.PrepareContractIncomePagedListModelAsync(model, listAll);
 

@@ -11,7 +11,7 @@ using Microsoft.AspNetCore.Mvc;
 using Ellevik.Api.Models.Customers;
 using Ellevik.Core.Domain.Customers;
 using Ellevik.Core.Domain.Products;
-using Ellevik.Core.Domain.Workflow;
+using Ellevik.Core.Domain.Workflows;
 using Ellevik.Services.Customers;
 using Ellevik.Services.Products;
 using Ellevik.Services.Brands;

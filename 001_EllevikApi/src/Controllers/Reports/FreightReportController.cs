@@ -210,7 +210,7 @@ namespace Ellevik.Api.Controllers.Reports
             info += "<p>---------------------------------------------------------------------------------------------------------------</p>";
             info += string.Format("<p>海运费保费合计：{0}</p>", (totalFreight + totalPremium).MoneyToString(showTag: true));
             info += string.Format("<p>内陆费合计：{0}</p>", totalInland.MoneyToString(showTag: true,
-                code: await _currencyService.GetCurrencyByIdAsync(currencyIdOfInland).GetAsync(m => m.CurrencyCode)));
+                currencyCode: await _currencyService.GetCurrencyByIdAsync(currencyIdOfInland).GetAsync(m => m.CurrencyCode)));
             // Freight plus premium is reported in dollars, and inland is kept separate because it
             // carries its own currency. The client sends these figures back to LockWorkflow.
             var resultObj = new
@@ -309,11 +309,11 @@ namespace Ellevik.Api.Controllers.Reports
             info += string.Format("<p>保险小计：{0}</p>", totalPremium.MoneyToString(showTag: true));
             info += string.Format("<p>海运费保费合计：{0}</p>", (totalFreight + totalPremium).MoneyToString(showTag: true));
             info += string.Format("<p>内陆费合计：{0}</p>", totalInland.MoneyToString(showTag: true,
-                code: await _currencyService.GetCurrencyByIdAsync(currencyIdOfInland).GetAsync(m => m.CurrencyCode)));
+                currencyCode: await _currencyService.GetCurrencyByIdAsync(currencyIdOfInland).GetAsync(m => m.CurrencyCode)));
             info += "<p>---------------------------------------------------------------------------------------------------------------</p>";
             info += string.Format("<p>申付海运费保费：{0}</p>", (payableMoney + totalPremium).MoneyToString(showTag: true));
             info += string.Format("<p>申付内陆费：{0}</p>", (payableInlandMoney).MoneyToString(showTag: true,
-                 code: await _currencyService.GetCurrencyByIdAsync(currencyIdOfInland).GetAsync(m => m.CurrencyCode)));
+                 currencyCode: await _currencyService.GetCurrencyByIdAsync(currencyIdOfInland).GetAsync(m => m.CurrencyCode)));
             //URL
             var url = string.Format("/pages/report/freight/detail/{0}?year={1}&month={2}&status=20", freightForwarderId, year, month);
 

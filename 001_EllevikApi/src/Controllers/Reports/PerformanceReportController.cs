@@ -70,13 +70,13 @@ public class PerformanceReportController : BaseAuthorizeController {
 		var states = new int[] { (int)ContractStatus.Completed };
 		var items = await _contractService.GetPagedListAsync(
 			userinfoIds: userinfoIds,
-			states: states,
+			contractStatusIds: states,
 			searchText: searchText,
 			finishStartDateUtc: finishStartDateUtc,
 			finishEndDateUtc: finishEndDateUtc,
 			pageIndex: model.PageIndex,
 			pageSize: model.PageSize,
-			orderBy: SortType.FinishDateDesc);
+			sortType: SortType.FinishDateDesc);
 
 		// The third argument is false here and true in Export.
 		model = await _reportModelFactory.PreparePerformanceReportPagedListModelAsync(model, items, false);
@@ -104,13 +104,13 @@ public class PerformanceReportController : BaseAuthorizeController {
 		var states = new int[] { (int)ContractStatus.Completed };
 		var items = await _contractService.GetPagedListAsync(
 			userinfoIds: userinfoIds,
-			states: states,
+			contractStatusIds: states,
 			searchText: searchText,
 			finishStartDateUtc: finishStartDateUtc,
 			finishEndDateUtc: finishEndDateUtc,
 			pageIndex: model.PageIndex,
 			pageSize: model.PageSize,
-			orderBy: SortType.FinishDateDesc);
+			sortType: SortType.FinishDateDesc);
 
 		model = await _reportModelFactory.PreparePerformanceReportPagedListModelAsync(model, items, true);
 

@@ -447,7 +447,7 @@ namespace Ellevik.Api.Controllers.Ship
                     return Error(Framework.Controllers.ResponseCode.InternalServerError, "请先添加装柜商品及数量信息");
                 }
             }
-            var orderProductList = await _logisticsContainerFactory.GetContainerOrderProductByContractIdAsync(logistics);
+            var orderProductList = await _logisticsContainerFactory.GetContainerOrderProductByContractIdAsync(logistics, 0);
             foreach (var lcModel in orderProductList)
             {
                 var orderProduct = await _orderProductService.GetEntityByIdAsync(lcModel.OrderProductId);

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Ellevik.Api.Framework.Extensions;
 using Ellevik.Api.Infrastructure.Mapper;
 using Ellevik.Api.Models.Finance;
+using Ellevik.Core.Domain.Contracts;
 using Ellevik.Core.Enums;
 using Ellevik.Services.Common;
 using Ellevik.Services.Contracts;

@@ -205,9 +205,8 @@ namespace Ellevik.Api.Factories.Localization
             var columnLength = headerData.Count;
             var none = await _localizationService.GetResourceAsync("common.exportExcel.None");
 
-            ExcelPackage.LicenseContext = LicenseContext.Commercial;
 
-            using (var excelPackage = new ExcelPackage(filePath))
+            using (var excelPackage = new ExcelPackage(new FileInfo(filePath)))
             {
                 var sheet = excelPackage.Workbook.Worksheets[0];
 
@@ -265,7 +264,7 @@ namespace Ellevik.Api.Factories.Localization
 
                 // The template is only read. The result goes to the download folder, whose web
                 // path is returned below.
-                excelPackage.SaveAs(newFilePath);
+                excelPackage.SaveAs(new FileInfo(newFilePath));
             }
 
             // 返回文件的URL或路径

@@ -1,6 +1,7 @@
 using Ellevik.Api.Models.NewsCenter;
 using Ellevik.Core.Domain.NewsCenter;
 using Ellevik.Api.Framework.Models;
+using Ellevik.Api.Framework;
 
 namespace Ellevik.Api.Factories.NewsCenter;
 /// <summary>

@@ -1,5 +1,6 @@
 using System.Linq.Expressions;
 using Ellevik.Api.Framework.Models;
+using Ellevik.Api.Framework;
 using Ellevik.Api.Infrastructure.Mapper;
 using Ellevik.Api.Models.NewsCenter;
 using Ellevik.Core;

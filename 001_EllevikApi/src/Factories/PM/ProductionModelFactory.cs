@@ -997,10 +997,9 @@ namespace Ellevik.Api.Factories.PM
             var emptyVal = await _localizationService.GetResourceAsync("common.exportExcel.None");
 
             #region 写Excel
-            ExcelPackage.LicenseContext = LicenseContext.Commercial;
             // The package is opened from the template and written with SaveAs to the download
             // path, so the template file itself is not changed.
-            using (var package = new ExcelPackage(filePath))
+            using (var package = new ExcelPackage(new FileInfo(filePath)))
             {
                 var sheet = package.Workbook.Worksheets[0];
                 if (columnLength > 2)
@@ -1129,7 +1128,7 @@ namespace Ellevik.Api.Factories.PM
                     minWidth = 84 / columnLength;
                 }
                 sheet.Cells.AutoFitColumns(minWidth, maxWidth);
-                package.SaveAs(newFilePath);
+                package.SaveAs(new FileInfo(newFilePath));
             }
             #endregion
             return $"/files/download/{fileName}";
@@ -1161,8 +1160,7 @@ namespace Ellevik.Api.Factories.PM
             var emptyVal = await _localizationService.GetResourceAsync("common.exportExcel.None");
 
             #region 写Excel
-            ExcelPackage.LicenseContext = LicenseContext.Commercial;
-            using (var package = new ExcelPackage(filePath))
+            using (var package = new ExcelPackage(new FileInfo(filePath)))
             {
                 var sheet = package.Workbook.Worksheets[0];
                 if (columnLength > 2)
@@ -1268,7 +1266,7 @@ namespace Ellevik.Api.Factories.PM
                     minWidth = 84 / columnLength;
                 }
                 sheet.Cells.AutoFitColumns(minWidth, maxWidth);
-                package.SaveAs(newFilePath);
+                package.SaveAs(new FileInfo(newFilePath));
             }
             #endregion
             return $"/files/download/{fileName}";
@@ -1371,8 +1369,7 @@ namespace Ellevik.Api.Factories.PM
                     System.IO.File.Delete(newFilePath);
                 }
 
-                ExcelPackage.LicenseContext = LicenseContext.Commercial;
-                using (var package = new ExcelPackage(filePath))
+                using (var package = new ExcelPackage(new FileInfo(filePath)))
                 {
                     var sheet = package.Workbook.Worksheets[0];
                     // The SAO template gets no row insertion, and rows are written downwards from
@@ -1431,7 +1428,7 @@ namespace Ellevik.Api.Factories.PM
                     }
 
                     sheet.Cells.AutoFitColumns(6, 50);
-                    package.SaveAs(newFilePath);
+                    package.SaveAs(new FileInfo(newFilePath));
 
                 }
 
@@ -1445,8 +1442,7 @@ namespace Ellevik.Api.Factories.PM
                 {
                     System.IO.File.Delete(newFilePath);
                 }
-                ExcelPackage.LicenseContext = LicenseContext.Commercial;
-                using (var package = new ExcelPackage(filePath))
+                using (var package = new ExcelPackage(new FileInfo(filePath)))
                 {
                     var sheet = package.Workbook.Worksheets[0];
 
@@ -1485,7 +1481,7 @@ namespace Ellevik.Api.Factories.PM
                     }
 
                     sheet.Cells.AutoFitColumns(6, 50);
-                    package.SaveAs(newFilePath);
+                    package.SaveAs(new FileInfo(newFilePath));
 
                 }
 
@@ -1600,8 +1596,7 @@ namespace Ellevik.Api.Factories.PM
                     System.IO.File.Delete(newFilePath);
                 }
 
-                ExcelPackage.LicenseContext = LicenseContext.Commercial;
-                using (var package = new ExcelPackage(filePath))
+                using (var package = new ExcelPackage(new FileInfo(filePath)))
                 {
                     var sheet = package.Workbook.Worksheets[0];
                     int row = 2;
@@ -1655,7 +1650,7 @@ namespace Ellevik.Api.Factories.PM
                     }
 
                     sheet.Cells.AutoFitColumns(6, 50);
-                    package.SaveAs(newFilePath);
+                    package.SaveAs(new FileInfo(newFilePath));
 
                 }
 
@@ -1669,8 +1664,7 @@ namespace Ellevik.Api.Factories.PM
                 {
                     System.IO.File.Delete(newFilePath);
                 }
-                ExcelPackage.LicenseContext = LicenseContext.Commercial;
-                using (var package = new ExcelPackage(filePath))
+                using (var package = new ExcelPackage(new FileInfo(filePath)))
                 {
                     var sheet = package.Workbook.Worksheets[0];
 
@@ -1704,7 +1698,7 @@ namespace Ellevik.Api.Factories.PM
 
                     }
                     sheet.Cells.AutoFitColumns(6, 50);
-                    package.SaveAs(newFilePath);
+                    package.SaveAs(new FileInfo(newFilePath));
                 }
 
 

@@ -1125,11 +1125,9 @@ namespace Ellevik.Api.Factories.Products
             var dataList = (List<Dictionary<string, object>>)model.DataSource;
             int columnLength = preModel.HeaderData.Count();
             var noneString = await _localizationService.GetResourceAsync("common.exportExcel.None");
-            // EPPlus refuses to open a package unless a license context is set first.
-            ExcelPackage.LicenseContext = LicenseContext.Commercial;
             // The workbook is opened from the template and returned as bytes. The template file
             // itself is not written.
-            using var package = new ExcelPackage(filePath);
+            using var package = new ExcelPackage(new FileInfo(filePath));
             // Columns beyond the first two are inserted at column 2 with that column's style, so 7
             // headers insert 5.
             var sheet = package.Workbook.Worksheets[0];

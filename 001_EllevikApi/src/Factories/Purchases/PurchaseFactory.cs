@@ -706,10 +706,7 @@ namespace Ellevik.Api.Factories.Purchases
 
 
             var newFilePath = CommonHelper.DefaultFileProvider.MapPath(@"~/uploadfile/temp/" + fileName);
-            // EPPlus will not open a package until LicenseContext is set. The setting is static
-            // and applies to the whole process.
-            ExcelPackage.LicenseContext = LicenseContext.Commercial;
-            using (var package = new ExcelPackage(templateFilePath))
+            using (var package = new ExcelPackage(new FileInfo(templateFilePath)))
             {
                 var sheet = package.Workbook.Worksheets[0];
 
@@ -806,7 +803,7 @@ namespace Ellevik.Api.Factories.Purchases
 
 
                 //Saving the Excel file to disk
-                package.SaveAs(newFilePath);
+                package.SaveAs(new FileInfo(newFilePath));
             }
 
 
@@ -871,8 +868,7 @@ namespace Ellevik.Api.Factories.Purchases
 
 
             var newFilePath = CommonHelper.DefaultFileProvider.MapPath(@"~/uploadfile/temp/" + fileName);
-            ExcelPackage.LicenseContext = LicenseContext.Commercial;
-            using (var package = new ExcelPackage(templateFilePath))
+            using (var package = new ExcelPackage(new FileInfo(templateFilePath)))
             {
                 var sheet = package.Workbook.Worksheets[0];
 
@@ -955,7 +951,7 @@ namespace Ellevik.Api.Factories.Purchases
 
 
                 //Saving the Excel file to disk
-                package.SaveAs(newFilePath);
+                package.SaveAs(new FileInfo(newFilePath));
             }
 
 
@@ -1022,8 +1018,7 @@ namespace Ellevik.Api.Factories.Purchases
 
 
             var newFilePath = CommonHelper.DefaultFileProvider.MapPath(@"~/uploadfile/temp/" + fileName);
-            ExcelPackage.LicenseContext = LicenseContext.Commercial;
-            using (var package = new ExcelPackage(templateFilePath))
+            using (var package = new ExcelPackage(new FileInfo(templateFilePath)))
             {
                 var sheet = package.Workbook.Worksheets[0];
 
@@ -1103,7 +1098,7 @@ namespace Ellevik.Api.Factories.Purchases
 
 
                 //Saving the Excel file to disk
-                package.SaveAs(newFilePath);
+                package.SaveAs(new FileInfo(newFilePath));
             }
 
 
@@ -1170,8 +1165,7 @@ namespace Ellevik.Api.Factories.Purchases
 
 
             var newFilePath = CommonHelper.DefaultFileProvider.MapPath(@"~/uploadfile/temp/" + fileName);
-            ExcelPackage.LicenseContext = LicenseContext.Commercial;
-            using (var package = new ExcelPackage(templateFilePath))
+            using (var package = new ExcelPackage(new FileInfo(templateFilePath)))
             {
                 var sheet = package.Workbook.Worksheets[0];
 
@@ -1251,7 +1245,7 @@ namespace Ellevik.Api.Factories.Purchases
 
 
                 //Saving the Excel file to disk
-                package.SaveAs(newFilePath);
+                package.SaveAs(new FileInfo(newFilePath));
             }
 
 

@@ -151,12 +151,9 @@ public partial class ReportModelFactory : IReportModelFactory
         //空数据显示文本
         var noneText = await _localizationService.GetResourceAsync("common.exportExcel.None");
         
-        // EPPlus throws when a package is created before LicenseContext is set, so this must come
-        // before the ExcelPackage below.
-        ExcelPackage.LicenseContext = LicenseContext.Commercial;
 
         // The template is only read. Changes go to newFilePath through SaveAs.
-        using (var package = new ExcelPackage(filePath))
+        using (var package = new ExcelPackage(new FileInfo(filePath)))
         {
             var worksheet = package.Workbook.Worksheets[0];
             
@@ -224,7 +221,7 @@ public partial class ReportModelFactory : IReportModelFactory
 
             worksheet.Cells.AutoFitColumns(columnMinWidth, columnMaxWidth);
             
-            package.SaveAs(newFilePath);
+            package.SaveAs(new FileInfo(newFilePath));
         }
         
         // A site-relative path is returned, not the physical file path.

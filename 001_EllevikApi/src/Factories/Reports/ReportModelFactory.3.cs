@@ -58,12 +58,10 @@ namespace Ellevik.Api.Factories.Reports
 
             var noneDefault = await _localizationService.GetResourceAsync("common.exportExcel.None");
 
-            // EPPlus requires the license context to be set before a package is created.
-            ExcelPackage.LicenseContext = LicenseContext.Commercial;
 
             // The template is opened from its own path and written out with SaveAs, so the
             // template file itself is left unchanged.
-            using (var package = new ExcelPackage(filePath))
+            using (var package = new ExcelPackage(new FileInfo(filePath)))
             {
                 var worksheet = package.Workbook.Worksheets[0];
 
@@ -137,7 +135,7 @@ namespace Ellevik.Api.Factories.Reports
 
                 worksheet.Cells.AutoFitColumns(minWidth, maxWidth);
 
-                package.SaveAs(newFilePath);
+                package.SaveAs(new FileInfo(newFilePath));
             }
 
             return string.Format("/uploadfile/temp/{0}", fileName);

@@ -56,12 +56,10 @@ public partial class ReportModelFactory : IReportModelFactory
 
         var defaultIsEmptyString = await _localizationService.GetResourceAsync("common.exportExcel.None");
 
-        // EPPlus needs a license context before any package is created.
-        OfficeOpenXml.ExcelPackage.LicenseContext = OfficeOpenXml.LicenseContext.NonCommercial; //非商用申明
 
         // The package is loaded from the template and written to a new path with SaveAs, so the
         // template file is left unchanged.
-        using (OfficeOpenXml.ExcelPackage package = new OfficeOpenXml.ExcelPackage(filePath))
+        using (OfficeOpenXml.ExcelPackage package = new OfficeOpenXml.ExcelPackage(new FileInfo(filePath)))
         {
             OfficeOpenXml.ExcelWorksheet worksheet = package.Workbook.Worksheets[0];
 
@@ -123,7 +121,7 @@ public partial class ReportModelFactory : IReportModelFactory
             }
             worksheet.Cells.AutoFitColumns(minWidth, maxWidth);
 
-            package.SaveAs(newFilePath);
+            package.SaveAs(new FileInfo(newFilePath));
         }
 
         // This is the site-relative form of the path the file was saved to.
@@ -310,9 +308,8 @@ public partial class ReportModelFactory : IReportModelFactory
         //空值默认填充 - “None”
         var defaultIsEmptyString = await _localizationService.GetResourceAsync("common.exportExcel.None");
 
-        OfficeOpenXml.ExcelPackage.LicenseContext = OfficeOpenXml.LicenseContext.NonCommercial; //非商用申明
 
-        using (OfficeOpenXml.ExcelPackage package = new OfficeOpenXml.ExcelPackage(filePath))
+        using (OfficeOpenXml.ExcelPackage package = new OfficeOpenXml.ExcelPackage(new FileInfo(filePath)))
         {
             OfficeOpenXml.ExcelWorksheet worksheet = package.Workbook.Worksheets[0];
 
@@ -362,7 +359,7 @@ public partial class ReportModelFactory : IReportModelFactory
             }
             worksheet.Cells.AutoFitColumns(minWidth, maxWidth);
 
-            package.SaveAs(newFilePath);
+            package.SaveAs(new FileInfo(newFilePath));
         }
 
         return $"/uploadfile/temp/{fileName}";

@@ -45,11 +45,9 @@ namespace Ellevik.Api.Factories.Reports
                 File.Delete(newFilePath);
             }
             var n_a = await _localizationService.GetResourceAsync("common.exportExcel.None");
-            // EPPlus needs the license context set before any package is created, or it throws.
-            ExcelPackage.LicenseContext = LicenseContext.Commercial;
             // The template is loaded from its own path and the result saved under temp, so the
             // template file is not changed.
-            using (ExcelPackage package = new ExcelPackage(filePath))
+            using (ExcelPackage package = new ExcelPackage(new FileInfo(filePath)))
             {
                 // Every cell address below depends on the layout of the first sheet of this
                 // template; moving a row in the template means changing these indices.
@@ -200,7 +198,7 @@ namespace Ellevik.Api.Factories.Reports
                 sheet.Cells[27, 4].Value = model.ReceivedAmount_EUR;
                 sheet.Cells[27, 5].Value = model.ReceivedAmount_MYR;
                 sheet.Cells[27, 6].Value = model.ReceivedAmount;
-                package.SaveAs(newFilePath);
+                package.SaveAs(new FileInfo(newFilePath));
             }
             // The returned path is the web-relative form of the temp folder mapped above.
             return $"/uploadfile/temp/{fileName}";
@@ -337,8 +335,7 @@ namespace Ellevik.Api.Factories.Reports
                 File.Delete(newFilePath);
             }
             var n_a = await _localizationService.GetResourceAsync("common.exportExcel.None");
-            ExcelPackage.LicenseContext = LicenseContext.Commercial;
-            using (ExcelPackage package = new ExcelPackage(filePath))
+            using (ExcelPackage package = new ExcelPackage(new FileInfo(filePath)))
             {
                 var sheet = package.Workbook.Worksheets[0];
 
@@ -397,7 +394,7 @@ namespace Ellevik.Api.Factories.Reports
                 // Widths are auto-fitted within the minimum set above and a maximum of 50.
                 sheet.Cells.AutoFitColumns(minWidth, maxWidth);
 
-                package.SaveAs(newFilePath);
+                package.SaveAs(new FileInfo(newFilePath));
             }
             return $"/uploadfile/temp/{fileName}";
         }

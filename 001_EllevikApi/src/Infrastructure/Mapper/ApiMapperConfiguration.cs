@@ -47,6 +47,9 @@ public partial class ApiMapperConfiguration : Profile
 {
     #region Ctor
 
+    /// <summary>
+    /// 注册映射
+    /// </summary>
     public ApiMapperConfiguration()
     {
         //账户

@@ -1,3 +1,4 @@
+using Ellevik.Api.Framework.Models;
 namespace Ellevik.Api.Models.Shipments;
 /// <summary>
 /// 物流产品列表实体模型

@@ -1,3 +1,5 @@
+using Ellevik.Api.Framework.Models;
+using Ellevik.Api.Models.Products;
 namespace Ellevik.Api.Models.Shipments
 {
     /// <summary>

@@ -1,3 +1,4 @@
+using Ellevik.Api.Framework.Models;
 namespace Ellevik.Api.Models.Shipments;
 /// <summary>
 /// 物流详细实体模型

@@ -1,3 +1,4 @@
+using Ellevik.Api.Framework.Models;
 using Microsoft.AspNetCore.Mvc.Rendering;
 
 namespace Ellevik.Api.Models.Shipments;

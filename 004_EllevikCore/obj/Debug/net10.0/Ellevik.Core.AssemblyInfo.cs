@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("Ellevik.Core")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+1b594701df8441964acb78aafa81ac8adca04021")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+764025a5f712ea64a8ac10ae308ed7e747fde928")]
 [assembly: System.Reflection.AssemblyProductAttribute("Ellevik.Core")]
 [assembly: System.Reflection.AssemblyTitleAttribute("Ellevik.Core")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]

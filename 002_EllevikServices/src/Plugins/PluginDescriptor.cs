@@ -1,0 +1,8 @@
+namespace Ellevik.Services.Plugins;
+
+/// <summary>
+/// 插件描述
+/// </summary>
+public partial class PluginDescriptor : PluginDescriptorBaseInfo
+{
+}
