@@ -124,8 +124,8 @@ namespace Ellevik.Api.Factories
                 // match gets 0 and an empty text.
                 if (customerProducts.Count > 0)
                 {
-                    // The first customer product with the same category and exact name is used.
-                    var customerProduct = customerProducts.Find(cp => cp.ProductCategoryId == orderProduct.ProductCategoryId && cp.Name == orderProduct.ProductName);
+                    // The customer product that links the same product is used.
+                    var customerProduct = customerProducts.Find(cp => cp.ProductId == orderProduct.ProductId);
                     row.Add("customerProductStatusId", customerProduct?.CustomerProductStatusId ?? 0);
                     row.Add("customerProductStatusText", customerProduct?.CustomerProductStatus.GetDescription() ?? "");
                 }

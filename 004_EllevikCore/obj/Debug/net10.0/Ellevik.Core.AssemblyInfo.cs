@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("Ellevik.Core")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+764025a5f712ea64a8ac10ae308ed7e747fde928")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+42441b9b362491f2d50b73738f21b66a6752c053")]
 [assembly: System.Reflection.AssemblyProductAttribute("Ellevik.Core")]
 [assembly: System.Reflection.AssemblyTitleAttribute("Ellevik.Core")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]
