@@ -1,0 +1,98 @@
+using System.Net.Http.Json;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Newtonsoft.Json.Linq;
+using Npgsql;
+using Xunit;
+
+namespace Ellevik.Tests;
+
+/// <summary>
+/// Starts the real program once per test run against a fresh PostgreSQL database (connection string
+/// through the DataConfig__ConnectionString environment variable), installs it through api/install and
+/// signs the admin in. The content root is a temporary copy of App_Data and wwwroot, so the settings
+/// file that install saves is not the tracked one.
+/// </summary>
+public sealed class AppFixture : IAsyncLifetime
+{
+    private string _root;
+
+    public WebApplicationFactory<Program> Factory { get; private set; }
+
+    /// <summary>Client signed in as the installed admin.</summary>
+    public HttpClient Admin { get; private set; }
+
+    public string ConnectionString { get; private set; }
+
+    public async Task InitializeAsync()
+    {
+        var name = "ellevik_test_" + Guid.NewGuid().ToString("N")[..8];
+        var server = Environment.GetEnvironmentVariable("ELLEVIK_TEST_SERVER") ?? "Host=localhost;Port=5432;Username=ellevik;Password=ellevik";
+        ConnectionString = $"{server};Database={name}";
+        Environment.SetEnvironmentVariable("DataConfig__ConnectionString", ConnectionString);
+
+        var api = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../001_EllevikApi"));
+        _root = Path.Combine(Path.GetTempPath(), name);
+        CopyDirectory(Path.Combine(api, "App_Data"), Path.Combine(_root, "App_Data"));
+        CopyDirectory(Path.Combine(api, "wwwroot"), Path.Combine(_root, "wwwroot"));
+
+        Factory = new WebApplicationFactory<Program>().WithWebHostBuilder(b => b.UseContentRoot(_root));
+        Admin = NewClient();
+        var install = await Admin.PostAsJsonAsync("api/install", new { });
+        var result = JObject.Parse(await install.Content.ReadAsStringAsync());
+        if ((int)result["data"] != 200)
+            throw new InvalidOperationException("install failed: " + result);
+        await SignInAsync(Admin, "13800000000");
+    }
+
+    /// <summary>A new client with its own cookies.</summary>
+    public HttpClient NewClient() => Factory.CreateClient(new WebApplicationFactoryClientOptions { HandleCookies = true });
+
+    public static async Task<JObject> SignInAsync(HttpClient client, string mobile)
+    {
+        var response = await client.PostAsJsonAsync("api/auth/mobile", new { Mobile = mobile, ValidateCode = "" });
+        return JObject.Parse(await response.Content.ReadAsStringAsync());
+    }
+
+    /// <summary>Runs SQL straight against the test database (reference rows that no route creates).</summary>
+    public async Task ExecuteAsync(string sql, params (string name, object value)[] parameters)
+    {
+        await using var connection = new NpgsqlConnection(ConnectionString);
+        await connection.OpenAsync();
+        await using var command = new NpgsqlCommand(sql, connection);
+        foreach (var (n, v) in parameters)
+            command.Parameters.AddWithValue(n, v);
+        await command.ExecuteNonQueryAsync();
+    }
+
+    public async Task DisposeAsync()
+    {
+        Factory?.Dispose();
+        NpgsqlConnection.ClearAllPools();
+        var builder = new NpgsqlConnectionStringBuilder(ConnectionString);
+        var database = builder.Database;
+        builder.Database = "postgres";
+        await using (var connection = new NpgsqlConnection(builder.ConnectionString))
+        {
+            await connection.OpenAsync();
+            await using var command = new NpgsqlCommand($"DROP DATABASE IF EXISTS \"{database}\" WITH (FORCE)", connection);
+            await command.ExecuteNonQueryAsync();
+        }
+        if (Directory.Exists(_root))
+            Directory.Delete(_root, true);
+    }
+
+    private static void CopyDirectory(string source, string target)
+    {
+        foreach (var dir in Directory.GetDirectories(source, "*", SearchOption.AllDirectories))
+            Directory.CreateDirectory(dir.Replace(source, target));
+        Directory.CreateDirectory(target);
+        foreach (var file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            File.Copy(file, file.Replace(source, target), true);
+    }
+}
+
+[CollectionDefinition("app")]
+public class AppCollection : ICollectionFixture<AppFixture>
+{
+}
