@@ -57,13 +57,13 @@ public partial class EncryptionService : IEncryptionService
     }
 
     /// <summary>
-    /// 创建哈希密码：对"密码+盐"按指定算法（如 SHA512）哈希，输出十六进制大写
+    /// 创建哈希密码：对"密码+盐"按指定算法（如 SHA512）哈希，输出 Base64（SHA512 为 88 字符，放得进 100 长的密码列）
     /// </summary>
     public virtual string CreatePasswordHash(string password, string saltKey, string passwordFormat)
     {
         var data = Encoding.UTF8.GetBytes(string.Concat(password, saltKey));
 
-        return Convert.ToHexString(CryptographicOperations.HashData(new HashAlgorithmName(passwordFormat.ToUpperInvariant()), data));
+        return Convert.ToBase64String(CryptographicOperations.HashData(new HashAlgorithmName(passwordFormat.ToUpperInvariant()), data));
     }
 
     /// <summary>

@@ -57,6 +57,7 @@ namespace Ellevik.Api.Controllers.Configuration
             // name.
             var check = await _moduleService.GetModuleBySystemNameAsync(model.ModuleSystemName);
             if (check != null && content.Id != check.Id) return await ErrorAsync(ResponseCode.Conflict, "模块系统名称已存在");
+            model.Id = id;
             await _moduleModelFactory.PostModuleModelAsync(model,SubmitMethod.Edit);
             return Success();
         }
