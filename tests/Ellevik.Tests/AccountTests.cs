@@ -104,6 +104,8 @@ public class AccountTests(AppFixture app)
         var child = await FindAsync("api/account/dept/list", "deptName", childName);
         Assert.Equal(parentName, (string)child["parentDeptName"]);
         var childId = (int)child["id"];
+        var columns = (await app.Admin.GetJsonAsync("api/account/dept/listpre"))["headerData"].Select(h => (string)h["field"]);
+        Assert.All(columns, c => Assert.NotNull(((JObject)child).Property(c)));
 
         Assert.Equal(200, (int)(await app.Admin.PutJsonAsync($"api/account/dept/{childId}", new { DeptName = childName + "x", ParentDeptId = parentId }))["code"]);
         var edited = await app.Admin.GetJsonAsync($"api/account/dept/{childId}");
@@ -205,6 +207,9 @@ public class AccountTests(AppFixture app)
         var role2 = await CreateRoleAsync(Unique("角色"));
         var name = Unique("u");
         var gid = await CreateUserAsync(name, "first", role1);
+        var row = await FindAsync("api/account/userinfo/list?searchText=" + name, "username", name);
+        var columns = (await app.Admin.GetJsonAsync("api/account/userinfo/listpre"))["headerData"].Select(h => (string)h["field"]);
+        Assert.All(columns, c => Assert.NotNull(((JObject)row).Property(c)));
         var user = await app.Admin.GetJsonAsync($"api/account/userinfo/{gid}");
         Assert.Equal(new[] { role1 }, user["selectRoleList"].Select(r => (string)r["value"]));
         var client = await LoginAsync(name, "first");
