@@ -24,12 +24,21 @@ public sealed class AppFixture : IAsyncLifetime
 
     public string ConnectionString { get; private set; }
 
+    /// <summary>Port of the exchange-rate page stand-in (stubs/exchange_rate_page.py) that the settings point at.</summary>
+    public int StubPort { get; private set; }
+
     public async Task InitializeAsync()
     {
         var name = "ellevik_test_" + Guid.NewGuid().ToString("N")[..8];
         var server = Environment.GetEnvironmentVariable("ELLEVIK_TEST_SERVER") ?? "Host=localhost;Port=5432;Username=ellevik;Password=ellevik";
         ConnectionString = $"{server};Database={name}";
         Environment.SetEnvironmentVariable("DataConfig__ConnectionString", ConnectionString);
+        Environment.SetEnvironmentVariable("DataConfig__DataBaseInitializeComplete", "false");
+        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        listener.Start();
+        StubPort = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        Environment.SetEnvironmentVariable("CommonConfig__ExchangeRatePageUrl", $"http://127.0.0.1:{StubPort}/");
 
         var api = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../001_EllevikApi"));
         _root = Path.Combine(Path.GetTempPath(), name);
@@ -54,6 +63,20 @@ public sealed class AppFixture : IAsyncLifetime
         return JObject.Parse(await response.Content.ReadAsStringAsync());
     }
 
+    /// <summary>Starts the exchange-rate page stand-in on StubPort; dispose to stop it.</summary>
+    public async Task<System.Diagnostics.Process> StartStubAsync()
+    {
+        var script = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../stubs/exchange_rate_page.py"));
+        var process = System.Diagnostics.Process.Start("python3", $"{script} {StubPort}");
+        using var http = new HttpClient();
+        for (var i = 0; i < 50; i++)
+        {
+            try { await http.GetStringAsync($"http://127.0.0.1:{StubPort}/"); return process; }
+            catch (HttpRequestException) { await Task.Delay(100); }
+        }
+        return process;
+    }
+
     /// <summary>Runs SQL straight against the test database (reference rows that no route creates).</summary>
     public async Task ExecuteAsync(string sql, params (string name, object value)[] parameters)
     {
@@ -63,6 +86,17 @@ public sealed class AppFixture : IAsyncLifetime
         foreach (var (n, v) in parameters)
             command.Parameters.AddWithValue(n, v);
         await command.ExecuteNonQueryAsync();
+    }
+
+    /// <summary>Reads one value straight from the test database.</summary>
+    public async Task<object> ScalarAsync(string sql, params (string name, object value)[] parameters)
+    {
+        await using var connection = new NpgsqlConnection(ConnectionString);
+        await connection.OpenAsync();
+        await using var command = new NpgsqlCommand(sql, connection);
+        foreach (var (n, v) in parameters)
+            command.Parameters.AddWithValue(n, v);
+        return await command.ExecuteScalarAsync();
     }
 
     public async Task DisposeAsync()

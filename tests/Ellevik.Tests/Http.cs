@@ -1,4 +1,5 @@
-using System.Net.Http.Json;
+using System.Text;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace Ellevik.Tests;
@@ -12,13 +13,16 @@ public static class Http
         => Parse(await client.GetAsync(url));
 
     public static async Task<JToken> PostJsonAsync(this HttpClient client, string url, object body)
-        => Parse(await client.PostAsJsonAsync(url, body));
+        => Parse(await client.PostAsync(url, Body(body)));
 
     public static async Task<JToken> PutJsonAsync(this HttpClient client, string url, object body)
-        => Parse(await client.PutAsJsonAsync(url, body));
+        => Parse(await client.PutAsync(url, Body(body)));
 
     public static async Task<JToken> DeleteJsonAsync(this HttpClient client, string url)
         => Parse(await client.DeleteAsync(url));
+
+    private static StringContent Body(object body)
+        => new(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
 
     private static JToken Parse(HttpResponseMessage response)
     {

@@ -1,5 +1,6 @@
 using System.Text.RegularExpressions;
 using Ellevik.Core;
+using Ellevik.Core.Configuration;
 using Ellevik.Core.Domain.Common;
 using Ellevik.Core.Utility;
 using Ellevik.Services.Logging;
@@ -14,6 +15,7 @@ public class ExchangeRateTask : IScheduleTask
 {
     #region Fields
 
+    private readonly AppSettings _appSettings;
     private readonly ICurrencyService _currencyService;
     private readonly ILogger _logger;
 
@@ -24,10 +26,12 @@ public class ExchangeRateTask : IScheduleTask
     /// <summary>
     /// Ctor
     /// </summary>
+    /// <param name="appSettings">App settings</param>
     /// <param name="currencyService">Currency service</param>
     /// <param name="logger">Logger</param>
-    public ExchangeRateTask(ICurrencyService currencyService, ILogger logger)
+    public ExchangeRateTask(AppSettings appSettings, ICurrencyService currencyService, ILogger logger)
     {
+        _appSettings = appSettings;
         _currencyService = currencyService;
         this._logger = logger;
     }
@@ -58,7 +62,7 @@ public class ExchangeRateTask : IScheduleTask
     }
     private async Task GetRateForExchangeRatesAsync(Currency currency, Currency defaultCurrency)
     {
-        var responseString = HttpWebUti.HttpGet("https://www.boc.cn/sourcedb/whpj/index.html");
+        var responseString = HttpWebUti.HttpGet(_appSettings.Get<CommonConfig>().ExchangeRatePageUrl);
         // The currency name is inserted as regex text. The lazy gaps bind to the first four
         // numeric table cells after its first occurrence.
         string pattern = @"" + currency.CurrencyName + @"[\s\S]*?<td[^>]*>([\d.]+)</td>[\s\S]*?<td[^>]*>([\d.]+)</td>[\s\S]*?<td[^>]*>([\d.]+)</td>[\s\S]*?<td[^>]*>([\d.]+)</td>";
