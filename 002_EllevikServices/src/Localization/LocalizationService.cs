@@ -175,10 +175,10 @@ public partial class LocalizationService : ILocalizationService
     public virtual async Task ImportResourcesFromXmlAsync(Language language, StreamReader xmlStreamReader, bool updateExistingResources = true)
     {
         var existing = (await _localeStringResourceRepository.Table.Where(lsr => lsr.LanguageId == language.Id).ToListAsync())
-            .GroupBy(lsr => lsr.ResourceName, StringComparer.OrdinalIgnoreCase)
-            .ToDictionary(g => g.Key, g => g.First(), StringComparer.OrdinalIgnoreCase);
+            .GroupBy(lsr => lsr.ResourceName, StringComparer.Ordinal)
+            .ToDictionary(g => g.Key, g => g.First(), StringComparer.Ordinal);
 
-        var toInsert = new Dictionary<string, LocaleStringResource>(StringComparer.OrdinalIgnoreCase);
+        var toInsert = new Dictionary<string, LocaleStringResource>(StringComparer.Ordinal);
         var toUpdate = new List<LocaleStringResource>();
 
         foreach (var node in XDocument.Load(xmlStreamReader).Descendants("LocaleResource"))

@@ -98,7 +98,7 @@ public class CloudFileModelFactory : ICloudFileModelFactory
             filterModel.CloudFileCategoryGuid.ToGuid()))?.Id ?? 0;
 
         var cloudFileList = await _cloudFileService.GetAllCloudFileAsync(store.Id, cloudFileCategoryId,
-            filterModel.SearchText, 0, 0, null, false, false);
+            filterModel.SearchText, 0, int.MaxValue, null, false, false);
 
         var model = new CloudFilePagedListModel
         {

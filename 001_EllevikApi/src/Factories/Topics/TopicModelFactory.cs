@@ -116,7 +116,7 @@ namespace Ellevik.Api.Factories.Topics
             return new TopicPagedListModel
             {
                 //fill in model values from the entity
-                TopicList = await topicList.SelectAwait(async topic => new { topic.Title, topic.Published }).ToListAsync()
+                TopicList = await topicList.SelectAwait(async topic => new { topic.Id, topic.Title, topic.Published }).ToListAsync()
             };
         }
 

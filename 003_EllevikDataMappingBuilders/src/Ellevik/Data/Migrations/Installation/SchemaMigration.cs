@@ -66,10 +66,10 @@ public class SchemaMigration : AutoReversingMigration
     #region Aux
 
     /// <summary>
-    /// Full trading and production edition with 109 tables. It is Standard's 87 tables plus 22
+    /// Full trading and production edition with 116 tables. It is Standard's 87 tables plus 29
     /// more: brands, manufacturers, BOMs, product display fields, product comments, cloud files,
-    /// customer brands, contract shipping, exchange rates, production, URL records, store languages
-    /// and supplier quotations and prices.
+    /// customer brands, contract shipping, exchange rates, production, URL records, store languages,
+    /// supplier quotations and prices, and the ads, news and topic tables.
     /// </summary>
     private void AdvancedEditionMigration()
     {
@@ -302,6 +302,22 @@ public class SchemaMigration : AutoReversingMigration
         this.Create.TableFor<ContractCurrentAccount>();
 
         this.Create.TableFor<ContractDiscount>();
+
+        // Content tables (ads, news, topics) of the website edition, which the back office and the
+        // site area routes of this edition read as well.
+        this.Create.TableFor<AdvertisingType>();
+
+        this.Create.TableFor<Advertising>();
+
+        this.Create.TableFor<NewsCategory>();
+
+        this.Create.TableFor<News>();
+
+        this.Create.TableFor<NewsComment>();
+
+        this.Create.TableFor<Topic>();
+
+        this.Create.TableFor<TopicItem>();
     }
 
     /// <summary>
@@ -520,7 +536,7 @@ public class SchemaMigration : AutoReversingMigration
 
         this.Create.TableFor<Dept>();
 
-        // Advertising tables are created only in this edition; the type table comes before the
+        // Advertising tables (also in Advanced); the type table comes before the
         // table that references it.
         this.Create.TableFor<AdvertisingType>();
 
@@ -568,7 +584,7 @@ public class SchemaMigration : AutoReversingMigration
 
         this.Create.TableFor<DocFileMapping>();
 
-        // News tables exist only in this edition, with categories first, then news, then comments.
+        // News tables (also in Advanced), with categories first, then news, then comments.
         this.Create.TableFor<NewsCategory>();
 
         this.Create.TableFor<News>();
@@ -581,7 +597,7 @@ public class SchemaMigration : AutoReversingMigration
 
         this.Create.TableFor<StoreLanguage>();
 
-        // Topic tables exist only in this edition; attributes and values come before TopicItem.
+        // Topic tables (also in Advanced); attributes and values come before TopicItem.
         this.Create.TableFor<Topic>();
 
         this.Create.TableFor<TopicAttribute>();
