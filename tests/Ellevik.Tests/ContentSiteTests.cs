@@ -61,7 +61,7 @@ public class ContentSiteTests(AppFixture app)
         AssertCode(200, await app.Admin.PostJsonAsync("api/newscenter/newscategory", new
         {
             NewsCategoryName = name, Published = published, SeName = slug, SelectParentNewsCategory = new[] { "0" },
-            Locales = Array.Empty<object>()
+            Locales = new[] { new { LanguageId = 2, NewsCategoryName = name + "-en" } }
         }));
         return (int)FindInTree(await app.Admin.GetJsonAsync("api/newscenter/newscategory/list"), "newsCategoryName", name)["id"];
     }
@@ -164,7 +164,9 @@ public class ContentSiteTests(AppFixture app)
         Assert.Equal(categoryName, (string)detail["newsCategoryName"]);
 
         AssertCode(200, await site.GetJsonAsync("api/site/language/switch/en"));
-        Assert.Equal(enTitle, (string)(await site.GetJsonAsync($"api/site/news/list/{slug}"))["dataSource"].Single()["title"]);
+        var enRow = (await site.GetJsonAsync($"api/site/news/list/{slug}"))["dataSource"].Single();
+        Assert.Equal(enTitle, (string)enRow["title"]);
+        Assert.Equal(categoryName + "-en", (string)enRow["newsCategoryName"]);
 
         AssertCode(200, await app.Admin.PutJsonAsync($"api/newscenter/news/{gid}", new { Title = zhTitle + "2", SelectNewsCategory = new[] { categoryId.ToString() } }));
         Assert.Equal(zhTitle + "2", (string)(await app.Admin.GetJsonAsync($"api/newscenter/news/{gid}"))["title"]);

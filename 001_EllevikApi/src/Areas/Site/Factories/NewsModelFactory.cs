@@ -39,7 +39,7 @@ public class NewsModelFactory : INewsModelFactory
 
     public virtual async Task<NewsModel> PrepareNewsModelAsync(NewsModel model, News news)
     {
-        var newsCategoryName = await _localizationService.GetLocalizedAsync(await _newsCategoryService.GetEntityByIdAsync(news.NewsCategoryId), x => x.NewsCategoryName);
+        var newsCategoryName = await _localizationService.GetLocalizedAsync(await _newsCategoryService.GetEntityByIdAsync(news.NewsCategoryId), x => x.NewsCategoryName, news.LanguageId);
         model.Title = news.Title;
         model.ShortContent = news.ShortContent;
         model.AllContent = news.AllContent;
@@ -70,7 +70,7 @@ public class NewsModelFactory : INewsModelFactory
                 {"gid", news.Gid.ToString("N")},
                 {"title", news.Title},
                 {"shortContent", news.ShortContent},
-                {"newsCategoryName", await _localizationService.GetLocalizedAsync(await _newsCategoryService.GetEntityByIdAsync(news.NewsCategoryId), x => x.NewsCategoryName)},
+                {"newsCategoryName", await _localizationService.GetLocalizedAsync(await _newsCategoryService.GetEntityByIdAsync(news.NewsCategoryId), x => x.NewsCategoryName, news.LanguageId)},
                 {"modifiedTime", news.ModifiedUtc.ToLocalTime()},
                 {"createdTime", news.CreatedUtc.ToLocalTime()},
             };
