@@ -230,7 +230,7 @@ namespace Ellevik.Api.Controllers
             fields.Add(new PageDetailModel
             {
                 Name = "所属部门",
-                Value = (await _deptService.GetEntityByIdAsync((await _userinfoService.GetUserinfoByIdAsync(workflowApproval.UserinfoId)).DeptId)).DeptName,
+                Value = await _deptService.GetDeptNameAsync((await _userinfoService.GetUserinfoByIdAsync(workflowApproval.UserinfoId)).DeptId),
                 FieldType = "text"
             });
 
@@ -262,7 +262,7 @@ namespace Ellevik.Api.Controllers
                 approvalUser.WorkflowApprovalUserId = wau.Id;
                 approvalUser.FlowType = "审批人";
                 approvalUser.Realname = (await _userinfoService.GetUserinfoByIdAsync(wau.UserinfoId)).Realname;
-                approvalUser.DeptName = (await _deptService.GetEntityByIdAsync((await _userinfoService.GetUserinfoByIdAsync(wau.UserinfoId)).DeptId)).DeptName;
+                approvalUser.DeptName = await _deptService.GetDeptNameAsync((await _userinfoService.GetUserinfoByIdAsync(wau.UserinfoId)).DeptId);
                 approvalUser.PhotoUrl = await _userinfoService.GetUserinfoPhotoUrlAsync(wau.UserinfoId);
                 approvalUser.Read = wau.Read;
                 approvalUser.ReadTime = wau.ReadTimeOnUtc?.ToLocalTime();

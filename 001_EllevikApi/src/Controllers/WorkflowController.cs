@@ -92,7 +92,7 @@ namespace Ellevik.Api.Controllers
                     Realname = userinfo.Realname,
                     Mobile = userinfo.Mobile,
                     PhotoUrl = await _userinfoService.GetUserinfoPhotoUrlAsync(workflowPredefinedApproval.UserinfoId),
-                    DeptName = (await _deptService.GetEntityByIdAsync(userinfo.DeptId)).DeptName
+                    DeptName = await _deptService.GetDeptNameAsync(userinfo.DeptId)
                 });
             }
 

@@ -72,7 +72,7 @@ namespace Ellevik.Api.Controllers
                     Realname = userinfo.Realname,
                     Mobile = userinfo.Mobile,
                     PhotoUrl = await _userinfoService.GetUserinfoPhotoUrlAsync(workflowPredefinedApproval.UserinfoId),
-                    DeptName = (await _deptService.GetEntityByIdAsync(userinfo.DeptId)).DeptName
+                    DeptName = await _deptService.GetDeptNameAsync(userinfo.DeptId)
                 });
             }
 
@@ -161,15 +161,15 @@ namespace Ellevik.Api.Controllers
             var userinfos = await _userinfoService.GetPagedListAsync();
             var roles = await _roleService.GetPagedListAsync();
 
-            var users = userinfos
-                .Select(async m => new
+            var users = await userinfos
+                .SelectAwait(async m => new
                 {
                     UserinfoGuid = m.Gid.ToString("N"),
                     Realname = m.Realname,
                     Mobile = m.Mobile,
                     PhotoUrl = await _userinfoService.GetUserinfoPhotoUrlAsync(m.Id),
-                    DeptName = (await _deptService.GetEntityByIdAsync(m.DeptId)).DeptName
-                });
+                    DeptName = await _deptService.GetDeptNameAsync(m.DeptId)
+                }).ToListAsync();
 
             var roles1 = roles.Select(m => new { m.Id, m.RoleName });
             return Json(new { users,  roles1 });

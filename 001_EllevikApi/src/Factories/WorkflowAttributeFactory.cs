@@ -111,8 +111,8 @@ namespace Ellevik.Api.Factories
         }
 
         /// <summary>
-        /// Writes a value for every field of the workflow, keyed by its control name, not only for
-        /// the keys present in AttributeValues.
+        /// Writes a value for every field of the workflow on the approval (key group Workflow, as
+        /// the detail reads it), keyed by its control name, not only for the keys present in AttributeValues.
         /// </summary>
         public virtual async Task InsertOrUpdateAttributeAsync(int workflowId, int workflowApprovalId, Dictionary<string, string> AttributeValues)
         {
@@ -122,7 +122,7 @@ namespace Ellevik.Api.Factories
             {
                 var key = EllevikWorkflowDefaults.WorkflowAttributeControlModelName(mWorkflowAttribute.Id);
                 var mWorkflowAttributeValue = CustomAttributeUti.GetCustomAttributeValueByKey(key, mWorkflowAttribute.AttributeControlType, AttributeValues);
-                await _genericAttributeService.SaveAttributeAsync(await _workflowService.GetEntityByIdAsync(workflowId), key, mWorkflowAttributeValue);
+                await _genericAttributeService.SaveAttributeAsync(new Workflow { Id = workflowApprovalId }, key, mWorkflowAttributeValue);
             } 
         }
         #endregion
