@@ -188,13 +188,17 @@ public class WorkflowTests(AppFixture app)
         var gid = await StartAsync(starter, id, title, ($"AttributeValues[workflow_attribute_{attributeId}]", "去上海"));
         Assert.Single((await clientA.GetJsonAsync($"{Approval}/GetMyApproval?searchText={title}"))["dataSource"]);
         Assert.Empty((await clientB.GetJsonAsync($"{Approval}/GetMyApproval?searchText={title}"))["dataSource"]);
+        Assert.Single((await clientA.GetJsonAsync($"{Approval}/list?type=1&workflowStatusId=1&searchText={title}"))["dataSource"]);
 
         var detail = await clientA.GetJsonAsync($"{Approval}/detail/{gid}");
+        Assert.Empty((await clientA.GetJsonAsync($"{Approval}/list?type=1&workflowStatusId=1&searchText={title}"))["dataSource"]);
+        Assert.Single((await clientA.GetJsonAsync($"{Approval}/list?type=1&workflowStatusId=10&searchText={title}"))["dataSource"]);
         Assert.Contains(detail["fields"], f => (string)f["name"] == "用途" && (string)f["value"] == "去上海");
         Assert.Contains(detail["fields"], f => (string)f["name"] == "付款总额" && (string)f["value"] == "CNY 120.5000");
         Assert.Equal(new[] { "发起人", "审批人", "审批人" }, detail["approval"].Select(s => (string)s["flowType"]));
         Assert.Equal(200, (int)(await AuditAsync(clientA, gid, (int)detail["approval"][1]["workflowApprovalUserId"], 20, "同意"))["code"]);
 
+        Assert.Single((await clientA.GetJsonAsync($"{Approval}/list?type=1&workflowStatusId=20&searchText={title}"))["dataSource"]);
         Assert.Single((await clientB.GetJsonAsync($"{Approval}/GetMyApproval?searchText={title}"))["dataSource"]);
         Assert.Equal(200, (int)(await AuditAsync(clientB, gid, await StepIdAsync(clientB, gid, 2), 20, "可以"))["code"]);
 
@@ -317,16 +321,71 @@ public class WorkflowTests(AppFixture app)
         Assert.Equal("支出金额必须大于零", (string)(await clientA.GetJsonAsync($"{Approval}/GetCurrentAccount?workflowApprovalGuid={freeGid}"))["msg"]);
     }
 
-    [Fact]
-    public async Task J74_Workflow8_LastStepLinksTheCustomerBrand()
+    /// <summary>
+    /// In store 1 the first step of a request started by the code (ApprovalWorkflowAsync) goes to user 72
+    /// when the submitter has no department (users made through the route have none), whatever the
+    /// predefined list says. User 72 is inserted with that id once and signed in by mobile.
+    /// </summary>
+    private async Task<HttpClient> User72Async()
     {
-        await EnsureWorkflowAsync(8, "客户品牌");
-        // In store 1 the first step goes to user 72 (the submitter has no department), whatever the predefined list says.
         await app.ExecuteAsync("INSERT INTO \"Userinfo\" (\"Id\", \"Gid\", \"Realname\", \"Username\", \"Mobile\", \"LanguageId\", \"StoreId\", \"DeptId\", \"PictureId\", \"IsAdmin\", \"IsSystemAccount\", \"RequireReLogin\", \"Active\", \"Deleted\", \"CreatedUtc\", \"LastActivityDateUtc\") OVERRIDING SYSTEM VALUE VALUES (72, @gid, '部门审批', 'user72', '13972000072', 1, 1, 0, 0, false, false, false, true, false, now(), now()) ON CONFLICT (\"Id\") DO NOTHING",
             ("gid", Guid.NewGuid()));
         await app.ExecuteAsync("SELECT setval(pg_get_serial_sequence('\"Userinfo\"', 'Id'), (SELECT MAX(\"Id\") FROM \"Userinfo\"))");
         var user72 = app.NewClient();
         Assert.Equal(200, (int)(await AppFixture.SignInAsync(user72, "13972000072"))["code"]);
+        return user72;
+    }
+
+    /// <summary>A customer of the sales user, made through api/customers/customer; returns its gid.</summary>
+    private static async Task<string> NewCustomerAsync(HttpClient sales, string name)
+    {
+        await sales.PostJsonAsync("api/customers/customer", new { CustomerName = name, Active = true });
+        return (string)(await sales.GetJsonAsync($"api/customers/customer/filter?searchText={name}")).Single()["value"];
+    }
+
+    /// <summary>Category, customer, contract and one order of the sales user; returns the contract and order gids.</summary>
+    private async Task<(string Contract, string Order, string Category)> NewContractWithOrderAsync(HttpClient sales)
+    {
+        var category = "wfcat" + Unique();
+        await app.Admin.PostJsonAsync("api/products/productcategory", new { SystemName = category, Name = category, Published = true, SelectParentProductCategory = Array.Empty<string>(), Locales = Array.Empty<object>() });
+        var customerGid = await NewCustomerAsync(sales, "WfCust" + Unique());
+        var contract = await sales.PostJsonAsync("api/contracts/contract", new { ContractNo = "WFC" + Unique(), ContractName = "wf", SelectedCustomer = new { Value = customerGid }, CurrencyId = 1 });
+        var contractGid = (string)contract["data"]["gid"];
+        Assert.Equal(200, (int)(await sales.PostJsonAsync("api/orders/order", new { ContractGid = contractGid, SystemName = category, SelfProduced = true, PlannedCompletionDate = "2027-01-10" }))["code"]);
+        var orderGid = (string)(await sales.GetJsonAsync($"api/orders/order/contractorder/{contractGid}"))["dataList"].Single()["orderGid"];
+        return (contractGid, orderGid, category);
+    }
+
+    /// <summary>Submits a contract whose order holds one product; the products are new to the customer, so workflow 1 starts.</summary>
+    private async Task<(string Contract, string Approval)> SubmitContractAsync(HttpClient sales)
+    {
+        var (contractGid, orderGid, category) = await NewContractWithOrderAsync(sales);
+        var categoryGid = (string)(await app.Admin.GetJsonAsync("api/products/productcategory/list")).First(c => (string)c["name"] == category)["gid"];
+        var productNo = "WFP" + Unique();
+        var product = await app.Admin.PostAsync("api/products/product", new MultipartFormDataContent
+        {
+            { new StringContent(categoryGid), "SelectProductCategory" }, { new StringContent(productNo), "ProductNo" },
+            { new StringContent(productNo), "ProductName" }, { new StringContent("true"), "Published" },
+            { new StringContent("1"), "Locales[0].LanguageId" }, { new StringContent(productNo), "Locales[0].ProductName" },
+        });
+        var productGid = (string)JToken.Parse(await product.Content.ReadAsStringAsync())["data"]["gid"];
+        // The line is stored before the order-product record step, which is another job's concern.
+        await sales.PostJsonAsync("api/orders/orderproduct", new { OrderGid = orderGid, ProductGid = productGid, ContractPrice = 0, SalesQuantity = 1 });
+
+        Assert.Equal(200, (int)(await sales.GetJsonAsync($"api/contracts/contract/audit/{contractGid}"))["code"]);
+        var contractNo = (string)(await sales.GetJsonAsync($"api/contracts/contract/detail/{contractGid}"))["contractNo"];
+        var gid = (string)(await sales.GetJsonAsync($"{Approval}/list?type=0&searchText={contractNo}"))["dataSource"].Single()["gid"];
+        return (contractGid, gid);
+    }
+
+    private static async Task<string> ContractStatusAsync(HttpClient client, string contractGid)
+        => (string)(await client.GetJsonAsync($"api/contracts/contract/detail/{contractGid}"))["contractStatus"];
+
+    [Fact]
+    public async Task J74_Workflow8_LastStepLinksTheCustomerBrand()
+    {
+        await EnsureWorkflowAsync(8, "客户品牌");
+        var user72 = await User72Async();
         var (b, clientB) = await NewUserAsync("品牌审批");
         var (_, sales) = await NewUserAsync("业务员");
         await SetApproversAsync(8, b, b); // the first entry stands for the step that goes to user 72
@@ -335,8 +394,7 @@ public class WorkflowTests(AppFixture app)
         await app.Admin.PostJsonAsync("api/brands/brand", new { BrandNo = brandName, BrandName = brandName, Active = true });
         var brandId = (int)(await app.Admin.GetJsonAsync($"api/brands/brand/list?searchText={brandName}"))["dataSource"].Single()["id"];
         var customerName = "WfCust" + Unique();
-        await sales.PostJsonAsync("api/customers/customer", new { CustomerName = customerName, Active = true });
-        var customerGid = (string)(await sales.GetJsonAsync($"api/customers/customer/filter?searchText={customerName}")).Single()["value"];
+        var customerGid = await NewCustomerAsync(sales, customerName);
 
         var apply = await sales.PostJsonAsync("api/customers/customerbrand/apply", new { CustomerGid = customerGid, SelectedBrand = new { Value = brandId.ToString(), Text = brandName }, Description = "新品牌" });
         Assert.Equal(200, (int)apply["code"]);
@@ -348,5 +406,69 @@ public class WorkflowTests(AppFixture app)
 
         var brands = (await sales.GetJsonAsync($"api/customers/customerbrand/list?customerGid={customerGid}"))["data"];
         Assert.Equal(brandName, (string)brands.Single()["item2"]);
+    }
+
+    [Fact]
+    public async Task J74_Workflow1_LastPassApprovesTheContract_ARejectReturnsItToDraft()
+    {
+        await EnsureWorkflowAsync(1, "合同审批");
+        var user72 = await User72Async();
+        var (b, clientB) = await NewUserAsync("合同审批");
+        var (_, sales) = await NewUserAsync("业务员");
+        await SetApproversAsync(1, b, b); // the first entry stands for the step that goes to user 72
+
+        var (passed, passedGid) = await SubmitContractAsync(sales);
+        Assert.Equal("审核中", await ContractStatusAsync(sales, passed));
+        await AuditAsync(user72, passedGid, await StepIdAsync(user72, passedGid, 1), 20);
+        Assert.Equal("审核中", await ContractStatusAsync(sales, passed));
+        await AuditAsync(clientB, passedGid, await StepIdAsync(clientB, passedGid, 2), 20);
+        Assert.Equal("待执行", await ContractStatusAsync(sales, passed));
+
+        var (rejected, rejectedGid) = await SubmitContractAsync(sales);
+        await AuditAsync(user72, rejectedGid, await StepIdAsync(user72, rejectedGid, 1), 30);
+        Assert.Equal("草稿", await ContractStatusAsync(sales, rejected));
+    }
+
+    [Fact]
+    public async Task J73_CancellingAContractRequest_TakesTheContractBackToDraft()
+    {
+        await EnsureWorkflowAsync(1, "合同审批");
+        await User72Async();
+        var (b, _) = await NewUserAsync("合同审批");
+        var (_, sales) = await NewUserAsync("业务员");
+        await SetApproversAsync(1, b, b);
+
+        var (contract, gid) = await SubmitContractAsync(sales);
+        Assert.Equal(200, (int)(await sales.GetJsonAsync($"{Approval}/cancel/{gid}"))["code"]);
+        Assert.Equal("草稿", await ContractStatusAsync(sales, contract));
+    }
+
+    [Fact]
+    public async Task J74_Workflow2_LastStepSetsTheOrderToExecuting_OrBackToEnquiry()
+    {
+        await EnsureWorkflowAsync(2, "订单审批");
+        var user72 = await User72Async();
+        var (b, clientB) = await NewUserAsync("订单审批");
+        var (_, sales) = await NewUserAsync("业务员");
+        await SetApproversAsync(2, b, b); // the first entry stands for the step that goes to user 72
+
+        async Task<(string Order, string Approval)> SubmitOrderAsync()
+        {
+            var (_, orderGid, _) = await NewContractWithOrderAsync(sales);
+            Assert.Equal(200, (int)(await sales.GetJsonAsync($"api/orders/order/Approval?orderGuid={orderGid}"))["code"]);
+            var order = await sales.GetJsonAsync($"api/orders/order/detail/{orderGid}");
+            Assert.Equal(30, (int)order["orderStatusId"]);
+            var list = await sales.GetJsonAsync($"{Approval}/list?type=0&searchText={(string)order["orderNo"]}");
+            return (orderGid, (string)list["dataSource"].Single()["gid"]);
+        }
+
+        var (passed, passedGid) = await SubmitOrderAsync();
+        await AuditAsync(user72, passedGid, await StepIdAsync(user72, passedGid, 1), 20);
+        await AuditAsync(clientB, passedGid, await StepIdAsync(clientB, passedGid, 2), 20);
+        Assert.Equal(40, (int)(await sales.GetJsonAsync($"api/orders/order/detail/{passed}"))["orderStatusId"]);
+
+        var (rejected, rejectedGid) = await SubmitOrderAsync();
+        await AuditAsync(user72, rejectedGid, await StepIdAsync(user72, rejectedGid, 1), 30);
+        Assert.Equal(10, (int)(await sales.GetJsonAsync($"api/orders/order/detail/{rejected}"))["orderStatusId"]);
     }
 }
