@@ -344,7 +344,7 @@ public class WorkflowTests(AppFixture app)
     }
 
     /// <summary>Category, customer, contract and one order of the sales user; returns the contract and order gids.</summary>
-    private async Task<(string Contract, string Order, string Category)> NewContractWithOrderAsync(HttpClient sales)
+    private async Task<(string Contract, string Order, string Category, string Customer)> NewContractWithOrderAsync(HttpClient sales)
     {
         var category = "wfcat" + Unique();
         await app.Admin.PostJsonAsync("api/products/productcategory", new { SystemName = category, Name = category, Published = true, SelectParentProductCategory = Array.Empty<string>(), Locales = Array.Empty<object>() });
@@ -353,13 +353,16 @@ public class WorkflowTests(AppFixture app)
         var contractGid = (string)contract["data"]["gid"];
         Assert.Equal(200, (int)(await sales.PostJsonAsync("api/orders/order", new { ContractGid = contractGid, SystemName = category, SelfProduced = true, PlannedCompletionDate = "2027-01-10" }))["code"]);
         var orderGid = (string)(await sales.GetJsonAsync($"api/orders/order/contractorder/{contractGid}"))["dataList"].Single()["orderGid"];
-        return (contractGid, orderGid, category);
+        return (contractGid, orderGid, category, customerGid);
     }
 
-    /// <summary>Submits a contract whose order holds one product; the products are new to the customer, so workflow 1 starts.</summary>
-    private async Task<(string Contract, string Approval)> SubmitContractAsync(HttpClient sales)
+    /// <summary>
+    /// Submits a contract whose order holds one product. The product is new to the customer, or (viaLibrary)
+    /// in the customer's library sent for approval (workflow 4); either way it is not approved, so workflow 1 starts.
+    /// </summary>
+    private async Task<(string Contract, string Approval, string Customer, string Category)> SubmitContractAsync(HttpClient sales, bool viaLibrary = false)
     {
-        var (contractGid, orderGid, category) = await NewContractWithOrderAsync(sales);
+        var (contractGid, orderGid, category, customerGid) = await NewContractWithOrderAsync(sales);
         var categoryGid = (string)(await app.Admin.GetJsonAsync("api/products/productcategory/list")).First(c => (string)c["name"] == category)["gid"];
         var productNo = "WFP" + Unique();
         var product = await app.Admin.PostAsync("api/products/product", new MultipartFormDataContent
@@ -371,11 +374,17 @@ public class WorkflowTests(AppFixture app)
         var productGid = (string)JToken.Parse(await product.Content.ReadAsStringAsync())["data"]["gid"];
         // The line is stored before the order-product record step, which is another job's concern.
         await sales.PostJsonAsync("api/orders/orderproduct", new { OrderGid = orderGid, ProductGid = productGid, ContractPrice = 0, SalesQuantity = 1 });
+        if (viaLibrary)
+        {
+            await EnsureWorkflowAsync(4, "客户商品审批");
+            Assert.Equal(200, (int)(await sales.GetJsonAsync($"api/customers/customerproduct/addProduct?customerGid={customerGid}&productGid={productGid}"))["code"]);
+            Assert.Equal(200, (int)(await sales.GetJsonAsync($"api/customers/customerproduct/Approval?customerGid={customerGid}"))["code"]);
+        }
 
         Assert.Equal(200, (int)(await sales.GetJsonAsync($"api/contracts/contract/audit/{contractGid}"))["code"]);
         var contractNo = (string)(await sales.GetJsonAsync($"api/contracts/contract/detail/{contractGid}"))["contractNo"];
         var gid = (string)(await sales.GetJsonAsync($"{Approval}/list?type=0&searchText={contractNo}"))["dataSource"].Single()["gid"];
-        return (contractGid, gid);
+        return (contractGid, gid, customerGid, category);
     }
 
     private static async Task<string> ContractStatusAsync(HttpClient client, string contractGid)
@@ -417,14 +426,17 @@ public class WorkflowTests(AppFixture app)
         var (_, sales) = await NewUserAsync("业务员");
         await SetApproversAsync(1, b, b); // the first entry stands for the step that goes to user 72
 
-        var (passed, passedGid) = await SubmitContractAsync(sales);
+        var (passed, passedGid, customer, category) = await SubmitContractAsync(sales, viaLibrary: true);
+        var library = $"api/customers/customerproduct/list?customerGid={customer}&s={category}";
+        Assert.Equal(30, (int)(await sales.GetJsonAsync(library))["dataSource"].Single()["customerProductStatusId"]);
         Assert.Equal("审核中", await ContractStatusAsync(sales, passed));
         await AuditAsync(user72, passedGid, await StepIdAsync(user72, passedGid, 1), 20);
         Assert.Equal("审核中", await ContractStatusAsync(sales, passed));
         await AuditAsync(clientB, passedGid, await StepIdAsync(clientB, passedGid, 2), 20);
         Assert.Equal("待执行", await ContractStatusAsync(sales, passed));
+        Assert.Equal(40, (int)(await sales.GetJsonAsync(library))["dataSource"].Single()["customerProductStatusId"]);
 
-        var (rejected, rejectedGid) = await SubmitContractAsync(sales);
+        var (rejected, rejectedGid, _, _) = await SubmitContractAsync(sales);
         await AuditAsync(user72, rejectedGid, await StepIdAsync(user72, rejectedGid, 1), 30);
         Assert.Equal("草稿", await ContractStatusAsync(sales, rejected));
     }
@@ -438,7 +450,7 @@ public class WorkflowTests(AppFixture app)
         var (_, sales) = await NewUserAsync("业务员");
         await SetApproversAsync(1, b, b);
 
-        var (contract, gid) = await SubmitContractAsync(sales);
+        var (contract, gid, _, _) = await SubmitContractAsync(sales);
         Assert.Equal(200, (int)(await sales.GetJsonAsync($"{Approval}/cancel/{gid}"))["code"]);
         Assert.Equal("草稿", await ContractStatusAsync(sales, contract));
     }
@@ -454,7 +466,7 @@ public class WorkflowTests(AppFixture app)
 
         async Task<(string Order, string Approval)> SubmitOrderAsync()
         {
-            var (_, orderGid, _) = await NewContractWithOrderAsync(sales);
+            var (_, orderGid, _, _) = await NewContractWithOrderAsync(sales);
             Assert.Equal(200, (int)(await sales.GetJsonAsync($"api/orders/order/Approval?orderGuid={orderGid}"))["code"]);
             var order = await sales.GetJsonAsync($"api/orders/order/detail/{orderGid}");
             Assert.Equal(30, (int)order["orderStatusId"]);
