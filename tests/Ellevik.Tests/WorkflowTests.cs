@@ -328,11 +328,13 @@ public class WorkflowTests(AppFixture app)
     /// </summary>
     private async Task<HttpClient> User72Async()
     {
-        await app.ExecuteAsync("INSERT INTO \"Userinfo\" (\"Id\", \"Gid\", \"Realname\", \"Username\", \"Mobile\", \"LanguageId\", \"StoreId\", \"DeptId\", \"PictureId\", \"IsAdmin\", \"IsSystemAccount\", \"RequireReLogin\", \"Active\", \"Deleted\", \"CreatedUtc\", \"LastActivityDateUtc\") OVERRIDING SYSTEM VALUE VALUES (72, @gid, '部门审批', 'user72', '13972000072', 1, 1, 0, 0, false, false, false, true, false, now(), now()) ON CONFLICT (\"Id\") DO NOTHING",
-            ("gid", Guid.NewGuid()));
+        // Another test may have made user 72 already: it keeps its mobile and gets a name to be found by.
+        await app.ExecuteAsync("INSERT INTO \"Userinfo\" (\"Id\", \"Gid\", \"Realname\", \"Username\", \"Mobile\", \"LanguageId\", \"StoreId\", \"DeptId\", \"PictureId\", \"IsAdmin\", \"IsSystemAccount\", \"RequireReLogin\", \"Active\", \"Deleted\", \"CreatedUtc\", \"LastActivityDateUtc\") OVERRIDING SYSTEM VALUE VALUES (72, @gid, @name, 'user72', '13972000072', 1, 1, 0, 0, false, false, false, true, false, now(), now()) ON CONFLICT (\"Id\") DO UPDATE SET \"Realname\" = EXCLUDED.\"Realname\", \"Mobile\" = COALESCE(\"Userinfo\".\"Mobile\", EXCLUDED.\"Mobile\")",
+            ("gid", Guid.NewGuid()), ("name", "部门审批72"));
         await app.ExecuteAsync("SELECT setval(pg_get_serial_sequence('\"Userinfo\"', 'Id'), (SELECT MAX(\"Id\") FROM \"Userinfo\"))");
+        var users = await app.Admin.GetJsonAsync("api/account/userinfo/list?searchText=部门审批72");
         var user72 = app.NewClient();
-        Assert.Equal(200, (int)(await AppFixture.SignInAsync(user72, "13972000072"))["code"]);
+        Assert.Equal(200, (int)(await AppFixture.SignInAsync(user72, (string)users["dataSource"].Single()["mobile"]))["code"]);
         return user72;
     }
 
