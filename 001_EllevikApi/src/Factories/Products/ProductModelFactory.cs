@@ -49,6 +49,8 @@ namespace Ellevik.Api.Factories.Products
         private readonly IProductCategoryAttributeService _productCategoryAttributeService;
         private readonly IProductCategoryAttributeValueService _productCategoryAttributeValueService;
         private readonly IProductAttributeRecordService _productAttributeRecordService;
+        private readonly IProductAttributeRecordFactory _productAttributeRecordFactory;
+        private readonly IProductBomFactory _productBomFactory;
         private readonly IPictureService _pictureService;
         private readonly IPictureMappingService _pictureMappingService;
         private readonly ILocalizedEntityService _localizedEntityService;
@@ -72,6 +74,8 @@ namespace Ellevik.Api.Factories.Products
             IProductCategoryAttributeService productCategoryAttributeService,
             IProductCategoryAttributeValueService productCategoryAttributeValueService,
             IProductAttributeRecordService productAttributeRecordService,
+            IProductAttributeRecordFactory productAttributeRecordFactory,
+            IProductBomFactory productBomFactory,
             IPictureService pictureService,
             IPictureMappingService pictureMappingService,
             ILocalizedEntityService localizedEntityService,
@@ -95,6 +99,8 @@ namespace Ellevik.Api.Factories.Products
             _productCategoryAttributeService = productCategoryAttributeService;
             _productCategoryAttributeValueService = productCategoryAttributeValueService;
             _productAttributeRecordService = productAttributeRecordService;
+            _productAttributeRecordFactory = productAttributeRecordFactory;
+            _productBomFactory = productBomFactory;
             _pictureService = pictureService;
             _pictureMappingService = pictureMappingService;
             _localizedEntityService = localizedEntityService;
@@ -251,6 +257,10 @@ namespace Ellevik.Api.Factories.Products
             }
             // 处理语言信息
             await UpdateLocalesAsync(product, model);
+            // 处理BOM与属性信息
+            var boms = model.Boms?.ToList() ?? new List<BomFormModel>();
+            await _productBomFactory.InsertOrUpdateProductBomAsync(product.Id, boms, isCustomerProduct);
+            await _productAttributeRecordFactory.InsertOrUpdateProductAttributeRecordAsync(product.Id, model.Attributes?.ToList() ?? new List<AttributeModel>(), boms);
             // 处理图片信息
             foreach (var su in model.Pictures)
             {

@@ -32,7 +32,7 @@ public partial class ProductValidator : BaseEllevikValidator<ProductModel>
     protected virtual async Task<bool> BeUniqueProductNoAsync(ProductModel model, IProductService productService)
     {
         // The number is trimmed before lookup, so " P01 " is checked as "P01".
-        var pno = await productService.GetProductByNoAsync(model.ProductNo.Trim());
+        var pno = await productService.GetProductByNoAsync(model.ProductNo?.Trim());
         // The record being edited may keep its own number. Its Gid is compared as 32 hex digits
         // with no hyphens.
         return pno is null || pno.Gid.ToString("N").Equals(model.Gid);
