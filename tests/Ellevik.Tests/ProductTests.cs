@@ -415,6 +415,37 @@ public class ProductTests(AppFixture app)
     }
 
     [Fact]
+    public async Task Product_AutoCreateBomToggle_CreatesTheComponentOnlyWhenOn()
+    {
+        var slug = Unique("t");
+        var gid = await CreateCategoryAsync(slug);
+        var labelSlug = Unique("label");
+        await CreateCategoryAsync(labelSlug, new Dictionary<string, object> { ["AutoProductNoEnabled"] = true });
+        AssertOk(await app.Admin.PostJsonAsync(Bom, new { ParentProductCategoryGid = gid, Name = "标签", ProductCategorySystemName = labelSlug, AutoCreate = true, Locales = Array.Empty<object>() }));
+        var bomId = (int)(await app.Admin.GetJsonAsync($"{Bom}/list?productCategoryGid={gid}"))["data"].Single()["id"];
+        Assert.Equal("toggle", (string)(await app.Admin.GetJsonAsync($"{Product}/create?s={slug}"))["boms"].Single()["controlType"]);
+
+        async Task<JToken> PostAsync(string toggle)
+        {
+            var form = ProductForm(gid, Unique("T-"), "带标签");
+            form["Boms[0].Key"] = labelSlug;
+            form["Boms[0].ProductCategoryBomId"] = bomId.ToString();
+            form["Boms[0].ControlType"] = "toggle";
+            form["Boms[0].Value"] = toggle;
+            var result = await SendProductAsync(HttpMethod.Post, Product, form);
+            AssertOk(result);
+            return (await app.Admin.GetJsonAsync($"{Product}/{result["data"]["gid"]}"))["boms"].Single();
+        }
+
+        var on = await PostAsync("true");
+        Assert.True((bool)on["value"]);
+        Assert.Equal(labelSlug, (string)(await app.Admin.GetJsonAsync($"{Product}/detail/{on["productGid"]}"))["systemName"]);
+        var off = await PostAsync("false");
+        Assert.False((bool)off["value"]);
+        Assert.Equal("", (string)off["productGid"]);
+    }
+
+    [Fact]
     public async Task Product_RefusesMissingAndDuplicateNumbersAndUnknownGid()
     {
         var gid = await CreateCategoryAsync(Unique("m"));

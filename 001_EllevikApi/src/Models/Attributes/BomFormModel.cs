@@ -18,6 +18,7 @@ public class BomFormModel
     /// <summary>
     /// Gets or sets an value
     /// </summary>
+    [Microsoft.AspNetCore.Mvc.ModelBinder(typeof(Ellevik.Api.Framework.Mvc.ModelBinding.FormValueModelBinder))]
     public object Value { get; set; }
 
     /// <summary>
