@@ -151,6 +151,16 @@ public class ProductTests(AppFixture app)
     }
 
     [Fact]
+    public async Task Brand_RefusesEmptyAndDuplicateNames()
+    {
+        Assert.Equal(400, (int)(await app.Admin.PostJsonAsync("api/brands/brand", new { BrandNo = "B", BrandName = "", Locales = Array.Empty<object>() }))["code"]);
+        var name = Unique("品牌");
+        AssertOk(await app.Admin.PostJsonAsync("api/brands/brand", new { BrandNo = "B", BrandName = name, Locales = Array.Empty<object>() }));
+        var duplicate = await app.Admin.PostJsonAsync("api/brands/brand", new { BrandNo = "B", BrandName = name + " ", Locales = Array.Empty<object>() });
+        Assert.Equal("品牌名称已存在", (string)duplicate["msg"]);
+    }
+
+    [Fact]
     public async Task EnglishWorkingLanguage_ShowsEnglishBrandAndCategoryNames()
     {
         var name = Unique("品牌");

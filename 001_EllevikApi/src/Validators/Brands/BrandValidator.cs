@@ -32,7 +32,7 @@ public partial class BrandValidator : BaseEllevikValidator<BrandModel>
     {
         // The brand name is trimmed before lookup, so leading or trailing spaces cannot create a
         // duplicate.
-        var brand = await brandService.GetBrandByNameAsync(model.BrandName.Trim());
+        var brand = await brandService.GetBrandByNameAsync(model.BrandName?.Trim());
         // Unlike the other validators, the brand being edited is identified by Id, not Gid.
         return brand is null || brand.Id == model.Id;
     }
