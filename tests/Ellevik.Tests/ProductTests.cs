@@ -409,14 +409,20 @@ public class ProductTests(AppFixture app)
         Assert.Equal("12V", (string)form["attributes"].First(a => (string)a["key"] == voltageKey)["value"]);
         Assert.Equal("电池 EN", (string)form["locales"].First(l => (int)l["languageId"] == 2)["productName"]);
 
+        var brandName = Unique("品牌");
+        AssertOk(await app.Admin.PostJsonAsync("api/brands/brand", new { BrandNo = "B", BrandName = brandName, Active = true, Locales = Array.Empty<object>() }));
+        var brandId = (string)(await app.Admin.GetJsonAsync($"api/brands/brand/list?searchText={brandName}"))["dataSource"][0]["id"];
         var edit = ProductForm(gid, (string)detail["productNo"], "电池2");
         edit["Gid"] = batteryGid;
+        edit["SelectedBrand.Value"] = brandId;
         edit["Attributes[0].Key"] = voltageKey;
         edit["Attributes[0].Value"] = "";
         edit["Attributes[0].ControlType"] = "TextBox";
         AssertOk(await SendProductAsync(HttpMethod.Put, $"{Product}/{batteryGid}", edit));
-        row = (await app.Admin.GetJsonAsync($"{Product}/list/{slug}?searchText={detail["productNo"]}"))["dataSource"].Single();
+        row = (await app.Admin.GetJsonAsync($"{Product}/list/{slug}?brandId={brandId}&searchText={detail["productNo"]}"))["dataSource"].Single();
         Assert.Equal("电池2", (string)row["productName"]);
+        Assert.Equal(brandName, (string)row["brandName"]);
+        Assert.Empty((await app.Admin.GetJsonAsync($"{Product}/list/{slug}?brandId={int.MaxValue}"))["dataSource"]);
         Assert.Null((string)row[voltageKey]);
 
         AssertOk(await app.Admin.DeleteJsonAsync($"{Product}/{batteryGid}"));
