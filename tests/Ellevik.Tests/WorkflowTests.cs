@@ -374,12 +374,11 @@ public class WorkflowTests(AppFixture app)
             { new StringContent("1"), "Locales[0].LanguageId" }, { new StringContent(productNo), "Locales[0].ProductName" },
         });
         var productGid = (string)JToken.Parse(await product.Content.ReadAsStringAsync())["data"]["gid"];
-        // The line is stored before the order-product record step, which is another job's concern.
+        // Picking the line also puts the product in the customer's library.
         await sales.PostJsonAsync("api/orders/orderproduct", new { OrderGid = orderGid, ProductGid = productGid, ContractPrice = 0, SalesQuantity = 1 });
         if (viaLibrary)
         {
             await EnsureWorkflowAsync(4, "客户商品审批");
-            Assert.Equal(200, (int)(await sales.GetJsonAsync($"api/customers/customerproduct/addProduct?customerGid={customerGid}&productGid={productGid}"))["code"]);
             Assert.Equal(200, (int)(await sales.GetJsonAsync($"api/customers/customerproduct/Approval?customerGid={customerGid}"))["code"]);
         }
 
