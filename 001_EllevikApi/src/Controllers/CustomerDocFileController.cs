@@ -57,9 +57,9 @@ namespace Ellevik.Api.Controllers
         }
 
         [HttpDelete("{id}")]
-        public async Task<IActionResult> Delete(string fileGid)
+        public async Task<IActionResult> Delete(int id)
         {
-            var docMapping = await _docFileMappingService.GetDocFileMappingByGidAsync(fileGid.ToGuid());
+            var docMapping = await _docFileMappingService.GetEntityByIdAsync(id);
             if (docMapping == null)
             {
                 return await ErrorAsync(ResponseCode.NotFound);

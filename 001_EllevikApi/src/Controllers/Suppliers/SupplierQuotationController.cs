@@ -239,7 +239,8 @@ namespace Ellevik.Api.Controllers.Suppliers
             {
                 SupplierQuotationId = supplierQuotationId,
                 ProductId = productId,
-                Price= price
+                Price= price,
+                CreatedUtc = DateTime.UtcNow
             };
             await _supplierProductPriceService.InsertAsync(supplierProductPrice);
             return Success();
