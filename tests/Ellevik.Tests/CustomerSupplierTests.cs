@@ -221,6 +221,7 @@ public class CustomerTests(AppFixture app)
         Assert.Equal(404, (int)(await app.Admin.DeleteJsonAsync("api/customers/customerbrand/" + (int)link["item1"]))["code"]);
         Assert.Equal(404, (int)(await app.Admin.GetJsonAsync("api/customers/customerbrand/list?customerGid=" + Guid.NewGuid().ToString("N")))["code"]);
         Assert.Equal(404, (int)(await app.Admin.PostJsonAsync("api/customers/customerbrand/apply", new { CustomerGid = Guid.NewGuid().ToString("N"), SelectedBrand = new { Value = brandId.ToString() } }))["code"]);
+        Assert.Equal(400, (int)(await app.Admin.PostJsonAsync("api/customers/customerbrand/apply", new { CustomerGid = customer }))["code"]);
     }
 
     [Fact]
