@@ -73,6 +73,21 @@ public class CustomerTests(AppFixture app)
     }
 
     [Fact]
+    public async Task CustomerList_UserWithoutDeptRightsSeesOwnCustomers()
+    {
+        var mobile = "139" + Random.Shared.Next(10000000, 99999999);
+        Assert.Equal(200, (int)(await app.Admin.PostJsonAsync("api/account/userinfo", new { Username = "sales" + _u, Realname = "销售" + _u, Mobile = mobile, Active = true, OriginalPassword = "x", SelectRoleList = new object[0] }))["code"]);
+        var sales = app.NewClient();
+        await AppFixture.SignInAsync(sales, mobile);
+        await sales.PostJsonAsync("api/customers/customer", new { CustomerName = "销售客户" + _u, Active = true, Protected = true, Locales = new object[0], Attributes = new object[0] });
+        await CreateCustomerAsync("管理客户" + _u);
+
+        var rows = (await sales.GetJsonAsync("api/customers/customer/list?type=all&searchText=" + _u))["dataSource"];
+        Assert.Equal("销售客户" + _u, (string)rows.Single()["customerName"]);
+        Assert.Equal("销售" + _u, (string)rows.Single()["realname"]);
+    }
+
+    [Fact]
     public async Task CustomerPayments_ListClaimedIncome()
     {
         var gid = await CreateCustomerAsync("回款" + _u);
