@@ -261,6 +261,7 @@ namespace Ellevik.Api.Controllers
                     freight.FreightForwarderId = model.FreightForwarderId;
                     freight.CurrencyId = model.CurrencyId;
                     freight.CurrencyIdOfInland = model.CurrencyIdOfInland;
+                    await _logisticsFreightForwarderMapping.UpdateAsync(freight);
                 }
             }
 

@@ -116,7 +116,7 @@ namespace Ellevik.Api.Controllers
                 productionGid,
                 planCompletedDate = HtmlExtensions.UtcDateTimeToString(production.PlannedCompletionUtcTime, false, "-"),
                 titleList = productionDetailTitleList,
-                rows = productionProductList.Select(async pd =>
+                rows = await productionProductList.SelectAwait(async pd =>
                 {
                     return new
                     {
@@ -125,7 +125,7 @@ namespace Ellevik.Api.Controllers
                         ProductName = (await productService.GetEntityByIdAsync(pd.ProductId)).ProductName,
                         SalesQuantity = pd.SalesQuantity.ToString("#0.##"),
                     };
-                })
+                }).ToListAsync()
             };
             return Json(model);
         }
@@ -354,7 +354,9 @@ namespace Ellevik.Api.Controllers
             {
                 PurchaseNo = DateTime.Now.ToString("yyMMddHHmmss"),
                 UserinfoId = CurrentUserinfo.Id,
+                ContractId = production.ContractId,
                 OrderId = production.OrderId,
+                StoreId = production.StoreId,
                 ProductCategoryId = production.ProductCategoryId,
                 PurchaseStatus = PurchaseStatus.ToBePurchased,
                 CreatedUtc = DateTime.UtcNow

@@ -117,7 +117,7 @@ namespace Ellevik.Api.Controllers
                 pageIndex: productList.PageIndex,
                 pageSize: productList.PageSize);
 
-            productList.DataSource = products.Select(async p =>
+            productList.DataSource = await products.SelectAwait(async p =>
             {
                 var productGid = p.Gid.ToString("N");
                 var productNo = p.ProductNo;
@@ -130,7 +130,7 @@ namespace Ellevik.Api.Controllers
                     imgUrl,
                     sku = productCategory.Sku
                 };
-            });
+            }).ToListAsync();
 
             productList.LoadPagedList(products);
 

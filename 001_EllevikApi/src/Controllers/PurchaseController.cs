@@ -71,7 +71,7 @@ public class PurchaseController : BaseAuthorizeController
             //No purchase found with the specified id
             return Error(ResponseCode.NotFound, "对象不存在");
 
-        _ = (await _purchaseProductService.GetPagedListAsync(purchase.Id, 0, int.MaxValue, false));
+        var purchaseProducts = await _purchaseProductService.GetPagedListAsync(purchase.Id, 0, int.MaxValue, false);
 
         // Type and costCurrencyId are echoed from the query string, not read from the purchase.
         var model = new PurchaseProductPagedListModel()
@@ -82,6 +82,7 @@ public class PurchaseController : BaseAuthorizeController
             Type = type,
             CostCurrencyId = costCurrencyId
         };
+        model = await _purchaseFactory.PreparePurchaseProductPagedListModelAsync(model, purchaseProducts);
 
         return Json(model);
     }
@@ -160,7 +161,7 @@ public class PurchaseController : BaseAuthorizeController
             purchaseGuid = purchaseGuid,
             plannedCompletionDate = HtmlExtensions.UtcDateTimeToString(purchase.PlannedCompletionDateUtc),
             gridHeader = purchaseProductTitleList,
-            purchaseProducts = purchaseProducts.Select(async pd =>
+            purchaseProducts = await purchaseProducts.SelectAwait(async pd =>
             {
                 var purchaseProductId = pd.Id;
                 var productNo = (await _productService.GetEntityByIdAsync(pd.ProductId)).ProductNo;
@@ -179,7 +180,7 @@ public class PurchaseController : BaseAuthorizeController
                     purchaseQuantity,
                     unDecidedQuantity
                 };
-            })
+            }).ToListAsync()
         };
 
         return Json(model);

@@ -107,7 +107,8 @@ namespace Ellevik.Api.Controllers
                     { "Id", purchaseProduct.Id },
                     { "ProductNo", product.ProductNo },
                     { "ProductName", product.ProductName },
-                    { "Quantity", product.Quantity.ToString("#0.##") }
+                    { "Quantity", product.Quantity.ToString("#0.##") },
+                    { "PurchaseQuantity", purchaseProduct.PurchaseQuantity.ToString("#0.##") }
                 };
 
                 dictionary.Add("Brand", product.BrandId == 0 ? "无品牌" : (await _brandService.GetEntityByIdAsync(product.BrandId))?.BrandName);

@@ -67,6 +67,8 @@ namespace Ellevik.Api.Controllers
         public async Task<IActionResult> Post(WarehouseProductModel model)
         {
             var warehouseProduct = model.ToEntity<WarehouseProduct>();
+            // 默认仓库（与生产出入库一致）
+            warehouseProduct.WarehouseId = 1;
             await _warehouseProductService.InsertAsync(warehouseProduct);
             await _warehouseProductService.CalculateProductQuantityAsync(warehouseProduct.ProductId);
             return Json(warehouseProduct.ProductId);

@@ -84,7 +84,7 @@ public partial interface IPurchaseService
     /// <param name="pageSize">分页大小</param>
     /// <param name="showHidden">指示是否检索隐藏记录的值</param>
     /// <returns>IPagedList</returns>
-    Task<IPagedList<Purchase>> GetPagedListAsync(int storeId, int productCategoryId = 0, int purchaseStatusId = 0, string searchText = "", int pageIndex = 0, int pageSize = int.MaxValue,
+    Task<IPagedList<Purchase>> GetPagedListAsync(int productCategoryId = 0, int purchaseStatusId = 0, int storeId = 0, string searchText = "", int pageIndex = 0, int pageSize = int.MaxValue,
         bool showHidden = false);
 
     /// <summary>

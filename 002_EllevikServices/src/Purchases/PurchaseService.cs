@@ -156,8 +156,8 @@ public class PurchaseService : IPurchaseService
     /// <param name="pageSize">Page size</param>
     /// <param name="showHidden">showHidden</param>
     /// <returns>entities</returns>
-    public virtual async Task<IPagedList<Purchase>> GetPagedListAsync(int storeId,
-        int productCategoryId = 0, int purchaseStatusId = 0, string searchText = "",
+    public virtual async Task<IPagedList<Purchase>> GetPagedListAsync(int productCategoryId = 0,
+        int purchaseStatusId = 0, int storeId = 0, string searchText = "",
         int pageIndex = 0, int pageSize = int.MaxValue, bool showHidden = false)
     {
         // Each filter applies only when its value is set. A storeId, category or status of zero or
