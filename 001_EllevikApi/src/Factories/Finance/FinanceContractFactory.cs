@@ -572,12 +572,11 @@ namespace Ellevik.Api.Factories.Finance
         /// <returns>SelectListItem集合</returns>
         private static List<SelectListItem> PrepareContractSettlementStatusList()
         {
-            // Values 0 and 1 stand for not settled and settled, matching the boolean "clearing"
-            // column.
+            // The values bind to the list's bool? status (the boolean "clearing" column).
             return new List<SelectListItem>
             {
-                new SelectListItem {Text = "未结算", Value = "0"},
-                new SelectListItem {Text = "已结算", Value = "1"}
+                new SelectListItem {Text = "未结算", Value = "false"},
+                new SelectListItem {Text = "已结算", Value = "true"}
             };
         }
 

@@ -227,6 +227,8 @@ public class SchemaMigration : AutoReversingMigration
 
         this.Create.TableFor<OrderProductBom>();
 
+        this.Create.TableFor<OrderProductRecord>();
+
         this.Create.TableFor<ProductionType>();
 
         // Fully qualified so the name resolves to the PM domain type, whatever else named
