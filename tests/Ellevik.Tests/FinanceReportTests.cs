@@ -292,6 +292,9 @@ public class FinanceReportTests(AppFixture app)
         Assert.Equal(t.Realname, (string)mine["recipient"]);
         Assert.Equal(650m, (decimal)mine["unAllotmentAmount"]);
         Assert.Equal("客户" + t.Suffix, (string)mine["customerName"]);
+        var today = DateTime.Now.ToString("yyyy/MM/dd");
+        Assert.Single((await t.Sales.GetJsonAsync($"api/finance/contractincome/list?status=2&minMoney=600&maxMoney=700&daterange={today}-{today}&customerGid={t.CustomerGid}"))["dataSource"]);
+        Assert.Equal(JTokenType.Null, (await t.Sales.GetJsonAsync("api/finance/contractincome/list?status=2&minMoney=0&maxMoney=600"))["dataSource"].Type);
 
         Ok(await t.Sales.GetJsonAsync("api/finance/contractincome/Back?currentAccountGid=" + gid));
         Assert.Equal(JTokenType.Null, (await t.Sales.GetJsonAsync("api/finance/contractincome/list?status=2"))["dataSource"].Type);
@@ -461,6 +464,26 @@ public class FinanceReportTests(AppFixture app)
         Assert.Equal("请选择需要结算的合同货运信息", (string)(await t.Sales.GetJsonAsync($"api/reports/freightreport/workflow?freightForwarderId={forwarderId}&year={Year}&month={Month}"))["msg"]);
         Assert.Equal("货运信息不存在或已结算", (string)(await t.Sales.GetJsonAsync($"api/reports/freightreport/workflow?freightForwarderId={forwarderId}&year={Year}&month={Month}&selectedIds=999999"))["msg"]);
         Assert.Equal("付款金额不能小于零", (string)(await t.Sales.GetJsonAsync($"api/reports/freightreport/lockworkflow?freightForwarderId={forwarderId}&year={Year}&month={Month}&applyMoney=-1&applyInlandMoney=0&selectedIds=1"))["msg"]);
+
+        // The payment request runs as workflow 3 (运费支付申请单), which workflows made through J71 provide.
+        while (Convert.ToInt32(await ScalarAsync("SELECT count(*) FROM \"Workflow\" WHERE \"Id\"=3")) == 0)
+            Ok(await PostFormAsync(app.Admin, "api/workflows/workflow/Post", new() { ["Title"] = "流程" + t.Suffix, ["Description"] = "" }));
+        var logisticsId = await ScalarAsync("SELECT \"LogisticsId\" FROM \"LogisticsFreightForwarder\" WHERE \"Id\"=@id", ("id", mappingId));
+        var form = await t.Sales.GetJsonAsync($"api/reports/freightreport/workflow?freightForwarderId={forwarderId}&year={Year}&month={Month}&selectedIds={logisticsId}");
+        Assert.Equal(300m + 20m, (decimal)form["applyMoney"]);
+        Assert.Equal(50m, (decimal)form["applyInlandMoney"]);
+        Ok(await t.Sales.GetJsonAsync($"api/reports/freightreport/lockworkflow?freightForwarderId={forwarderId}&year={Year}&month={Month}&applyMoney=320&applyInlandMoney=50&selectedIds={logisticsId}"));
+        Assert.Equal(1L, await ScalarAsync("SELECT count(*) FROM \"WorkflowApproval\" WHERE \"WorkflowId\"=3 AND \"EntityId\"=@f", ("f", forwarderId)));
+    }
+
+    [Fact]
+    public async Task Reports_RefuseASalespersonOutsideTheTeam()
+    {
+        var t = await NewTradeAsync();
+        Assert.Equal("业务员不存在或不是下级业务员", (string)(await t.Sales.GetJsonAsync("api/reports/orderitemsreport/list?salesId=1"))["msg"]);
+        Assert.Equal("业务员不存在或不是下级业务员", (string)(await t.Sales.GetJsonAsync("api/reports/orderitemsreport/export?salesId=1"))["msg"]);
+        Assert.Equal(403, (int)(await t.Sales.GetJsonAsync("api/finance/contractincome/list?salesId=1"))["code"]);
+        Assert.Equal(403, (int)(await t.Sales.GetJsonAsync("api/finance/contractsettlement/list?salesId=1"))["code"]);
     }
 
     [Fact]
