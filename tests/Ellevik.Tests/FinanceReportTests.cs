@@ -50,6 +50,9 @@ public class FinanceReportTests(AppFixture app)
         t.BankId = await InsertAsync("INSERT INTO \"Bank\"(\"BankName\",\"BankAccount\",\"Money\",\"CurrencyId\") VALUES (@n,@a,1000,1)", ("n", "银行" + t.Suffix), ("a", "6222" + t.Suffix));
         t.CountryName = "国家" + t.Suffix;
         t.CountryId = await InsertAsync("INSERT INTO \"Country\"(\"CountryName\",\"Continent\",\"CountryId\",\"Published\",\"DisplayOrder\") VALUES (@n,'亚洲',0,true,1)", ("n", t.CountryName));
+        // Types 1 (income) and 2 (expense) are the ones a voiding 'red' entry is written under.
+        await app.ExecuteAsync("INSERT INTO \"CurrentAccountType\"(\"Id\",\"CurrentAccountTypeName\",\"IsAccountIncome\",\"IncomeExpenditureTypeId\",\"ReturnProduction\",\"Active\",\"DisplayOrder\") OVERRIDING SYSTEM VALUE VALUES (1,'收入',true,0,false,true,1),(2,'支出',false,0,false,true,2) ON CONFLICT DO NOTHING");
+        await app.ExecuteAsync("SELECT setval(pg_get_serial_sequence('\"CurrentAccountType\"','Id'), (SELECT max(\"Id\") FROM \"CurrentAccountType\"))");
         t.TypeId = await InsertAsync("INSERT INTO \"CurrentAccountType\"(\"CurrentAccountTypeName\",\"IsAccountIncome\",\"IncomeExpenditureTypeId\",\"ReturnProduction\",\"Active\",\"DisplayOrder\") VALUES (@n,true,21,false,true,1)", ("n", "合同到款" + t.Suffix));
         foreach (var table in new[] { "PaymentMethod", "ProgressPayment" })
         {
@@ -105,23 +108,28 @@ public class FinanceReportTests(AppFixture app)
     /// <summary>The lead product and the offers of suppliers 1 and 2 that contract confirmation reads.</summary>
     private async Task EnsureLeadPriceAsync()
     {
-        if (await ScalarAsync("SELECT \"Id\" FROM \"Product\" WHERE \"ProductNo\"='P-Lead-1#'") != null)
-            return;
         while (Convert.ToInt32(await ScalarAsync("SELECT count(*) FROM \"Supplier\" WHERE \"Id\" IN (1,2)")) < 2)
             Ok(await app.Admin.PostJsonAsync("api/suppliers/supplier", new { SupplierName = "供应商" + Guid.NewGuid().ToString("N")[..6] }));
-        Ok(await app.Admin.PostJsonAsync("api/products/productcategory", new { Name = "铅", SystemName = "finlead", Published = true, SelectParentProductCategory = Array.Empty<string>() }));
-        var categoryGid = ((Guid)await ScalarAsync("SELECT \"Gid\" FROM \"ProductCategory\" WHERE \"SystemName\"='finlead'")).ToString("N");
-        Ok(await PostFormAsync(app.Admin, "api/products/product", new()
+        if (await ScalarAsync("SELECT \"Id\" FROM \"Product\" WHERE \"ProductNo\"='P-Lead-1#'") == null)
         {
-            ["ProductCategoryGid"] = categoryGid, ["SelectProductCategory"] = categoryGid, ["ProductNo"] = "P-Lead-1#", ["ProductName"] = "铅",
-            ["Locales[0].LanguageId"] = "1", ["Locales[0].ProductName"] = "铅"
-        }));
+            Ok(await app.Admin.PostJsonAsync("api/products/productcategory", new { Name = "铅", SystemName = "finlead", Published = true, SelectParentProductCategory = Array.Empty<string>() }));
+            var categoryGid = ((Guid)await ScalarAsync("SELECT \"Gid\" FROM \"ProductCategory\" WHERE \"SystemName\"='finlead'")).ToString("N");
+            Ok(await PostFormAsync(app.Admin, "api/products/product", new()
+            {
+                ["ProductCategoryGid"] = categoryGid, ["SelectProductCategory"] = categoryGid, ["ProductNo"] = "P-Lead-1#", ["ProductName"] = "铅",
+                ["Locales[0].LanguageId"] = "1", ["Locales[0].ProductName"] = "铅"
+            }));
+        }
         var leadId = await ScalarAsync("SELECT \"Id\" FROM \"Product\" WHERE \"ProductNo\"='P-Lead-1#'");
+        var systemName = (string)await ScalarAsync("SELECT c.\"SystemName\" FROM \"ProductCategory\" c JOIN \"Product\" p ON p.\"ProductCategoryId\"=c.\"Id\" WHERE p.\"Id\"=@id", ("id", leadId));
         foreach (var supplierId in new[] { 2, 1 })
         {
+            if (await ScalarAsync("SELECT p.\"Id\" FROM \"SupplierProductPrice\" p JOIN \"SupplierQuotation\" q ON q.\"Id\"=p.\"SupplierQuotationId\" WHERE q.\"SupplierId\"=@s AND q.\"SupplierQuotationStatusId\"=20 AND q.\"AreaMinPrice\"<=0 AND q.\"AreaMaxPrice\">=0 AND p.\"ProductId\"=@p",
+                ("s", supplierId), ("p", leadId)) != null)
+                continue;
             Ok(await PostFormAsync(app.Admin, "api/suppliers/supplierquotation", new()
             {
-                ["SelectedSupplier.Value"] = await GidAsync("Supplier", supplierId), ["SystemName"] = "finlead", ["CurrencyId"] = "1", ["AreaMinPrice"] = "0", ["AreaMaxPrice"] = "100000"
+                ["SelectedSupplier.Value"] = await GidAsync("Supplier", supplierId), ["SystemName"] = systemName, ["CurrencyId"] = "1", ["AreaMinPrice"] = "0", ["AreaMaxPrice"] = "100000"
             }));
             var quotationId = await ScalarAsync("SELECT max(\"Id\") FROM \"SupplierQuotation\" WHERE \"SupplierId\"=@s", ("s", supplierId));
             Ok(await app.Admin.GetJsonAsync($"api/suppliers/supplierquotation/AddProductPrice?supplierQuotationId={quotationId}&productId={leadId}&price=15"));
