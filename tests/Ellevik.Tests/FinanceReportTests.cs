@@ -151,7 +151,7 @@ public class FinanceReportTests(AppFixture app)
         });
 
     /// <summary>Submitted, 800 received and claimed, 500 of it allotted, confirmed (status 40).</summary>
-    private async Task<(Trade trade, string currentAccountGid)> ExecutingTradeAsync()
+    private async Task<Trade> ExecutingTradeAsync()
     {
         await EnsureLeadPriceAsync();
         var t = await NewTradeAsync();
@@ -161,13 +161,13 @@ public class FinanceReportTests(AppFixture app)
         var contractId = (int)(await t.Sales.GetJsonAsync("api/finance/contractallotment/" + ca))["allotmentContractList"][0]["id"];
         Ok(await AllotAsync(t, ca, contractId, 500));
         Ok(await t.Sales.GetJsonAsync("api/contracts/contract/confirmation/" + t.ContractGid));
-        return (t, ca);
+        return t;
     }
 
     /// <summary>An executing trade shipped in full today through a freight forwarder; returns the shipment gid and forwarder id.</summary>
     private async Task<(Trade trade, string logisticsGid, int forwarderId)> ShippedTradeAsync()
     {
-        var (t, _) = await ExecutingTradeAsync();
+        var t = await ExecutingTradeAsync();
         var deliveryTypeId = await InsertAsync("INSERT INTO \"DeliveryType\"(\"Name\",\"Active\") VALUES ('海运',true)");
         var forwarderId = await InsertAsync("INSERT INTO \"FreightForwarder\"(\"Name\",\"Active\",\"DisplayOrder\",\"Deleted\") VALUES (@n,true,1,false)", ("n", "货代" + t.Suffix));
         Ok(await PostFormAsync(t.Sales, "api/contract/shipping", new()
@@ -270,6 +270,28 @@ public class FinanceReportTests(AppFixture app)
             ("id", t.BankId), ("d", "充红字，对应流水号：" + number))));
         Assert.Equal(1000m, Convert.ToDecimal(await ScalarAsync("SELECT \"Money\" FROM \"Bank\" WHERE \"Id\"=@id", ("id", t.BankId))));
         Assert.Equal(404, (int)(await app.Admin.DeleteJsonAsync("api/finance/currentaccount/" + Guid.NewGuid().ToString("N")))["code"]);
+    }
+
+    [Fact]
+    public async Task CurrentAccount_VoidingAFixedDeposit_WritesTheDepositChangeType_AndKeepsTheDepositAtLeastZero()
+    {
+        var t = await NewTradeAsync();
+        await app.ExecuteAsync("INSERT INTO \"CurrentAccountType\"(\"Id\",\"CurrentAccountTypeName\",\"IsAccountIncome\",\"IncomeExpenditureTypeId\",\"ReturnProduction\",\"Active\",\"DisplayOrder\") OVERRIDING SYSTEM VALUE VALUES (13,'固定存款变动',false,0,false,true,13) ON CONFLICT DO NOTHING");
+        await app.ExecuteAsync("SELECT setval(pg_get_serial_sequence('\"CurrentAccountType\"','Id'), (SELECT max(\"Id\") FROM \"CurrentAccountType\"))");
+        var depositType = await InsertAsync("INSERT INTO \"CurrentAccountType\"(\"CurrentAccountTypeName\",\"IsAccountIncome\",\"IncomeExpenditureTypeId\",\"ReturnProduction\",\"Active\",\"DisplayOrder\") VALUES (@n,true,24,false,true,1)", ("n", "固定存款" + t.Suffix));
+        Ok(await t.Sales.PostJsonAsync("api/customers/customer", new { CustomerName = "存款客户" + t.Suffix }));
+        var customerGid = (string)(await t.Sales.GetJsonAsync("api/customers/customer/list?type=all&searchText=" + Uri.EscapeDataString("存款客户" + t.Suffix)))["dataSource"][0]["gid"];
+
+        Ok(await app.Admin.PostJsonAsync("api/finance/currentaccount", new
+        {
+            CurrentAccountTypeId = depositType, BankId = t.BankId, IsAccountIncome = true, Money = 300m,
+            PaymentCustomerDisplay = true, SelectedCustomer = new { Value = customerGid, Text = "" }
+        }));
+        var gid = (string)(await app.Admin.GetJsonAsync("api/finance/currentaccount/list?bankId=" + t.BankId))["dataSource"][0]["gid"];
+        Ok(await app.Admin.DeleteJsonAsync("api/finance/currentaccount/" + gid));
+
+        Assert.Equal(0m, Convert.ToDecimal(await ScalarAsync("SELECT \"FixedDepositMoney\" FROM \"Customer\" WHERE \"CustomerName\"=@n", ("n", "存款客户" + t.Suffix))));
+        Assert.Equal(13, Convert.ToInt32(await ScalarAsync("SELECT \"CurrentAccountTypeId\" FROM \"CurrentAccount\" WHERE \"BankId\"=@b AND NOT \"IsAccountIncome\"", ("b", t.BankId))));
     }
 
     [Fact]
@@ -381,7 +403,7 @@ public class FinanceReportTests(AppFixture app)
     [Fact]
     public async Task ContractBalance_Complete_RefusedUntilEverythingShipped()
     {
-        var (t, _) = await ExecutingTradeAsync();
+        var t = await ExecutingTradeAsync();
         var result = await t.Sales.GetJsonAsync("api/finance/contractbalance/complete/" + t.ContractGid);
         Assert.Equal("当前合同不能结清，合同商品全部发货、提单录入后才能结清。", (string)result["msg"]);
         Assert.Equal(40, (int)(await ContractAsync(t))["contractStatusId"]);
@@ -497,7 +519,7 @@ public class FinanceReportTests(AppFixture app)
     [Fact]
     public async Task OrderItemsReport_ListsTheConfirmedLines_AndExports()
     {
-        var (t, _) = await ExecutingTradeAsync();
+        var t = await ExecutingTradeAsync();
         Assert.Equal(40, (int)(await ContractAsync(t))["contractStatusId"]);
 
         var report = await t.Sales.GetJsonAsync("api/reports/orderitemsreport/list");
@@ -515,7 +537,7 @@ public class FinanceReportTests(AppFixture app)
     [Fact]
     public async Task ContractReceivableReport_ShowsAllottedAndUnallotted_AndExports()
     {
-        var (t, _) = await ExecutingTradeAsync();
+        var t = await ExecutingTradeAsync();
         var report = await t.Sales.GetJsonAsync("api/reports/contractreceivablereport/list");
         var row = report["dataSource"].Single();
         Assert.Equal("HT-" + t.Suffix, (string)row["contractNo"]);
@@ -530,7 +552,7 @@ public class FinanceReportTests(AppFixture app)
     [Fact]
     public async Task CustomerReports_CountTheClaimedMoney_AfterRefresh_AndExport()
     {
-        var (t, _) = await ExecutingTradeAsync();
+        var t = await ExecutingTradeAsync();
         Ok(await t.Sales.GetJsonAsync($"api/reports/customerreceivablereport/refresh?year={Year}&month={Month}"));
         var report = await t.Sales.GetJsonAsync($"api/reports/customerreceivablereport/list?year={Year}&month={Month}");
         var row = report["dataSource"].Single();
@@ -548,7 +570,7 @@ public class FinanceReportTests(AppFixture app)
     [Fact]
     public async Task ReceivableReport_RefreshCountsReceivedMoney_AndExports()
     {
-        var (t, _) = await ExecutingTradeAsync();
+        var t = await ExecutingTradeAsync();
         Ok(await t.Sales.GetJsonAsync($"api/reports/receivablereport/refresh?year={Year}&month={Month}"));
         var report = await t.Sales.GetJsonAsync($"api/reports/receivablereport/list?year={Year}&month={Month}&salesId={t.SalesId}");
         Assert.Contains("CNY 800.00", (string)report["allStore"]["receivedAmountSum"]);
