@@ -497,6 +497,11 @@ public class ProductionShippingTests(AppFixture app)
                 insert into "ProgressPayment" ("Id","ProgressPaymentName","Active","DisplayOrder") overriding system value values (1,'Deposit',true,1),(2,'Balance',true,2),(3,'Middle',true,3),(4,'Freight',true,4) on conflict do nothing;
                 insert into "DeliveryType" ("Id","Name","Active") overriding system value values (1,'FCL',true),(2,'Air',true),(3,'LCL',true) on conflict do nothing;
                 insert into "FreightForwarder" ("Id","Name","Active","DisplayOrder","Deleted") overriding system value values (1,'HK Forwarder',true,1,false) on conflict do nothing;
+                select setval(pg_get_serial_sequence('"Warehouse"', 'Id'), (select max("Id") from "Warehouse"));
+                select setval(pg_get_serial_sequence('"PaymentMethod"', 'Id'), (select max("Id") from "PaymentMethod"));
+                select setval(pg_get_serial_sequence('"ProgressPayment"', 'Id'), (select max("Id") from "ProgressPayment"));
+                select setval(pg_get_serial_sequence('"DeliveryType"', 'Id'), (select max("Id") from "DeliveryType"));
+                select setval(pg_get_serial_sequence('"FreightForwarder"', 'Id'), (select max("Id") from "FreightForwarder"));
                 """);
 
             var systemName = Unique("pst");

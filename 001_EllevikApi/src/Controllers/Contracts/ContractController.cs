@@ -438,7 +438,7 @@ namespace Ellevik.Api.Controllers.Contracts
             foreach (var order in orderList)
             {
                 await _orderModelFactory.SetOrderProductAuditedAsync(order.Id);
-                if (order.ProductCategoryId != 5 && totalCostMoney != 0)
+                if (order.ProductCategoryId != 5)
                 {
                     order.Per = totalCostMoney == 0 ? 0 : Math.Round(order.OrderTotalCostMoney / totalCostMoney, 4);
                     await _orderService.UpdateAsync(order);
