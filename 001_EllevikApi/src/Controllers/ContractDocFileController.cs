@@ -90,12 +90,13 @@ namespace Ellevik.Api.Controllers
             {
                 var docFile = await _docFileService.GetDocFileByIdAsync(contractDocFile.DocFileId);
                 var id = contractDocFile.Id;
+                var gid = contractDocFile.Gid.ToString("N");
                 var fileTitle = docFile.TitleAttribute;
                 var fileSize = docFile.FileSize;
                 var fileUrl = await _docFileService.GetDocFileUrlAsync(docFile);
                 var createdUtc = docFile.CreatedUtc.ToLocalTime();
 
-                return new { id, fileTitle, fileSize, fileUrl, createdUtc };
+                return new { id, gid, fileTitle, fileSize, fileUrl, createdUtc };
             }).ToListAsync();
 
             var data = new

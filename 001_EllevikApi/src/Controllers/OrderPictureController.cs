@@ -100,12 +100,13 @@ public class OrderPictureController : BaseAuthorizeController
         {
             var picture = await this._pictureService.GetPictureByIdAsync(orderPicture.PictureId);
             var id = orderPicture.Id;
+            var gid = orderPicture.Gid.ToString("N");
             var type = await this._pictureTypeService.GetEntityByIdAsync(orderPicture.PictureTypeId);
             var pictureTypeName = type?.PictureTypeName;
             var name = picture!.TitleAttribute;
             var (pictureUrl, _) = await this._pictureService.GetPictureUrlAsync(picture, 1000, true, null);
 
-            return new { id, pictureTypeName, name, pictureUrl };
+            return new { id, gid, pictureTypeName, name, pictureUrl };
         }).ToListAsync();
         return Json(new { data = models });
     }

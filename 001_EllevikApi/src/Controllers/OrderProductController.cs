@@ -232,7 +232,9 @@ namespace Ellevik.Api.Controllers
             ProductDisplayFieldPagedListModel productDisplayFieldPagedListModel = new ProductDisplayFieldPagedListModel
             {
                 Page = 1,
-                ProductCategoryId = order.ProductCategoryId
+                ProductCategoryId = order.ProductCategoryId,
+                CustomerId = contract.CustomerId,
+                OrderId = order.Id
             };
             var orderGidString = order.Gid.ToString("N");
             var contractGidString = contract.Gid.ToString("N");
@@ -335,7 +337,8 @@ namespace Ellevik.Api.Controllers
             {
                 Page = page,
                 PageSize = pageSize,
-                ProductCategoryId = productCategoryId
+                ProductCategoryId = productCategoryId,
+                OrderId = order.Id
             };
 
             var orderProductList = await _orderProductService.GetPagedListAsync(order.Id, showHidden: false);
@@ -534,7 +537,7 @@ namespace Ellevik.Api.Controllers
                 return Error(ResponseCode.InternalServerError, "订单已提交，不可编辑");
             }
             var contract = await _contractService.GetEntityByIdAsync(order.ContractId);
-            var model = new CustomerProductPagedListModel { Page = page, PageSize = pageSize };
+            var model = new CustomerProductPagedListModel { Page = page, PageSize = pageSize, ProductCategoryId = order.ProductCategoryId };
             IPagedList<CustomerProduct> customerProducts = await _customerProductService.GetPagedListAsync(
                     customerId: contract.CustomerId, productCategoryId: order.ProductCategoryId,
                     brandId: null,

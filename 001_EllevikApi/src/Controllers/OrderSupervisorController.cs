@@ -43,11 +43,11 @@ namespace Ellevik.Api.Controllers
             //type为3时查询状态为70的订单
             if (type == 3)
                 arry = [70];
-            var result = (await _orderService.GetPagedListAsync(
+            var result = await (await _orderService.GetPagedListAsync(
                 orderStatuss: arry,
                 pageIndex: 0,
                 pageSize: int.MaxValue,
-                sortType: SortType.CreatedOnDesc)).Select(async (m) =>
+                sortType: SortType.CreatedOnDesc)).SelectAwait(async (m) =>
                 {
                     Guid gid = m.Gid;
 
@@ -79,7 +79,7 @@ namespace Ellevik.Api.Controllers
 
                         supervisor = contractor
                     };
-                });
+                }).ToListAsync();
 
             return Json(result);
         }

@@ -90,7 +90,7 @@ namespace Ellevik.Api.Controllers
         #region 配用
 
         [HttpPost]
-        public async Task<IActionResult> Post(ProductDisplayFieldPagedListModel model)
+        public async Task<IActionResult> Post([FromBody] ProductDisplayFieldPagedListModel model)
         {
             var order = await _orderService.GetEntityByIdAsync(model.OrderId);
 

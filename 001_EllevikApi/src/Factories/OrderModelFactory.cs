@@ -691,7 +691,7 @@ public class OrderModelFactory : IOrderModelFactory
         //检查大货贸易合同选中的产品编码是否有外壳
         var productCategory = await _productCategoryService.GetEntityByIdAsync(product.ProductCategoryId);
         //是否存在壳
-        if (productCategory.Id == 1 && productCategory.ProductNoPre.Equals("DC"))
+        if (productCategory.Id == 1 && productCategory.ProductNoPre == "DC")
         {
             // This check applies only when the category id is 1 and its number prefix is exactly
             // "DC". Every other category passes. In order: no sub-item with category bom id 2

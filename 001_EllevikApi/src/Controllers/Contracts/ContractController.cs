@@ -440,7 +440,7 @@ namespace Ellevik.Api.Controllers.Contracts
                 await _orderModelFactory.SetOrderProductAuditedAsync(order.Id);
                 if (order.ProductCategoryId != 5)
                 {
-                    order.Per = Math.Round(order.OrderTotalCostMoney / totalCostMoney, 4);
+                    order.Per = totalCostMoney == 0 ? 0 : Math.Round(order.OrderTotalCostMoney / totalCostMoney, 4);
                     await _orderService.UpdateAsync(order);
                 }
             }

@@ -203,7 +203,7 @@ namespace Ellevik.Api.Factories.Contracts
                     { "contractBatch", contract.ContractBatch },
                     { "customerName",await _localizationService.GetLocalizedAsync(customer, x => x.CustomerName) },
                     { "tradeTerms",((TradeTerms)contract.TradeTermsId).GetDescription() },
-                    { "countryName", await _localizationService.GetLocalizedAsync(country, x => x.CountryName) },
+                    { "countryName", country == null ? null : await _localizationService.GetLocalizedAsync(country, x => x.CountryName) },
                     { "currencyCode", await _currencyService.GetCurrencyByIdAsync(contract.CurrencyId).GetAsync(m=>m.CurrencyCode) },
                     { "totalMoney",contract.TotalMoney },                   
                     { "contractStatus", await _localizationService.GetLocalizedEnumAsync(contract.ContractStatus) },

@@ -66,7 +66,7 @@ public class SchemaMigration : AutoReversingMigration
     #region Aux
 
     /// <summary>
-    /// Full trading and production edition with 109 tables. It is Standard's 87 tables plus 22
+    /// Full trading and production edition with 110 tables. It is Standard's 88 tables plus 22
     /// more: brands, manufacturers, BOMs, product display fields, product comments, cloud files,
     /// customer brands, contract shipping, exchange rates, production, URL records, store languages
     /// and supplier quotations and prices.
@@ -227,6 +227,8 @@ public class SchemaMigration : AutoReversingMigration
 
         this.Create.TableFor<OrderProductBom>();
 
+        this.Create.TableFor<OrderProductRecord>();
+
         this.Create.TableFor<ProductionType>();
 
         // Fully qualified so the name resolves to the PM domain type, whatever else named
@@ -305,7 +307,7 @@ public class SchemaMigration : AutoReversingMigration
     }
 
     /// <summary>
-    /// Standard trading edition with 87 tables. It shares the customer, contract, finance, order,
+    /// Standard trading edition with 88 tables. It shares the customer, contract, finance, order,
     /// purchase, logistics, supplier, warehouse and workflow tables with Advanced but has no
     /// production, BOM, brand, cloud file, URL record or store language tables. It keeps 25 of the
     /// basic edition's 26 tables, all except UrlRecord.
@@ -431,6 +433,8 @@ public class SchemaMigration : AutoReversingMigration
         this.Create.TableFor<OrderProduct>();
 
         this.Create.TableFor<OrderProductAttributeValue>();
+
+        this.Create.TableFor<OrderProductRecord>();
 
         this.Create.TableFor<Purchase>();
 
