@@ -102,6 +102,8 @@ public class ContractOrderTests
         r.DiscountId = await IdAsync("select \"Id\" from \"Discount\" where \"DiscountName\"=@n", ("n", "返利" + tag));
         await _app.ExecuteAsync("insert into \"PictureType\"(\"PictureKeyGroup\",\"PictureTypeName\") values ('Order',@n)", ("n", "图纸" + tag));
         r.PictureTypeId = await IdAsync("select \"Id\" from \"PictureType\" where \"PictureTypeName\"=@n", ("n", "图纸" + tag));
+        // warehouse 1 takes finished production (J43) and allocated batteries (J40)
+        await _app.ExecuteAsync("insert into \"Warehouse\"(\"WarehouseNo\",\"WarehouseName\") select @n,@n where not exists (select 1 from \"Warehouse\" where \"Id\"=1)", ("n", "W" + tag));
 
         // customer, category and product through their routes
         var customerName = "ContractCustomer" + tag;
@@ -636,21 +638,35 @@ public class ContractOrderTests
     }
 
     [Fact]
-    public async Task Warehouse_returned_lists_unshipped_lines_and_refuses_orders_not_awaiting_allocation()
+    public async Task Warehouse_returned_checks_state_and_quantities_of_a_produced_order()
     {
         var r = await RefsAsync();
-        var (contract, _) = await NewContractAsync(r);
-        var (order, _) = await NewOrderAsync(r, contract);
-        await AddLineAsync(order, r.ProductGid, 80, 10);
-
+        var (contract, _, order, _) = await ReadyContractAsync(r);
         Assert.Contains(await Admin.GetJsonAsync("api/orders/warehousereturned/listpre?orderGid=" + order), h => (string)h["field"] == "unshippedQuantity");
         var line = (await Admin.GetJsonAsync("api/orders/warehousereturned/list?orderGid=" + order))["dataSource"].Single();
         Assert.Equal(10m, (decimal)line["unshippedQuantity"]);
-
+        var lineId = (int)line["id"];
         var orderId = (int)(await Admin.GetJsonAsync($"api/orders/order/{order}?contractGid={contract}"))["id"];
-        var refused = await Admin.PostJsonAsync("api/orders/warehousereturned", new { OrderId = orderId, DataSource = new[] { new { id = (int)line["id"], unshippedQuantity = 10, quantity = 2 } } });
-        Assert.Equal("当前订单状态不能发起配用", (string)refused["msg"]);
+        object Body(int id, int quantity) => new { OrderId = orderId, DataSource = new[] { new { id, unshippedQuantity = 10, quantity } } };
+
+        Assert.Equal("当前订单状态不能发起配用", (string)(await Admin.PostJsonAsync("api/orders/warehousereturned", Body(lineId, 2)))["msg"]);
         Assert.Equal(404, (int)(await Admin.PostJsonAsync("api/orders/warehousereturned", new { OrderId = 0, DataSource = Array.Empty<object>() }))["code"]);
+
+        // confirm, then finish the production task: the order awaits allocation
+        await Admin.GetJsonAsync("api/contracts/contract/audit/" + contract);
+        await Admin.GetJsonAsync("api/contracts/contract/confirmation/" + contract);
+        var batch = (string)(await DetailAsync(contract))["contractBatch"];
+        var production = (await Admin.GetJsonAsync($"api/pm/production/list?s={r.SystemName}"))["dataSource"].Single(p => (string)p["orderNo"] == batch);
+        Assert.Equal(200, (int)(await Admin.GetJsonAsync($"api/pm/production/SetCompletedDate?productionGid={(string)production["gid"]}&completedDate={DateTime.Today:yyyy-MM-dd}"))["code"]);
+        var detail = await Admin.GetJsonAsync("api/orders/order/detail/" + order);
+        Assert.Equal(61, (int)detail["orderStatusId"]);
+        Assert.True((bool)detail["displayWarehouseReturned"]);
+
+        Assert.Equal("配用数量不能超过未发货数量", (string)(await Admin.PostJsonAsync("api/orders/warehousereturned", Body(lineId, 12)))["msg"]);
+        Assert.Equal("配用数量不能必须大于零", (string)(await Admin.PostJsonAsync("api/orders/warehousereturned", Body(lineId, 0)))["msg"]);
+        Assert.Equal("订单商品不属于当前订单", (string)(await Admin.PostJsonAsync("api/orders/warehousereturned", Body(lineId + 100000, 1)))["msg"]);
+        // the line's product names no 'upbattery' product to stock
+        Assert.Equal("配用待包装电池不存在，编号：", (string)(await Admin.PostJsonAsync("api/orders/warehousereturned", Body(lineId, 2)))["msg"]);
     }
 
     [Fact]

@@ -104,7 +104,7 @@ namespace Ellevik.Api.Controllers
             }
             int warehouseId = 1;
 
-            List<Dictionary<string, object>> dicList = JsonSerializer.Deserialize<List<Dictionary<string, object>>>(JsonSerializer.Serialize(model.DataSource));
+            List<Dictionary<string, object>> dicList = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(Newtonsoft.Json.JsonConvert.SerializeObject(model.DataSource));
 
             int totoalQuantity = 0;
 
