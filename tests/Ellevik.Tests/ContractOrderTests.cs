@@ -119,7 +119,7 @@ public class ContractOrderTests
         Assert.Equal(200, (int)category["code"]);
         r.CategoryId = await IdAsync("select \"Id\" from \"ProductCategory\" where \"SystemName\"=@s", ("s", r.SystemName));
         r.CategoryGid = ((Guid)await ScalarAsync("select \"Gid\" from \"ProductCategory\" where \"Id\"=@i", ("i", r.CategoryId))).ToString("N");
-        await _app.ExecuteAsync("insert into \"ProductionType\"(\"ProductionTypeName\",\"ProductCategoryId\",\"OrderCategoryId\",\"CategoryBomId\",\"SelfProduction\",\"DisplayOrder\") values ('组装',@c,@c,0,true,1)", ("c", r.CategoryId));
+        await _app.ExecuteAsync("insert into \"ProductionType\"(\"ProductionTypeName\",\"ProductCategoryId\",\"OrderCategoryId\",\"CategoryBomId\",\"SelfProduction\",\"DisplayOrder\") values ('组装',@c,@c,0,true,1),('外购',@c,@c,0,false,2)", ("c", r.CategoryId));
 
         r.ProductNo = "BAT-" + tag;
         r.ProductGid = await NewProductAsync(r, r.ProductNo);
@@ -542,6 +542,8 @@ public class ContractOrderTests
 
         var productions = await Admin.GetJsonAsync($"api/pm/production/list?s={r.SystemName}");
         Assert.Contains(productions["dataSource"], p => (string)p["orderNo"] == (string)detail["contractBatch"]);
+        var purchases = await Admin.GetJsonAsync($"api/purchases/purchase/list?s={r.SystemName}");
+        Assert.Contains(purchases["dataSource"], p => (string)p["contractBatch"] == (string)detail["contractBatch"] && (string)p["purchaseStatusText"] == "待采购");
         var log = await Admin.GetJsonAsync("api/contract/log/list?contractGid=" + contract);
         Assert.Contains(log["dataSource"], l => ((string)l["fullMessage"]).StartsWith("合同确认提交，当前人民币铅价：¥"));
     }
@@ -690,6 +692,7 @@ public class ContractOrderTests
         Assert.Equal(10, (int)(await DetailAsync(contract))["contractStatusId"]);
         Assert.Equal(10, (int)(await Admin.GetJsonAsync("api/orders/order/detail/" + order))["orderStatusId"]);
         Assert.DoesNotContain((await Admin.GetJsonAsync($"api/pm/production/list?s={r.SystemName}"))["dataSource"], p => (string)p["orderNo"] == batch);
+        Assert.DoesNotContain((await Admin.GetJsonAsync($"api/purchases/purchase/list?s={r.SystemName}"))["dataSource"] ?? new JArray(), p => (string)p["contractBatch"] == batch);
 
         Assert.Equal("合同信息不存在", (string)(await Admin.PostJsonAsync("api/common/operationexchandler", new { OperateType = 1, ContractNoOrBatch = "NO-SUCH" }))["msg"]);
         Assert.Equal("订单信息不存在", (string)(await Admin.PostJsonAsync("api/common/operationexchandler", new { OperateType = 13, OrderNo = "NO-SUCH" }))["msg"]);

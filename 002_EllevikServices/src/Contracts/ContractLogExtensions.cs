@@ -34,10 +34,11 @@ public static class ContractLogExtensions
     /// <param name="fullMessage">The fullMessage<see cref="string"/></param>
     private static void FilteredLog(IContractLogService contractLogService, Core.Domain.Contracts.ContractLogType contractLogType, int contractId, int userinfoId, string fullMessage)
     {
-        // The task is started but not awaited. Information returns before the row is written,
-        // insert errors never reach the caller, and entries from quick successive calls may be
-        // stored out of order.
-        Task.Run(async () => await contractLogService.InsertLogAsync(contractLogType, contractId, userinfoId, fullMessage));
+        // The task is started but not awaited. Its first part (the caller's IP address) runs on
+        // the request's thread; Information returns before the row is written, insert errors
+        // never reach the caller, and entries from quick successive calls may be stored out of
+        // order.
+        _ = contractLogService.InsertLogAsync(contractLogType, contractId, userinfoId, fullMessage);
     }
     #endregion
 }
