@@ -402,6 +402,12 @@ public class ContractOrderTests
         });
         Assert.Contains((await DetailAsync(contract))["contractAttributes"], a => (string)a["name"] == name && (string)a["value"] == "Net30");
 
+        // renaming the key moves the stored values with it
+        var newKey = "contract_terms_" + U();
+        Assert.Equal(200, (int)(await Admin.PostJsonAsync("api/contractsettings/PostAttribute", new { Id = id, Name = name, Key = newKey, AttributeControlTypeId = 1 }))["code"]);
+        Assert.Contains((await DetailAsync(contract))["contractAttributes"], a => (string)a["name"] == name && (string)a["value"] == "Net30");
+        Assert.Contains((await Admin.GetJsonAsync("api/contracts/contract/list?type=1&searchText=" + no))["dataSource"], c => (string)c[newKey] == "Net30");
+
         Assert.Equal(200, (int)(await Admin.GetJsonAsync("api/contractsettings/DeleteAttributeValue?contractAttributeValueId=" + (int)value["id"]))["code"]);
         Assert.Equal(404, (int)(await Admin.GetJsonAsync("api/contractsettings/DeleteAttributeValue?contractAttributeValueId=" + (int)value["id"]))["code"]);
         Assert.Equal(200, (int)(await Admin.GetJsonAsync("api/contractsettings/DeleteAttribute?id=" + id))["code"]);

@@ -251,8 +251,10 @@ public class GenericAttributeRecordService : IGenericAttributeRecordService
     public virtual async Task UpdateKeysAsync(string keyGroup, string key, string original_key)
     {
         // This renames the key for every entity and every store in the group, not for one entity.
+        // Callers name the group in lower case ("contract") while records keep the entity name
+        // ("Contract"), so the group is compared without case.
         var attributeRecords = await _genericAttributeRecordRepository.Table
-            .Where(m => m.KeyGroup == keyGroup)
+            .Where(m => m.KeyGroup.ToLower() == keyGroup.ToLower())
             .Where(m => m.Key.Equals(original_key))
             .OrderBy(m => m.Id)
             .ToListAsync();
