@@ -505,6 +505,28 @@ public class ContractOrderTests
     }
 
     [Fact]
+    public async Task Bom_picking_lists_the_products_of_the_basic_configuration_category()
+    {
+        var r = await RefsAsync();
+        var main = "bom" + U();
+        var part = "part" + U();
+        foreach (var name in new[] { main, part })
+            await Admin.PostJsonAsync("api/products/productcategory", new { SystemName = name, Name = name, Published = true, Locales = Array.Empty<object>(), SelectParentProductCategory = Array.Empty<string>() });
+        var mainGid = ((Guid)await ScalarAsync("select \"Gid\" from \"ProductCategory\" where \"SystemName\"=@s", ("s", main))).ToString("N");
+        var partGid = ((Guid)await ScalarAsync("select \"Gid\" from \"ProductCategory\" where \"SystemName\"=@s", ("s", part))).ToString("N");
+        Assert.Equal(200, (int)(await Admin.PostJsonAsync("api/products/productcategory/bom", new { Name = "基础配置", ProductCategorySystemName = part, ParentProductCategoryGid = mainGid, BasicConfig = true, Locales = Array.Empty<object>() }))["code"]);
+        var partNo = "PART-" + U();
+        await NewProductAsync(new Refs { CategoryGid = partGid }, partNo);
+
+        var (contract, _) = await NewContractAsync(r);
+        var (order, _) = await NewOrderAsync(r, contract, main);
+        var bom = await Admin.GetJsonAsync("api/orders/orderproduct/SelectBomProductList?orderGid=" + order);
+        Assert.Equal(partNo, (string)bom["dataSource"].Single()["productNo"]);
+        var head = await Admin.GetJsonAsync($"api/orders/orderproduct/SelectProductListPre?orderGid={order}&productDisplayFieldTypeId=3&findBom=true");
+        Assert.Equal(part, (string)head["productCategoryName"]);
+    }
+
+    [Fact]
     public async Task Submit_is_refused_without_orders_with_an_empty_order_or_with_payments_off_the_total()
     {
         var r = await RefsAsync();
