@@ -724,6 +724,7 @@ public class ContractOrderTests
 
         Assert.Equal("合同信息不存在", (string)(await Admin.PostJsonAsync("api/common/operationexchandler", new { OperateType = 1, ContractNoOrBatch = "NO-SUCH" }))["msg"]);
         Assert.Equal("订单信息不存在", (string)(await Admin.PostJsonAsync("api/common/operationexchandler", new { OperateType = 13, OrderNo = "NO-SUCH" }))["msg"]);
+        Assert.Equal("发货单信息不存在", (string)(await Admin.PostJsonAsync("api/common/operationexchandler", new { OperateType = 21, LogisticsNo = "NO-SUCH" }))["msg"]);
         Assert.Equal(500, (int)(await Admin.PostJsonAsync("api/common/operationexchandler", new { OperateType = 99 }))["code"]);
     }
 }
