@@ -90,7 +90,7 @@ namespace Ellevik.Api.Controllers
         #region 配用
 
         [HttpPost]
-        public async Task<IActionResult> Post(ProductDisplayFieldPagedListModel model)
+        public async Task<IActionResult> Post([FromBody] ProductDisplayFieldPagedListModel model)
         {
             var order = await _orderService.GetEntityByIdAsync(model.OrderId);
 
@@ -104,7 +104,7 @@ namespace Ellevik.Api.Controllers
             }
             int warehouseId = 1;
 
-            List<Dictionary<string, object>> dicList = JsonSerializer.Deserialize<List<Dictionary<string, object>>>(JsonSerializer.Serialize(model.DataSource));
+            List<Dictionary<string, object>> dicList = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Dictionary<string, object>>>(Newtonsoft.Json.JsonConvert.SerializeObject(model.DataSource));
 
             int totoalQuantity = 0;
 

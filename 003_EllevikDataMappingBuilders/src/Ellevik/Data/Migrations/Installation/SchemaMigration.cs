@@ -66,7 +66,7 @@ public class SchemaMigration : AutoReversingMigration
     #region Aux
 
     /// <summary>
-    /// Full trading and production edition with 116 tables. It is Standard's 87 tables plus 29
+    /// Full trading and production edition with 117 tables. It is Standard's 88 tables plus 29
     /// more: brands, manufacturers, BOMs, product display fields, product comments, cloud files,
     /// customer brands, contract shipping, exchange rates, production, URL records, store languages,
     /// supplier quotations and prices, and the ads, news and topic tables.
@@ -323,7 +323,7 @@ public class SchemaMigration : AutoReversingMigration
     }
 
     /// <summary>
-    /// Standard trading edition with 87 tables. It shares the customer, contract, finance, order,
+    /// Standard trading edition with 88 tables. It shares the customer, contract, finance, order,
     /// purchase, logistics, supplier, warehouse and workflow tables with Advanced but has no
     /// production, BOM, brand, cloud file, URL record or store language tables. It keeps 25 of the
     /// basic edition's 26 tables, all except UrlRecord.
@@ -449,6 +449,8 @@ public class SchemaMigration : AutoReversingMigration
         this.Create.TableFor<OrderProduct>();
 
         this.Create.TableFor<OrderProductAttributeValue>();
+
+        this.Create.TableFor<OrderProductRecord>();
 
         this.Create.TableFor<Purchase>();
 
