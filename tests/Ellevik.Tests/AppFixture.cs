@@ -52,6 +52,13 @@ public sealed class AppFixture : IAsyncLifetime
         if ((int)result["data"] != 200)
             throw new InvalidOperationException("install failed: " + result);
         await SignInAsync(Admin, "13800000000");
+
+        // Reference currencies that no route creates; the code takes USD as currency 2 (CurrencyType.USD).
+        await ExecuteAsync("""
+            INSERT INTO "Currency" ("Id","CurrencyName","CurrencyCode","DisplayLocale","CustomFormatting","Rate","CurrencyId","Active","DisplayOrder")
+            OVERRIDING SYSTEM VALUE VALUES (2,'美元','USD','en-US','',7.2,0,true,2), (3,'林吉特','MYR','ms-MY','',0.65,0,true,3);
+            SELECT setval(pg_get_serial_sequence('"Currency"','Id'), 3);
+            """);
     }
 
     /// <summary>A new client with its own cookies.</summary>

@@ -76,7 +76,8 @@ public class SystemTests(AppFixture app)
     public async Task Scheduler_RunsEnabledTasksOnTheirInterval()
     {
         await AddTaskAsync("保持在线", "Ellevik.Services.Common.KeepAliveTask, Ellevik.Services", seconds: 1);
-        await app.ExecuteAsync("UPDATE \"Store\" SET \"Url\" = @u WHERE \"Id\" = 1", ("u", $"http://127.0.0.1:{app.StubPort}/"));
+        var url = (string)await app.ScalarAsync("SELECT \"Url\" FROM \"Store\" WHERE \"Id\" = 1");
+        await app.ExecuteAsync("UPDATE \"Store\" SET \"Url\" = @u WHERE \"Id\" = 1", ("u", $"http://127.0.0.1:{app.StubPort}"));
         using var stub = new Killer(await app.StartStubAsync());
         // What the engine start does once the database is installed (after api/install/restart).
         var scheduler = app.Factory.Services.GetRequiredService<ITaskScheduler>();
@@ -95,6 +96,7 @@ public class SystemTests(AppFixture app)
         finally
         {
             scheduler.StopScheduler();
+            await app.ExecuteAsync("UPDATE \"Store\" SET \"Url\" = @u WHERE \"Id\" = 1", ("u", url));
         }
     }
 
