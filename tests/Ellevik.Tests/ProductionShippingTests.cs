@@ -136,6 +136,28 @@ public class ProductionShippingTests(AppFixture app)
     }
 
     [Fact]
+    public async Task J44_Completion_TakesTheBomComponentsOutOfStock()
+    {
+        var admin = app.Admin;
+        var c = await NewChainAsync(3);
+        var partNo = Unique("PART-");
+        await PostProductAsync(partNo);
+        var part = await ScalarAsync("select \"Id\" from \"Product\" where \"ProductNo\" = @n", ("n", partNo));
+        var slot = Unique("slot");
+        // The slot sits on a category of its own, so the shared category's tasks stay without BOM.
+        Assert.Equal(200, (int)(await admin.PostJsonAsync("api/products/productcategory", new { SystemName = slot, Name = "PS " + slot, Published = true, SelectParentProductCategory = Array.Empty<string>(), Locales = Array.Empty<object>() }))["code"]);
+        var category = (string)(await admin.GetJsonAsync("api/products/productcategory/list")).First(x => (string)x["name"] == "PS " + slot)["gid"];
+        Assert.Equal(200, (int)(await admin.PostJsonAsync("api/products/productcategory/bom", new { ParentProductCategoryGid = category, Name = slot, ProductCategorySystemName = _setup.SystemName, BasicConfig = false, Locales = Array.Empty<object>() }))["code"]);
+        var bom = (int)(await admin.GetJsonAsync($"api/products/productcategory/bom/list?productCategoryGid={category}"))["data"].First(b => (string)b["name"] == slot)["id"];
+        await app.ExecuteAsync("insert into \"ProductBom\" (\"Key\",\"Number\",\"ProductId\",\"ProductCategoryBomId\",\"ParentProductId\") values (@k, 2, @p, @b, @c)", ("k", slot), ("p", part), ("b", bom), ("c", c.ProductId));
+        await PostFormAsync("api/warehouses/warehouseproduct/Post", ("ProductId", part.ToString()), ("Quantity", "10"));
+
+        Assert.Equal(200, (int)(await admin.GetJsonAsync($"api/pm/production/SetCompletedDate?productionGid={c.ProductionGid}&completedDate={Today}"))["code"]);
+        Assert.Equal(4m, (decimal)(await admin.GetJsonAsync($"api/warehouses/warehouseproduct/Get?productId={part}"))[0]["quantity"]);
+        Assert.Equal(3m, (decimal)(await admin.GetJsonAsync($"api/warehouses/warehouseproduct/Get?productId={c.ProductId}"))[0]["quantity"]);
+    }
+
+    [Fact]
     public async Task J44_Output_RefusesUnknownStepsMissingInfoAndFutureDates()
     {
         var c = await NewChainAsync(2);

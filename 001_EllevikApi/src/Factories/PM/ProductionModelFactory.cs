@@ -941,11 +941,9 @@ namespace Ellevik.Api.Factories.PM
             var currentUserinfo = await _authService.GetAuthUserinfoAsync();
             var productionProductList = (await _productionProductService.GetListAsync(productionId)).ToList();
             var productIds = productionProductList.Select(pp => pp.ProductId).ToArray();
-            var productBoms = new List<ProductBom>();
-
             foreach (var item in productionProductList)
             {
-                var productBomList = productBoms.FindAll(pb => pb.ParentProductId == item.ProductId);
+                var productBomList = await _productBomService.GetListAsync(item.ProductId);
                 foreach (var productBom in productBomList)
                 {
                     var categoryBom = await _productCategoryBomService.GetEntityByIdAsync(productBom.ProductCategoryBomId);
