@@ -700,6 +700,51 @@ public class ContractOrderTests
     }
 
     [Fact]
+    public async Task Warehouse_returned_books_the_upbattery_child_of_a_produced_line()
+    {
+        var r = await RefsAsync();
+        // an 'upbattery' component, and a product of the contract category built from it through a BOM slot of a category of its own
+        if (await ScalarAsync("select 1 from \"ProductCategory\" where \"SystemName\"='upbattery'") == null)
+            Assert.Equal(200, (int)(await Admin.PostJsonAsync("api/products/productcategory", new { SystemName = "upbattery", Name = "待包装电池", Published = true, Locales = Array.Empty<object>(), SelectParentProductCategory = Array.Empty<string>() }))["code"]);
+        var upGid = ((Guid)await ScalarAsync("select \"Gid\" from \"ProductCategory\" where \"SystemName\"='upbattery'")).ToString("N");
+        var partNo = "UP-" + U();
+        var part = await PostMultipartAsync("api/products/product", new Dictionary<string, string> { ["ProductCategoryGid"] = upGid, ["SelectProductCategory"] = upGid, ["ProductNo"] = partNo, ["ProductName"] = partNo, ["Published"] = "true", ["Locales[0].LanguageId"] = "1" });
+        Assert.Equal(200, (int)part["code"]);
+        var holder = "hold" + U();
+        Assert.Equal(200, (int)(await Admin.PostJsonAsync("api/products/productcategory", new { SystemName = holder, Name = holder, Published = true, Locales = Array.Empty<object>(), SelectParentProductCategory = Array.Empty<string>() }))["code"]);
+        var holderGid = ((Guid)await ScalarAsync("select \"Gid\" from \"ProductCategory\" where \"SystemName\"=@s", ("s", holder))).ToString("N");
+        Assert.Equal(200, (int)(await Admin.PostJsonAsync("api/products/productcategory/bom", new { ParentProductCategoryGid = holderGid, Name = "待包装", ProductCategorySystemName = "upbattery", BasicConfig = true, Locales = Array.Empty<object>() }))["code"]);
+        var slot = (int)(await Admin.GetJsonAsync("api/products/productcategory/bom/list?productCategoryGid=" + holderGid))["data"].Single()["id"];
+        var productNo = "BAT-" + U();
+        var product = await PostMultipartAsync("api/products/product", new Dictionary<string, string>
+        {
+            ["ProductCategoryGid"] = r.CategoryGid, ["SelectProductCategory"] = r.CategoryGid, ["ProductNo"] = productNo, ["ProductName"] = productNo,
+            ["Weight"] = "10", ["NetWeight"] = "8", ["Published"] = "true", ["Locales[0].LanguageId"] = "1",
+            ["Boms[0].Key"] = "upbattery", ["Boms[0].ProductCategoryBomId"] = slot.ToString(), ["Boms[0].ProductGid"] = (string)part["data"]["gid"], ["Boms[0].ControlType"] = "modal"
+        });
+        Assert.Equal(200, (int)product["code"]);
+
+        var (contract, _) = await NewContractAsync(r);
+        var (order, _) = await NewOrderAsync(r, contract);
+        Assert.Equal(200, (int)(await AddLineAsync(order, (string)product["data"]["gid"], 80, 10))["code"]);
+        await ApproveCustomerProductAsync(r.CustomerGid, productNo);
+        Assert.Equal(200, (int)(await AddPaymentAsync(r, contract, 800))["code"]);
+        await Admin.GetJsonAsync("api/contracts/contract/audit/" + contract);
+        Assert.Equal(200, (int)(await Admin.GetJsonAsync("api/contracts/contract/confirmation/" + contract))["code"]);
+        var batch = (string)(await DetailAsync(contract))["contractBatch"];
+        var production = (await Admin.GetJsonAsync($"api/pm/production/list?s={r.SystemName}"))["dataSource"].Single(p => (string)p["orderNo"] == batch);
+        Assert.Equal(200, (int)(await Admin.GetJsonAsync($"api/pm/production/SetCompletedDate?productionGid={(string)production["gid"]}&completedDate={DateTime.Today:yyyy-MM-dd}"))["code"]);
+        var line = (await Admin.GetJsonAsync("api/orders/warehousereturned/list?orderGid=" + order))["dataSource"].Single();
+        var orderId = (int)(await Admin.GetJsonAsync($"api/orders/order/{order}?contractGid={contract}"))["id"];
+
+        var result = await Admin.PostJsonAsync("api/orders/warehousereturned", new { OrderId = orderId, DataSource = new[] { new { id = (int)line["id"], unshippedQuantity = 10, quantity = 2 } } });
+        Assert.True(200 == (int)result["code"], result.ToString());
+        Assert.Equal(8m, (decimal)(await Admin.GetJsonAsync("api/orders/warehousereturned/list?orderGid=" + order))["dataSource"].Single()["unshippedQuantity"]);
+        var partId = await IdAsync("select \"Id\" from \"Product\" where \"ProductNo\"=@n", ("n", partNo));
+        Assert.Equal(2m, (decimal)await ScalarAsync("select sum(\"Quantity\") from \"WarehouseProduct\" where \"ProductId\"=@p", ("p", partId)));
+    }
+
+    [Fact]
     public async Task Repair_operations_move_contracts_back_and_refresh_orders()
     {
         var r = await RefsAsync();
