@@ -85,17 +85,9 @@ public sealed class AppFixture : IAsyncLifetime
     }
 
     /// <summary>Runs SQL straight against the test database (reference rows that no route creates).</summary>
-    public async Task ExecuteAsync(string sql, params (string name, object value)[] parameters)
-    {
-        await using var connection = new NpgsqlConnection(ConnectionString);
-        await connection.OpenAsync();
-        await using var command = new NpgsqlCommand(sql, connection);
-        foreach (var (n, v) in parameters)
-            command.Parameters.AddWithValue(n, v);
-        await command.ExecuteNonQueryAsync();
-    }
+    public Task ExecuteAsync(string sql, params (string name, object value)[] parameters) => ScalarAsync(sql, parameters);
 
-    /// <summary>Reads one value straight from the test database.</summary>
+    /// <summary>Reads one value straight from the test database (null for no row or a NULL value).</summary>
     public async Task<object> ScalarAsync(string sql, params (string name, object value)[] parameters)
     {
         await using var connection = new NpgsqlConnection(ConnectionString);
@@ -103,7 +95,8 @@ public sealed class AppFixture : IAsyncLifetime
         await using var command = new NpgsqlCommand(sql, connection);
         foreach (var (n, v) in parameters)
             command.Parameters.AddWithValue(n, v);
-        return await command.ExecuteScalarAsync();
+        var value = await command.ExecuteScalarAsync();
+        return value is DBNull ? null : value;
     }
 
     public async Task DisposeAsync()

@@ -1,6 +1,5 @@
 using System.Net.Http.Headers;
 using Newtonsoft.Json.Linq;
-using Npgsql;
 using Xunit;
 
 namespace Ellevik.Tests;
@@ -30,16 +29,8 @@ public class ContractOrderTests
         public string SystemName, CategoryGid, CustomerGid, ProductGid, ProductNo;
     }
 
-    private async Task<object> ScalarAsync(string sql, params (string name, object value)[] parameters)
-    {
-        await using var connection = new NpgsqlConnection(_app.ConnectionString);
-        await connection.OpenAsync();
-        await using var command = new NpgsqlCommand(sql, connection);
-        foreach (var (n, v) in parameters)
-            command.Parameters.AddWithValue(n, v);
-        var value = await command.ExecuteScalarAsync();
-        return value is DBNull ? null : value;
-    }
+    private Task<object> ScalarAsync(string sql, params (string name, object value)[] parameters)
+        => _app.ScalarAsync(sql, parameters);
 
     private async Task<int> IdAsync(string sql, params (string name, object value)[] parameters)
         => Convert.ToInt32(await ScalarAsync(sql, parameters));

@@ -805,13 +805,8 @@ internal static class Db
 {
     public static async Task<T> ScalarAsync<T>(AppFixture app, string sql, params (string name, object value)[] parameters)
     {
-        await using var connection = new NpgsqlConnection(app.ConnectionString);
-        await connection.OpenAsync();
-        await using var command = new NpgsqlCommand(sql, connection);
-        foreach (var (n, v) in parameters)
-            command.Parameters.AddWithValue(n, v);
-        var result = await command.ExecuteScalarAsync();
-        return result is null or DBNull ? default : result is T t ? t : (T)Convert.ChangeType(result, typeof(T));
+        var result = await app.ScalarAsync(sql, parameters);
+        return result is null ? default : result is T t ? t : (T)Convert.ChangeType(result, typeof(T));
     }
 
     public static async Task<List<object[]>> RowsAsync(AppFixture app, string sql, params (string name, object value)[] parameters)

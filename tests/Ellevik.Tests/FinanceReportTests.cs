@@ -1,5 +1,4 @@
 using Newtonsoft.Json.Linq;
-using Npgsql;
 using OfficeOpenXml;
 using Xunit;
 
@@ -25,15 +24,8 @@ public class FinanceReportTests(AppFixture app)
 
     #region Helpers
 
-    private async Task<object> ScalarAsync(string sql, params (string name, object value)[] parameters)
-    {
-        await using var connection = new NpgsqlConnection(app.ConnectionString);
-        await connection.OpenAsync();
-        await using var command = new NpgsqlCommand(sql, connection);
-        foreach (var (n, v) in parameters)
-            command.Parameters.AddWithValue(n, v);
-        return await command.ExecuteScalarAsync();
-    }
+    private Task<object> ScalarAsync(string sql, params (string name, object value)[] parameters)
+        => app.ScalarAsync(sql, parameters);
 
     private async Task<int> InsertAsync(string sql, params (string name, object value)[] parameters)
         => Convert.ToInt32(await ScalarAsync(sql + " RETURNING \"Id\"", parameters));

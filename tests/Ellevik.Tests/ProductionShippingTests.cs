@@ -1,6 +1,5 @@
 using System.Net.Http.Json;
 using Newtonsoft.Json.Linq;
-using Npgsql;
 using Xunit;
 
 namespace Ellevik.Tests;
@@ -641,15 +640,8 @@ public class ProductionShippingTests(AppFixture app)
         => Convert.ToInt32(await QueryAsync(sql, parameters));
 
     /// <summary>Reads one value straight from the test database (ids the routes don't show).</summary>
-    private async Task<object> QueryAsync(string sql, params (string name, object value)[] parameters)
-    {
-        await using var connection = new NpgsqlConnection(app.ConnectionString);
-        await connection.OpenAsync();
-        await using var command = new NpgsqlCommand(sql, connection);
-        foreach (var (n, v) in parameters)
-            command.Parameters.AddWithValue(n, v);
-        return await command.ExecuteScalarAsync();
-    }
+    private Task<object> QueryAsync(string sql, params (string name, object value)[] parameters)
+        => app.ScalarAsync(sql, parameters);
 
     #endregion
 }
