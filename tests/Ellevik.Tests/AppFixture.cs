@@ -87,6 +87,14 @@ public sealed class AppFixture : IAsyncLifetime
     /// <summary>Runs SQL straight against the test database (reference rows that no route creates).</summary>
     public Task ExecuteAsync(string sql, params (string name, object value)[] parameters) => ScalarAsync(sql, parameters);
 
+    /// <summary>A Workflow row with the id the code names (install creates none); inserted once.</summary>
+    public async Task EnsureWorkflowAsync(int id, string title)
+    {
+        await ExecuteAsync("INSERT INTO \"Workflow\" (\"Id\", \"Title\", \"Description\", \"SystemWorkflow\", \"Published\", \"Delete\", \"DisplayOrder\") OVERRIDING SYSTEM VALUE VALUES (@id, @title, '', false, true, false, @id) ON CONFLICT (\"Id\") DO NOTHING",
+            ("id", id), ("title", title));
+        await ExecuteAsync("SELECT setval(pg_get_serial_sequence('\"Workflow\"', 'Id'), (SELECT MAX(\"Id\") FROM \"Workflow\"))");
+    }
+
     /// <summary>Reads one value straight from the test database (null for no row or a NULL value).</summary>
     public async Task<object> ScalarAsync(string sql, params (string name, object value)[] parameters)
     {

@@ -199,7 +199,7 @@ public class CustomerTests(AppFixture app)
     [Fact]
     public async Task CustomerBrand_ApplyStartsWorkflow8_LastApprovalAddsBrand_Delete()
     {
-        await Db.EnsureWorkflowAsync(app, 8, "客户品牌");
+        await app.EnsureWorkflowAsync(8, "客户品牌");
         // Step 1 of an approval in store 1 goes to user 72 (the submitter has no department).
         await app.ExecuteAsync("INSERT INTO \"Userinfo\" (\"Id\",\"Gid\",\"Username\",\"Realname\",\"Mobile\",\"LanguageId\",\"StoreId\",\"DeptId\",\"PictureId\",\"IsAdmin\",\"IsSystemAccount\",\"RequireReLogin\",\"Active\",\"Deleted\",\"CreatedUtc\",\"LastActivityDateUtc\") OVERRIDING SYSTEM VALUE " +
             "VALUES (72,@g,'approver72','审批人','13900000072',1,1,0,0,false,false,false,true,false,now(),now()) ON CONFLICT (\"Id\") DO NOTHING", ("g", Guid.NewGuid()));
@@ -326,7 +326,7 @@ public class CustomerTests(AppFixture app)
     [Fact]
     public async Task CustomerProductApproval_SubmitBatchPassCancelPass()
     {
-        await Db.EnsureWorkflowAsync(app, 4, "客户商品审批");
+        await app.EnsureWorkflowAsync(4, "客户商品审批");
         var customer = await CreateCustomerAsync("审批库" + _u);
         var (system, category) = await CreateCategoryAsync("审批分类" + _u, auto: true);
         await Db.SendAsync(app.Admin, HttpMethod.Post, "api/customers/customerproduct", ProductBody(category, "甲" + _u, 0, customer));
@@ -836,11 +836,4 @@ internal static class Db
 
     public static async Task<string> CustomerGidAsync(AppFixture app, string name)
         => (await ScalarAsync<Guid>(app, "SELECT \"Gid\" FROM \"Customer\" WHERE \"CustomerName\" = @n AND NOT \"Deleted\" ORDER BY \"Id\" DESC LIMIT 1", ("n", name))).ToString("N");
-
-    /// <summary>A Workflow row with the id the code names (install creates none).</summary>
-    public static async Task EnsureWorkflowAsync(AppFixture app, int id, string title)
-    {
-        await app.ExecuteAsync("INSERT INTO \"Workflow\" (\"Id\",\"Title\",\"SystemWorkflow\",\"Published\",\"Delete\",\"DisplayOrder\") OVERRIDING SYSTEM VALUE VALUES (@id,@t,true,true,false,@id) ON CONFLICT (\"Id\") DO NOTHING", ("id", id), ("t", title));
-        await app.ExecuteAsync("SELECT setval(pg_get_serial_sequence('\"Workflow\"','Id'), (SELECT max(\"Id\") FROM \"Workflow\"))");
-    }
 }

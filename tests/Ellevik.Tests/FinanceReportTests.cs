@@ -488,8 +488,7 @@ public class FinanceReportTests(AppFixture app)
         Assert.Equal("付款金额不能小于零", (string)(await t.Sales.GetJsonAsync($"api/reports/freightreport/lockworkflow?freightForwarderId={forwarderId}&year={Year}&month={Month}&applyMoney=-1&applyInlandMoney=0&selectedIds=1"))["msg"]);
 
         // The payment request runs as workflow 3 (运费支付申请单), a row with the id the code names.
-        await app.ExecuteAsync("INSERT INTO \"Workflow\" (\"Id\", \"Title\", \"Description\", \"SystemWorkflow\", \"Published\", \"Delete\", \"DisplayOrder\") OVERRIDING SYSTEM VALUE VALUES (3, @t, '', false, true, false, 3) ON CONFLICT (\"Id\") DO NOTHING", ("t", "流程" + t.Suffix));
-        await app.ExecuteAsync("SELECT setval(pg_get_serial_sequence('\"Workflow\"', 'Id'), (SELECT MAX(\"Id\") FROM \"Workflow\"))");
+        await app.EnsureWorkflowAsync(3, "流程" + t.Suffix);
         var logisticsId = await ScalarAsync("SELECT \"LogisticsId\" FROM \"LogisticsFreightForwarder\" WHERE \"Id\"=@id", ("id", mappingId));
         var form = await t.Sales.GetJsonAsync($"api/reports/freightreport/workflow?freightForwarderId={forwarderId}&year={Year}&month={Month}&selectedIds={logisticsId}");
         Assert.Equal(300m + 20m, (decimal)form["applyMoney"]);

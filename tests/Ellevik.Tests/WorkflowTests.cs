@@ -48,13 +48,7 @@ public class WorkflowTests(AppFixture app)
         return (int)list.First(w => (string)w["title"] == title)["id"];
     }
 
-    /// <summary>The code names workflows by fixed ids; the row is inserted with that id once.</summary>
-    private async Task EnsureWorkflowAsync(int id, string title)
-    {
-        await app.ExecuteAsync("INSERT INTO \"Workflow\" (\"Id\", \"Title\", \"Description\", \"SystemWorkflow\", \"Published\", \"Delete\", \"DisplayOrder\") OVERRIDING SYSTEM VALUE VALUES (@id, @title, '', false, true, false, @id) ON CONFLICT (\"Id\") DO NOTHING",
-            ("id", id), ("title", title));
-        await app.ExecuteAsync("SELECT setval(pg_get_serial_sequence('\"Workflow\"', 'Id'), (SELECT MAX(\"Id\") FROM \"Workflow\"))");
-    }
+    private Task EnsureWorkflowAsync(int id, string title) => app.EnsureWorkflowAsync(id, title);
 
     /// <summary>Replaces the predefined approvers of a workflow through the routes.</summary>
     private async Task SetApproversAsync(int workflowId, params string[] userGids)
