@@ -78,7 +78,7 @@ public class ContentSiteTests(AppFixture app)
 
     #region Ads (J75, J95)
 
-    [Fact]
+    [Fact, Trait("Category", "WebSite")]
     public async Task Ads_MadeInTheBackOffice_AreShownOnTheSiteBySlug()
     {
         var typeName = Unique("横幅");
@@ -112,7 +112,7 @@ public class ContentSiteTests(AppFixture app)
         Assert.Empty(await app.NewClient().GetJsonAsync($"api/site/advertising/{slug}"));
     }
 
-    [Fact]
+    [Fact, Trait("Category", "WebSite")]
     public async Task Ads_RefuseEmptyOrDuplicateNamesAndMissingRecords()
     {
         var name = Unique("类型");
@@ -137,7 +137,7 @@ public class ContentSiteTests(AppFixture app)
 
     #region News (J76, J77, J92)
 
-    [Fact]
+    [Fact, Trait("Category", "WebSite")]
     public async Task News_MadeInTheBackOffice_IsListedOnTheSiteInTheSiteLanguage()
     {
         var categoryName = Unique("公司新闻");
@@ -175,7 +175,7 @@ public class ContentSiteTests(AppFixture app)
         AssertCode(404, await site.GetJsonAsync($"api/site/news/{gid}"), "该新闻信息不存在或已删除");
     }
 
-    [Fact]
+    [Fact, Trait("Category", "WebSite")]
     public async Task News_RefusesEmptyFieldsMissingRecordsAndUnpublishedCategories()
     {
         AssertCode(404, await app.Admin.PostJsonAsync("api/newscenter/newscategory", new { NewsCategoryName = " " }), "新闻分类名称不能为空");
@@ -201,7 +201,7 @@ public class ContentSiteTests(AppFixture app)
 
     #region Topics (J78, J79, J94)
 
-    [Fact]
+    [Fact, Trait("Category", "WebSite")]
     public async Task Topic_WithBlocks_IsShownOnTheSiteBySlug_InTheSiteLanguage()
     {
         var title = Unique("关于我们");
@@ -244,7 +244,7 @@ public class ContentSiteTests(AppFixture app)
         AssertCode(200, await app.Admin.DeleteJsonAsync($"api/topics/topic/{topicId}"));
     }
 
-    [Fact]
+    [Fact, Trait("Category", "WebSite")]
     public async Task Topics_RefuseMissingRecordsAndUnknownSlugs()
     {
         AssertCode(404, await app.Admin.GetJsonAsync("api/topics/topic/999999"), "该栏目页信息不存在或已删除");
@@ -257,7 +257,7 @@ public class ContentSiteTests(AppFixture app)
         AssertCode(404, await app.NewClient().GetJsonAsync($"api/site/topic/{Unique("none-")}"), "该栏目页信息不存在或已删除");
     }
 
-    [Fact]
+    [Fact, Trait("Category", "WebSite")]
     public async Task TopicConfig_FlatCrud()
     {
         var title = Unique("配置页");

@@ -15,9 +15,6 @@ public class RedisCacheTests(AppFixture app)
     [Fact]
     public async Task CachedEntriesAreInRedis_AndClearCacheEmptiesThem()
     {
-        if (Environment.GetEnvironmentVariable("DistributedCacheConfig__DistributedCacheType") != "Redis")
-            return;
-
         await using var redis = await ConnectionMultiplexer.ConnectAsync("127.0.0.1:6379,allowAdmin=true");
         var server = redis.GetServer(redis.GetEndPoints()[0]);
         await app.Admin.GetJsonAsync("api/localization/localeresource");

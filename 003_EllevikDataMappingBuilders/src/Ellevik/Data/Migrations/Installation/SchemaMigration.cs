@@ -66,10 +66,10 @@ public class SchemaMigration : AutoReversingMigration
     #region Aux
 
     /// <summary>
-    /// Full trading and production edition with 117 tables. It is Standard's 88 tables plus 29
+    /// Full trading and production edition with 110 tables. It is Standard's 88 tables plus 22
     /// more: brands, manufacturers, BOMs, product display fields, product comments, cloud files,
-    /// customer brands, contract shipping, exchange rates, production, URL records, store languages,
-    /// supplier quotations and prices, and the ads, news and topic tables.
+    /// customer brands, contract shipping, exchange rates, production, URL records, store languages
+    /// and supplier quotations and prices.
     /// </summary>
     private void AdvancedEditionMigration()
     {
@@ -304,22 +304,6 @@ public class SchemaMigration : AutoReversingMigration
         this.Create.TableFor<ContractCurrentAccount>();
 
         this.Create.TableFor<ContractDiscount>();
-
-        // Content tables (ads, news, topics) of the website edition, which the back office and the
-        // site area routes of this edition read as well.
-        this.Create.TableFor<AdvertisingType>();
-
-        this.Create.TableFor<Advertising>();
-
-        this.Create.TableFor<NewsCategory>();
-
-        this.Create.TableFor<News>();
-
-        this.Create.TableFor<NewsComment>();
-
-        this.Create.TableFor<Topic>();
-
-        this.Create.TableFor<TopicItem>();
     }
 
     /// <summary>
@@ -540,7 +524,7 @@ public class SchemaMigration : AutoReversingMigration
 
         this.Create.TableFor<Dept>();
 
-        // Advertising tables (also in Advanced); the type table comes before the
+        // Advertising tables are created only in this edition; the type table comes before the
         // table that references it.
         this.Create.TableFor<AdvertisingType>();
 
@@ -588,7 +572,7 @@ public class SchemaMigration : AutoReversingMigration
 
         this.Create.TableFor<DocFileMapping>();
 
-        // News tables (also in Advanced), with categories first, then news, then comments.
+        // News tables exist only in this edition, with categories first, then news, then comments.
         this.Create.TableFor<NewsCategory>();
 
         this.Create.TableFor<News>();
@@ -601,7 +585,7 @@ public class SchemaMigration : AutoReversingMigration
 
         this.Create.TableFor<StoreLanguage>();
 
-        // Topic tables (also in Advanced); attributes and values come before TopicItem.
+        // Topic tables exist only in this edition; attributes and values come before TopicItem.
         this.Create.TableFor<Topic>();
 
         this.Create.TableFor<TopicAttribute>();
