@@ -359,9 +359,12 @@ public class ContentSiteTests(AppFixture app)
         Assert.Equal("部门名称", (string)(await app.Admin.GetJsonAsync("api/localization/language/zh"))["account.dept.fields.deptName"]);
         AssertCode(404, await app.Admin.GetJsonAsync("api/localization/language/xx"), "语言类型不存在");
         AssertCode(404, await app.Admin.GetJsonAsync("api/localization/language/switch/xx"), "语言类型不存在");
+        const string errors = "SELECT count(*) FROM \"Log\" WHERE \"FullMessage\" LIKE '%FormatException%'";
+        var logged = await app.ScalarAsync(errors);
         try
         {
             AssertCode(200, await app.Admin.GetJsonAsync("api/localization/language/switch/en"));
+            Assert.Equal(logged, await app.ScalarAsync(errors));
             Assert.Null((await app.Admin.GetJsonAsync("api/localization/localeresource"))["topics.topic.fields.title"]);
         }
         finally

@@ -308,6 +308,8 @@ public class CustomerTests(AppFixture app)
         var part = (string)(await Db.SendAsync(app.Admin, HttpMethod.Post, "api/customers/customerproduct", ProductBody(partCategory, "极板" + _u, 0, null)))["data"]["gid"];
         var bom = await app.Admin.GetJsonAsync($"api/customers/customerproduct/GetBom?productCategoryBomId={bomId}");
         Assert.Equal(part, (string)bom["productList"].Single()["productGuid"]);
+        var popup = await app.Admin.GetJsonAsync($"api/customers/customerproduct/Get?customerGid={customer}&productCategoryId={categoryId}&masterProductGuid={part}&popupWindow=true");
+        Assert.Contains("$ctrl.", (string)popup["productAttributeHtml"]);
         Assert.Equal(404, (int)(await app.Admin.GetJsonAsync("api/customers/customerproduct/GetBom?productCategoryBomId=0"))["code"]);
         var bomForm = await app.Admin.GetJsonAsync($"api/customers/customerproduct/Get?customerGid={customer}&productCategoryBomId={bomId}");
         Assert.Equal(bomId, (int)bomForm["productCategoryBomId"]);

@@ -240,6 +240,7 @@ public class FinanceReportTests(AppFixture app)
         var form = await app.Admin.GetJsonAsync($"api/finance/currentaccount/create?type=income&currentAccountTypeId={t.TypeId}&bankId={t.BankId}");
         Assert.Equal("CNY", (string)form["currencyCode"]);
         Assert.Contains(form["currentAccountTypeList"], i => (string)i["value"] == t.TypeId.ToString());
+        Assert.DoesNotContain(form["currentAccountTypeList"], i => (string)i["value"] == "2");
 
         var gid = await IncomeAsync(t, 800);
         var list = await app.Admin.GetJsonAsync("api/finance/currentaccount/list?bankId=" + t.BankId);
@@ -369,6 +370,7 @@ public class FinanceReportTests(AppFixture app)
 
         Ok(await t.Sales.DeleteJsonAsync("api/finance/contractallotment/" + allotment["id"]));
         Assert.Equal(0m, (decimal)(await ContractAsync(t))["receivedAmount"]);
+        Assert.Equal(800m, Convert.ToDecimal(await ScalarAsync("SELECT \"UnAllotmentAmount\" FROM \"CurrentAccount\" WHERE \"Gid\"=@g", ("g", Guid.Parse(gid)))));
         Assert.Equal(404, (int)(await t.Sales.DeleteJsonAsync("api/finance/contractallotment/" + allotment["id"]))["code"]);
     }
 

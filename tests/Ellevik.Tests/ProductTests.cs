@@ -200,7 +200,8 @@ public class ProductTests(AppFixture app)
 
         AssertOk(await app.Admin.PutJsonAsync($"{Category}/{child}", new { SystemName = childSlug, Name = childSlug + "x", Published = true, SelectParentProductCategory = Array.Empty<string>(), Locales = Array.Empty<object>() }));
         Assert.NotNull(Find(await app.Admin.GetJsonAsync($"{Category}/list"), childSlug + "x"));
-        AssertOk(await app.Admin.PutJsonAsync($"{Category}/{child}", new { SystemName = childSlug, Name = childSlug, Published = true, SelectParentProductCategory = new[] { parent }, Locales = Array.Empty<object>() }));
+        // An unpublished child still holds its parent back.
+        AssertOk(await app.Admin.PutJsonAsync($"{Category}/{child}", new { SystemName = childSlug, Name = childSlug, Published = false, SelectParentProductCategory = new[] { parent }, Locales = Array.Empty<object>() }));
 
         Assert.Equal("请先删除下级分类信息", (string)(await app.Admin.DeleteJsonAsync($"{Category}/{parent}"))["msg"]);
         AssertOk(await app.Admin.DeleteJsonAsync($"{Category}/{child}"));

@@ -226,14 +226,23 @@ public class ProductionShippingTests(AppFixture app)
         await admin.PostJsonAsync("api/purchases/purchase/StartPurchase", new { Gid = priced, PlannedCompletionDate = Later });
         var form = await admin.GetJsonAsync($"api/purchases/purchaseprice/{priced}");
         var line = (int)form["purchaseProductList"][0]["id"];
+        // Costs in MYR (rate 0.65) on a USD contract (rate 7.2): the order keeps that currency and rate.
         var receive = await admin.PostJsonAsync("api/purchases/purchaseprice/completedPurchase", new
         {
             Gid = priced,
             CompletedDate = Today,
-            PurchaseProductList = new[] { new Dictionary<string, object> { ["id"] = line, ["inStorageQuantity"] = 2 } }
+            Type = 3,
+            CostCurrencyId = 3,
+            PurchaseProductList = new[] { new Dictionary<string, object> { ["id"] = line, ["inStorageQuantity"] = 2, ["productCost"] = 72 } }
         });
         Assert.Equal(200, (int)receive["code"]);
         Assert.Equal("已完成", (string)(await admin.GetJsonAsync($"api/purchases/purchase/detail/{priced}"))["purchaseStatus"]);
+        var order = "select {0} from \"Order\" where \"Id\" = (select \"OrderId\" from \"Purchase\" where \"Gid\" = @g)";
+        var g = ("g", (object)Guid.Parse(priced));
+        Assert.Equal(3, await ScalarAsync(string.Format(order, "\"CostCurrencyId\""), g));
+        var rate = (decimal)await app.ScalarAsync(string.Format(order, "\"CostCurrencyRate\""), g);
+        Assert.Equal(0.0903m, Math.Round(rate, 4));
+        Assert.Equal(Math.Round(72 * 5 * rate, 2), (decimal)await app.ScalarAsync(string.Format(order, "\"OrderTotalCostMoney\""), g));
     }
 
     [Fact]
@@ -405,6 +414,14 @@ public class ProductionShippingTests(AppFixture app)
         Assert.Equal("已完成", (string)(await admin.GetJsonAsync($"api/ship/logistics/detail/{gid}"))["logisticsStatusText"]);
         Assert.Equal(200, (int)(await admin.GetJsonAsync($"api/ship/logistics/DeleteLoadingContainerProduct?logisticsGuid={gid}&logisticsContainerId={container}"))["code"]);
         Assert.Empty((await admin.GetJsonAsync($"api/ship/logistics/detail/{gid}"))["logisticsContainerList"]);
+
+        // Repair operations move the shipment back before loading, refresh the stats and log it on the contract.
+        foreach (var (type, status) in new[] { (22, 20), (21, 10) })
+        {
+            Assert.Equal(200, (int)(await admin.PostJsonAsync("api/common/operationexchandler", new { OperateType = type, LogisticsNo = (string)loaded["logisticsNo"] }))["code"]);
+            Assert.Equal(status, (int)(await admin.GetJsonAsync($"api/ship/logistics/detail/{gid}"))["logisticsStatusId"]);
+        }
+        Assert.Contains((await admin.GetJsonAsync("api/contract/log/list?contractGid=" + c.ContractGid))["dataSource"], l => ((string)l["fullMessage"]).EndsWith("退回到待安排"));
     }
 
     [Fact]

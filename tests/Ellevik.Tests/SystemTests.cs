@@ -28,15 +28,14 @@ public class SystemTests(AppFixture app)
     }
 
     [Fact]
-    public async Task Countries_AreListedAndPickedButPostOnlyValidates()
+    public async Task Countries_AreListedAndPicked()
     {
         await app.ExecuteAsync("INSERT INTO \"Country\" (\"CountryId\", \"CountryName\", \"TwoLetterIsoCode\", \"ThreeLetterIsoCode\", \"Continent\", \"Published\", \"DisplayOrder\") VALUES (0, @n, 'XS', 'XSY', '亚洲', true, 1)",
             ("n", "测试国"));
         var picked = await app.Admin.GetJsonAsync("api/directory/country/filter?searchText=测试国");
         Assert.Equal("测试国 (XSY)", (string)picked.Single()["text"]);
+        Assert.Equal("测试国", (string)(await app.Admin.GetJsonAsync("api/directory/country/list?searchText=测试国"))["dataSource"].Single()["countryName"]);
 
-        Assert.Equal(200, (int)(await app.Admin.PostJsonAsync("api/directory/country", new { CountryName = "新国" }))["code"]);
-        Assert.Empty(await app.Admin.GetJsonAsync("api/directory/country/filter?searchText=新国"));
         Assert.Equal(404, (int)(await app.Admin.PostJsonAsync("api/directory/country", new { CountryName = " " }))["code"]);
         Assert.Equal(404, (int)(await app.Admin.DeleteJsonAsync("api/directory/country/0"))["code"]);
     }

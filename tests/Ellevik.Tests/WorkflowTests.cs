@@ -410,6 +410,15 @@ public class WorkflowTests(AppFixture app)
 
         var brands = (await sales.GetJsonAsync($"api/customers/customerbrand/list?customerGid={customerGid}"))["data"];
         Assert.Equal(brandName, (string)brands.Single()["item2"]);
+
+        // A rejected request links nothing.
+        var otherName = "WfBrand" + Unique();
+        await app.Admin.PostJsonAsync("api/brands/brand", new { BrandNo = otherName, BrandName = otherName, Active = true });
+        var otherId = (int)(await app.Admin.GetJsonAsync($"api/brands/brand/list?searchText={otherName}"))["dataSource"].Single()["id"];
+        Assert.Equal(200, (int)(await sales.PostJsonAsync("api/customers/customerbrand/apply", new { CustomerGid = customerGid, SelectedBrand = new { Value = otherId.ToString(), Text = otherName }, Description = "新品牌" }))["code"]);
+        var rejected = (string)(await sales.GetJsonAsync($"{Approval}/list?type=0&searchText={customerName}"))["dataSource"].First(a => (string)a["gid"] != gid)["gid"];
+        Assert.Equal(200, (int)(await AuditAsync(user72, rejected, await StepIdAsync(user72, rejected, 1), 30))["code"]);
+        Assert.Equal(brandName, (string)(await sales.GetJsonAsync($"api/customers/customerbrand/list?customerGid={customerGid}"))["data"].Single()["item2"]);
     }
 
     [Fact]

@@ -147,6 +147,7 @@ namespace Ellevik.Api.Controllers
                         {
                             order.CostCurrencyId = model.CostCurrencyId;
                             order.CostCurrencyRate = costCurrency.Rate / contract.Rate;
+                            await _orderService.UpdateAsync(order);
                         }
                         orderProduct.ProductCost = productCost;
                         await _orderProductService.UpdateAsync(orderProduct);

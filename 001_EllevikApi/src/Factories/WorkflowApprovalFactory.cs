@@ -300,7 +300,7 @@ namespace Ellevik.Api.Factories
                     }
                     #endregion
                 }
-                else if (workflowApproval.WorkflowId == 8)
+                else if (workflowApproval.WorkflowId == 8 && workflowApproval.Passed)
                 {
                     #region 客户提交新品牌的审批流程
                     // In workflow 8, EntityId is the customer id and AssoData holds the brand id

@@ -621,7 +621,7 @@ namespace Ellevik.Services.Account
 			// Roles are cached per user in the short-term cache and keyed by the user.
 			return await _shortTermCacheManager.GetAsync(async () => await _userRoleRepository.GetAllAsync((IQueryable<UserRole> query) => from crm in query
 			where crm.UserinfoId == userinfo.Id
-			select crm), EllevikUserinfoServicesDefaults.UserinfoRolesCacheKey, userinfo);
+			select crm), EllevikUserinfoServicesDefaults.UserinfoRolesCacheKey, userinfo, showHidden);
 		}
 
 		public virtual async Task<IList<UserinfoPassword>> GetUserinfoPasswordsAsync(int? userinfoId = null, PasswordFormat? passwordFormat = null, int? passwordsToReturn = null)

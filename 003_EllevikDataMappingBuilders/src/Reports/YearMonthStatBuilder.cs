@@ -13,7 +13,7 @@ public class YearMonthStatBuilder : EllevikEntityBuilder<YearMonthStat>
 {
     public override void MapEntity(CreateTableExpressionBuilder table)
     {
-        // Each row belongs to a store, and deleting the store deletes its YearMonthStat rows.
-        table.WithColumn(nameof(YearMonthStat.StoreId)).AsInt32().ForeignKey<Store>(onDelete: Rule.Cascade);
+        // StoreId 0 holds the rows of all stores together, so the column is no foreign key.
+        table.WithColumn(nameof(YearMonthStat.StoreId)).AsInt32();
     }
 }

@@ -39,6 +39,7 @@ public class CustomerProductController : BaseAuthorizeController
     private IProductDisplayFieldFactory _productDisplayFieldFactory;
     private IWorkflowApprovalFactory _workflowApprovalFactory;
     private IBrandModelFactory _brandModelFactory;
+    private IProductBomFactory _productBomFactory;
 
     public CustomerProductController(IProductCategoryService productCategoryService,
         ICustomerService customerService,
@@ -50,7 +51,8 @@ public class CustomerProductController : BaseAuthorizeController
         IProductModelFactory productModelFactory,
         IProductDisplayFieldFactory productDisplayFieldFactory,
         IWorkflowApprovalFactory workflowApprovalFactory,
-        IBrandModelFactory brandModelFactory)
+        IBrandModelFactory brandModelFactory,
+        IProductBomFactory productBomFactory)
     {
         _productCategoryService = productCategoryService;
         _customerService = customerService;
@@ -64,6 +66,7 @@ public class CustomerProductController : BaseAuthorizeController
         _productDisplayFieldFactory = productDisplayFieldFactory;
         _workflowApprovalFactory = workflowApprovalFactory;
         _brandModelFactory = brandModelFactory;
+        _productBomFactory = productBomFactory;
     }
 
     [HttpGet("Get")]
@@ -117,6 +120,7 @@ public class CustomerProductController : BaseAuthorizeController
         
         if (popupWindow)
         {
+            model.ProductAttributeHtml = await _productBomFactory.PrepareProductBomHtmlForFormAsync(productCategoryId);
             model.ProductAttributeHtml = model.ProductAttributeHtml.Replace("ctrl", "$ctrl");
         }
 

@@ -183,6 +183,7 @@ namespace Ellevik.Api.Controllers.Finance
             await _contractCurrentAccountMappingService.DeleteAsync(contractCurrentAccountMapping);
             var currentAccount = await _currentAccountService.GetEntityByIdAsync(contractCurrentAccountMapping.CurrentAccountId);
             currentAccount!.CompleteAllotment = false;
+            currentAccount.UnAllotmentAmount = currentAccount.Money - (await _contractCurrentAccountMappingService.GetListByCurrentAccountIdAsync(currentAccount.Id)).Sum(ac => ac.Money);
             await _currentAccountService.UpdateAsync(currentAccount);
             await _contractService.CalculateTotalReceivedAmountAsync(contractCurrentAccountMapping.ContractId);
             await _paymentFactory.CalculateTotalReceivedAmountAsync(contractCurrentAccountMapping.ContractId);

@@ -205,7 +205,7 @@ namespace Ellevik.Api.Controllers.Products
 
             // Every category is loaded in one page (pageSize int.MaxValue) to look for direct
             // children.
-            var productCategoryList = (await _productCategoryService.GetPagedListAsync("", false, 0, int.MaxValue, false)).ToList();
+            var productCategoryList = (await _productCategoryService.GetPagedListAsync("", false, 0, int.MaxValue, true)).ToList();
             var pList = productCategoryList.FindAll(pc => pc.ParentProductCategoryId == productCategory.Id);
             // Deletion is refused while any category names this one as its parent. Only direct
             // children are checked.

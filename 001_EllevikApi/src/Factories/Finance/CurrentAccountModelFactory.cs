@@ -455,7 +455,7 @@ namespace Ellevik.Api.Factories.Finance
         {
             var currentAccountTypeList = new List<SelectListItem>();
 
-            foreach (var currentAccountType in await _currentAccountTypeService.GetListAsync(isAccountIncome))
+            foreach (var currentAccountType in await _currentAccountTypeService.GetListAsync(isAccountIncome, false))
             {
                 currentAccountTypeList.Add(new SelectListItem
                 {

@@ -17,10 +17,11 @@ public partial record BasePagedModel : BaseEllevikModel
     #region Methods
 
     /// <summary>
-    /// 载入分页信息（数据由调用方设置到 DataSource）
+    /// 载入分页信息；调用方未设置 DataSource 时以当前页数据填充
     /// </summary>
     public void LoadPagedList<T>(IPagedList<T> pagedList)
     {
+        DataSource ??= pagedList;
         Page = pagedList.PageIndex + 1;
         PageSize = pagedList.PageSize;
         Total = pagedList.TotalCount;
