@@ -4,7 +4,7 @@ using Xunit;
 namespace Ellevik.Tests;
 
 /// <summary>
-/// J01, J02, J05-J09, J85: password sign-in, departments, roles, users, role rights, my profile and
+/// Password sign-in, departments, roles, users, role rights, my profile and
 /// the menu modules, each on data made through the routes.
 /// </summary>
 [Collection("app")]
@@ -49,7 +49,7 @@ public class AccountTests(AppFixture app)
         => tree.SelectTokens("$..children[*]").Concat(tree.Children()).FirstOrDefault(n => (string)n["id"] == id);
 
     [Fact]
-    public async Task J01_UserMadeThroughTheRoutes_SignsInWithPassword()
+    public async Task UserMadeThroughTheRoutes_SignsInWithPassword()
     {
         var name = Unique("u");
         var gid = await CreateUserAsync(name, "Pw-1234");
@@ -62,7 +62,7 @@ public class AccountTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J01_Login_RefusesUnknownUserWrongPasswordAndUserOfAnotherStore()
+    public async Task Login_RefusesUnknownUserWrongPasswordAndUserOfAnotherStore()
     {
         var client = app.NewClient();
         var unknown = await client.PostJsonAsync("api/auth/login", new { LoginName = Unique("none"), Password = "x" });
@@ -82,7 +82,7 @@ public class AccountTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J02_InactiveUser_SignsInButIsNobody()
+    public async Task InactiveUser_SignsInButIsNobody()
     {
         var name = Unique("u");
         Assert.Equal(200, (int)(await app.Admin.PostJsonAsync("api/account/userinfo", new { Username = name, OriginalPassword = "p", Active = false }))["code"]);
@@ -93,7 +93,7 @@ public class AccountTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J05_Departments_CreateEditListAndDelete()
+    public async Task Departments_CreateEditListAndDelete()
     {
         var parentName = Unique("部门");
         Assert.Equal(200, (int)(await app.Admin.PostJsonAsync("api/account/dept", new { DeptName = parentName }))["code"]);
@@ -117,7 +117,7 @@ public class AccountTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J05_Departments_RefuseEmptyNameMissingIdAndDeleteWithChildrenOrUsers()
+    public async Task Departments_RefuseEmptyNameMissingIdAndDeleteWithChildrenOrUsers()
     {
         var empty = await app.Admin.PostJsonAsync("api/account/dept", new { DeptName = " " });
         Assert.Equal((404, "部门名称不能为空"), ((int)empty["code"], (string)empty["msg"]));
@@ -144,7 +144,7 @@ public class AccountTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J06_Roles_CreateEditAndDelete()
+    public async Task Roles_CreateEditAndDelete()
     {
         var name = Unique("角色");
         var gid = await CreateRoleAsync(name);
@@ -159,7 +159,7 @@ public class AccountTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J06_Roles_RefuseEmptyOrTakenNameMissingRoleAndTheAdminRole()
+    public async Task Roles_RefuseEmptyOrTakenNameMissingRoleAndTheAdminRole()
     {
         var empty = await app.Admin.PostJsonAsync("api/account/role", new { RoleName = "" });
         Assert.Equal("用户角色名称不能为空", (string)empty["msg"]);
@@ -186,7 +186,7 @@ public class AccountTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J06_ModuleController_WorksOnRoles()
+    public async Task ModuleController_WorksOnRoles()
     {
         var name = Unique("角色");
         Assert.Equal(200, (int)(await app.Admin.PostJsonAsync("api/account/module", new { RoleName = name }))["code"]);
@@ -201,7 +201,7 @@ public class AccountTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J07_Users_CreateEditResetPasswordAndDelete()
+    public async Task Users_CreateEditResetPasswordAndDelete()
     {
         var role1 = await CreateRoleAsync(Unique("角色"));
         var role2 = await CreateRoleAsync(Unique("角色"));
@@ -235,7 +235,7 @@ public class AccountTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J07_Users_RefuseEmptyNameAndMissingUser()
+    public async Task Users_RefuseEmptyNameAndMissingUser()
     {
         Assert.Equal("用户名不能为空", (string)(await app.Admin.PostJsonAsync("api/account/userinfo", new { Username = " " }))["msg"]);
 
@@ -248,7 +248,7 @@ public class AccountTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J08_RoleRights_ShowInTheTreeAndGateANonAdminUser()
+    public async Task RoleRights_ShowInTheTreeAndGateANonAdminUser()
     {
         var modules = await app.Admin.GetJsonAsync("api/configuration/moduleconfig/list");
         var bank = modules.SelectTokens("$..children[*]").First(m => (string)m["moduleSystemName"] == "finance_bank");
@@ -276,7 +276,7 @@ public class AccountTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J08_RoleRights_RefuseAMissingRole()
+    public async Task RoleRights_RefuseAMissingRole()
     {
         var missing = Guid.NewGuid().ToString("N");
         Assert.Equal(404, (int)(await app.Admin.GetJsonAsync($"api/account/rolemodule/{missing}"))["code"]);
@@ -284,7 +284,7 @@ public class AccountTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J09_MyProfileAndPassword()
+    public async Task MyProfileAndPassword()
     {
         var name = Unique("u");
         var gid = await CreateUserAsync(name, "old");
@@ -302,7 +302,7 @@ public class AccountTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J09_MyProfile_RefusesOtherUsersAndAWrongOldPassword()
+    public async Task MyProfile_RefusesOtherUsersAndAWrongOldPassword()
     {
         var name = Unique("u");
         var gid = await CreateUserAsync(name, "old");
@@ -317,7 +317,7 @@ public class AccountTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J85_MenuModules_CreateEditListAndDelete()
+    public async Task MenuModules_CreateEditListAndDelete()
     {
         var systemName = Unique("test_");
         var post = await app.Admin.PostJsonAsync("api/configuration/moduleconfig", new
@@ -344,7 +344,7 @@ public class AccountTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J85_MenuModules_RefuseTakenSystemNameAndMissingModule()
+    public async Task MenuModules_RefuseTakenSystemNameAndMissingModule()
     {
         var taken = await app.Admin.PostJsonAsync("api/configuration/moduleconfig", new { ModuleName = "x", ModuleSystemName = "dashboard" });
         Assert.Equal((409, "模块系统名称已存在"), ((int)taken["code"], (string)taken["msg"]));

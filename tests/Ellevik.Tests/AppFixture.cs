@@ -98,13 +98,55 @@ public sealed class AppFixture : IAsyncLifetime
     /// <summary>Reads one value straight from the test database (null for no row or a NULL value).</summary>
     public async Task<object> ScalarAsync(string sql, params (string name, object value)[] parameters)
     {
+        var value = (await RowsAsync(sql, parameters)).FirstOrDefault()?[0];
+        return value is DBNull ? null : value;
+    }
+
+    /// <summary>Reads rows straight from the test database (ids and links the routes don't show).</summary>
+    public async Task<List<object[]>> RowsAsync(string sql, params (string name, object value)[] parameters)
+    {
         await using var connection = new NpgsqlConnection(ConnectionString);
         await connection.OpenAsync();
         await using var command = new NpgsqlCommand(sql, connection);
         foreach (var (n, v) in parameters)
             command.Parameters.AddWithValue(n, v);
-        var value = await command.ExecuteScalarAsync();
-        return value is DBNull ? null : value;
+        var rows = new List<object[]>();
+        await using var reader = await command.ExecuteReaderAsync();
+        do
+        {
+            while (await reader.ReadAsync())
+            {
+                var row = new object[reader.FieldCount];
+                reader.GetValues(row);
+                rows.Add(row);
+            }
+        } while (await reader.NextResultAsync());
+        return rows;
+    }
+
+    /// <summary>
+    /// Payment methods (1 and 2 need no contract approval) and progress-payment types, which no route
+    /// creates; inserted once with these ids.
+    /// </summary>
+    public Task EnsurePaymentTermsAsync() => ExecuteAsync("""
+        INSERT INTO "PaymentMethod" ("Id","PaymentMethodName","Active","DisplayOrder") OVERRIDING SYSTEM VALUE VALUES (1,'T/T',true,1),(2,'L/C',true,2),(3,'D/P',true,3) ON CONFLICT DO NOTHING;
+        INSERT INTO "ProgressPayment" ("Id","ProgressPaymentName","Active","DisplayOrder") OVERRIDING SYSTEM VALUE VALUES (1,'定金',true,1),(2,'尾款',true,2),(3,'中期款',true,3),(4,'运费',true,4) ON CONFLICT DO NOTHING;
+        SELECT setval(pg_get_serial_sequence('"PaymentMethod"','Id'), 3), setval(pg_get_serial_sequence('"ProgressPayment"','Id'), 4);
+        """);
+
+    /// <summary>
+    /// In store 1 the first step of a request started by the code (ApprovalWorkflowAsync) goes to user 72
+    /// when the submitter has no department (users made through the route have none), whatever the
+    /// predefined list says. User 72 is inserted with that id once; returns a client signed in as it.
+    /// </summary>
+    public async Task<HttpClient> User72Async()
+    {
+        await ExecuteAsync("INSERT INTO \"Userinfo\" (\"Id\", \"Gid\", \"Realname\", \"Username\", \"Mobile\", \"LanguageId\", \"StoreId\", \"DeptId\", \"PictureId\", \"IsAdmin\", \"IsSystemAccount\", \"RequireReLogin\", \"Active\", \"Deleted\", \"CreatedUtc\", \"LastActivityDateUtc\") OVERRIDING SYSTEM VALUE VALUES (72, @gid, '部门审批72', 'user72', '13972000072', 1, 1, 0, 0, false, false, false, true, false, now(), now()) ON CONFLICT (\"Id\") DO NOTHING",
+            ("gid", Guid.NewGuid()));
+        await ExecuteAsync("SELECT setval(pg_get_serial_sequence('\"Userinfo\"', 'Id'), (SELECT MAX(\"Id\") FROM \"Userinfo\"))");
+        var user72 = NewClient();
+        Assert.Equal(200, (int)(await SignInAsync(user72, "13972000072"))["code"]);
+        return user72;
     }
 
     public async Task DisposeAsync()

@@ -8,7 +8,7 @@ using Xunit;
 namespace Ellevik.Tests;
 
 /// <summary>
-/// J75-J84, J91-J96: ads, news, topics, cloud files, uploads, localization and the public site area.
+/// Ads, news, topics, cloud files, uploads, localization and the public site area.
 /// </summary>
 [Collection("app")]
 public class ContentSiteTests(AppFixture app)
@@ -76,7 +76,7 @@ public class ContentSiteTests(AppFixture app)
         return (int)FindInTree(await app.Admin.GetJsonAsync("api/topics/topic/list"), "title", title)["id"];
     }
 
-    #region Ads (J75, J95)
+    #region Ads
 
     [Fact, Trait("Category", "WebSite")]
     public async Task Ads_MadeInTheBackOffice_AreShownOnTheSiteBySlug()
@@ -135,7 +135,7 @@ public class ContentSiteTests(AppFixture app)
 
     #endregion
 
-    #region News (J76, J77, J92)
+    #region News
 
     [Fact, Trait("Category", "WebSite")]
     public async Task News_MadeInTheBackOffice_IsListedOnTheSiteInTheSiteLanguage()
@@ -199,7 +199,7 @@ public class ContentSiteTests(AppFixture app)
 
     #endregion
 
-    #region Topics (J78, J79, J94)
+    #region Topics
 
     [Fact, Trait("Category", "WebSite")]
     public async Task Topic_WithBlocks_IsShownOnTheSiteBySlug_InTheSiteLanguage()
@@ -276,7 +276,7 @@ public class ContentSiteTests(AppFixture app)
 
     #endregion
 
-    #region Cloud files and uploads (J80, J81)
+    #region Cloud files and uploads
 
     [Fact]
     public async Task CloudFiles_CategoryAndFiles_AreListed()
@@ -344,7 +344,7 @@ public class ContentSiteTests(AppFixture app)
 
     #endregion
 
-    #region Localization (J82, J83, J84)
+    #region Localization
 
     [Fact]
     public async Task UiTexts_FollowTheWorkingLanguage()
@@ -421,7 +421,7 @@ public class ContentSiteTests(AppFixture app)
 
     #endregion
 
-    #region Site area (J91, J93, J96)
+    #region Site area
 
     [Fact]
     public async Task SiteGeneral_GivesStoreMenusLanguagesAndTexts_InTheSiteLanguage()

@@ -77,23 +77,18 @@ public class ContractOrderTests
         var tag = U();
         await _app.ExecuteAsync("insert into \"Country\"(\"CountryName\",\"TwoLetterIsoCode\",\"ThreeLetterIsoCode\",\"Continent\",\"CountryId\",\"Published\",\"DisplayOrder\") values (@n,'MY','MYS','亚洲',0,true,1)", ("n", "马来西亚" + tag));
         r.CountryId = await IdAsync("select \"Id\" from \"Country\" where \"CountryName\"=@n", ("n", "马来西亚" + tag));
-        foreach (var (code, name, rate) in new[] { ("MYR", "林吉特", 0.65m), ("USD", "美元", 7.2m) })
-            await _app.ExecuteAsync("insert into \"Currency\"(\"CurrencyName\",\"CurrencyCode\",\"DisplayLocale\",\"Rate\",\"CurrencyId\",\"Active\",\"DisplayOrder\") select @n,@c,'en-US',@r,0,true,2 where not exists (select 1 from \"Currency\" where \"CurrencyCode\"=@c)",
-                ("n", name), ("c", code), ("r", rate));
-        r.UsdId = await IdAsync("select \"Id\" from \"Currency\" where \"CurrencyCode\"='USD' order by \"Id\" limit 1");
-        foreach (var name in new[] { "T/T", "L/C", "D/P" })
-            await _app.ExecuteAsync("insert into \"PaymentMethod\"(\"PaymentMethodName\",\"Active\",\"DisplayOrder\") values (@n,true,1)", ("n", name + tag));
+        r.UsdId = 2; // the fixture's USD
+        await _app.EnsurePaymentTermsAsync();
         r.StandardPaymentId = 1;
-        r.OtherPaymentId = await IdAsync("select \"Id\" from \"PaymentMethod\" where \"PaymentMethodName\"=@n", ("n", "D/P" + tag));
-        await _app.ExecuteAsync("insert into \"ProgressPayment\"(\"ProgressPaymentName\",\"Active\",\"DisplayOrder\") values (@n,true,1)", ("n", "定金" + tag));
-        r.ProgressId = await IdAsync("select \"Id\" from \"ProgressPayment\" where \"ProgressPaymentName\"=@n", ("n", "定金" + tag));
+        r.OtherPaymentId = 3;
+        r.ProgressId = 1;
         await _app.ExecuteAsync("insert into \"ChargeType\"(\"ChargeTypeName\",\"IsIncome\",\"Published\",\"DisplayOrder\") values (@n,false,true,1)", ("n", "运费" + tag));
         r.ChargeTypeId = await IdAsync("select \"Id\" from \"ChargeType\" where \"ChargeTypeName\"=@n", ("n", "运费" + tag));
         await _app.ExecuteAsync("insert into \"Discount\"(\"DiscountName\",\"CurrencyId\") values (@n,1)", ("n", "返利" + tag));
         r.DiscountId = await IdAsync("select \"Id\" from \"Discount\" where \"DiscountName\"=@n", ("n", "返利" + tag));
         await _app.ExecuteAsync("insert into \"PictureType\"(\"PictureKeyGroup\",\"PictureTypeName\") values ('Order',@n)", ("n", "图纸" + tag));
         r.PictureTypeId = await IdAsync("select \"Id\" from \"PictureType\" where \"PictureTypeName\"=@n", ("n", "图纸" + tag));
-        // warehouse 1 takes finished production (J43) and allocated batteries (J40)
+        // warehouse 1 takes finished production and allocated batteries
         await _app.ExecuteAsync("insert into \"Warehouse\"(\"WarehouseNo\",\"WarehouseName\") select @n,@n where not exists (select 1 from \"Warehouse\" where \"Id\"=1)", ("n", "W" + tag));
 
         // customer, category and product through their routes
@@ -129,7 +124,7 @@ public class ContractOrderTests
         return (string)product["data"]["gid"];
     }
 
-    /// <summary>Product P-Lead-1# with submitted offers of suppliers 2 (CNY) and 1 (USD), as J27 makes them.</summary>
+    /// <summary>Product P-Lead-1# with submitted offers of suppliers 2 (CNY) and 1 (USD), as the quotation routes make them.</summary>
     private async Task EnsureLeadOffersAsync(Refs r)
     {
         if (await ScalarAsync("select \"Id\" from \"Product\" where \"ProductNo\"='P-Lead-1#' limit 1") == null)
@@ -187,7 +182,7 @@ public class ContractOrderTests
             ["ProgressPaymentId"] = r.ProgressId.ToString(), ["FreightPremium"] = amount.ToString(), ["Deadline"] = "30"
         });
 
-    /// <summary>The customer-library row of the product is approved through J23, so submitting needs no approval.</summary>
+    /// <summary>The customer-library row of the product is approved through its audit route, so submitting needs no approval.</summary>
     private async Task ApproveCustomerProductAsync(string customerGid, string productNo)
     {
         var rows = (await Admin.GetJsonAsync($"api/customers/customerproduct/list?customerGid={customerGid}&s={(await RefsAsync()).SystemName}"))["dataSource"];
@@ -211,7 +206,7 @@ public class ContractOrderTests
     #endregion
 
     [Fact]
-    public async Task Contract_is_created_edited_listed_and_deleted()
+    public async Task Contract_IsCreatedEditedListedAndDeleted()
     {
         var r = await RefsAsync();
         var form = await Admin.GetJsonAsync("api/contracts/contract/create");
@@ -248,7 +243,7 @@ public class ContractOrderTests
     }
 
     [Fact]
-    public async Task Contract_routes_refuse_missing_number_and_unknown_contracts()
+    public async Task Contract_RoutesRefuseMissingNumberAndUnknownContracts()
     {
         var r = await RefsAsync();
         var empty = await Admin.PostJsonAsync("api/contracts/contract", new { ContractNo = "", SelectedCustomer = new { Value = r.CustomerGid }, Attributes = Array.Empty<object>() });
@@ -261,7 +256,7 @@ public class ContractOrderTests
     }
 
     [Fact]
-    public async Task Payment_terms_are_added_edited_and_removed()
+    public async Task PaymentTerms_AreAddedEditedAndRemoved()
     {
         var r = await RefsAsync();
         var (contract, _) = await NewContractAsync(r);
@@ -295,7 +290,7 @@ public class ContractOrderTests
     }
 
     [Fact]
-    public async Task Discounts_lower_the_contract_total_and_charges_are_kept()
+    public async Task Discounts_LowerTheContractTotalAndChargesAreKept()
     {
         var r = await RefsAsync();
         var (contract, _) = await NewContractAsync(r);
@@ -334,7 +329,7 @@ public class ContractOrderTests
     }
 
     [Fact]
-    public async Task Contract_documents_are_uploaded_listed_and_deleted_and_the_log_is_kept()
+    public async Task ContractDocuments_AreUploadedListedAndDeletedAndTheLogIsKept()
     {
         var r = await RefsAsync();
         var (contract, _) = await NewContractAsync(r);
@@ -359,7 +354,7 @@ public class ContractOrderTests
     }
 
     [Fact]
-    public async Task Contract_settings_and_attributes_are_kept_and_shown_on_the_contract()
+    public async Task ContractSettingsAndAttributes_AreKeptAndShownOnTheContract()
     {
         var r = await RefsAsync();
         Assert.Equal(200, (int)(await Admin.PostJsonAsync("api/contractsettings/Post", new { AutoContractNoEnabled = true, StartDateEnabled = true }))["code"]);
@@ -406,7 +401,7 @@ public class ContractOrderTests
     }
 
     [Fact]
-    public async Task Orders_are_made_one_per_category_edited_listed_and_deleted()
+    public async Task Orders_AreMadeOnePerCategoryEditedListedAndDeleted()
     {
         var r = await RefsAsync();
         var (contract, contractNo) = await NewContractAsync(r);
@@ -441,7 +436,7 @@ public class ContractOrderTests
     }
 
     [Fact]
-    public async Task Order_lines_are_picked_and_totals_follow()
+    public async Task OrderLines_ArePickedAndTotalsFollow()
     {
         var r = await RefsAsync();
         var (contract, _) = await NewContractAsync(r);
@@ -496,7 +491,7 @@ public class ContractOrderTests
     }
 
     [Fact]
-    public async Task Bom_picking_lists_the_products_of_the_basic_configuration_category()
+    public async Task BomPicking_ListsTheProductsOfTheBasicConfigurationCategory()
     {
         var r = await RefsAsync();
         var main = "bom" + U();
@@ -518,7 +513,7 @@ public class ContractOrderTests
     }
 
     [Fact]
-    public async Task Submit_is_refused_without_orders_with_an_empty_order_or_with_payments_off_the_total()
+    public async Task Submit_IsRefusedWithoutOrdersWithAnEmptyOrderOrWithPaymentsOffTheTotal()
     {
         var r = await RefsAsync();
         var (contract, _) = await NewContractAsync(r);
@@ -533,7 +528,7 @@ public class ContractOrderTests
     }
 
     [Fact]
-    public async Task Submitted_contract_is_sent_back_then_confirmed_into_production()
+    public async Task SubmittedContract_IsSentBackThenConfirmedIntoProduction()
     {
         var r = await RefsAsync();
         var (contract, _, order, _) = await ReadyContractAsync(r);
@@ -568,7 +563,7 @@ public class ContractOrderTests
     }
 
     [Fact]
-    public async Task Confirmation_needs_the_deposit_from_a_user_without_the_leader_right()
+    public async Task Confirmation_NeedsTheDepositFromAUserWithoutTheLeaderRight()
     {
         var r = await RefsAsync();
         var (contract, _, _, _) = await ReadyContractAsync(r);
@@ -584,7 +579,7 @@ public class ContractOrderTests
     }
 
     [Fact]
-    public async Task Submit_with_a_non_standard_payment_goes_to_approval()
+    public async Task Submit_WithANonStandardPaymentGoesToApproval()
     {
         var r = await RefsAsync();
         if (await ScalarAsync("select \"Id\" from \"Workflow\" where \"Id\"=1") == null)
@@ -602,7 +597,7 @@ public class ContractOrderTests
     }
 
     [Fact]
-    public async Task Order_overview_copy_and_approval()
+    public async Task Order_OverviewCopyAndApproval()
     {
         var r = await RefsAsync();
         var (contract, contractNo) = await NewContractAsync(r);
@@ -637,7 +632,7 @@ public class ContractOrderTests
     }
 
     [Fact]
-    public async Task Order_pictures_are_uploaded_listed_and_deleted()
+    public async Task OrderPictures_AreUploadedListedAndDeleted()
     {
         var r = await RefsAsync();
         var (contract, _) = await NewContractAsync(r);
@@ -659,7 +654,7 @@ public class ContractOrderTests
     }
 
     [Fact]
-    public async Task Warehouse_returned_checks_state_and_quantities_of_a_produced_order()
+    public async Task WarehouseReturned_ChecksStateAndQuantitiesOfAProducedOrder()
     {
         var r = await RefsAsync();
         var (contract, _, order, _) = await ReadyContractAsync(r);
@@ -691,7 +686,7 @@ public class ContractOrderTests
     }
 
     [Fact]
-    public async Task Warehouse_returned_books_the_upbattery_child_of_a_produced_line()
+    public async Task WarehouseReturned_BooksTheUpbatteryChildOfAProducedLine()
     {
         var r = await RefsAsync();
         // an 'upbattery' component, and a product of the contract category built from it through a BOM slot of a category of its own
@@ -736,7 +731,7 @@ public class ContractOrderTests
     }
 
     [Fact]
-    public async Task Repair_operations_move_contracts_back_and_refresh_orders()
+    public async Task RepairOperations_MoveContractsBackAndRefreshOrders()
     {
         var r = await RefsAsync();
         var (contract, contractNo, order, orderNo) = await ReadyContractAsync(r);

@@ -1,13 +1,12 @@
 using System.Net.Http.Headers;
 using Newtonsoft.Json.Linq;
-using Npgsql;
 using OfficeOpenXml;
 using Xunit;
 
 namespace Ellevik.Tests;
 
 /// <summary>
-/// J17-J24: customers, their contacts, documents, work log, brands (through approval), product
+/// Customers, their contacts, documents, work log, brands (through approval), product
 /// library and its approval, customer attributes and settings.
 /// </summary>
 [Collection("app")]
@@ -200,10 +199,7 @@ public class CustomerTests(AppFixture app)
     public async Task CustomerBrand_ApplyStartsWorkflow8_LastApprovalAddsBrand_Delete()
     {
         await app.EnsureWorkflowAsync(8, "客户品牌");
-        // Step 1 of an approval in store 1 goes to user 72 (the submitter has no department).
-        await app.ExecuteAsync("INSERT INTO \"Userinfo\" (\"Id\",\"Gid\",\"Username\",\"Realname\",\"Mobile\",\"LanguageId\",\"StoreId\",\"DeptId\",\"PictureId\",\"IsAdmin\",\"IsSystemAccount\",\"RequireReLogin\",\"Active\",\"Deleted\",\"CreatedUtc\",\"LastActivityDateUtc\") OVERRIDING SYSTEM VALUE " +
-            "VALUES (72,@g,'approver72','审批人','13900000072',1,1,0,0,false,false,false,true,false,now(),now()) ON CONFLICT (\"Id\") DO NOTHING", ("g", Guid.NewGuid()));
-        await app.ExecuteAsync("SELECT setval(pg_get_serial_sequence('\"Userinfo\"','Id'), (SELECT max(\"Id\") FROM \"Userinfo\"))");
+        await app.User72Async(); // step 1 of an approval in store 1 goes to user 72
         var adminGid = (string)(await app.Admin.GetJsonAsync("api/auth/user"))["userinfoGuid"];
         if (await Db.ScalarAsync<long>(app, "SELECT count(*) FROM \"WorkflowPredefinedApproval\" WHERE \"WorkflowId\" = 8") == 0)
             await app.Admin.GetJsonAsync($"api/workflows/WorkflowPredefinedApproval/AddApprovalUser?workflowId=8&userinfoGuid={adminGid}");
@@ -217,7 +213,7 @@ public class CustomerTests(AppFixture app)
 
         var customerId = await Db.ScalarAsync<int>(app, "SELECT \"Id\" FROM \"Customer\" WHERE \"Gid\" = @g", ("g", Guid.Parse(customer)));
         var approvalGid = await Db.ScalarAsync<Guid>(app, "SELECT \"Gid\" FROM \"WorkflowApproval\" WHERE \"WorkflowId\" = 8 AND \"EntityId\" = @c AND \"AssoData\" = @b", ("c", customerId), ("b", brandId.ToString()));
-        var steps = await Db.RowsAsync(app, "SELECT s.\"Id\", u.\"Mobile\" FROM \"WorkflowApprovalUser\" s JOIN \"Userinfo\" u ON u.\"Id\" = s.\"UserinfoId\" WHERE s.\"WorkflowApprovalId\" = (SELECT \"Id\" FROM \"WorkflowApproval\" WHERE \"Gid\" = @g) ORDER BY s.\"StepNumber\"", ("g", approvalGid));
+        var steps = await app.RowsAsync("SELECT s.\"Id\", u.\"Mobile\" FROM \"WorkflowApprovalUser\" s JOIN \"Userinfo\" u ON u.\"Id\" = s.\"UserinfoId\" WHERE s.\"WorkflowApprovalId\" = (SELECT \"Id\" FROM \"WorkflowApproval\" WHERE \"Gid\" = @g) ORDER BY s.\"StepNumber\"", ("g", approvalGid));
         Assert.NotEmpty(steps);
         foreach (var step in steps)
         {
@@ -530,7 +526,7 @@ public class CustomerTests(AppFixture app)
 }
 
 /// <summary>
-/// J25-J28: suppliers, their contacts, quotations with the Excel price import, and the
+/// Suppliers, their contacts, quotations with the Excel price import, and the
 /// supplier-product route (which edits customer attributes).
 /// </summary>
 [Collection("app")]
@@ -620,7 +616,7 @@ public class SupplierTests(AppFixture app)
         var header = new[] { "商品分类", "商品编号", "采购价" };
 
         // An earlier imported lead offer of 500; the hand-entered 15 below is newer and counts.
-        var leadCategory = await Db.RowsAsync(app, "SELECT c.\"SystemName\", c.\"Name\" FROM \"Product\" p JOIN \"ProductCategory\" c ON c.\"Id\" = p.\"ProductCategoryId\" WHERE p.\"Id\" = @p", ("p", leadId));
+        var leadCategory = await app.RowsAsync("SELECT c.\"SystemName\", c.\"Name\" FROM \"Product\" p JOIN \"ProductCategory\" c ON c.\"Id\" = p.\"ProductCategoryId\" WHERE p.\"Id\" = @p", ("p", leadId));
         var earlier = await CreateQuotationAsync(supplier, (string)leadCategory[0][0], 0, 0);
         Assert.Equal(1, (int)(await ImportAsync(earlier, Workbook(header, new[] { (string)leadCategory[0][1], "P-Lead-1#", "500" })))["data"]);
         Assert.Equal(200, (int)(await app.Admin.GetJsonAsync($"api/suppliers/supplierquotation/submit/{earlier}"))["code"]);
@@ -809,24 +805,6 @@ internal static class Db
     {
         var result = await app.ScalarAsync(sql, parameters);
         return result is null ? default : result is T t ? t : (T)Convert.ChangeType(result, typeof(T));
-    }
-
-    public static async Task<List<object[]>> RowsAsync(AppFixture app, string sql, params (string name, object value)[] parameters)
-    {
-        await using var connection = new NpgsqlConnection(app.ConnectionString);
-        await connection.OpenAsync();
-        await using var command = new NpgsqlCommand(sql, connection);
-        foreach (var (n, v) in parameters)
-            command.Parameters.AddWithValue(n, v);
-        var rows = new List<object[]>();
-        await using var reader = await command.ExecuteReaderAsync();
-        while (await reader.ReadAsync())
-        {
-            var row = new object[reader.FieldCount];
-            reader.GetValues(row);
-            rows.Add(row);
-        }
-        return rows;
     }
 
     /// <summary>Sends a Newtonsoft JSON body (the models the routes returned, edited).</summary>

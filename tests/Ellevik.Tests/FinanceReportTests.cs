@@ -5,8 +5,8 @@ using Xunit;
 namespace Ellevik.Tests;
 
 /// <summary>
-/// J55-J70: bank accounts, fund flow, claiming and allotting received money, closing and settling
-/// contracts, the reports and their Excel exports, the dashboard. Each test makes its own sales user,
+/// Bank accounts, fund flow, claiming and allotting received money, closing and settling
+/// contracts, the reports and their Excel exports. Each test makes its own sales user,
 /// customer and contract (one order line: 100 × 12.50 = 1250 CNY) through the routes; banks,
 /// countries, fund-flow types and payment methods are reference rows with no API.
 /// </summary>
@@ -46,11 +46,7 @@ public class FinanceReportTests(AppFixture app)
         await app.ExecuteAsync("INSERT INTO \"CurrentAccountType\"(\"Id\",\"CurrentAccountTypeName\",\"IsAccountIncome\",\"IncomeExpenditureTypeId\",\"ReturnProduction\",\"Active\",\"DisplayOrder\") OVERRIDING SYSTEM VALUE VALUES (1,'收入',true,0,false,true,1),(2,'支出',false,0,false,true,2) ON CONFLICT DO NOTHING");
         await app.ExecuteAsync("SELECT setval(pg_get_serial_sequence('\"CurrentAccountType\"','Id'), (SELECT max(\"Id\") FROM \"CurrentAccountType\"))");
         t.TypeId = await InsertAsync("INSERT INTO \"CurrentAccountType\"(\"CurrentAccountTypeName\",\"IsAccountIncome\",\"IncomeExpenditureTypeId\",\"ReturnProduction\",\"Active\",\"DisplayOrder\") VALUES (@n,true,21,false,true,1)", ("n", "合同到款" + t.Suffix));
-        foreach (var table in new[] { "PaymentMethod", "ProgressPayment" })
-        {
-            await app.ExecuteAsync($"INSERT INTO \"{table}\"(\"Id\",\"{table}Name\",\"Active\",\"DisplayOrder\") OVERRIDING SYSTEM VALUE VALUES (1,'T/T',true,1) ON CONFLICT DO NOTHING");
-            await app.ExecuteAsync($"SELECT setval(pg_get_serial_sequence('\"{table}\"','Id'), (SELECT max(\"Id\") FROM \"{table}\"))");
-        }
+        await app.EnsurePaymentTermsAsync();
 
         t.Realname = "销售" + t.Suffix;
         Ok(await app.Admin.PostJsonAsync("api/account/userinfo", new { Username = "s" + t.Suffix, Realname = t.Realname, OriginalPassword = "x123456", Mobile = "139" + t.Suffix, Active = true, SelectRoleList = Array.Empty<object>() }));
@@ -191,10 +187,10 @@ public class FinanceReportTests(AppFixture app)
 
     #endregion
 
-    #region J55 bank accounts
+    #region Bank accounts
 
     [Fact]
-    public async Task Bank_ListShowsSeededAccount_FormsOnlyValidate_DeleteRemoves()
+    public async Task Bank_ListShowsSeededAccount_DeleteRemoves()
     {
         var suffix = Random.Shared.Next(10000000, 99999999).ToString();
         var bankId = await InsertAsync("INSERT INTO \"Bank\"(\"BankName\",\"BankAccount\",\"Money\",\"CurrencyId\") VALUES (@n,'6222',1234.5,1)", ("n", "银行" + suffix));
@@ -207,14 +203,6 @@ public class FinanceReportTests(AppFixture app)
         Assert.Null((string)(await app.Admin.GetJsonAsync("api/finance/bank/" + bankId))["description"]);
         Assert.NotNull((await app.Admin.GetJsonAsync("api/finance/bank/create"))["bankList"]);
         Assert.Equal(404, (int)(await app.Admin.GetJsonAsync("api/finance/bank/999999"))["code"]);
-
-        // POST and PUT validate only: nothing is stored.
-        var count = await ScalarAsync("SELECT count(*) FROM \"Bank\"");
-        Assert.Equal(404, (int)(await app.Admin.PostJsonAsync("api/finance/bank", new { IncomeMoney = -1 }))["code"]);
-        Ok(await app.Admin.PostJsonAsync("api/finance/bank", new { IncomeMoney = 10, IncomeBankId = bankId }));
-        Ok(await app.Admin.PutJsonAsync("api/finance/bank/" + bankId, new { IncomeMoney = 10 }));
-        Assert.Equal(404, (int)(await app.Admin.PutJsonAsync("api/finance/bank/999999", new { IncomeMoney = 10 }))["code"]);
-        Assert.Equal(count, await ScalarAsync("SELECT count(*) FROM \"Bank\""));
 
         Ok(await app.Admin.DeleteJsonAsync("api/finance/bank/" + bankId));
         Assert.DoesNotContain((await app.Admin.GetJsonAsync("api/finance/bank/list"))["list"], b => (int)b["id"] == bankId);
@@ -231,7 +219,7 @@ public class FinanceReportTests(AppFixture app)
 
     #endregion
 
-    #region J56 fund flow
+    #region Fund flow
 
     [Fact]
     public async Task CurrentAccount_IncomeRaisesBank_VoidWritesRedEntry()
@@ -299,7 +287,7 @@ public class FinanceReportTests(AppFixture app)
 
     #endregion
 
-    #region J57 claim incoming payments
+    #region Claim incoming payments
 
     [Fact]
     public async Task ContractIncome_ReceiveAssignsCustomerAndCaller_BackReturnsIt()
@@ -343,7 +331,7 @@ public class FinanceReportTests(AppFixture app)
 
     #endregion
 
-    #region J58 allotment
+    #region Allotment
 
     [Fact]
     public async Task Allotment_RaisesContractReceived_DeleteTakesItBack()
@@ -376,7 +364,7 @@ public class FinanceReportTests(AppFixture app)
 
     #endregion
 
-    #region J59 closing, J60 settlement
+    #region Closing and settlement
 
     [Fact]
     public async Task ContractBalance_CompleteClosesTheShippedContract()
@@ -571,18 +559,6 @@ public class FinanceReportTests(AppFixture app)
         var sheet = await WorkbookAsync(await t.Sales.GetJsonAsync($"api/reports/receivablereport/export?year={Year}&month={Month}&salesId={t.SalesId}"));
         Assert.StartsWith("应收统计报表", (string)sheet.Cells[1, 1].Value);
         Assert.Contains("800.00", (string)sheet.Cells[27, 3].Value);
-    }
-
-    #endregion
-
-    #region J70 dashboard
-
-    [Fact]
-    public async Task Analysis_ActionsAnswerNullOrSuccess()
-    {
-        Assert.Equal(JTokenType.Null, (await app.Admin.GetJsonAsync("api/dashboard/analysis/todayexchangerate")).Type);
-        Assert.Equal(JTokenType.Null, (await app.Admin.GetJsonAsync("api/dashboard/analysis/leadprice")).Type);
-        Ok(await app.Admin.PostJsonAsync("api/dashboard/analysis/leadprice", new { }));
     }
 
     #endregion

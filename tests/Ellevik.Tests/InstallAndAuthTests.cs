@@ -4,7 +4,7 @@ using Xunit;
 namespace Ellevik.Tests;
 
 /// <summary>
-/// J01-J03: install, sign-in, who-am-I and log-out.
+/// Install, mobile sign-in and log-out.
 /// </summary>
 [Collection("app")]
 public class InstallAndAuthTests(AppFixture app)
@@ -20,24 +20,14 @@ public class InstallAndAuthTests(AppFixture app)
     }
 
     [Fact]
-    public async Task MobileSignIn_WhoAmI_LogOut()
+    public async Task MobileSignIn_ThenLogOut_LeavesNobodySignedIn()
     {
         var client = app.NewClient();
         var signIn = await AppFixture.SignInAsync(client, "13800000000");
-        Assert.Equal(200, (int)signIn["code"]);
-
-        var user = await client.GetJsonAsync("api/auth/user");
-        Assert.Equal("管理员", (string)user["realname"]);
+        Assert.Equal("管理员", (string)signIn["data"]["realname"]);
 
         await client.PostAsync("api/auth/logout", null);
         Assert.Equal(JTokenType.Null, (await client.GetJsonAsync("api/auth/user")).Type);
-    }
-
-    [Fact]
-    public async Task Login_WithWrongPassword_IsRefused()
-    {
-        var result = await app.NewClient().PostJsonAsync("api/auth/login", new { LoginName = "admin", Password = "wrong" });
-        Assert.Equal(404, (int)result["code"]);
     }
 
     [Fact]

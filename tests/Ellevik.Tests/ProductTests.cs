@@ -5,7 +5,7 @@ using Xunit;
 namespace Ellevik.Tests;
 
 /// <summary>
-/// J10-J16: brands, product categories, category attributes and options, category BOM, product grid
+/// Brands, product categories, category attributes and options, category BOM, product grid
 /// columns, products and their Excel export.
 /// </summary>
 [Collection("app")]
@@ -128,7 +128,7 @@ public class ProductTests(AppFixture app)
     private async Task<int> AttributeIdAsync(JToken attribute)
         => (int)(await app.Admin.GetJsonAsync($"{Attribute}/value/0?productCategoryAttributeGid={attribute["gid"]}"))["attributeId"];
 
-    #region J10 brands
+    #region Brands
 
     [Fact]
     public async Task Brand_CreateEditFilterDelete()
@@ -183,7 +183,7 @@ public class ProductTests(AppFixture app)
 
     #endregion
 
-    #region J11 categories
+    #region Categories
 
     [Fact]
     public async Task Category_TreeEditAndDelete_ChildrenFirst()
@@ -224,7 +224,7 @@ public class ProductTests(AppFixture app)
 
     #endregion
 
-    #region J12 attributes and options
+    #region Attributes and options
 
     [Fact]
     public async Task Attribute_KeysOptionsAndOrder()
@@ -300,7 +300,7 @@ public class ProductTests(AppFixture app)
 
     #endregion
 
-    #region J13 BOM
+    #region BOM
 
     [Fact]
     public async Task Bom_CreateEditOrderDelete()
@@ -344,7 +344,7 @@ public class ProductTests(AppFixture app)
 
     #endregion
 
-    #region J14 display fields
+    #region Display fields
 
     [Fact]
     public async Task DisplayFields_ColumnsFromAttributesAndBom()
@@ -386,7 +386,7 @@ public class ProductTests(AppFixture app)
 
     #endregion
 
-    #region J15 products, J16 export
+    #region Products and export
 
     [Fact]
     public async Task Product_CreateWithAttributesAndBom_ListDetailEditDelete()

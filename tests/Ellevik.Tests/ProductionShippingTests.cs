@@ -5,7 +5,7 @@ using Xunit;
 namespace Ellevik.Tests;
 
 /// <summary>
-/// J42-J54: production tasks, purchases, stock and shipping, each on a contract confirmed through J31.
+/// Production tasks, purchases, stock and shipping, each on a contract confirmed through its route.
 /// </summary>
 [Collection("app")]
 public class ProductionShippingTests(AppFixture app)
@@ -24,7 +24,7 @@ public class ProductionShippingTests(AppFixture app)
     #region Jobs
 
     [Fact]
-    public async Task J42_ProductionTask_IsCreatedByConfirmation_AndItsLinesCanBeEdited()
+    public async Task ProductionTask_IsCreatedByConfirmation_AndItsLinesCanBeEdited()
     {
         var c = await NewChainAsync(8);
         var admin = app.Admin;
@@ -49,7 +49,7 @@ public class ProductionShippingTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J42_ProductionLines_RefuseUnknownTasksEmptyPicksAndBadQuantities()
+    public async Task ProductionLines_RefuseUnknownTasksEmptyPicksAndBadQuantities()
     {
         var c = await NewChainAsync(3);
         var admin = app.Admin;
@@ -63,7 +63,7 @@ public class ProductionShippingTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J43_PlanProduction_AndRequestMaterials()
+    public async Task PlanProduction_AndRequestMaterials()
     {
         var admin = app.Admin;
         var planned = await NewChainAsync(5);
@@ -82,7 +82,7 @@ public class ProductionShippingTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J43_Planning_RefusesBadAndPastDates()
+    public async Task Planning_RefusesBadAndPastDates()
     {
         var c = await NewChainAsync(2);
         var admin = app.Admin;
@@ -97,7 +97,7 @@ public class ProductionShippingTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J44_ReportOutput_CompleteProduction_AndMarkExported()
+    public async Task ReportOutput_CompleteProduction_AndMarkExported()
     {
         var admin = app.Admin;
         var c = await NewChainAsync(4);
@@ -135,7 +135,7 @@ public class ProductionShippingTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J44_Completion_TakesTheBomComponentsOutOfStock()
+    public async Task Completion_TakesTheBomComponentsOutOfStock()
     {
         var admin = app.Admin;
         var c = await NewChainAsync(3);
@@ -157,7 +157,7 @@ public class ProductionShippingTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J44_Output_RefusesUnknownStepsMissingInfoAndFutureDates()
+    public async Task Output_RefusesUnknownStepsMissingInfoAndFutureDates()
     {
         var c = await NewChainAsync(2);
         var admin = app.Admin;
@@ -171,7 +171,7 @@ public class ProductionShippingTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J45_ProductionSheets_AreRealWorkbooks()
+    public async Task ProductionSheets_AreRealWorkbooks()
     {
         var c = await NewChainAsync(6);
         var admin = app.Admin;
@@ -187,7 +187,7 @@ public class ProductionShippingTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J46_PurchaseOrders_ListDetailAndSummary()
+    public async Task PurchaseOrders_ListDetailAndSummary()
     {
         var admin = app.Admin;
         var c = await NewChainAsync(5);
@@ -210,7 +210,7 @@ public class ProductionShippingTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J47_RunAPurchase_StartScheduleAndReceive()
+    public async Task RunAPurchase_StartScheduleAndReceive()
     {
         var admin = app.Admin;
         var c = await NewChainAsync(5);
@@ -246,7 +246,7 @@ public class ProductionShippingTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J47_Purchase_RefusesRepeatedStartsWrongStatesAndBadDates()
+    public async Task Purchase_RefusesRepeatedStartsWrongStatesAndBadDates()
     {
         var admin = app.Admin;
         var purchase = await RequestMaterialsAsync(await NewChainAsync(5), 1);
@@ -262,7 +262,7 @@ public class ProductionShippingTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J48_PurchaseExports_AreRealWorkbooks()
+    public async Task PurchaseExports_AreRealWorkbooks()
     {
         var admin = app.Admin;
         var purchase = await RequestMaterialsAsync(await NewChainAsync(5), 2);
@@ -277,7 +277,7 @@ public class ProductionShippingTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J49_StockLevels_AndHistory()
+    public async Task StockLevels_AndHistory()
     {
         var admin = app.Admin;
         var c = await NewChainAsync(4);
@@ -299,7 +299,7 @@ public class ProductionShippingTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J50_ReceivePurchasedGoods_IntoStock()
+    public async Task ReceivePurchasedGoods_IntoStock()
     {
         var admin = app.Admin;
         var c = await NewChainAsync(5);
@@ -320,7 +320,7 @@ public class ProductionShippingTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J51_ContractShippingPlan()
+    public async Task ContractShippingPlan()
     {
         var admin = app.Admin;
         var c = await NewChainAsync(6);
@@ -353,7 +353,7 @@ public class ProductionShippingTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J52_ShipmentDesk()
+    public async Task ShipmentDesk()
     {
         var admin = app.Admin;
         var c = await NewChainAsync(3);
@@ -386,7 +386,7 @@ public class ProductionShippingTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J53_LoadingAndSailingMilestones()
+    public async Task LoadingAndSailingMilestones()
     {
         var admin = app.Admin;
         var c = await NewChainAsync(4);
@@ -425,7 +425,7 @@ public class ProductionShippingTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J53_Milestones_RefuseMissingContainersBadQuantitiesAndDates()
+    public async Task Milestones_RefuseMissingContainersBadQuantitiesAndDates()
     {
         var admin = app.Admin;
         var c = await NewChainAsync(2);
@@ -447,7 +447,7 @@ public class ProductionShippingTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J54_ForwarderCosts_AndReceipt()
+    public async Task ForwarderCosts_AndReceipt()
     {
         var admin = app.Admin;
         var c = await NewChainAsync(2);
@@ -478,7 +478,7 @@ public class ProductionShippingTests(AppFixture app)
     #region Chain
 
     /// <summary>
-    /// Customer, product, contract, order, order line, payment term, submit, confirm (J17-J31), all through
+    /// Customer, product, contract, order, order line, payment term, submit, confirm, all through
     /// the routes; returns the production task the confirmation creates.
     /// </summary>
     private async Task<Chain> NewChainAsync(int quantity)
@@ -527,17 +527,12 @@ public class ProductionShippingTests(AppFixture app)
             if (_setup != null)
                 return _setup;
             var admin = app.Admin;
+            await app.EnsurePaymentTermsAsync();
             await app.ExecuteAsync("""
-                insert into "Currency" ("CurrencyName","CurrencyCode","DisplayLocale","Rate","CurrencyId","Active","DisplayOrder") select 'US Dollar','USD','en-US',7.1,0,true,2 where not exists (select 1 from "Currency" where "CurrencyCode"='USD');
-                insert into "Currency" ("CurrencyName","CurrencyCode","DisplayLocale","Rate","CurrencyId","Active","DisplayOrder") select 'Ringgit','MYR','ms-MY',1.5,0,true,3 where not exists (select 1 from "Currency" where "CurrencyCode"='MYR');
                 insert into "Warehouse" ("Id","WarehouseNo","WarehouseName") overriding system value values (1,'W1','Main') on conflict do nothing;
-                insert into "PaymentMethod" ("Id","PaymentMethodName","Active","DisplayOrder") overriding system value values (1,'T/T',true,1),(2,'L/C',true,2) on conflict do nothing;
-                insert into "ProgressPayment" ("Id","ProgressPaymentName","Active","DisplayOrder") overriding system value values (1,'Deposit',true,1),(2,'Balance',true,2),(3,'Middle',true,3),(4,'Freight',true,4) on conflict do nothing;
                 insert into "DeliveryType" ("Id","Name","Active") overriding system value values (1,'FCL',true),(2,'Air',true),(3,'LCL',true) on conflict do nothing;
                 insert into "FreightForwarder" ("Id","Name","Active","DisplayOrder","Deleted") overriding system value values (1,'HK Forwarder',true,1,false) on conflict do nothing;
                 select setval(pg_get_serial_sequence('"Warehouse"', 'Id'), (select max("Id") from "Warehouse"));
-                select setval(pg_get_serial_sequence('"PaymentMethod"', 'Id'), (select max("Id") from "PaymentMethod"));
-                select setval(pg_get_serial_sequence('"ProgressPayment"', 'Id'), (select max("Id") from "ProgressPayment"));
                 select setval(pg_get_serial_sequence('"DeliveryType"', 'Id'), (select max("Id") from "DeliveryType"));
                 select setval(pg_get_serial_sequence('"FreightForwarder"', 'Id'), (select max("Id") from "FreightForwarder"));
                 """);
@@ -567,7 +562,7 @@ public class ProductionShippingTests(AppFixture app)
     }
 
     /// <summary>
-    /// Submitted quotations of suppliers 1 and 2 (J25, J27) offering product P-Lead-1#.
+    /// Submitted quotations of suppliers 1 and 2 offering product P-Lead-1#.
     /// </summary>
     private async Task LeadOffersAsync()
     {
@@ -596,7 +591,7 @@ public class ProductionShippingTests(AppFixture app)
             ("Price", "100"), ("Published", "true"));
     }
 
-    /// <summary>J43 PostOrderPurchasing: a purchase order for the task's line; returns its gid.</summary>
+    /// <summary>PostOrderPurchasing: a purchase order for the task's line; returns its gid.</summary>
     private async Task<string> RequestMaterialsAsync(Chain c, decimal quantity)
     {
         var result = await app.Admin.PostJsonAsync("api/pm/production/PostOrderPurchasing", new { Gid = c.ProductionGid, PlannedCompletionDate = Later, JsonData = $"{{\"{c.ProductionProductId}\":{quantity}}}" });

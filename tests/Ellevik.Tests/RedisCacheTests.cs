@@ -4,7 +4,7 @@ using Xunit;
 namespace Ellevik.Tests;
 
 /// <summary>
-/// J90/J99 with the distributed cache on Redis: cached entries land in redis-server and clearcache
+/// The cache jobs with the distributed cache on Redis: cached entries land in redis-server and clearcache
 /// empties them. Runs in a test run of its own (.ci/run) with DistributedCacheConfig__Enabled=true and
 /// DistributedCacheConfig__DistributedCacheType=Redis, since the engine is one per process.
 /// </summary>

@@ -6,7 +6,7 @@ using Xunit;
 namespace Ellevik.Tests;
 
 /// <summary>
-/// J86-J90 and the background jobs J97-J102: settings, countries, schedule tasks, log, cache.
+/// Settings, countries, schedule tasks, log, cache.
 /// </summary>
 [Collection("app")]
 public class SystemTests(AppFixture app)

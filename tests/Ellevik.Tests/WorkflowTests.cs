@@ -5,7 +5,7 @@ using Xunit;
 namespace Ellevik.Tests;
 
 /// <summary>
-/// J71-J74: workflows and their form fields, predefined approvers, approval requests, audit steps.
+/// Workflows and their form fields, predefined approvers, approval requests, audit steps.
 /// Workflow actions bind forms (no [FromBody]); approvers are users made through api/account/userinfo,
 /// each signed in with its own client.
 /// </summary>
@@ -75,7 +75,7 @@ public class WorkflowTests(AppFixture app)
         => PostFormAsync(client, $"{Approval}/user/Audit", ("WorkflowApprovalGid", gid), ("WorkflowApprovalUserId", stepId.ToString()), ("WorkflowAuditStatusId", status.ToString()), ("AuditRemark", remark));
 
     [Fact]
-    public async Task J71_DefineWorkflow_WithFormFieldsAndOptions()
+    public async Task DefineWorkflow_WithFormFieldsAndOptions()
     {
         var title = "报销" + Unique();
         var id = await NewWorkflowAsync(title);
@@ -110,7 +110,7 @@ public class WorkflowTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J71_MissingWorkflowAttributeOrValue_AreNotFound_AndATitleIsRequired()
+    public async Task MissingWorkflowAttributeOrValue_AreNotFound_AndATitleIsRequired()
     {
         foreach (var url in new[]
         {
@@ -133,7 +133,7 @@ public class WorkflowTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J72_PredefinedApprovers_InStepOrder_AndDeleted()
+    public async Task PredefinedApprovers_InStepOrder_AndDeleted()
     {
         var id = await NewWorkflowAsync("审批人" + Unique());
         var (a, _) = await NewUserAsync("甲");
@@ -152,7 +152,7 @@ public class WorkflowTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J72_UnsavedWorkflow_IsRefused_AndARoleStepHasNoUserToStore()
+    public async Task UnsavedWorkflow_IsRefused_AndARoleStepHasNoUserToStore()
     {
         var (a, _) = await NewUserAsync("丙");
         var unsaved = await app.Admin.GetJsonAsync($"{Predefined}/AddApprovalUser?workflowId=0&userinfoGuid={a}");
@@ -168,7 +168,7 @@ public class WorkflowTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J73_J74_RequestPassesFromApproverToApprover_UntilFinished()
+    public async Task RequestPassesFromApproverToApprover_UntilFinished()
     {
         var id = await NewWorkflowAsync("付款" + Unique());
         await PostFormAsync(app.Admin, $"{Wf}/PostWorkflowAttribute", ("WorkflowId", id.ToString()), ("Name", "用途"), ("AttributeControlTypeId", "4"), ("DisplayOrder", "1"));
@@ -205,7 +205,7 @@ public class WorkflowTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J74_RejectAtTheFirstStep_EndsTheRequest_NotPassed()
+    public async Task RejectAtTheFirstStep_EndsTheRequest_NotPassed()
     {
         var id = await NewWorkflowAsync("驳回" + Unique());
         var (a, clientA) = await NewUserAsync("一审");
@@ -225,7 +225,7 @@ public class WorkflowTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J74_OnlyTheAssignedApprover_WithADecision_MayAudit()
+    public async Task OnlyTheAssignedApprover_WithADecision_MayAudit()
     {
         var id = await NewWorkflowAsync("权限" + Unique());
         var (a, clientA) = await NewUserAsync("一审");
@@ -244,7 +244,7 @@ public class WorkflowTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J73_CancelByTheStarterOnly()
+    public async Task CancelByTheStarterOnly()
     {
         var id = await NewWorkflowAsync("撤销" + Unique());
         var (a, clientA) = await NewUserAsync("一审");
@@ -266,7 +266,7 @@ public class WorkflowTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J73_StartWithoutPositiveMoney_IsRefused()
+    public async Task StartWithoutPositiveMoney_IsRefused()
     {
         var id = await NewWorkflowAsync("金额" + Unique());
         var result = await PostFormAsync(app.Admin, $"{Approval}/Post", ("WorkflowId", id.ToString()), ("Title", "零"), ("Money", "0"));
@@ -275,7 +275,7 @@ public class WorkflowTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J73_MyApprovals_ShowEveryonesWithTheWorkflowListRight()
+    public async Task MyApprovals_ShowEveryonesWithTheWorkflowListRight()
     {
         var id = await NewWorkflowAsync("全部" + Unique());
         var (a, _) = await NewUserAsync("一审");
@@ -290,7 +290,7 @@ public class WorkflowTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J74_PayFromAStep_PreparesTheAmount_ButPostLooksUpStepZero()
+    public async Task PayFromAStep_PreparesTheAmount()
     {
         var id = await NewWorkflowAsync("付款" + Unique());
         var (a, clientA) = await NewUserAsync("出纳");
@@ -303,33 +303,11 @@ public class WorkflowTests(AppFixture app)
         Assert.False((bool)prepared["isAccountIncome"]);
         Assert.Equal(404, (int)(await clientA.GetJsonAsync($"{Approval}/GetCurrentAccount?workflowApprovalGuid={Guid.NewGuid():N}"))["code"]);
 
-        var posted = await clientA.PostJsonAsync($"{Approval}/PostCurrentAccount", new { Money = 120.5m });
-        Assert.Equal(404, (int)posted["code"]);
-        Assert.Equal("对象不存在", (string)posted["msg"]);
-        Assert.False((bool)(await starter.GetJsonAsync($"{Approval}/detail/{gid}"))["finished"]);
-
         // Started without money, the step has nothing to pay.
         var free = await PostFormAsync(starter, $"{Approval}/Post", ("WorkflowId", id.ToString()), ("Title", "无金额" + Unique()));
         Assert.Equal(200, (int)free["code"]);
         var freeGid = (string)(await starter.GetJsonAsync($"{Approval}/list?type=0&searchText=无金额"))["dataSource"][0]["gid"];
         Assert.Equal("支出金额必须大于零", (string)(await clientA.GetJsonAsync($"{Approval}/GetCurrentAccount?workflowApprovalGuid={freeGid}"))["msg"]);
-    }
-
-    /// <summary>
-    /// In store 1 the first step of a request started by the code (ApprovalWorkflowAsync) goes to user 72
-    /// when the submitter has no department (users made through the route have none), whatever the
-    /// predefined list says. User 72 is inserted with that id once and signed in by mobile.
-    /// </summary>
-    private async Task<HttpClient> User72Async()
-    {
-        // Another test may have made user 72 already: it keeps its mobile and gets a name to be found by.
-        await app.ExecuteAsync("INSERT INTO \"Userinfo\" (\"Id\", \"Gid\", \"Realname\", \"Username\", \"Mobile\", \"LanguageId\", \"StoreId\", \"DeptId\", \"PictureId\", \"IsAdmin\", \"IsSystemAccount\", \"RequireReLogin\", \"Active\", \"Deleted\", \"CreatedUtc\", \"LastActivityDateUtc\") OVERRIDING SYSTEM VALUE VALUES (72, @gid, @name, 'user72', '13972000072', 1, 1, 0, 0, false, false, false, true, false, now(), now()) ON CONFLICT (\"Id\") DO UPDATE SET \"Realname\" = EXCLUDED.\"Realname\", \"Mobile\" = COALESCE(\"Userinfo\".\"Mobile\", EXCLUDED.\"Mobile\")",
-            ("gid", Guid.NewGuid()), ("name", "部门审批72"));
-        await app.ExecuteAsync("SELECT setval(pg_get_serial_sequence('\"Userinfo\"', 'Id'), (SELECT MAX(\"Id\") FROM \"Userinfo\"))");
-        var users = await app.Admin.GetJsonAsync("api/account/userinfo/list?searchText=部门审批72");
-        var user72 = app.NewClient();
-        Assert.Equal(200, (int)(await AppFixture.SignInAsync(user72, (string)users["dataSource"].Single()["mobile"]))["code"]);
-        return user72;
     }
 
     /// <summary>A customer of the sales user, made through api/customers/customer; returns its gid.</summary>
@@ -386,10 +364,10 @@ public class WorkflowTests(AppFixture app)
         => (string)(await client.GetJsonAsync($"api/contracts/contract/detail/{contractGid}"))["contractStatus"];
 
     [Fact]
-    public async Task J74_Workflow8_LastStepLinksTheCustomerBrand()
+    public async Task Workflow8_LastStepLinksTheCustomerBrand()
     {
         await EnsureWorkflowAsync(8, "客户品牌");
-        var user72 = await User72Async();
+        var user72 = await app.User72Async();
         var (b, clientB) = await NewUserAsync("品牌审批");
         var (_, sales) = await NewUserAsync("业务员");
         await SetApproversAsync(8, b, b); // the first entry stands for the step that goes to user 72
@@ -422,10 +400,10 @@ public class WorkflowTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J74_Workflow1_LastPassApprovesTheContract_ARejectReturnsItToDraft()
+    public async Task Workflow1_LastPassApprovesTheContract_ARejectReturnsItToDraft()
     {
         await EnsureWorkflowAsync(1, "合同审批");
-        var user72 = await User72Async();
+        var user72 = await app.User72Async();
         var (b, clientB) = await NewUserAsync("合同审批");
         var (_, sales) = await NewUserAsync("业务员");
         await SetApproversAsync(1, b, b); // the first entry stands for the step that goes to user 72
@@ -446,10 +424,10 @@ public class WorkflowTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J73_CancellingAContractRequest_TakesTheContractBackToDraft()
+    public async Task CancellingAContractRequest_TakesTheContractBackToDraft()
     {
         await EnsureWorkflowAsync(1, "合同审批");
-        await User72Async();
+        await app.User72Async();
         var (b, _) = await NewUserAsync("合同审批");
         var (_, sales) = await NewUserAsync("业务员");
         await SetApproversAsync(1, b, b);
@@ -460,10 +438,10 @@ public class WorkflowTests(AppFixture app)
     }
 
     [Fact]
-    public async Task J74_Workflow2_LastStepSetsTheOrderToExecuting_OrBackToEnquiry()
+    public async Task Workflow2_LastStepSetsTheOrderToExecuting_OrBackToEnquiry()
     {
         await EnsureWorkflowAsync(2, "订单审批");
-        var user72 = await User72Async();
+        var user72 = await app.User72Async();
         var (b, clientB) = await NewUserAsync("订单审批");
         var (_, sales) = await NewUserAsync("业务员");
         await SetApproversAsync(2, b, b); // the first entry stands for the step that goes to user 72

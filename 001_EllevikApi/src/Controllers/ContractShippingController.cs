@@ -152,7 +152,7 @@ namespace Ellevik.Api.Controllers
             logistics.UserinfoId = CurrentUserinfo.Id;
             logistics.ContractId = contract.Id;
             logistics.DocFileId = docfileId;
-            logistics.LogisticsStatus = LogisticsStatus.WaitingForLoading;//默认待发货
+            logistics.LogisticsStatus = LogisticsStatus.WaitingForLoading;//默认待装柜
             logistics.LogisticsClearingStatus = LogisticsClearingStatus.NotClearance;//默认未清关
             logistics.ModifiedUtc = DateTime.UtcNow;
             logistics.CreatedUtc = DateTime.UtcNow;

@@ -175,7 +175,7 @@ namespace Ellevik.Api.Controllers
                 }
             }
 
-            //订单状态调整为等待交付
+            //订单状态调整为待发货
             if (order.OrderStatus == OrderStatus.CompletedProductionCollectingAndAwaitingProductAllocation || order.OrderStatus == OrderStatus.PartiallyShippedGoods)
             {
                 order.OrderStatus = OrderStatus.CompletedProductionCollectingAndAwaitingProductAllocation;

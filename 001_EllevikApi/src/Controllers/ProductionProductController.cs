@@ -41,7 +41,7 @@ namespace Ellevik.Api.Controllers
 
         /// <summary>
         /// Returns a planned line only when it belongs to the production order named by the guid. A
-        /// missing order or a missing line both give DataNoFound.
+        /// missing order or a missing line both give NotFound.
         /// </summary>
         [HttpGet("Get")]
         public async Task<IActionResult> Get(string productionGuid, int productionProductId)

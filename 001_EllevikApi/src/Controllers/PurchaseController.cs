@@ -96,8 +96,8 @@ public class PurchaseController : BaseAuthorizeController
         var sourceEntity = await _purchaseService.GetPurchaseByGuidAsync(model.Gid.ToGuid());
         if (sourceEntity == null)
             return Error(ResponseCode.NotFound, "采购单不存在");
-        // Submitting is allowed only from New. A second submit or a stale page gets the refresh
-        // message, so New to Committed happens once.
+        // Submitting is allowed only from ToBePurchased. A second submit or a stale page gets the refresh
+        // message, so ToBePurchased to Committed happens once.
         if (sourceEntity.PurchaseStatus != PurchaseStatus.ToBePurchased)
             return Error(ResponseCode.NotFound, "采购单状态不匹配，请刷新重试");
 
@@ -329,7 +329,7 @@ public class PurchaseController : BaseAuthorizeController
         var sourceEntity = await _purchaseService.GetPurchaseByGuidAsync(model.Gid.ToGuid());
         if (sourceEntity == null)
             return Error(ResponseCode.NotFound, "采购单不存在");
-        // Only a Committed purchase can be completed, so New and Completed purchases are refused
+        // Only a Committed purchase can be completed, so ToBePurchased and Completed purchases are refused
         // here.
         if (sourceEntity.PurchaseStatus != PurchaseStatus.Committed)
             return Error(ResponseCode.NotFound, "采购单状态不匹配，请刷新重试");

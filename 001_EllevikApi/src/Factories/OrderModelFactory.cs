@@ -170,7 +170,7 @@ public class OrderModelFactory : IOrderModelFactory
             var ui = await _userinfoService.GetUserinfoByIdAsync(contract.UserinfoId);
             model.Realname = ui.Realname;
             // Editing is unlocked only while the status id is exactly 10. The detail page instead
-            // compares against OrderStatus.New.
+            // compares against OrderStatus.Enquiry.
             model.UnlockOperate = order.OrderStatusId == 10;
         }
 
@@ -225,7 +225,7 @@ public class OrderModelFactory : IOrderModelFactory
             order.ModifiedUtc = DateTime.UtcNow;
             await _orderService.InsertAsync(order);
 
-            //合同状态，处于等待确认，订单创建完成后，合同进入确认状态
+            //合同状态，订单创建完成后，合同进入草稿（Draft）状态
             contract.ContractStatusId = (int)ContractStatus.Draft;
             await _contractService.UpdateAsync(contract);
             _contractLogService.Information(contract.Id, currentUserinfo.Id,
@@ -442,7 +442,7 @@ public class OrderModelFactory : IOrderModelFactory
         model.CreatedTime = order.CreatedUtc.UtcDateTimeToString(true);
         model.OrderStatusId = order.OrderStatusId;
         model.OrderStatus = ((OrderStatus)order.OrderStatusId).GetDescription();
-        // Product editing on the detail page is allowed only while the order is New.
+        // Product editing on the detail page is allowed only while the order is Enquiry.
         model.UnlockOperate = model.OrderStatusId == (int)OrderStatus.Enquiry;
 
         //订单产品清单

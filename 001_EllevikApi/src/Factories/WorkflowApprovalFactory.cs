@@ -160,7 +160,7 @@ namespace Ellevik.Api.Factories
                 }
 
                 // Only step 1 starts active, and PostAuditAsync activates each later step in turn.
-                // Every step starts 待验证 and unread.
+                // Every step starts Pending and unread.
                 var workflowApprovalUser = new WorkflowApprovalUser
                 {
                     WorkflowApprovalId = workflowApproval.Id,
@@ -224,7 +224,7 @@ namespace Ellevik.Api.Factories
 
                     var customerProducts = (await _customerProductService.GetListByCustomerIdAsync(contract.CustomerId)).ToList();
 
-                    // Only a contract still 审核中 is changed, and its orders and customer products
+                    // Only a contract still Auditing is changed, and its orders and customer products
                     // follow it only in that case.
                     if ((contract != null) &&
                         (contract.ContractStatus == ContractStatus.Auditing))
@@ -236,8 +236,8 @@ namespace Ellevik.Api.Factories
 
                         var orderList = (await _orderService.GetListByContractIdAsync(contract.Id)).ToList();
 
-                        // Only the contract's orders still 审核中 move: to 生成进货单 on pass, or back to
-                        // 草稿 on reject.
+                        // Only the contract's orders still Submitted move: to Executing on pass, or back to
+                        // Enquiry on reject.
                         foreach (var order1 in orderList.FindAll(m => (m.OrderStatus == OrderStatus.Submitted)))
                         {
                             var order = await _orderService.GetEntityByIdAsync(order1.Id);
@@ -247,7 +247,7 @@ namespace Ellevik.Api.Factories
                             if (workflowApproval.Passed)
                             {
                                 // On pass, customer products for the ordered products that are
-                                // still 待审批 become 审批通过. Products in any other status are left as
+                                // still OnAudit become Approved. Products in any other status are left as
                                 // they are.
                                 var orderProductList = await _orderProductService.GetListByOrderIdAsync(order.Id);
 
@@ -285,7 +285,7 @@ namespace Ellevik.Api.Factories
                 {
                     #region 物流报关清关流
                     // In workflow 3, EntityId is a freight forwarder id. Its logistics records in
-                    // 待审批 become 审批通过 on pass or 草稿 on reject.
+                    // WorkflowSubmit become WorkflowAllow on pass or 草稿 on reject.
                     var freightForwarder = await _freightForwarderService.GetEntityByIdAsync(workflowApproval.EntityId);
 
                     var logisticsList = (await _logisticsService.GetListByClearingStatusAsync(freightForwarder.Id, LogisticsClearingStatus.WorkflowSubmit)).ToList();

@@ -134,7 +134,7 @@ public partial class ContractCurrentAccountService : IContractCurrentAccountServ
             .Where(combined2 => salesIds.Contains(combined2.c.UserinfoId));
 
         // So far the rows are links created within startDateUtc to endDateUtc, both ends
-        // inclusive, and not Deleted. Their contract must be in storeId with a SalesUserinfoId in
+        // inclusive, and not Deleted. Their contract must be in storeId with a UserinfoId in
         // salesIds, so an empty salesIds matches nothing. Inner joins drop links whose contract or
         // current account row is missing. A customerId of 0 or less skips the customer filter.
         if (customerId > 0)
@@ -156,7 +156,7 @@ public partial class ContractCurrentAccountService : IContractCurrentAccountServ
         .Where(combined => combined.cat.ReturnProduction)
         .Select(m => m.combined);
 
-        // Query to sum relevant Summ values
+        // Query to sum relevant Money values
         var query = combinedQuery.Select(combined => combined.ca.Type == (int)CurrentAccountType.Credit
             ? combined.cca.Money
             : (combined.ca.ToCurrentAccountId == null && combined.ca.Type == (int)CurrentAccountType.Debit ? -combined.cca.Money : 0));
@@ -164,7 +164,7 @@ public partial class ContractCurrentAccountService : IContractCurrentAccountServ
         // Execute the query asynchronously
         var result = await Task.Run(() => query.Sum());
 
-        // Only accounts whose type has ReturnProduction count. Credit rows add Summ, Debit rows
+        // Only accounts whose type has ReturnProduction count. Credit rows add Money, Debit rows
         // with no ToCurrentAccountId subtract it, and all others, such as debits to another
         // account, add 0. Example: a credit of 100, a plain debit of 30 and a debit of 20 to
         // another account give 100 - 30 + 0 = 70. The synchronous Sum runs on a pool thread, and

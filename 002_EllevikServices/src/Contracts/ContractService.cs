@@ -687,7 +687,7 @@ namespace Ellevik.Services.Contracts
         {
             var contractRecord = await _contractRepository.GetByIdAsync(contractId);
 
-            // Only a Submitted contract can be approved. A missing contract or any other status
+            // Only an Auditing contract can be approved. A missing contract or any other status
             // returns false and changes nothing.
             if (contractRecord is not null && contractRecord.ContractStatus == ContractStatus.Auditing)
             {
@@ -695,7 +695,7 @@ namespace Ellevik.Services.Contracts
 
                 await _contractRepository.UpdateAsync(contractRecord);
 
-                // Only orders still Submitted are moved to Approved, and orders in other states
+                // Only orders still Submitted are moved to Executing, and orders in other states
                 // are left as they are.
                 var list = (await _orderService.GetListByContractIdAsync(contractRecord.Id)).ToList().FindAll(c => c.OrderStatus == OrderStatus.Submitted);
                 list.ForEach(m => m.OrderStatusId = (int)OrderStatus.Executing);
@@ -715,8 +715,8 @@ namespace Ellevik.Services.Contracts
         {
             var contractRecord = await _contractRepository.GetByIdAsync(contractId);
 
-            // Only a Submitted contract can be rejected, and only its Submitted orders follow it
-            // to NotApproved.
+            // Only an Auditing contract can be rejected, and only its Submitted orders follow it
+            // to Enquiry.
             if (contractRecord is not null && contractRecord.ContractStatus == ContractStatus.Auditing)
             {
                 contractRecord.ContractStatus = ContractStatus.Draft;

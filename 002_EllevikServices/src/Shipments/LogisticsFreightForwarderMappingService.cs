@@ -148,7 +148,7 @@ public class LogisticsFreightForwarderMappingService : ILogisticsFreightForwarde
             query = query.Where(lff => lff.FreightForwarderId == freightForwarderId);
         }
 
-        if (onlyNothing) //Nothing clearing status
+        if (onlyNothing) //NotClearance clearing status
         {
             // The inner join also drops mappings whose shipment row cannot be found.
             query = from lff in query
@@ -163,7 +163,7 @@ public class LogisticsFreightForwarderMappingService : ILogisticsFreightForwarde
     }
 
     /// <summary>
-    /// Gets the mappings of finished shipments under a contract. Unlike the other list methods, the
+    /// Gets the mappings of Completed shipments under a contract. Unlike the other list methods, the
     /// result has no fixed order.
     /// </summary>
     public virtual async Task<IList<LogisticsFreightForwarder>> GetListByContractIdAsync(int contractId)

@@ -56,7 +56,7 @@ namespace Ellevik.Api.Controllers.CloudFiles
         [HttpPost]
         public virtual async Task<IActionResult> Post([FromBody] CloudFileCategoryModel model)
         {
-            // A name is required. The failure uses the Error404 code.
+            // A name is required. The failure uses the NotFound code.
             if (string.IsNullOrWhiteSpace(model.CloudFileCategoryName))
             {
                 return Error(ResponseCode.NotFound, "云文件分类名称不能为空");

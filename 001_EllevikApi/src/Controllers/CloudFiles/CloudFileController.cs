@@ -69,7 +69,7 @@ namespace Ellevik.Api.Controllers.CloudFiles
         [HttpPost]
         public async Task<IActionResult> Post([FromBody] CloudFileModel model)
         {
-            // A title is required. The failure uses the Error404 code.
+            // A title is required. The failure uses the NotFound code.
             if (string.IsNullOrWhiteSpace(model.Title))
             {
                 return Error(ResponseCode.NotFound, "云文件标题不能为空");

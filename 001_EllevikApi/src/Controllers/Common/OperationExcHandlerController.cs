@@ -131,7 +131,7 @@ namespace Ellevik.Api.Controllers.Common
                 return (false, "合同信息不存在");
             }
             // Each update is saved by its own call, so a failure inside the loop leaves the
-            // contract New with only the earlier orders reset.
+            // contract Draft with only the earlier orders reset.
             contract.ContractStatus = ContractStatus.Draft;
             await _contractService.UpdateAsync(contract);
 
@@ -157,7 +157,7 @@ namespace Ellevik.Api.Controllers.Common
         /// </summary>
         private async Task<(bool success, string message)> BackCompletedContractAsync(string contractNoOrBatch)
         {
-            // Same lookup order as the return to New: contract number first, then batch.
+            // Same lookup order as the return to Draft: contract number first, then batch.
             var contract = await _contractService.GetContractByContractNoAsync(contractNoOrBatch);
             if (contract is null)
             {
@@ -263,7 +263,7 @@ namespace Ellevik.Api.Controllers.Common
                 };
 
                 model = await _orderProductModelFactory.PrepareOrderProductModelAsync(model, orderProduct);
-                // Posting as Put sends the rebuilt model through the same path as an edit, which
+                // Posting as Edit sends the rebuilt model through the same path as an edit, which
                 // recomputes the stored cost.
                 await _orderProductModelFactory.PostOrderProductModelAsync(model, Framework.SubmitMethod.Edit);
             }

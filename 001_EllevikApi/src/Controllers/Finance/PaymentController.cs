@@ -204,7 +204,7 @@ namespace Ellevik.Api.Controllers.Finance
                     createUser = (await _userinfoService.GetUserinfoByIdAsync(payment.UserinfoId)).Realname,
                 };
             }).ToListAsync();
-            // Edits are offered only while the contract status is Dispatched. Any other status
+            // Edits are offered only while the contract status is Draft. Any other status
             // gives canModify false.
             var data = new
             {

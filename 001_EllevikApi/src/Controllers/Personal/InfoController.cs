@@ -105,7 +105,7 @@ namespace Ellevik.Api.Controllers.Personal
             {
                 return Error(ResponseCode.NotFound, "原密码错误");
             }
-            // The new password is stored in SHA512 format, whatever format the old one had.
+            // The new password is stored in Encrypted format, whatever format the old one had.
             await _userinfoPasswordService.SetUserinfoPasswordAsync(userinfo.Id, newPassword, PasswordFormat.Encrypted);
             return Success();
         }

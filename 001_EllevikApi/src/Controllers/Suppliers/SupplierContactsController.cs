@@ -47,7 +47,7 @@ public class SupplierContactsController : BaseAuthorizeController
     [HttpGet("{gid}")]
     public async Task<IActionResult> Get(string gid, string supplierGid = "")
     {
-        // The supplier must resolve even for a read. An unresolvable supplierGid returns NotFond
+        // The supplier must resolve even for a read. An unresolvable supplierGid returns NotFound
         // before the contact is looked up.
         var supplier = await _supplierService.GetSupplierByGuidAsync(supplierGid.ToGuid());
         if (supplier == null)
@@ -166,7 +166,7 @@ public class SupplierContactsController : BaseAuthorizeController
     public async Task<IActionResult> GetList(string supplierGid, int page = 1, int pageSize = 0)
     {
         // Contacts are listed only under a supplier that resolves; otherwise the request returns
-        // NotFond.
+        // NotFound.
         var supplier = await _supplierService.GetSupplierByGuidAsync(supplierGid.ToGuid());
         if (supplier == null)
         {

@@ -111,7 +111,7 @@ public class LogController : BaseAuthorizeController
     public async Task<IActionResult> GetDetail(int id)
     {
 
-        // An unknown id returns NotFond with an empty message key.
+        // An unknown id returns NotFound with an empty message key.
         var log = await _logger.GetLogByIdAsync(id);
         if (log == null)
         {

@@ -63,7 +63,7 @@ public class TopicItemController : BaseAuthorizeController
     [HttpPut("{id}")]
     public async Task<IActionResult> Put(int id, [FromForm] TopicItemModel model)
     {
-        // The update is rejected with NotFond when no item has this id. The model itself is passed
+        // The update is rejected with NotFound when no item has this id. The model itself is passed
         // to the factory with SubmitMethod.Edit.
         var topicItem = await _topicItemService.GetEntityByIdAsync(id);
         if (topicItem == null)

@@ -32,7 +32,7 @@ namespace Ellevik.Api.Factories.Account
 
         /// <summary>
         /// SubmitMethod.Create is the default. A caller editing an existing module must pass the
-        /// method explicitly, or the submit goes through as Add. Returns the module model rather
+        /// method explicitly, or the submit goes through as Create. Returns the module model rather
         /// than a ResultModel.
         /// </summary>
         Task<ModuleModel> PostModuleModelAsync(ModuleModel model, SubmitMethod method = SubmitMethod.Create);

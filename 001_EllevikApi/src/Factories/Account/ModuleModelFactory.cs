@@ -60,7 +60,7 @@ namespace Ellevik.Api.Factories.Account
             }
             else
             {
-                // A new module gets its parent from the caller, the BackEnd purpose and active
+                // A new module gets its parent from the caller, the InternalSystem purpose and active
                 // state as defaults.
                 model.ParentModuleId = parentModuleId;
                 model.ModulePurposeId = (int)ModulePurpose.InternalSystem;

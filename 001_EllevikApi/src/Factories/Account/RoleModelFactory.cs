@@ -164,7 +164,7 @@ namespace Ellevik.Api.Factories.Account
         public virtual async Task<IList<UserMenuModel>> PrepareUserMenuModelAsync(IList<UserPermission> userPermissions)
         {
             var workingLanguage = await _workContext.GetWorkingLanguageAsync();
-            // Only BackEnd modules of type Page are loaded, and the whole menu tree is built from
+            // Only InternalSystem modules of type Page are loaded, and the whole menu tree is built from
             // this single list.
             var backModules = await _moduleService.GetPagedListAsync(ModulePurpose.InternalSystem, (int)ModuleType.Page, null, 0, int.MaxValue, true);
             return await RecursionUserMenuModel(backModules.ToList(), userPermissions.ToList(), 0, workingLanguage.Id);

@@ -70,7 +70,7 @@ namespace Ellevik.Api.Factories.Account
 
             foreach (var roleModuleTree in roleModuleTrees)
             {
-                //contains menu and function node
+                //contains module and function node
                 if (roleModuleTree.ModuleTypeId == (int)ModuleType.Module || roleModuleTree.ModuleTypeId == (int)ModuleType.Function)
                 {
                     await RecursiveSaveRoleModuleModelAsync(role.Id, roleModuleTree, modelList.ToList());
@@ -105,7 +105,7 @@ namespace Ellevik.Api.Factories.Account
             if (subModuleList.Count == 0)
             {
                 var thisModule = await _moduleService.GetEntityByIdAsync(parentModuleId);
-                //contains page or menu node
+                //contains module or function node
                 if (thisModule.ModuleType == ModuleType.Module || thisModule.ModuleType == ModuleType.Function)
                 {
                     var buttonModuleList = modules.FindAll(m => m.ParentModuleId == parentModuleId && m.ModuleTypeId == (int)ModuleType.Button);
@@ -166,7 +166,7 @@ namespace Ellevik.Api.Factories.Account
                 var children = roleModuleTree.Children.ToList();
                 //功能节点
                 var functionNodes = children.FindAll(rmt => rmt.ModuleTypeId == (int)ModuleType.Module || rmt.ModuleTypeId == (int)ModuleType.Function);
-                // A node with no menu or function children is a leaf menu, so its children are
+                // A node with no module or function children is a leaf menu, so its children are
                 // only permission nodes and buttons.
                 if (functionNodes == null || functionNodes.Count == 0)
                 {

@@ -356,7 +356,7 @@ namespace Ellevik.Api.Factories.Contracts
                 contract.CountryId = countryId;
                 contract.ModifiedUtc = DateTime.UtcNow;
                 contract.CreatedUtc = DateTime.UtcNow;
-                // A new contract always starts in BeingReviewed, whatever status was posted.
+                // A new contract always starts in Draft, whatever status was posted.
                 contract.ContractStatus = ContractStatus.Draft;
 
                 // The insert comes first so the attribute records and the log entry below refer to

@@ -45,7 +45,7 @@ namespace Ellevik.Api.Factories.Contracts
 
         /// <summary>
         /// SubmitMethod.Create is the default. A caller updating an existing contract must pass the
-        /// method explicitly, or the submit goes through as Add. The contract model is returned,
+        /// method explicitly, or the submit goes through as Create. The contract model is returned,
         /// not a ResultModel.
         /// </summary>
         Task<ContractModel> PostContractModelAsync(ContractModel model, SubmitMethod method = SubmitMethod.Create);

@@ -189,7 +189,7 @@ namespace Ellevik.Api.Factories.Finance
                 var country = await _countryService.GetEntityByIdAsync(contract.CountryId);
 
                 // Keys match the Field names of the header columns. "completed" is true only for
-                // contracts in ContractStatus.NoContractCost.
+                // contracts in ContractStatus.Completed.
                 return new Dictionary<string, object>
                 {
                     {"gid", contract.Gid.ToString("N")},

@@ -90,7 +90,7 @@ namespace Ellevik.Api.Factories.Finance
             {
                 var fixedDepositEnabled = false;
 
-                // Active means a status from OrderConfirmed (inclusive) up to Delivered
+                // Active means a status from ExecutingOrder (inclusive) up to Completed
                 // (exclusive), which can include the current contract.
                 var activeContracts = (await _contractService
                     .GetListByCustomerIdAsync(customer.Id)).ToList()

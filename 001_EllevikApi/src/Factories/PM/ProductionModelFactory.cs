@@ -142,7 +142,7 @@ namespace Ellevik.Api.Factories.PM
 
         public async Task<bool> CreateProductionAsync(Order order)
         {
-            // Only Confirmed orders produce anything. Any other status returns false without
+            // Only Executing orders produce anything. Any other status returns false without
             // writing.
             if (order.OrderStatus != OrderStatus.Executing) return false;
             var orderProductList = await _orderProductService.GetListByOrderIdAsync(order.Id);

@@ -170,7 +170,7 @@ namespace Ellevik.Api.Factories.Purchases
         }
 
         /// <summary>
-        /// Only orders in Designed or NoSupporIrectionsRequest status are handled; any other status
+        /// Only orders in Executing or ProductionPlan status are handled; any other status
         /// returns false and writes nothing. Each production type of the order's category that is
         /// not self-produced gets its own Purchase, and every order product is copied into it. Two
         /// such types therefore give two purchases with the same lines.
@@ -421,7 +421,7 @@ namespace Ellevik.Api.Factories.Purchases
 
                 if (purchase.PurchaseStatus == PurchaseStatus.PartReturned)
                 {
-                    // Under InStorage the inStorageQuantity cell shows what is still to be stored,
+                    // Under PartReturned the inStorageQuantity cell shows what is still to be stored,
                     // floored at 0. For example, 10 purchased with 4 stored shows 6, and 10
                     // purchased with 12 stored shows 0.
                     var availableQuantity = purchaseProduct.PurchaseQuantity - purchaseProduct.InStorageQuantity;

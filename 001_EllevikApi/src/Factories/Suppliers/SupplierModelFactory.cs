@@ -164,7 +164,7 @@ namespace Ellevik.Api.Factories.Suppliers
                 var record = records.Find(r => r.Key.Equals(item.Key));
                 if (record != null)
                 {
-                    // Dropdown records store an option id, which is resolved to its localized
+                    // DropdownList records store an option id, which is resolved to its localized
                     // name. Dates are reformatted as yyyy/MM/dd, and a stored value that does not
                     // parse shows as "". Any other control type shows the raw stored text.
                     var val = item.AttributeControlType switch
@@ -173,7 +173,7 @@ namespace Ellevik.Api.Factories.Suppliers
                         AttributeControlType.DateSelect => DateTime.TryParse(record.Value, out var datetimes) ? DateTime.Parse(record.Value).ToString("yyyy/MM/dd") : "",
                         _ => record.Value,
                     };
-                    // FieldType is the lower-cased enum name, for example "dropdown" or
+                    // FieldType is the lower-cased enum name, for example "dropdownlist" or
                     // "dateselect".
                     attributes.Add(new PageDetailModel() { Name = item.Name, Value = val, FieldType = item.AttributeControlType.ToString().ToLower() });
                 }

@@ -42,7 +42,7 @@ public class NewsController : BaseSiteController
     #region Methods
 
     /// <summary>
-    /// gid is parsed with ToGuid. An article that cannot be found gets DataNotExist.
+    /// gid is parsed with ToGuid. An article that cannot be found gets NotFound.
     /// </summary>
     [HttpGet("{gid}")]
     public async Task<IActionResult> Get(string gid)
