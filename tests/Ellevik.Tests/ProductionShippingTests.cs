@@ -572,7 +572,7 @@ public class ProductionShippingTests(AppFixture app)
             await admin.PostJsonAsync("api/suppliers/supplier", new { SupplierName = Unique("Sup "), Active = true, Locales = Array.Empty<object>() });
         foreach (var id in new[] { 2, 1 })
         {
-            var supplier = (Guid)await QueryAsync("select \"Gid\" from \"Supplier\" where \"Id\" = @i", ("i", id));
+            var supplier = (Guid)await app.ScalarAsync("select \"Gid\" from \"Supplier\" where \"Id\" = @i", ("i", id));
             var description = Unique("lead ");
             await PostFormAsync("api/suppliers/supplierquotation", ("SelectedSupplier.Value", supplier.ToString("N")), ("SystemName", _setup.SystemName),
                 ("CurrencyId", (await CurrencyIdAsync("USD")).ToString()), ("AreaMinPrice", "0"), ("AreaMaxPrice", "100000"), ("Description", description));
@@ -649,11 +649,7 @@ public class ProductionShippingTests(AppFixture app)
     }
 
     private async Task<int> ScalarAsync(string sql, params (string name, object value)[] parameters)
-        => Convert.ToInt32(await QueryAsync(sql, parameters));
-
-    /// <summary>Reads one value straight from the test database (ids the routes don't show).</summary>
-    private Task<object> QueryAsync(string sql, params (string name, object value)[] parameters)
-        => app.ScalarAsync(sql, parameters);
+        => Convert.ToInt32(await app.ScalarAsync(sql, parameters));
 
     #endregion
 }
