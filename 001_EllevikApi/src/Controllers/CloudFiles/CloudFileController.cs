@@ -79,6 +79,10 @@ namespace Ellevik.Api.Controllers.CloudFiles
             var selectCloudFileCategory = model.SelectCloudFileCategory.Length == 0 ? "" : model.SelectCloudFileCategory[model.SelectCloudFileCategory.Length - 1];
 
             var cloudFileCategory = await _cloudFileCategoryService.GetCloudFileCategoryByGuidAsync(selectCloudFileCategory.ToGuid());
+            if (cloudFileCategory is null)
+            {
+                return Error(ResponseCode.NotFound, "该云文件分类不存在或已删除");
+            }
             // A matching category is required here. Its Id limits the duplicate-title check, so
             // the same title may exist in other categories.
             var existingNamedCategoryBudget = await _cloudFileService.GetCloudFileByTitleAsync(model.Title, cloudFileCategory.Id);
@@ -122,6 +126,10 @@ namespace Ellevik.Api.Controllers.CloudFiles
             var selectCloudFileCategory = model.SelectCloudFileCategory.Length == 0 ? "" : model.SelectCloudFileCategory[model.SelectCloudFileCategory.Length - 1];
             cloudFile = model.ToEntity(cloudFile);
             var cloudFileCategory = await _cloudFileCategoryService.GetCloudFileCategoryByGuidAsync(selectCloudFileCategory.ToGuid());
+            if (cloudFileCategory is null)
+            {
+                return Error(ResponseCode.NotFound, "该云文件分类不存在或已删除");
+            }
             // Set after mapping, so the category selection overrides whatever the mapping wrote.
             cloudFile.CloudFileCategoryId = cloudFileCategory.Id;
             // Only ModifiedUtc is refreshed. CreatedUtc keeps what the loaded entity and mapping
