@@ -116,8 +116,19 @@ namespace Ellevik.Api.Controllers.Configuration
         {
             var content = await _productDisplayFieldService.GetEntityByIdAsync(id);
             if (content == null) return await ErrorAsync(ResponseCode.NotFound);
-            // Key and DisplayOrder are not recomputed here, unlike in Post.
+            // DisplayOrder is not recomputed here, unlike in Post.
             content = model.ToEntity(content);
+            if (model.SourceType.Equals("Attribute"))
+            {
+                content.Key = await _productCategoryAttributeService.GetEntityByIdAsync(model.ProductAttributeId).GetAsync(m => m.Key);
+            }
+            else
+            {
+                var productCategoryId =
+                    await _productCategoryBomService.GetEntityByIdAsync(model.ProductCategoryBomId)
+                        .GetAsync(m => m.ProductCategoryId);
+                content.Key = await _productCategoryService.GetEntityByIdAsync(productCategoryId).GetAsync(m => m.SystemName);
+            }
             await _productDisplayFieldService.UpdateAsync(content);
             return Success();
         }
