@@ -223,13 +223,18 @@ namespace Ellevik.Api.Controllers
             {
                 if (model.Files.Sum(f => f.Length) > 0)
                 {
+                    var file = await _docFileService.InsertDocFileAsync(model.Files[0]);
+                    if (file == null)
+                    {
+                        return await ErrorAsync(ResponseCode.InternalServerError, "文件上传失败");
+                    }
+
                     var oldDocFile = await _docFileService.GetDocFileByIdAsync(docfileId);
                     if (oldDocFile != null)
                     {
                         await _docFileService.DeleteDocFileAsync(oldDocFile);
                     }
 
-                    var file = await _docFileService.InsertDocFileAsync(model.Files[0]);
                     docfileId = file.Id;
                 }
             }
