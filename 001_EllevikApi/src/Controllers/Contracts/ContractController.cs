@@ -199,7 +199,7 @@ namespace Ellevik.Api.Controllers.Contracts
         {
             var model = new ContractPagedListModel() { Page = page, PageSize = pageSize };
             int[] salesIds = await _deptService.GetSubordinateUserinfoIdsAsync(CurrentUserinfo, true);
-            if (salesId > 0)
+            if (salesId > 0 && (salesId == CurrentUserinfo.Id || salesIds.Contains(salesId)))
             {
                 salesIds = new int[] { salesId };
             }
