@@ -209,7 +209,7 @@ public class CustomerController : BaseAuthorizeController
     {
         var model = new CustomerPagedListModel() { Page = page, PageSize = pageSize };
         var self = await _deptService.GetSubordinateUserinfoIdsAsync(CurrentUserinfo);
-        if (salesId > 0) self = new[] { salesId };
+        if (salesId > 0 && (salesId == CurrentUserinfo.Id || self.Contains(salesId))) self = new[] { salesId };
 
         var customerStatusId = type.Equals("all") ? 0 : int.Parse(type);
         var customers = await _customerService.GetPagedListAsync((CustomerStatus)customerStatusId, self, searchText, pageIndex: model.PageIndex, pageSize: model.PageSize);
