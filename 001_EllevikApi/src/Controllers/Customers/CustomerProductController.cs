@@ -175,13 +175,17 @@ public class CustomerProductController : BaseAuthorizeController
             return await ErrorAsync(ResponseCode.InternalServerError, $"不能修改已审核的自主品牌商品信息");
         }
         
+        model.Gid = product.Gid.ToString("N");
         model = await _productModelFactory.PostProductModelAsync(model, SubmitMethod.Edit, true);
         
         var customer = await _customerService.GetCustomerByGuidAsync(model.CustomerGid.ToGuid());
-        var customerProduct = (await _customerProductService.GetListByCustomerIdAsync(customer.Id)).ToList().Find(cp => cp.ProductId == product.Id);
+        var customerProduct = customer == null ? null : (await _customerProductService.GetListByCustomerIdAsync(customer.Id)).ToList().Find(cp => cp.ProductId == product.Id);
         
-        customerProduct.CustomerProductStatus = CustomerProductStatus.OnEditing;
-        await _customerProductService.UpdateAsync(customerProduct);
+        if (customerProduct != null)
+        {
+            customerProduct.CustomerProductStatus = CustomerProductStatus.OnEditing;
+            await _customerProductService.UpdateAsync(customerProduct);
+        }
 
         return Success(new {model.Gid});
     }
