@@ -79,7 +79,7 @@ namespace Ellevik.Api.Controllers.Finance
                 PageSize = pageSize
             };
             var userinfoIds = (await _deptService.GetSubordinateUserinfoIdsAsync(CurrentUserinfo)).ToArray();
-            if (salesId > 0)
+            if (salesId > 0 && (salesId == CurrentUserinfo.Id || userinfoIds.Contains(salesId)))
             {
                 userinfoIds = new int[] { salesId };
             }
