@@ -177,6 +177,13 @@ namespace Ellevik.Api.Controllers.Finance
                 return await ErrorAsync(ResponseCode.NotFound, "");
             }
 
+            //判断该回款是否有拆分合同
+            var ccMappings = await _contractCurrentAccountMappingService.GetListByCurrentAccountIdAsync(currentAccount.Id);
+            if (ccMappings.ToList().Sum(ac => ac.Money) > 0)
+            {
+                return await ErrorAsync(ResponseCode.InternalServerError, "请先删除已分配金额");
+            }
+
             //更新回款录入
             currentAccount.CustomerId = customer.Id;
             currentAccount.SalesId = CurrentUserinfo.Id;
