@@ -223,14 +223,17 @@ namespace Ellevik.Api.Controllers.Finance
 
             var customerTypeId = 0;
 
+            DateTime? startTime = DateTime.TryParse(startDate, out var parsedStart) ? parsedStart : null;
+            DateTime? endTime = DateTime.TryParse(endDate, out var parsedEnd) ? parsedEnd : null;
+
             var pagedList = await _currentAccountService.GetPagedListAsync(
                     currentAccountTypeId,
                     bankId,
                     customerId,
                     0,
                     0,
-                    null,
-                    null,
+                    startTime,
+                    endTime,
                     customerTypeId,
                     default,
                     default,
