@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using System.Threading.Tasks;
 using Ellevik.Api.Framework.Controllers;
 using Ellevik.Api.Models;
@@ -18,6 +19,7 @@ namespace Ellevik.Api.Controllers
     public class InstallController : Controller
     {
         private readonly IEllevikFileProvider _fileProvider;
+        private static int _restartPending;
 
         public InstallController(IEllevikFileProvider fileProvider)
         {
@@ -59,6 +61,7 @@ namespace Ellevik.Api.Controllers
                 dataSettings.DataBaseInitializeComplete = true;
 
                 AppSettingsHelper.SaveAppSettings(new List<IConfig>(1) { dataSettings }, _fileProvider,true);
+                Interlocked.Exchange(ref _restartPending, 1);
 
                 return Json(new ResponseResult<ResponseCode>(ResponseCode.OK));
             }
@@ -72,7 +75,7 @@ namespace Ellevik.Api.Controllers
         public virtual async Task<IActionResult> Restart()
         {
             //Restart application
-            if (DataSettingsManager.IsDatabaseInstalled(true))
+            if (DataSettingsManager.IsDatabaseInstalled(true) && Interlocked.Exchange(ref _restartPending, 0) == 1)
             {
                 var webHelper = EngineContext.Current.Resolve<IWebHelper>();
                 webHelper.RestartAppDomain();
