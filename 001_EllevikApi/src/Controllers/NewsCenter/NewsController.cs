@@ -75,7 +75,12 @@ namespace Ellevik.Api.Controllers.NewsCenter
             news.StoreId = CurrentStore.Id;
             news.Gid = Guid.NewGuid();
             // model.Lang is a language code and is resolved to its Id here.
-            news.LanguageId = (await _languageService.GetLanguageByCodeAsync(model.Lang)).Id;
+            var language = await _languageService.GetLanguageByCodeAsync(model.Lang);
+            if (language == null)
+            {
+                return Error(ResponseCode.NotFound, "该语言不存在");
+            }
+            news.LanguageId = language.Id;
             news.NewsCategoryId = newsCategoryId2;
             news.ModifiedUtc = DateTime.UtcNow;
             news.CreatedUtc = DateTime.UtcNow;
