@@ -180,7 +180,7 @@ namespace Ellevik.Api.Controllers
             };
 
             int[] userinfoIds = await _deptService.GetSubordinateUserinfoIdsAsync(CurrentUserinfo);
-            if (salesId > 0)
+            if (salesId > 0 && (salesId == CurrentUserinfo.Id || userinfoIds.Contains(salesId)))
             {
                 userinfoIds = new int[] { salesId };
             }
