@@ -131,6 +131,8 @@ namespace Ellevik.Api.Controllers.Products
             }
 
             var parentProductCategory = await _productCategoryService.GetProductCategoryByGidAsync(model.ParentProductCategoryGid.ToGuid());
+            if (parentProductCategory == null)
+                return await ErrorAsync(ResponseCode.InternalServerError, "products.productCategory.Name");
 
             // Names must be unique within the owning category only. Equals is ordinal and
             // case-sensitive, so "Color" and "color" can both exist.
@@ -175,6 +177,8 @@ namespace Ellevik.Api.Controllers.Products
             if (productCategoryBom == null)
                 return Error(ResponseCode.InternalServerError, "属性信息不存在或已删除");
             var productCategory = await _productCategoryService.GetProductCategoryBySystemNameAsync(model.ProductCategorySystemName);
+            if (productCategory == null)
+                return await ErrorAsync(ResponseCode.InternalServerError, "products.productCategory.Name");
             // The duplicate check uses the item's current category, not the one named in the
             // model.
             var existProductCategoryBoms = (await _productCategoryBomService.GetListAsync(productCategoryBom.ProductCategoryId)).ToList();
