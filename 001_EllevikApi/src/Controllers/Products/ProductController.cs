@@ -154,8 +154,9 @@ namespace Ellevik.Api.Controllers.Products
             var product = await _productService.GetProductByGuidAsync(gid.ToGuid());
             if (product == null)
                 return await ErrorAsync(ResponseCode.InternalServerError, "products.Product.Name");
-            // The loaded product is used only to confirm it exists. The factory receives just the
-            // model and the Edit mode.
+            // The loaded product confirms it exists and supplies the Gid the edit targets. The
+            // factory receives just the model and the Edit mode.
+            model.Gid = product.Gid.ToString("N");
             model = await _productModelFactory.PostProductModelAsync(model, SubmitMethod.Edit);
 
             return Success(new
