@@ -120,6 +120,19 @@ namespace Ellevik.Api.Controllers
                 }
             }
 
+            if (!string.IsNullOrWhiteSpace(model.CompletedDate))
+            {
+                if (!DateTime.TryParse(model.CompletedDate, out DateTime checkedDate))
+                {
+                    return Error(ResponseCode.InternalServerError, "日期格式不正确");
+                }
+
+                if (DateTime.Compare(checkedDate, DateTime.Today) > 0)
+                {
+                    return Error(ResponseCode.InternalServerError, "完成日期不能晚于今天");
+                }
+            }
+
             var costCurrency = await _currencyService.GetCurrencyByIdAsync(model.CostCurrencyId);
             var purchaseProductIds = (await _purchaseProductService.GetPagedListAsync(purchase.Id, 0, int.MaxValue, false))
                 .Select(p => p.Id)
