@@ -227,6 +227,11 @@ namespace Ellevik.Api.Controllers.Ship
                 var receivableFreight = logistics.ReceivableFreight * receivableFreightCurrency.Rate / contract.Rate;
                 await _paymentService.InsertOrUpdateReceivableFreightAsync(contract.Id, logistics.Id, receivableFreight);
             }
+            else
+            {
+                //删除应收运保信息
+                await _paymentService.DeleteReceivableFreightAsync(logistics.Id);
+            }
             //生成合同利润统计信息
             await _contractService.CalculateFreightPremiumAsync(contract.Id);
 
@@ -426,6 +431,19 @@ namespace Ellevik.Api.Controllers.Ship
             {
                 return Error(Framework.Controllers.ResponseCode.InternalServerError, "请先添加装柜信息");
             }
+            if (loadingDate.LaterThanToday())
+            {
+                return Error(Framework.Controllers.ResponseCode.InternalServerError, "实际发货日期不能晚于今天");
+            }
+            var shippedLcps = new List<LogisticsContainerProduct>();
+            async Task RevertShippedQuantityAsync()
+            {
+                foreach (var lcp in shippedLcps)
+                {
+                    lcp.ShippedQuantity = 0;
+                    await _logisticsContainerProductService.UpdateAsync(lcp);
+                }
+            }
             //FCL & LCL
             foreach (var lc in logisticsContainers)
             {
@@ -436,6 +454,7 @@ namespace Ellevik.Api.Controllers.Ship
                     {
                         lcp.ShippedQuantity = lcp.Quantity;
                         await _logisticsContainerProductService.UpdateAsync(lcp);
+                        shippedLcps.Add(lcp);
                     }
                 }
             }
@@ -444,6 +463,7 @@ namespace Ellevik.Api.Controllers.Ship
                 var lcpList = await _logisticsContainerProductService.GetListAsync(lc.Id);
                 if (lcpList.Count == 0 || lcpList.Sum(m => m.ShippedQuantity) == 0)
                 {
+                    await RevertShippedQuantityAsync();
                     return Error(Framework.Controllers.ResponseCode.InternalServerError, "请先添加装柜商品及数量信息");
                 }
             }
@@ -453,14 +473,11 @@ namespace Ellevik.Api.Controllers.Ship
                 var orderProduct = await _orderProductService.GetEntityByIdAsync(lcModel.OrderProductId);
                 if (lcModel.ShippedAmountQuantity > orderProduct.SalesQuantity)
                 {
+                    await RevertShippedQuantityAsync();
                     return Error(Framework.Controllers.ResponseCode.InternalServerError, "实际装柜商品数量不能大于订单数量");
                 }
             }
 
-            if (loadingDate.LaterThanToday())
-            {
-                return Error(Framework.Controllers.ResponseCode.InternalServerError, "实际发货日期不能晚于今天");
-            }
             logistics.LoadingDate = loadingDate;
             logistics.LogisticsStatus = LogisticsStatus.PendingReceipt;
             logistics.ModifiedUtc = DateTime.UtcNow;
