@@ -82,12 +82,7 @@ public class SupplierController : BaseAuthorizeController
             supplier.SupplierNo = await _supplierService.GenerateNewSupplierNoAsync("S");
         }
 
-        //test data
-        supplier.UserinfoId = 1;
-        supplier.CountryId = 1;
-        supplier.StateProvinceId = 1;
-        supplier.CityId = 1;
-        supplier.DisplayOrder = 20;
+        supplier.UserinfoId = CurrentUserinfo.Id;
         supplier.ModifiedUtc = DateTime.UtcNow;
         supplier.CreatedUtc = DateTime.UtcNow;
 
