@@ -425,7 +425,7 @@ namespace Ellevik.Api.Extensions
                             
                             // The picture URL is encoded because it is placed inside the src
                             // attribute.
-                            sb.Append(string.Format("<label class=\"radio-inline p-r-1\"><input ng-model=\"ctrl.data.ProductAttributes.{2}\" name=\"{2}\" value=\"{0}\" type=\"radio\" required><img src=\"{1}\" alt=\"\"/></label>", pictureIdStr, HtmlEncode(pictureService.GetPictureUrlAsync(item.PictureId, 0, true).Result), controlModelName));
+                            sb.Append(string.Format("<label class=\"radio-inline p-r-1\"><input ng-model=\"ctrl.data.ProductAttributes.{2}\" name=\"{2}\" value=\"{0}\" type=\"radio\"{3}><img src=\"{1}\" alt=\"\"/></label>", pictureIdStr, HtmlEncode(pictureService.GetPictureUrlAsync(item.PictureId, 0, true).Result), controlModelName, productAttribute.IsRequired ? " required" : ""));
                         }
                         sb.Append(string.Format("</div>"));
                         errorPrompt = string.Format("请选择{0}", productAttribute.Name);
