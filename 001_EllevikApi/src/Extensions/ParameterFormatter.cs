@@ -35,14 +35,15 @@ namespace Ellevik.Api.Extensions
                 {
                     // true yields an img tag. false yields the picture's alt text, or "" when no
                     // picture is found.
+                    int.TryParse(value, out var pictureId);
                     if (pictureFormat)
                     {
-                        string imageSrc = await pictureService.GetPictureUrlAsync(0, targetSize: 0, showDefaultPicture: true);
+                        string imageSrc = await pictureService.GetPictureUrlAsync(pictureId, targetSize: 0, showDefaultPicture: true);
                         value = $"<img src=\"{imageSrc}\" alt=\"\"/>";
                     }
                     else
                     {
-                        var picture = await pictureService.GetPictureByIdAsync(0);
+                        var picture = await pictureService.GetPictureByIdAsync(pictureId);
                         if (picture == null)
                             value = "";
                         else
