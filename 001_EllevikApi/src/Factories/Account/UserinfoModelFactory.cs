@@ -136,14 +136,14 @@ namespace Ellevik.Api.Factories.Account
             var salesList = await _userinfoService.GetPagedListAsync(0, 0, null, null, null, 0, int.MaxValue);
             if (!string.IsNullOrEmpty(firstIncludeItem))
             {
-                // Dictionary.Add throws on a duplicate key, so two users with the same Realname,
-                // or a Realname equal to firstIncludeItem, make this method fail. A null Realname
-                // also throws.
+                // For a repeated Realname, or one equal to firstIncludeItem, only the first entry
+                // is kept. Users with a null Realname are skipped.
                 salesDic.Add(firstIncludeItem, 0);
             }
             foreach (var item in salesList)
             {
-                salesDic.Add(item.Realname, item.Id);
+                if (item.Realname != null)
+                    salesDic.TryAdd(item.Realname, item.Id);
             }
             return salesDic;
         }
