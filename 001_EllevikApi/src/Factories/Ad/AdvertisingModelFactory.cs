@@ -129,6 +129,8 @@ public class AdvertisingModelFactory : IAdvertisingModelFactory
             var advertising = await _advertisingService.GetEntityByByGidAsync(model.Gid.ToGuid());
             // Maps onto the loaded entity, so fields the model does not carry are kept.
             advertising = model.ToEntity(advertising);
+            var language = await _languageService.GetLanguageByCodeAsync(model.Lang, false);
+            advertising.LanguageId = language.Id;
             if (file != null)
             {
                 // The old picture is deleted only when a new file replaces it; without a file,
