@@ -109,7 +109,8 @@ public class CloudFileCategoryModelFactory : ICloudFileCategoryModelFactory
 
         // This is null when there are no categories. The ??= below makes sure the "[无]" entry can
         // still be added.
-        var result = await RecursionCloudFileCategoryCascaderListModel(cloudFileCategoryList.ToList(), 0);
+        var result = await RecursionCloudFileCategoryCascaderListModel(
+            cloudFileCategoryList.Where(c => languageId == 0 || c.LanguageId == languageId).ToList(), 0);
         if (insertNonSelect)
         {
             result ??= new List<CascaderListModel>();
