@@ -60,7 +60,7 @@ public class CloudFileModelFactory : ICloudFileModelFactory
     public virtual async Task<CloudFileModel> PrepareCloudFileModelAsync(CloudFileModel model, CloudFile cloudFile,
         string lang = "")
     {
-        // For a new file the caller's model must not be null, and lang must resolve to a language.
+        // For a new file the caller's model must not be null.
         if (cloudFile != null)
         {
             model = cloudFile.ToModel<CloudFileModel>();
@@ -68,7 +68,7 @@ public class CloudFileModelFactory : ICloudFileModelFactory
         else
         {
             var currentLanguage = await _languageService.GetLanguageByCodeAsync(lang);
-            var languageId = currentLanguage.Id;
+            var languageId = currentLanguage?.Id;
             
             // New files start as published.
             model.Published =  true;
