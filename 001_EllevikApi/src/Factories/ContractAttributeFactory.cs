@@ -76,9 +76,9 @@ namespace Ellevik.Api.Factories
 
             foreach (var attribute in contractAttributeList)
             {
-                var attributeControlModelName= EllevikContractDefaults.ContractAttributeControlModelName(attribute.Id);
-                // Stored values are looked up only by the id-derived name. A missing entry is
-                // rendered as an empty string.
+                var attributeControlModelName= string.IsNullOrEmpty(attribute.Key) ? EllevikContractDefaults.ContractAttributeControlModelName(attribute.Id) : attribute.Key;
+                // Stored values are looked up by the same name the form control uses. A missing
+                // entry is rendered as an empty string.
                 var unProcessedAttributeValues = (attributes.ContainsKey(attributeControlModelName)) ? attributes[attributeControlModelName] : "";
                 attributesXml.Append(attribute.Name.PrepareCustomAttributesForDetail(unProcessedAttributeValues));
 
