@@ -365,8 +365,13 @@ namespace Ellevik.Api.Factories.Contracts
 
                 foreach (var item in model.Attributes)
                 {
-                    // The create path passes no AttributeValueId, unlike the update path below.
-                    await _genericAttributeRecordService.SaveAttributeAsync(contract, item.Key, item.Value);
+                    // The record is linked to the value whose Name matches the posted text, the
+                    // same way as the update path below.
+                    var attribute = await _contractAttributeService.GetContractAttributeByKeyAsync(item.Key);
+                    var values = (await _contractAttributeValueService.GetListAsync(attribute.Id)).ToList();
+                    int AttributeValueId = values.Find(pcav => pcav.Name.Equals(item.Value))?.Id ?? 0;
+
+                    await _genericAttributeRecordService.SaveAttributeAsync(contract, item.Key, item.Value, AttributeValueId);
                 }
 
                 _contractLogService.Information(contract.Id, currentUserinfo.Id, "创建合同信息");
