@@ -287,7 +287,7 @@ namespace Ellevik.Api.Factories.Customers
                     ["id"] = customerLog.Id,
                     ["logType"] = customerLog.LogType,
                     ["comment"] = customerLog.Comment,
-                    ["realname"] = (await _userinfoService.GetUserinfoByIdAsync(customerLog.UserinfoId)).Realname,
+                    ["realname"] = (await _userinfoService.GetUserinfoByIdAsync(customerLog.UserinfoId))?.Realname,
                     ["createdTime"] = customerLog.CreatedUtc.ToLocalTime(),
                 };
             }).ToListAsync();
