@@ -99,6 +99,7 @@ namespace Ellevik.Api.Factories.Customers
             foreach (var customerProduct in customerProductList)
             {
                 var product = await _productService.GetEntityByIdAsync(customerProduct.ProductId);
+                productBoms.AddRange(await _productBomService.CalculateSubProductBomListAsync(product!.Id));
 
                 // "Id" is the customer-product id, not the product id. "N" formats the Gid as 32
                 // hex digits without hyphens.
@@ -296,6 +297,7 @@ namespace Ellevik.Api.Factories.Customers
             //convert data
             foreach (var product in productList)
             {
+                productBoms.AddRange(await _productBomService.CalculateSubProductBomListAsync(product.Id));
                 // Unlike the customer-product overload, these rows carry no "Id" or "Published"
                 // entries and no Sku column.
                 Dictionary<string, object> dic = new Dictionary<string, object>
