@@ -319,8 +319,10 @@ namespace Ellevik.Api.Factories.Finance
                 // the stored Balance as they were.
                 currentAccount = await _currentAccountService.GetCurrentAccountByGuidAsync(model.Gid.ToGuid());
                 currentAccount = model.ToEntity(currentAccount);
-                // The customer link is kept only when the type id is 0. Any other type clears it.
-                if (currentAccount.CurrentAccountTypeId != 0)
+                // The customer link is kept when the type id is 0 or the type shows the customer
+                // picker. Any other type clears it.
+                if (currentAccount.CurrentAccountTypeId != 0 &&
+                    !GetPaymentCustomerDisplay((await _currentAccountTypeService.GetEntityByIdAsync(currentAccount.CurrentAccountTypeId)).IncomeExpenditureTypeId))
                 {
                     currentAccount.CustomerId = 0;
                 }
