@@ -216,7 +216,10 @@ namespace Ellevik.Api.Factories.Localization
                 // inserted) and grows its styled data row to one row per item (50 items → rows
                 // 2–51), copying the template's formatting.
                 sheet.InsertColumn(1, columnLength - 1, 1);
-                sheet.InsertRow(2, dataList.Count - 1, 2);
+                if (dataList.Count > 1)
+                {
+                    sheet.InsertRow(2, dataList.Count - 1, 2);
+                }
 
                 var colIndex = 1;
                 foreach (var header in headerData)
