@@ -75,7 +75,7 @@ namespace Ellevik.Api.Factories
                     model.ContainerNo = logisticsContainer.ContainerNo;
                     model.SealNo = logisticsContainer.SealNo;
                 }
-                model.LogisticsContainerProductList = await GetContainerOrderProductByContractIdAsync(logistics,logisticsContainer.Id);
+                model.LogisticsContainerProductList = await GetContainerOrderProductByContractIdAsync(logistics,model.LogisticsContainerId);
             }
             else
             {
