@@ -184,8 +184,13 @@ public class NewsCategoryModelFactory : INewsCategoryModelFactory
         else
         {
             newsCategory = await _newsCategoryService.GetEntityByIdAsync(model.Id);
+            var previousParentId = newsCategory?.ParentNewsCategoryId ?? 0;
             newsCategory = model.ToEntity(newsCategory);
-            newsCategory.ParentNewsCategoryId = parentNewsCategoryId;
+            // A category cannot be placed under itself or one of its descendants; the previous
+            // parent is kept in that case.
+            newsCategory.ParentNewsCategoryId = await IsSelfOrDescendantAsync(model.Id, parentNewsCategoryId)
+                ? previousParentId
+                : parentNewsCategoryId;
             await _newsCategoryService.UpdateAsync(newsCategory);
         }
 
@@ -269,6 +274,26 @@ public class NewsCategoryModelFactory : INewsCategoryModelFactory
                 localized.NewsCategoryName,
                 localized.LanguageId);
         }
+    }
+
+
+    private async Task<bool> IsSelfOrDescendantAsync(int categoryId, int candidateParentId)
+    {
+        var newsCategories = await (await this._newsCategoryService.GetListAsync()).ToListAsync();
+        var currentId = candidateParentId;
+        for (var i = 0; currentId != 0 && i <= newsCategories.Count; i++)
+        {
+            if (currentId == categoryId)
+                return true;
+
+            var current = newsCategories.Find(pc => pc.Id == currentId);
+            if (current == null)
+                return false;
+
+            currentId = current.ParentNewsCategoryId;
+        }
+
+        return false;
     }
 
 
