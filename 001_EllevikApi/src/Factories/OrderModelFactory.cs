@@ -718,6 +718,11 @@ public class OrderModelFactory : IOrderModelFactory
             var frontAppearanceProductBom = (await _productBomService.CalculateSubProductBomListAsync(
                     appearanceProductId, false))
                 .ToList().Find(pb => pb.ProductCategoryBomId == 38);
+            if (frontAppearanceProductBom == null)
+            {
+                return false;
+            }
+
             var frontAppearanceProductId = frontAppearanceProductBom.ProductId;
 
             var shellBom = (await _productBomService.CalculateSubProductBomListAsync(frontAppearanceProductId, false))
@@ -737,7 +742,7 @@ public class OrderModelFactory : IOrderModelFactory
 
             //主盘所属工作面需要的外壳类型
             var shellType = (await _productAttributeValueService.GetListAsync(mountBomProductId)).ToList()
-                .Find(pav => pav.ProductAttributeId == 217).Value;
+                .Find(pav => pav.ProductAttributeId == 217)?.Value;
             //订单产品是否是主盘所需的类型
             if (shellNo == null || !shellNo.Equals(shellType))
             {
