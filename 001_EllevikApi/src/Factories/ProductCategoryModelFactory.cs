@@ -255,9 +255,9 @@ namespace Ellevik.Api.Factories
             }
             foreach (var p in allProductCategoryList)
             {
-                // Dictionary.Add throws on a duplicate key. Two categories with the same name, or
-                // one whose name equals firstIncludeItem, make this method throw.
-                dic.Add(p.Name, p.Id);
+                // TryAdd keeps the first entry for a key. A later category with the same name, or
+                // one whose name equals firstIncludeItem, is not added.
+                dic.TryAdd(p.Name, p.Id);
             }
             return dic;
         }
@@ -415,6 +415,7 @@ namespace Ellevik.Api.Factories
                     BrandEnable = pc.BrandEnable,
                     SupplierEnable = pc.SupplierEnable,
                     Published = pc.Published,
+                    DisplayOrder = pc.DisplayOrder,
                     Children = await RecursionProductCategoryTreeListModel(productCategories, pc.Id)
                 }).ToListAsync();
             }
@@ -481,7 +482,7 @@ namespace Ellevik.Api.Factories
             // Each BOM row takes its stock status text and published flag from the category that
             // cb.ProductCategoryId points to, not from the category whose detail page is being
             // built.
-            model.ProductCategoryBomList = productCategoryBoms.Select(async cb => (
+            model.ProductCategoryBomList = await productCategoryBoms.ToList().SelectAwait(async cb => (object)(
                 cb.Id,
                 cb.Name,
                 (await _productCategoryService.GetEntityByIdAsync(cb.ProductCategoryId)).StockClassificationStatus.GetDescription(),
@@ -489,7 +490,7 @@ namespace Ellevik.Api.Factories
                 cb.MustSelect.BoolToHtml("", ""),
                 cb.FiexdQuantityEnable.BoolToHtml("", ""),
                 (await _productCategoryService.GetEntityByIdAsync(cb.ProductCategoryId)).Published.BoolToHtml("", ""),
-                cb.DisplayOrder));
+                cb.DisplayOrder)).ToListAsync();
         }
         #endregion
 
