@@ -90,7 +90,7 @@ namespace Ellevik.Api.Factories
                 if (model.OrderId > 0)
                 {
                     var orderProductList = (await _orderProductService.GetListByOrderIdAsync(model.OrderId)).ToList();
-                    dataEntry.Add("selected", orderProductList.Find(cp => cp.ProductId == product.Id) != null);
+                    dataEntry["selected"] = orderProductList.Find(cp => cp.ProductId == product.Id) != null;
                 }
                 
                 dataSource.Add(dataEntry);
