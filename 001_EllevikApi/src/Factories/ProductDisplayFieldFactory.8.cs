@@ -434,8 +434,9 @@ public partial class ProductDisplayFieldFactory : IProductDisplayFieldFactory
             // flag, the three keys are set to 0 so every row still carries them.
             if (r3 is { IsParticipateInVerification: true })
             {
-                var originPriceInUsd2 = await _currencyFactory.ExchangeAsync(supplierQuotation.CurrencyId,
-                    1, 1, (await _currencyService.GetEntityByPropAsync(c => c.CurrencyCode == "USD")).Rate,
+                var originPriceInUsd2 = await _currencyFactory.ExchangeAsync(supplierProductPrice.CurrencyId,
+                    (await _currencyService.GetEntityByIdAsync(supplierProductPrice.CurrencyId)).Rate, 1,
+                    (await _currencyService.GetEntityByPropAsync(c => c.CurrencyCode == "USD")).Rate,
                     purchasePriceContainRatioUsd);
                 var lbPriceNotContainRatio2 = PricingUtils.ExchangeProductWeightLb(originPriceInUsd2, product);
                 // Here PackQuantity multiplies the pound price, not the unit price as in the
