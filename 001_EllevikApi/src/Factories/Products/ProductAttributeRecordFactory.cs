@@ -46,7 +46,7 @@ public class ProductAttributeRecordFactory : IProductAttributeRecordFactory
                 // Compares against the controlling attribute's submitted value, not any value
                 // blanked earlier in this loop.
                 var switchValue = attributeModels.Find(a =>
-                    a.Key.Equals(attribute.SwitchProductAttributeKey)).Value;
+                    a.Key.Equals(attribute.SwitchProductAttributeKey))?.Value;
 
                 if (!attribute.SwitchProductAttributeValue.Equals(switchValue))
                 {
