@@ -110,12 +110,12 @@ public class ProductBomFactory : IProductBomFactory
         {
             if (!string.IsNullOrEmpty(bom.SwitchProductCategoryBomKey))
             {
-                // The switch key must match the Key of another submitted model; Find returns null
-                // otherwise, and reading Value then throws. A switch reading "false" in any letter
+                // The switch key should match the Key of another submitted model; when none does,
+                // the entry is kept as sent. A switch reading "false" in any letter
                 // case clears this entry on the caller's own object, so the slot is saved with
                 // product id 0.
                 var switchBomModel = bomFormModels.Find(a => a.Key.Equals(bom.SwitchProductCategoryBomKey));
-                if (switchBomModel.Value.ToString().Equals("false", StringComparison.CurrentCultureIgnoreCase))
+                if (switchBomModel != null && switchBomModel.Value.ToString().Equals("false", StringComparison.CurrentCultureIgnoreCase))
                 {
                     bom.ProductGid = "";
                     bom.Value = "";
@@ -488,10 +488,10 @@ public class ProductBomFactory : IProductBomFactory
         // The number is built only from the prefix, brand, version, shell config and model.
         // Parents that share all of these produce the same number.
         var productNo = productCategory.ProductNoPre + "-";
-        // The parent must carry a product_carton_version record, or Equals is called on null and
-        // throws. For example, prefix "CT", version "General" and shell config "S1" give
+        // A parent without a product_carton_version record takes the brand path with an empty
+        // version. For example, prefix "CT", version "General" and shell config "S1" give
         // "CT-General-S1". Version "V2", brand "Acme" and model "M100" give "CT-Acme-V2-S1-M100".
-        productNo += cartonVersion.Equals("General")
+        productNo += "General".Equals(cartonVersion)
             ? cartonVersion + "-" + shellConfig
             : brandName + "-" + cartonVersion + "-" + shellConfig + "-" + modelNumber;
         var product =
@@ -516,8 +516,8 @@ public class ProductBomFactory : IProductBomFactory
             .Find(pav => pav.Key.Equals("product_model"))?.Value).Replace(" ", "");
         var productNo = productCategory.ProductNoPre + "-";
         // Same rule as the carton number, keyed on product_adhesive_label_version. A missing
-        // record throws on Equals.
-        productNo += adhesiveLabelVersion.Equals("General")
+        // record takes the brand path with an empty version.
+        productNo += "General".Equals(adhesiveLabelVersion)
             ? adhesiveLabelVersion + "-" + shellConfig
             : brandName + "-" + adhesiveLabelVersion + "-" + shellConfig + "-" + modelNumber;
         var product =
