@@ -809,6 +809,7 @@ namespace Ellevik.Api.Factories.Products
         public virtual async Task<int> ImportFromExcelAsync(int productCategoryId, List<ExcelCellInfo> dataList)
         {
             var tempProductList = new List<Product>();
+            var acceptedRows = new List<int>();
             // Row 1 holds the captions, so at least two rows are needed. An empty list throws from
             // Max before this check.
             var rows = dataList.Max(d => d.RowIndex);
@@ -1003,6 +1004,7 @@ namespace Ellevik.Api.Factories.Products
                         product = dbProduct;
                     }
                     tempProductList.Add(product);
+                    acceptedRows.Add(i);
                 }
                 // 生成产品分类字段
                 foreach (var title in titles)
@@ -1062,7 +1064,7 @@ namespace Ellevik.Api.Factories.Products
                         }
                     }
                 }
-                var product = await _productService.GetProductByProductNoAsync(productNo, 0);
+                var product = acceptedRows.Contains(i) ? await _productService.GetProductByProductNoAsync(productNo, productCategory.Id) : null;
 
                 if (product != null)
                 {
