@@ -415,7 +415,7 @@ namespace Ellevik.Api.Factories.Purchases
                 //确保其它表头的信息
                 if(productCategoryPara.StockEnable)
                     row.Add("sku", productCategoryPara.Sku);
-                row.Add("externalnewenergyconfig", orderProductRecordList.Find(opr => opr.Key.Equals("externalnewenergyconfig"))?.Value.ToPlaceHolderString());
+                row["externalnewenergyconfig"] = orderProductRecordList.Find(opr => opr.Key.Equals("externalnewenergyconfig"))?.Value.ToPlaceHolderString();
 
                 row.Add("purchaseQuantity", purchaseProduct.PurchaseQuantity);
 
