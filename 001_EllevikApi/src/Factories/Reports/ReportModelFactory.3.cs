@@ -232,9 +232,9 @@ namespace Ellevik.Api.Factories.Reports
 
             var logisticsList = (await _logisticsService.GetCompletedListAsync(firstDay, lastDay, freightForwarder.Id)).ToList();
 
-            // The status filter applies only when at least one record has that status. If none
-            // match, the whole unfiltered list is returned rather than an empty one.
-            if (status > 0 && logisticsList.FindAll(l => l.LogisticsClearingStatusId==status).Count>0)
+            // The status filter applies whenever a status above 0 is given. If no record
+            // matches, an empty list is returned.
+            if (status > 0)
             {
                 logisticsList = logisticsList.FindAll(l => l.LogisticsClearingStatusId == status);
             }
