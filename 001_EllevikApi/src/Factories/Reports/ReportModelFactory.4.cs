@@ -32,7 +32,7 @@ public partial class ReportModelFactory : IReportModelFactory
         //Excel中的字段配置信息
         var preModel = await PrepareShipmentReportListPreModelAsync(new(), true);
 
-        var fileName = $"出货明细明细统计报表_{DateTime.Now.ToString("yyMMddssff")}.xlsx";
+        var fileName = $"出货明细明细统计报表_{DateTime.Now.ToString("yyMMddHHmmssff")}.xlsx";
 
         var columnLength = preModel.HeaderData.Count();
 
@@ -285,7 +285,7 @@ public partial class ReportModelFactory : IReportModelFactory
         var preModel = await PrepareOrderItemsReportListPreModelAsync(new(), true);
 
         //文件名
-        var fileName = $"下单明细明细统计报表_{DateTime.Now.ToString("yyMMddssff")}.xlsx";
+        var fileName = $"下单明细明细统计报表_{DateTime.Now.ToString("yyMMddHHmmssff")}.xlsx";
 
         var columnLength = preModel.HeaderData.Count();
 
