@@ -234,16 +234,17 @@ namespace Ellevik.Api.Factories.Suppliers
                         default:
                             break;
                     }
-                    // This is checked as each header is visited, so the product number is captured
-                    // only when the category column comes before the product-number column in
-                    // headerData. Rows from another category get no product number.
-                    if (productCategoryId == supplierQuotation.ProductCategoryId)
+                    // The product number is captured wherever its column sits, and the category
+                    // is checked once every header has been visited. Rows from another category
+                    // get no product number.
+                    if (title.Value == productCategoryParaModel.ProductNoLabel)
                     {
-                        if (title.Value == productCategoryParaModel.ProductNoLabel)
-                        {
-                            productNo = value;
-                        }
+                        productNo = value;
                     }
+                }
+                if (productCategoryId != supplierQuotation.ProductCategoryId)
+                {
+                    productNo = string.Empty;
                 }
 
                 // Both a product number and a positive price are required. Otherwise the row is
