@@ -247,6 +247,20 @@ namespace Ellevik.Api.Factories.Topics
             }).ToListAsync();
         }
 
+        private async Task<bool> IsSelfOrDescendantAsync(int candidateParentId, int topicId)
+        {
+            var topicList = await (await _topicService.GetListAsync()).ToListAsync();
+            var visited = new HashSet<int>();
+            var currentId = candidateParentId;
+            while (currentId != 0 && visited.Add(currentId))
+            {
+                if (currentId == topicId)
+                    return true;
+                currentId = topicList.Find(t => t.Id == currentId)?.ParentTopicId ?? 0;
+            }
+            return false;
+        }
+
         /// <summary>
         /// Post topic model
         /// </summary>
@@ -271,10 +285,12 @@ namespace Ellevik.Api.Factories.Topics
             else
             {
                 category = await _topicService.GetEntityByIdAsync(model.Id);
+                var storedParentTopicId = category?.ParentTopicId ?? 0;
                 // Mapping onto the loaded entity keeps its values for anything the model mapping
                 // does not set.
                 category = model.ToEntity<Topic, TopicModel>(category);
-                category.ParentTopicId = parentTopicId;
+                // A parent that is the topic itself or one of its descendants keeps the stored parent.
+                category.ParentTopicId = await IsSelfOrDescendantAsync(parentTopicId, model.Id) ? storedParentTopicId : parentTopicId;
                 await _topicService.UpdateAsync(category);
             }
             // Translations and the slug are written only after the topic has been inserted or
