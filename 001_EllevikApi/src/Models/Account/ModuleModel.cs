@@ -21,6 +21,7 @@ public partial record ModuleModel : BaseEllevikEntityModel
         // Empty arrays cannot be added to, so these option lists are replaced as a whole when
         // filled.
         ParentModuleList = Array.Empty<SelectListItem>();
+        ModulePurposeList = Array.Empty<SelectListItem>();
         ModuleTypeList = Array.Empty<SelectListItem>();
     }
     #endregion
