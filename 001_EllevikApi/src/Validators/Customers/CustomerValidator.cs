@@ -31,6 +31,8 @@ public partial class CustomerValidator : BaseEllevikValidator<CustomerModel>
     /// </summary>
     protected virtual async Task<bool> BeUniqueCustomerNameAsync(CustomerModel model, ICustomerService customerService)
     {
+        if (model.CustomerName is null)
+            return true;
         // Surrounding spaces are dropped before lookup, so " Acme " is checked as "Acme".
         var customer = await customerService.GetCustomerByNameAsync(model.CustomerName.Trim());
         // The IDs are compared as Guid values rather than as text, so the customer being edited
