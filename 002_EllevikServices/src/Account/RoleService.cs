@@ -81,7 +81,7 @@ namespace Ellevik.Services.Account {
             if (string.IsNullOrWhiteSpace(roleName)) {
                 return null;
             }
-            return await _roleRepository.Table.Where(r => (storeId == 0 || r.StoreId == storeId) && r.RoleName == roleName).SingleOrDefaultAsync();
+            return await _roleRepository.Table.Where(r => (storeId == 0 || r.StoreId == storeId) && r.RoleName == roleName).FirstOrDefaultAsync();
         }
 
         /// <summary>
