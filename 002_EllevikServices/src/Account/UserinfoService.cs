@@ -130,6 +130,13 @@ namespace Ellevik.Services.Account
 			where !c.Deleted
 			orderby c.LastActivityDateUtc descending
 			select c;
+			if (userinfoRoleIds != null && userinfoRoleIds.Length > 0)
+			{
+				IQueryable<UserRole> roles = _userRoleRepository.Table;
+				source = from c in source
+				where roles.Any((UserRole r) => r.UserinfoId == c.Id && userinfoRoleIds.Contains(r.RoleId))
+				select c;
+			}
 			return await source.ToPagedListAsync(pageIndex, pageSize);
 		}
 
