@@ -58,6 +58,15 @@ namespace Ellevik.Services.Brands
                 DisplayOrder = 20
             };
             await InsertAsync(brand);
+
+            if (customerId > 0)
+            {
+                await _customerBrandRepository.InsertAsync(new CustomerBrand
+                {
+                    CustomerId = customerId,
+                    BrandId = brand.Id
+                }, true);
+            }
         }
 
         /// <summary>
