@@ -84,9 +84,9 @@ public class CloudFileCategoryService : ICloudFileCategoryService
         if (string.IsNullOrWhiteSpace(cloudFileCategoryName))
             return null;
 
-        // SingleOrDefaultAsync throws when more than one non-deleted row matches. With storeId 0,
-        // the same name in two stores is enough to make it throw.
-        return await _cloudFileCategoryRepository.Table.SingleOrDefaultAsync(nc =>
+        // FirstOrDefaultAsync returns the first match when more than one non-deleted row matches,
+        // such as the same name in two stores with storeId 0.
+        return await _cloudFileCategoryRepository.Table.FirstOrDefaultAsync(nc =>
             (storeId == 0 || nc.StoreId == storeId) &&
             !nc.Deleted &&
             nc.CloudFileCategoryName == cloudFileCategoryName);
