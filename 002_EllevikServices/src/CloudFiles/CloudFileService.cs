@@ -135,7 +135,7 @@ public class CloudFileService : ICloudFileService
                 query = query.Where(cf => cf.Title.Contains(title));
             // Id descending breaks ties within each OnTop value, so the order is total and
             // consecutive pages never overlap or skip rows.
-            query = query.OrderBy(cf => cf.OnTop).ThenByDescending(cf => cf.Id);
+            query = query.OrderByDescending(cf => cf.OnTop).ThenByDescending(cf => cf.Id);
 
             return query;
         }, pageIndex, pageSize, getOnlyTotalCount, includeDeleted);
