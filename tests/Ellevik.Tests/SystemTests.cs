@@ -48,7 +48,7 @@ public class SystemTests(AppFixture app)
         using (new Killer(await app.StartStubAsync()))
             Assert.Equal(200, (int)(await app.Admin.GetJsonAsync($"api/scheduletasks/scheduletask/runnow?id={task["id"]}"))["code"]);
 
-        Assert.Equal(1m, await app.ScalarAsync("SELECT \"Rate\" FROM \"Currency\" WHERE \"CurrencyCode\" = 'JPY'"));
+        Assert.Equal(0.046m, await app.ScalarAsync("SELECT \"Rate\" FROM \"Currency\" WHERE \"CurrencyCode\" = 'JPY'"));
         var logs = await app.Admin.GetJsonAsync("api/systems/log/list?searchText=人民币汇率获取失败");
         var log = logs["dataSource"].First();
         Assert.Contains("人民币", (string)(await app.Admin.GetJsonAsync($"api/systems/log/detail/{log["id"]}"))["shortMessage"]);

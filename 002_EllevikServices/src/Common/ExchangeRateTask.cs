@@ -72,7 +72,8 @@ public class ExchangeRateTask : IScheduleTask
         // error instead.
         if (decimal.TryParse(match.Groups[1].Value, out var buyPrice) && buyPrice > 0)
         {
-            var sellPrice = 1m;
+            // The page quotes the price of 100 units of the currency.
+            var sellPrice = buyPrice / 100;
             currency.Rate = Math.Round(sellPrice, 4);
             await _currencyService.UpdateCurrencyAsync(currency);
         }
