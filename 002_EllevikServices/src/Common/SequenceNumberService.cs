@@ -14,6 +14,7 @@ public class SequenceNumberService : ISequenceNumberService
 
     private readonly IRepository<SequenceNumber> _sequenceNumberRepository;
     private readonly IWorkContext _workContext;
+    private static readonly SemaphoreSlim _takeNumberLock = new SemaphoreSlim(1, 1);
 
     #endregion
 
@@ -96,25 +97,33 @@ public class SequenceNumberService : ISequenceNumberService
         var number = 0;
         // "Last" means the row with the highest Id, not the highest Number. Groups are stored
         // lowercase, so GetPagedListAsync needs a lowercase key group to find these rows.
-        var query = _sequenceNumberRepository.Table.Where(sn => sn.KeyGroup.Equals(keyGroup))
-            .OrderByDescending(sn => sn.Id);
-        // An empty group leaves number at 0, so the first number issued is 1.
-        if (query.Any())
+        await _takeNumberLock.WaitAsync();
+        try
         {
-            number = query.FirstOrDefault().Number;
-        }
+            var query = _sequenceNumberRepository.Table.Where(sn => sn.KeyGroup.Equals(keyGroup))
+                .OrderByDescending(sn => sn.Id);
+            // An empty group leaves number at 0, so the first number issued is 1.
+            if (query.Any())
+            {
+                number = query.FirstOrDefault().Number;
+            }
 
-        number++;
-        // Without a current user, UserinfoId is stored as 0.
-        var sequenceNumber = new SequenceNumber()
+            number++;
+            // Without a current user, UserinfoId is stored as 0.
+            var sequenceNumber = new SequenceNumber()
+            {
+                KeyGroup = keyGroup,
+                Number = number,
+                UserinfoId = currentUserinfo?.Id ?? 0,
+                CreatedUtc = DateTime.UtcNow
+            };
+            await InsertSequenceNumberAsync(sequenceNumber);
+            return number;
+        }
+        finally
         {
-            KeyGroup = keyGroup,
-            Number = number,
-            UserinfoId = currentUserinfo?.Id ?? 0,
-            CreatedUtc = DateTime.UtcNow
-        };
-        await InsertSequenceNumberAsync(sequenceNumber);
-        return number;
+            _takeNumberLock.Release();
+        }
     }
     #endregion
 }
