@@ -121,7 +121,8 @@ public class CustomerService : ICustomerService
                 break;
             default:
                 // Any other status ignores the Protected flag and filters by owner only.
-                query = query.Where(c => userinfoIds.Contains(c.UserinfoId) || userinfoIds == null);
+                if (userinfoIds != null)
+                    query = query.Where(c => userinfoIds.Contains(c.UserinfoId));
                 break;
         }
 
