@@ -67,7 +67,7 @@ public class CityService : ICityService
         // Matches the whole name; when names repeat, the first row the database returns is used,
         // with no ordering applied.
         query = query.Where(c => c.CityName.Equals(Name));
-        return (await query.FirstOrDefaultAsync()).Id;
+        return (await query.FirstOrDefaultAsync())?.Id ?? 0;
     }
 
 
