@@ -1083,7 +1083,7 @@ namespace Ellevik.Services.Installation
                     },
                     new Module {
                         ModuleName = "我审批的",
-                        ModuleSystemName = "workflow_initiate",
+                        ModuleSystemName = "workflow_approval",
                         TargetUrl = "/pages/workflow/list/1",
                         IconName = "",
                         Description = "",
