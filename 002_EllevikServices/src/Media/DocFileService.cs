@@ -152,7 +152,13 @@ namespace Ellevik.Services.Media
             // directories.
             _fileProvider.CreateDirectory(DefaultFileProvider.MapPath("~/files/upload/docfile/" + virtualPath));
             var path = DefaultFileProvider.MapPath("~/files/upload/docfile/" + virtualPath + "/" + fileName);
-            // FileMode.Create replaces any file of the same name already in that folder.
+            // A name already taken in that folder gets a numbered suffix, so each row keeps its own file.
+            var fileStem = fileName.Substring(0, fileName.Length - fileExtension.Length);
+            for (var n = 1; File.Exists(path); n++)
+            {
+                fileName = fileStem + "_" + n + fileExtension;
+                path = DefaultFileProvider.MapPath("~/files/upload/docfile/" + virtualPath + "/" + fileName);
+            }
             using (var stream = new FileStream(path, FileMode.Create))
             {
                 await formFile.CopyToAsync(stream);
