@@ -67,9 +67,9 @@ public class NewsService : INewsService {
 
             #region Sort
 
-            // OnTop sorts ascending, then the highest id comes first among items with the same
+            // OnTop sorts descending, then the highest id comes first among items with the same
             // OnTop value.
-            query = query.OrderBy(n => n.OnTop).ThenByDescending(n => n.Id);
+            query = query.OrderByDescending(n => n.OnTop).ThenByDescending(n => n.Id);
 
             #endregion
 
