@@ -74,11 +74,13 @@ using Ellevik.Data;
                 return;
 
             key = key.ToLower();
-            // Lookup goes through GetPagedListAsync, so it is limited by the working-language
-            // filter as well as by LanguageId equal to languageId.
-            var orderProductRecord = (await GetPagedListAsync(orderProductId))
-                .Where(x => x.LanguageId == languageId).ToList()
-                .FirstOrDefault(opc => (opc.LanguageId == 0 || opc.LanguageId == languageId) && (opc.Key.Equals(key)));
+            // Lookup reads the table directly, matching LanguageId 0 or languageId regardless of
+            // the working language.
+            var orderProductRecord = await _orderProductRecordRepository.Table
+                .Where(opc => opc.OrderProductId == orderProductId)
+                .Where(opc => (opc.LanguageId == 0 || opc.LanguageId == languageId) && (opc.Key.Equals(key)))
+                .OrderBy(opc => opc.Id)
+                .FirstOrDefaultAsync();
 
             if (orderProductRecord is not null)
             {
