@@ -219,7 +219,7 @@ namespace Ellevik.Services.Orders
             var query = (from op in _orderProductRepository.Table
                          join c in _contractRepository.Table on op.ContractId equals c.Id
                          where c.ContractStatusId >= 40 && c.ExecutionStartDateUtc >= startDate && c.ExecutionStartDateUtc <= endDate
-                                && (salesIds.Contains(c.UserinfoId) || salesIds == null)
+                                && (salesIds == null || salesIds.Contains(c.UserinfoId))
                                 && (c.StoreId == storeId || storeId == 0)
                                 && (includeGift || op.ProductCategoryId != 5)
                          orderby op.DisplayOrder
