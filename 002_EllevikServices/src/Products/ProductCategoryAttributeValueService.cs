@@ -110,10 +110,10 @@ namespace Ellevik.Services.Products
         /// <param name="productCategoryAttributeId">productCategoryAttributeId</param>
         public async Task DeleteByProductAttributeId(int productCategoryAttributeId)
         {
-           // The query is not run here. FirstOrDefault on the next line executes it against the
+           // The query is not run here. ToListAsync on the next line executes it against the
            // table.
            var productCategoryAttributeValueList =  _productCategoryAttributeValueRepository.Table.Where(c => c.ProductAttributeId == productCategoryAttributeId);
-            await _productCategoryAttributeValueRepository.DeleteAsync(productCategoryAttributeValueList.FirstOrDefault());
+            await _productCategoryAttributeValueRepository.DeleteAsync(await productCategoryAttributeValueList.ToListAsync());
         }
 
         #endregion
