@@ -180,6 +180,9 @@ namespace Ellevik.Services.Products
             var list = allList.FindAll(cb => cb.ParentProductCategoryId == productCategoryId);
             foreach (var b in list)
             {
+                // A link already collected is not walked again, so circular BOM data ends.
+                if (productCategoryBomList.Contains(b))
+                    continue;
                 // Added before recursing, so a link always precedes the links below it.
                 productCategoryBomList.Add(b);
                 await BulidBomListByRecursiveAsync(allList, productCategoryBomList, b.ProductCategoryId);
