@@ -154,7 +154,7 @@ namespace Ellevik.Services.Products
 		{
 			// Offers only top-level categories (parent id 0) that hold finished goods and are
 			// published.
-			return await _productCategoryRepository.Table.Where(pc => pc.ParentProductCategoryId == 0)
+			return await _productCategoryRepository.Table.Where(pc => !pc.Deleted).Where(pc => pc.ParentProductCategoryId == 0)
 					.Where(pc => pc.StockClassificationStatusId == (int)StockClassificationStatus.Finished)
 					.Where(pc => pc.Published)
 				.OrderBy(pc => pc.DisplayOrder).ToListAsync();
