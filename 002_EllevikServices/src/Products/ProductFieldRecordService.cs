@@ -320,7 +320,7 @@ namespace Ellevik.Services.Products
             foreach (var productBom in productBoms.FindAll(m => m.ParentProductId != productId))
             {
                 var bomProduct = await _productService.GetEntityByIdAsync(productBom.ProductId);
-                await InsertOrUpdateProductFieldRecordAsync(productId, 0, productBom.Key, bomProduct?.ProductNo, "【SaveProductBomFieldsAsync】bomProduct_ProductNo,productId=" + bomProduct.Id);
+                await InsertOrUpdateProductFieldRecordAsync(productId, 0, productBom.Key, bomProduct?.ProductNo, "【SaveProductBomFieldsAsync】bomProduct_ProductNo,productId=" + productBom.ProductId);
 
                 var bomProductId = productBom.ProductId;
 
@@ -344,7 +344,7 @@ namespace Ellevik.Services.Products
             foreach (var productBom in productBoms.FindAll(m => m.ParentProductId == productId)) //再掃第一層子BOM的值
             {
                 var bomProduct = await _productService.GetEntityByIdAsync(productBom.ProductId);
-                await InsertOrUpdateProductFieldRecordAsync(productId, 0, productBom.Key, bomProduct?.ProductNo, "【SaveProductBomFieldsAsync】bomProduct_ProductNo,productId=" + bomProduct.Id);
+                await InsertOrUpdateProductFieldRecordAsync(productId, 0, productBom.Key, bomProduct?.ProductNo, "【SaveProductBomFieldsAsync】bomProduct_ProductNo,productId=" + productBom.ProductId);
 
                 var bomProductId = productBom.ProductId;
 
