@@ -428,7 +428,13 @@ namespace Ellevik.Services.Products
 
             var query = productRepository.Table.Where(m => !m.Deleted).OrderByDescending(c => c.ModifiedUtc);
 
-            return await query.ToListAsync();
+            var result = new List<Product>();
+            foreach (var product in await query.ToListAsync())
+            {
+                if ((await supplierProductService.GetListByProductIdAsync(product.Id)).Any(sp => sp.SupplierId == supplierId))
+                    result.Add(product);
+            }
+            return result;
         }
 
         #endregion
