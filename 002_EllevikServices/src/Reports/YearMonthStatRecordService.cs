@@ -147,6 +147,17 @@ public partial class YearMonthStatRecordService : IYearMonthStatRecordService
                     join yms in _yearMonthStatRepository.Table on ymsr.YearMonthStatId equals yms.Id
                     where yms.StoreId == storeId && yms.Year == year && yms.Month == month && (yms.SalesId == salesId || salesId == 0)
                     select ymsr;
+
+        if (!string.IsNullOrEmpty(statType))
+        {
+            query = query.Where(ymsr => ymsr.StatType == statType);
+        }
+
+        if (assoIds != null && assoIds.Length > 0)
+        {
+            query = query.Where(ymsr => assoIds.Contains(ymsr.AssoId));
+        }
+
         // A salesId of 0 matches stats for every salesperson, including stats stored with SalesId
         // 0. These results carry no ordering, unlike GetListAsync.
         return await query.ToListAsync();
