@@ -163,8 +163,17 @@ namespace Ellevik.Services.Shipments
 
         public virtual async Task<IList<Logistics>> GetListByClearingStatusAsync(int freightForwarderId, LogisticsClearingStatus logisticsClearingStatus)
         {
-            var query = _logisticsRepository.Table.Where(l => l.LogisticsClearingStatusId == (int)logisticsClearingStatus)
-                .OrderBy(l => l.OrderShipDate);
+            var query = _logisticsRepository.Table.Where(l => l.LogisticsClearingStatusId == (int)logisticsClearingStatus);
+
+            if (freightForwarderId > 0)
+            {
+                query = query.Join(_logisticsFreightForwarderMappingRepository.Table, l => l.Id, lff => lff.LogisticsId,
+                    (l, lff) => new { l, lff }).Where(joined => joined.lff.FreightForwarderId ==
+                        freightForwarderId)
+                    .Select(joined => joined.l);
+            }
+
+            query = query.OrderBy(l => l.OrderShipDate);
             return await query.ToListAsync();
         }
 
