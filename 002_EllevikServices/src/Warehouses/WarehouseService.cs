@@ -83,7 +83,7 @@ namespace Ellevik.Services.Warehouses
         /// </summary>
         public virtual async Task<Warehouse> GetEntityByQRCodeAsync(string QRCode)
         {
-            return await _warehouseRepository.Table.OrderBy(c => c.Id).FirstOrDefaultAsync();
+            return await _warehouseRepository.Table.Where(c => c.WarehouseNo == QRCode).OrderBy(c => c.Id).FirstOrDefaultAsync();
         }
         #endregion Methods
     }
