@@ -158,7 +158,7 @@ namespace Ellevik.Api.Factories.Account
             }
             foreach (var item in deptList)
             {
-                deptDic.Add(item.DeptName, item.Id);
+                deptDic.TryAdd(item.DeptName, item.Id);
             }
             return deptDic;
         }
