@@ -721,11 +721,11 @@ namespace Ellevik.Api.Factories.Products
         public virtual async Task<Dictionary<string, int>> GetSupplierDicAsync(int productId)
         {
             var supplierProductList = await _supplierProductService.GetListByProductIdAsync(productId);
-            // Keyed by supplier name, so two suppliers with the same name make Add throw.
+            // Keyed by supplier name, so of two suppliers with the same name only the first is kept.
             Dictionary<string, int> dic = new();
             foreach (var supplierProduct in supplierProductList)
             {
-                dic.Add((await _supplierService.GetEntityByIdAsync(supplierProduct.SupplierId)).SupplierName, supplierProduct.SupplierId);
+                dic.TryAdd((await _supplierService.GetEntityByIdAsync(supplierProduct.SupplierId)).SupplierName, supplierProduct.SupplierId);
             }
             return dic;
         }
