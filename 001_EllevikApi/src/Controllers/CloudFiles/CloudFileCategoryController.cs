@@ -94,12 +94,17 @@ namespace Ellevik.Api.Controllers.CloudFiles
             {
                 return Error(ResponseCode.NotFound, "该云文件分类信息不存在或已删除");
             }
+            var storedParentId = cloudFileCategory.ParentCloudFileCategoryId;
             // Same rule as Post: only the last selected entry is used as the parent.
             var selectParentCloudFileCategory = model.SelectParentCloudFileCategory.Length == 0 ? "" : model.SelectParentCloudFileCategory[model.SelectParentCloudFileCategory.Length - 1];
             cloudFileCategory = model.ToEntity(cloudFileCategory);
             var parentCloudFileCategory = await _cloudFileCategoryService.GetCloudFileCategoryByGuidAsync(selectParentCloudFileCategory.ToGuid());
             // Set after mapping, so the parent selection overrides whatever the mapping wrote.
             cloudFileCategory.ParentCloudFileCategoryId = parentCloudFileCategory?.Id ?? 0;
+            // A parent that is the category itself or one of its descendants keeps the stored parent.
+            for (var ancestor = parentCloudFileCategory; ancestor != null; ancestor = await _cloudFileCategoryService.GetCloudFileCategoryByIdAsync(ancestor.ParentCloudFileCategoryId))
+                if (ancestor.Id == cloudFileCategory.Id)
+                    cloudFileCategory.ParentCloudFileCategoryId = storedParentId;
             await _cloudFileCategoryService.UpdateCloudFileCategoryAsync(cloudFileCategory);
             return Success();
         }

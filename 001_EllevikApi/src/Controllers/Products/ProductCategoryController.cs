@@ -167,6 +167,7 @@ namespace Ellevik.Api.Controllers.Products
             var productCategory = await _productCategoryService.GetProductCategoryByGidAsync(gid.ToGuid());
             if (productCategory == null)
                 return Error(ResponseCode.InternalServerError, "该商品分类信息不存在或已删除");
+            var storedParentId = productCategory.ParentProductCategoryId;
 
             var parentGid = "";
             // The parent is worked out again on every update. Sending an empty selection moves the
@@ -182,6 +183,10 @@ namespace Ellevik.Api.Controllers.Products
             productCategory = model.ToEntity(productCategory);
             var parentproductCategory = await _productCategoryService.GetProductCategoryByGidAsync(parentGid.ToGuid());
             productCategory.ParentProductCategoryId = parentproductCategory?.Id ?? 0;
+            // A parent that is the category itself or one of its descendants keeps the stored parent.
+            for (var ancestor = parentproductCategory; ancestor != null; ancestor = await _productCategoryService.GetEntityByIdAsync(ancestor.ParentProductCategoryId))
+                if (ancestor.Id == productCategory.Id)
+                    productCategory.ParentProductCategoryId = storedParentId;
 
             await _productCategoryService.UpdateAsync(productCategory);
 
