@@ -976,7 +976,7 @@ namespace Ellevik.Api.Factories.PM
             var model = await PrepareProductionDetailModelAsync(new ProductionDetailModel(), production, true);
             var productCategory = await _productCategoryService.GetEntityByIdAsync(production.ProductCategoryId);
             var currentUserinfo = await _authService.GetAuthUserinfoAsync();
-            var fileName = GetFileNameForDownload($"{productCategory.Name}生产单_{(await _contractService.GetEntityByIdAsync(production.ContractId)).ContractBatch}_{DateTime.Now.ToString("yyMMddssff")}.xlsx");
+            var fileName = GetFileNameForDownload($"{productCategory.Name}生产单_{(await _contractService.GetEntityByIdAsync(production.ContractId)).ContractBatch}_{DateTime.Now.ToString("yyMMddHHmmssff")}.xlsx");
 
             var columnLength = model.ProductionProductListHead.Count;
             // With fewer than two columns there is nothing to lay out on the template, and an
@@ -1285,7 +1285,7 @@ namespace Ellevik.Api.Factories.PM
             var productionProductList = await _productionProductService.GetPagedListAsync(production.Id);
             model = await _productDisplayFieldFactory.PrepareProductDisplayFieldPagedListModelAsync(model, productionProductList, ProductDisplayFieldType.ProductionProduct, false, true, false);
 
-            var fileName = GetFileNameForDownload($"{saoType}_{(await _contractService.GetEntityByIdAsync(production.ContractId)).ContractBatch}_{DateTime.Now.ToString("yyMMddssff")}.xlsx");
+            var fileName = GetFileNameForDownload($"{saoType}_{(await _contractService.GetEntityByIdAsync(production.ContractId)).ContractBatch}_{DateTime.Now.ToString("yyMMddHHmmssff")}.xlsx");
 
             string m_Description = "";
             // An unknown saoType leaves both the description and the step empty.
@@ -1579,7 +1579,7 @@ namespace Ellevik.Api.Factories.PM
 
             productDisplayFieldPagedListModel = await _productDisplayFieldFactory.PrepareProductDisplayFieldPagedListModelAsync(productDisplayFieldPagedListModel, productionProductPagedList, ProductDisplayFieldType.ProductionProduct, false, true);
 
-            var fileName = GetFileNameForDownload($"{m_Description}_汇总_{ DateTime.Now.ToString("yyMMddssff") }.xlsx");
+            var fileName = GetFileNameForDownload($"{m_Description}_汇总_{ DateTime.Now.ToString("yyMMddHHmmssff") }.xlsx");
 
 
             var dataList = (List<Dictionary<string, object>>)productDisplayFieldPagedListModel.DataSource;

@@ -1121,7 +1121,7 @@ namespace Ellevik.Api.Factories.Products
         public async Task<(byte[], string)> ExportToExcelAsync(int productCategoryId, IPagedList<Product> productPagedList)
         {
             var productCategory = await _productCategoryService.GetEntityByIdAsync(productCategoryId);
-            var fileName = $"商品列表_{productCategory?.Name ?? "所有分类"}_{DateTime.Now.ToString("yyMMddssff")}.xlsx";
+            var fileName = $"商品列表_{productCategory?.Name ?? "所有分类"}_{DateTime.Now.ToString("yyMMddHHmmssff")}.xlsx";
             var filePath = CommonHelper.DefaultFileProvider.MapPath("~/files/template/product.xlsx");
             var tempFile = CommonHelper.DefaultFileProvider.MapPath("~/files/download/" + fileName);
             if (File.Exists(tempFile))

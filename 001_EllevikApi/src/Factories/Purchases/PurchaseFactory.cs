@@ -688,7 +688,7 @@ namespace Ellevik.Api.Factories.Purchases
             var currentUserinfo = await _authService.GetAuthUserinfoAsync();
             // The stamp is yyMMdd followed by seconds and hundredths of a second, with no hour or
             // minute.
-            var fileName = $"{productCategory.Name}采购单_{(await _contractService.GetEntityByIdAsync(purchase.ContractId)).ContractBatch}_{DateTime.Now.ToString("yyMMddssff")}.xlsx";
+            var fileName = $"{productCategory.Name}采购单_{(await _contractService.GetEntityByIdAsync(purchase.ContractId)).ContractBatch}_{DateTime.Now.ToString("yyMMddHHmmssff")}.xlsx";
 
             var columnLength = model.PurchaseProductListHead.Count;
             // Fewer than three headers returns an empty path and writes no file. With fewer
@@ -1000,7 +1000,7 @@ namespace Ellevik.Api.Factories.Purchases
 
             //制单人、文件名称
             var currentUserinfo = await _authService.GetAuthUserinfoAsync();
-            var fileName = $"{productCategory.Name}采购单_{(await _contractService.GetEntityByIdAsync(purchase.ContractId)).ContractBatch}_{DateTime.Now.ToString("yyMMddssff")}.xlsx";
+            var fileName = $"{productCategory.Name}采购单_{(await _contractService.GetEntityByIdAsync(purchase.ContractId)).ContractBatch}_{DateTime.Now.ToString("yyMMddHHmmssff")}.xlsx";
 
 
 

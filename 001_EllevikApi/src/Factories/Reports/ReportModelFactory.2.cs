@@ -128,7 +128,7 @@ public partial class ReportModelFactory : IReportModelFactory
         var preModel = await PreparePerformanceReportListPreModelAsync(new PerformanceReportListPreModel(), forExcel: true);
         
         //Excel文件名
-        var fileName = $"业务员业绩明细统计报表_{DateTime.Now:yyMMddssff}.xlsx";
+        var fileName = $"业务员业绩明细统计报表_{DateTime.Now:yyMMddHHmmssff}.xlsx";
         
         var columnLength = preModel.HeaderData.Count();
 

@@ -31,7 +31,7 @@ namespace Ellevik.Api.Factories.Reports
             var preModel = await PrepareContractReceivableReportListPreModelAsync(new ContractReceivableReportListPreModel(), true);
 
             // The file name is stamped with year, month, day, seconds and hundredths.
-            string fileName = string.Format("合同应收明细统计报表_{0}.xlsx", DateTime.Now.ToString("yyMMddssff"));
+            string fileName = string.Format("合同应收明细统计报表_{0}.xlsx", DateTime.Now.ToString("yyMMddHHmmssff"));
 
             int columnLength = preModel.HeaderData.Count();
 

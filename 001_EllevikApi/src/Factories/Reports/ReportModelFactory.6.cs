@@ -37,7 +37,7 @@ namespace Ellevik.Api.Factories.Reports
         {
             // The name carries year, month, day, seconds and hundredths; an existing file with the
             // same name is removed before saving.
-            var fileName = $"应收统计报表_{DateTime.Now.ToString("yyMMddssff")}.xlsx";
+            var fileName = $"应收统计报表_{DateTime.Now.ToString("yyMMddHHmmssff")}.xlsx";
             var filePath = CommonHelper.DefaultFileProvider.MapPath("~/uploadfile/template/receivablereport.xlsx");
             var newFilePath = CommonHelper.DefaultFileProvider.MapPath("~/uploadfile/temp/" + fileName);
             if (File.Exists(newFilePath))
@@ -315,7 +315,7 @@ namespace Ellevik.Api.Factories.Reports
             // The header is rebuilt with forExcel so the currency column is present; its order
             // sets the Excel column order.
             var preModel = await PrepareCustomerReceivableReportListPreModelAsync(new CustomerReceivableReportListPreModel(), forExcel: true);
-            var fileName = $"客户应收明细统计报表_{DateTime.Now.ToString("yyMMddssff")}.xlsx";
+            var fileName = $"客户应收明细统计报表_{DateTime.Now.ToString("yyMMddHHmmssff")}.xlsx";
             var columnLength = preModel.HeaderData.Count();
             // An empty string means no file was written, so callers must check for it before using
             // the result as a path.
