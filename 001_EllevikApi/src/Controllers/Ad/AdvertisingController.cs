@@ -55,6 +55,11 @@ namespace Ellevik.Api.Controllers.Ad
                 return Error(ResponseCode.NotFound, "标题不能为空");
             }
 
+            if (await _languageService.GetLanguageByCodeAsync(model.Lang) == null)
+            {
+                return Error(ResponseCode.NotFound, "该语言不存在");
+            }
+
             await _advertisingModelFactory.PostAdvertisingModelAsync(model, SubmitMethod.Create);
             return Success(null);
         }
@@ -66,6 +71,11 @@ namespace Ellevik.Api.Controllers.Ad
             if (advertising == null)
             {
                 return Error(ResponseCode.NotFound, "该广告信息不存在");
+            }
+
+            if (await _languageService.GetLanguageByCodeAsync(model.Lang) == null)
+            {
+                return Error(ResponseCode.NotFound, "该语言不存在");
             }
 
             await _advertisingModelFactory.PostAdvertisingModelAsync(model, SubmitMethod.Edit);

@@ -70,6 +70,10 @@ namespace Ellevik.Api.Controllers.CloudFiles
             // SelectLanguage must have a value, and its code picks the language stored on the
             // category.
             var language = await _languageService.GetLanguageByCodeAsync(model.SelectLanguage.Value);
+            if (language == null)
+            {
+                return Error(ResponseCode.NotFound, "该语言不存在");
+            }
             cloudFileCategory.LanguageId = language.Id;
             var parentCloudFileCategory = await _cloudFileCategoryService.GetCloudFileCategoryByGuidAsync(selectParentCloudFileCategory.ToGuid());
             // A parent that is not found is stored as id 0.
