@@ -55,7 +55,7 @@ namespace Ellevik.Api.Controllers
                     var dataItemDictionary = new Dictionary<string, object>();
                     dataItemDictionary.Add("contractLogType", contractLog.ContractLogType.GetDescription());
                     dataItemDictionary.Add("fullMessage", contractLog.FullMessage);
-                    dataItemDictionary.Add("realname", (await _userinfoService.GetUserinfoByIdAsync(contractLog.UserinfoId)).Realname);
+                    dataItemDictionary.Add("realname", (await _userinfoService.GetUserinfoByIdAsync(contractLog.UserinfoId))?.Realname);
                     dataItemDictionary.Add("createdTime", contractLog.CreatedUtc.ToLocalTime());
 
                     return dataItemDictionary;
