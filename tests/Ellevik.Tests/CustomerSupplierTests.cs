@@ -34,6 +34,8 @@ public class CustomerTests(AppFixture app)
         Assert.Equal("30", (string)row[key]);
         Assert.StartsWith("C", (string)row["customerNo"]);
         Assert.Single((await app.Admin.GetJsonAsync($"api/customers/customer/list?type=all&salesId=1&searchText={_u}"))["dataSource"]);
+        // Another user naming the admin as salesperson sees none of the admin's customers.
+        Assert.Equal(0, (int)(await (await app.User72Async()).GetJsonAsync($"api/customers/customer/list?type=all&salesId=1&searchText={_u}"))["total"]);
 
         var model = (JObject)await app.Admin.GetJsonAsync("api/customers/customer/" + gid);
         Assert.Equal("Customer " + _u, (string)model["locales"].Single(l => (int)l["languageId"] == 2)["customerName"]);
@@ -538,13 +540,14 @@ public class SupplierTests(AppFixture app)
     public async Task Supplier_CreateEditListDetailFilterDelete()
     {
         var name = "供应商" + _u;
-        Assert.Equal(200, (int)(await app.Admin.PostJsonAsync("api/suppliers/supplier", new { SupplierName = name, Active = true, Locales = new[] { new { LanguageId = 2, SupplierName = "Supplier " + _u, Description = "en" } }, Attributes = new object[0] }))["code"]);
+        Assert.Equal(200, (int)(await app.Admin.PostJsonAsync("api/suppliers/supplier", new { SupplierName = name, Active = true, DisplayOrder = 7, Locales = new[] { new { LanguageId = 2, SupplierName = "Supplier " + _u, Description = "en" } }, Attributes = new object[0] }))["code"]);
         var row = (await app.Admin.GetJsonAsync("api/suppliers/supplier/list?searchText=" + _u))["dataSource"].Single();
         var gid = (string)row["gid"];
         Assert.StartsWith("S", (string)row["supplierNo"]);
 
         var model = (JObject)await app.Admin.GetJsonAsync("api/suppliers/supplier/" + gid);
         Assert.Equal(1, (int)model["countryId"]);
+        Assert.Equal(7, (int)model["displayOrder"]);
         Assert.Equal("Supplier " + _u, (string)model["locales"].Single(l => (int)l["languageId"] == 2)["supplierName"]);
         model["supplierName"] = name + "改";
         Assert.Equal(200, (int)(await Db.SendAsync(app.Admin, HttpMethod.Put, "api/suppliers/supplier/" + gid, model))["code"]);

@@ -327,6 +327,7 @@ public class FinanceReportTests(AppFixture app)
         var contractId = (int)(await t.Sales.GetJsonAsync("api/finance/contractallotment/" + gid))["allotmentContractList"][0]["id"];
         Ok(await AllotAsync(t, gid, contractId, 100));
         Assert.Equal("请先删除已分配金额", (string)(await t.Sales.GetJsonAsync("api/finance/contractincome/Back?currentAccountGid=" + gid))["msg"]);
+        Assert.Equal("请先删除已分配金额", (string)(await t.Sales.GetJsonAsync($"api/finance/contractincome/receive?currentAccountGid={gid}&customerGid={t.CustomerGid}"))["msg"]);
     }
 
     #endregion
@@ -355,6 +356,7 @@ public class FinanceReportTests(AppFixture app)
         Assert.Equal("分配金额不能大于可分配金额", (string)(await AllotAsync(t, gid, (int)contract["id"], 300.01m))["msg"]);
         Assert.Equal("请输入分配金额", (string)(await AllotAsync(t, gid, (int)contract["id"], 0))["msg"]);
         Assert.Equal(404, (int)(await AllotAsync(t, Guid.NewGuid().ToString("N"), (int)contract["id"], 1))["code"]);
+        Assert.Equal(404, (int)(await AllotAsync(t, gid, 0, 1))["code"]);
 
         Ok(await t.Sales.DeleteJsonAsync("api/finance/contractallotment/" + allotment["id"]));
         Assert.Equal(0m, (decimal)(await ContractAsync(t))["receivedAmount"]);

@@ -197,6 +197,9 @@ public class ProductTests(AppFixture app)
         var model = await app.Admin.GetJsonAsync($"{Category}/{parent}");
         Assert.Equal("Parent EN", (string)model["locales"].First(l => (int)l["languageId"] == 2)["name"]);
         Assert.Equal(new[] { parent }, (await app.Admin.GetJsonAsync($"{Category}/{child}"))["selectParentProductCategory"].ToObject<string[]>());
+        // A category put below its own child keeps its place.
+        AssertOk(await app.Admin.PutJsonAsync($"{Category}/{parent}", new { Gid = parent, SystemName = parentSlug, Name = parentSlug, Published = true, SelectParentProductCategory = new[] { parent, child }, Locales = Array.Empty<object>() }));
+        Assert.NotNull(Find(await app.Admin.GetJsonAsync($"{Category}/list"), parentSlug));
 
         AssertOk(await app.Admin.PutJsonAsync($"{Category}/{child}", new { SystemName = childSlug, Name = childSlug + "x", Published = true, SelectParentProductCategory = Array.Empty<string>(), Locales = Array.Empty<object>() }));
         Assert.NotNull(Find(await app.Admin.GetJsonAsync($"{Category}/list"), childSlug + "x"));

@@ -227,15 +227,18 @@ public class ProductionShippingTests(AppFixture app)
         var form = await admin.GetJsonAsync($"api/purchases/purchaseprice/{priced}");
         var line = (int)form["purchaseProductList"][0]["id"];
         // Costs in MYR (rate 0.65) on a USD contract (rate 7.2): the order keeps that currency and rate.
-        var receive = await admin.PostJsonAsync("api/purchases/purchaseprice/completedPurchase", new
+        Task<JToken> ReceiveAsync(string date) => admin.PostJsonAsync("api/purchases/purchaseprice/completedPurchase", new
         {
             Gid = priced,
-            CompletedDate = Today,
+            CompletedDate = date,
             Type = 3,
             CostCurrencyId = 3,
             PurchaseProductList = new[] { new Dictionary<string, object> { ["id"] = line, ["inStorageQuantity"] = 2, ["productCost"] = 72 } }
         });
-        Assert.Equal(200, (int)receive["code"]);
+        // A refused completion date stores nothing, so the retry takes the goods in once.
+        Assert.Equal("完成日期不能晚于今天", (string)(await ReceiveAsync(Later))["msg"]);
+        Assert.Equal(200, (int)(await ReceiveAsync(Today))["code"]);
+        Assert.Equal(2m, await ScalarAsync("select \"InStorageQuantity\" from \"PurchaseProduct\" where \"Id\" = @i", ("i", line)));
         Assert.Equal("已完成", (string)(await admin.GetJsonAsync($"api/purchases/purchase/detail/{priced}"))["purchaseStatus"]);
         var order = "select {0} from \"Order\" where \"Id\" = (select \"OrderId\" from \"Purchase\" where \"Gid\" = @g)";
         var g = ("g", (object)Guid.Parse(priced));
