@@ -49,35 +49,21 @@ namespace Ellevik.Api.Controllers
                 pageSize: int.MaxValue,
                 sortType: SortType.CreatedOnDesc)).SelectAwait(async (m) =>
                 {
-                    Guid gid = m.Gid;
-
-                    string orderNo = m.OrderNo;
                     var pc = await _productCategoryService.GetEntityByIdAsync(m.ProductCategoryId);
-                    string prodectcategoryName = pc.Name;
-
-                    string createTime = m.CreatedUtc.UtcDateTimeToString();
-
-                    string plannedTime = m.SupervisorPlannedCompletionDateUtc.UtcDateTimeToString(); ;
-
-                    string completionTime = m.CompletionDateUtc.UtcDateTimeToString();
-
                     var userinfo = await _userinfoService.GetUserinfoByIdAsync(
                                     await _contractService.GetEntityByIdAsync(m.ContractId).GetAsync(c => c.UserinfoId));
 
-                    string contractor = userinfo.Realname;
-
-
                     return new
                     {
-                        gid = gid,
-                        orderNo = orderNo,
-                        prodectcategoryName = prodectcategoryName,
-                        createTime = createTime,
+                        gid = m.Gid,
+                        orderNo = m.OrderNo,
+                        prodectcategoryName = pc.Name,
+                        createTime = m.CreatedUtc.UtcDateTimeToString(),
 
-                        plannedTime = plannedTime,
-                        completionTime = completionTime,
+                        plannedTime = m.SupervisorPlannedCompletionDateUtc.UtcDateTimeToString(),
+                        completionTime = m.CompletionDateUtc.UtcDateTimeToString(),
 
-                        supervisor = contractor
+                        supervisor = userinfo.Realname
                     };
                 }).ToListAsync();
 

@@ -212,14 +212,8 @@ namespace Ellevik.Api.Controllers.Suppliers
             var list = await supplierProducts.Take(10).ToList().SelectAwait(async m => 
             {
                 var product = await _productService.GetEntityByIdAsync(m.ProductId);                
-                var p1 = product.Id;
-                var p2 = product.ProductName;
-                var p3 = product.ProductNo;
-                var prontocategory = await _productCategoryService.GetEntityByIdAsync(product.ProductCategoryId);
-                var p4 = prontocategory.Name;
-                    var procat = await _productCategoryService.GetEntityByIdAsync(product.ProductCategoryId);
-                var p5 = procat.Sku;
-                return new { Id = p1, ProductName = p2, ProductNo = p3, ProductCategoryName = p4, Sku = p5 };
+                var productCategory = await _productCategoryService.GetEntityByIdAsync(product.ProductCategoryId);
+                return new { product.Id, product.ProductName, product.ProductNo, ProductCategoryName = productCategory.Name, productCategory.Sku };
             }).ToListAsync();
             
             return Json(list);
