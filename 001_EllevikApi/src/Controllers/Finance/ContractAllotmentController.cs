@@ -128,8 +128,7 @@ namespace Ellevik.Api.Controllers.Finance
             {
                 return await ErrorAsync(ResponseCode.Forbidden, "分配金额不能大于可分配金额");
             }
-            var allowedContracts = await _contractService.GetAllotmentListByCustomerIdAsync(currentAccount.CustomerId, existingAllotments.Select(m => m.ContractId).ToArray(), currentAccount.CompleteAllotment);
-            var allowedContractIds = allowedContracts.Select(c => c.Id).ToList();
+            var allowedContractIds = (await _contractService.GetAllotmentListByCustomerIdAsync(currentAccount.CustomerId, existingAllotments.Select(m => m.ContractId).ToArray(), currentAccount.CompleteAllotment)).Select(c => c.Id).ToList();
             if (model.AllotmentContractList.Any(ac => ac.AllotmentMoney.HasValue && ac.AllotmentMoney > 0 && !allowedContractIds.Contains(ac.Id)))
             {
                 return await ErrorAsync(ResponseCode.NotFound);
