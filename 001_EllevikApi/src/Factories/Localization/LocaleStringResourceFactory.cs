@@ -167,9 +167,7 @@ namespace Ellevik.Api.Factories.Localization
         public virtual async Task<string> ExportToExcelAsync(Language language,
             IPagedList<LocaleStringResource> localeStringResourcePagedList)
         {
-            // The stamp holds only date, seconds and hundredths (no hours or minutes). For
-            // example, 250314 + 07 + 42 gives "2503140742", so names from different hours can
-            // collide.
+            // The stamp holds date, hours, minutes, seconds and hundredths, e.g. "25031409154207".
             var fileName = $"语言包_{language.LanguageName}_{DateTime.Now.ToString("yyMMddHHmmssff")}.xlsx";
             var filePath = CommonHelper.DefaultFileProvider.MapPath("~/files/template/general.xlsx");
             var newFilePath = CommonHelper.DefaultFileProvider.MapPath("~/files/download/" + fileName);

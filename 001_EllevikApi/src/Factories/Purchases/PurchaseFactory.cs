@@ -686,8 +686,7 @@ namespace Ellevik.Api.Factories.Purchases
 
             var productCategory = await _productCategoryService.GetEntityByIdAsync(purchase.ProductCategoryId);
             var currentUserinfo = await _authService.GetAuthUserinfoAsync();
-            // The stamp is yyMMdd followed by seconds and hundredths of a second, with no hour or
-            // minute.
+            // The stamp is yyMMdd followed by hours, minutes, seconds and hundredths of a second.
             var fileName = $"{productCategory.Name}采购单_{(await _contractService.GetEntityByIdAsync(purchase.ContractId)).ContractBatch}_{DateTime.Now.ToString("yyMMddHHmmssff")}.xlsx";
 
             var columnLength = model.PurchaseProductListHead.Count;

@@ -30,7 +30,7 @@ namespace Ellevik.Api.Factories.Reports
             // from each data row.
             var preModel = await PrepareContractReceivableReportListPreModelAsync(new ContractReceivableReportListPreModel(), true);
 
-            // The file name is stamped with year, month, day, seconds and hundredths.
+            // The file name is stamped with year, month, day, hours, minutes, seconds and hundredths.
             string fileName = string.Format("合同应收明细统计报表_{0}.xlsx", DateTime.Now.ToString("yyMMddHHmmssff"));
 
             int columnLength = preModel.HeaderData.Count();

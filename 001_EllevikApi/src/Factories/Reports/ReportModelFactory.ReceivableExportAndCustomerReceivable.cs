@@ -35,8 +35,8 @@ namespace Ellevik.Api.Factories.Reports
         /// <returns></returns>
         public virtual async Task<string> ExportReceivableReportToExcelAsync(ReceivableReportDetailModel model)
         {
-            // The name carries year, month, day, seconds and hundredths; an existing file with the
-            // same name is removed before saving.
+            // The name carries year, month, day, hours, minutes, seconds and hundredths; an
+            // existing file with the same name is removed before saving.
             var fileName = $"应收统计报表_{DateTime.Now.ToString("yyMMddHHmmssff")}.xlsx";
             var filePath = CommonHelper.DefaultFileProvider.MapPath("~/uploadfile/template/receivablereport.xlsx");
             var newFilePath = CommonHelper.DefaultFileProvider.MapPath("~/uploadfile/temp/" + fileName);
