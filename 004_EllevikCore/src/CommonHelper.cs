@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Security.Cryptography;
+using System.Threading.Tasks;
 using Ellevik.Core.Infrastructure;
 
 namespace Ellevik.Core;
@@ -46,6 +47,21 @@ public static partial class CommonHelper
         var end = (month is >= 1 and <= 12 ? start.AddMonths(1) : start.AddYears(1)).AddSeconds(-1);
 
         return (start, end);
+    }
+
+    /// <summary>
+    /// candidateParentId 是否为 id 自身或其下级：沿 parentIdOf 向上查找至 0（顶级）；走过的编号不再走，已存的环也会结束
+    /// </summary>
+    public static async Task<bool> IsSelfOrDescendantAsync(int id, int candidateParentId, Func<int, Task<int>> parentIdOf)
+    {
+        var visited = new HashSet<int>();
+        for (var currentId = candidateParentId; currentId != 0 && visited.Add(currentId); currentId = await parentIdOf(currentId))
+        {
+            if (currentId == id)
+                return true;
+        }
+
+        return false;
     }
 
     /// <summary>

@@ -3,6 +3,7 @@ using Ellevik.Api.Framework.Controllers;
 using Ellevik.Api.Framework.Extensions;
 using Ellevik.Api.Infrastructure.Mapper;
 using Ellevik.Api.Models.CloudFiles;
+using Ellevik.Core;
 using Ellevik.Services.CloudFiles;
 using Ellevik.Services.Localization;
 using Microsoft.AspNetCore.Mvc;
@@ -106,9 +107,9 @@ namespace Ellevik.Api.Controllers.CloudFiles
             // Set after mapping, so the parent selection overrides whatever the mapping wrote.
             cloudFileCategory.ParentCloudFileCategoryId = parentCloudFileCategory?.Id ?? 0;
             // A parent that is the category itself or one of its descendants keeps the stored parent.
-            for (var ancestor = parentCloudFileCategory; ancestor != null; ancestor = await _cloudFileCategoryService.GetCloudFileCategoryByIdAsync(ancestor.ParentCloudFileCategoryId))
-                if (ancestor.Id == cloudFileCategory.Id)
-                    cloudFileCategory.ParentCloudFileCategoryId = storedParentId;
+            if (await CommonHelper.IsSelfOrDescendantAsync(cloudFileCategory.Id, cloudFileCategory.ParentCloudFileCategoryId,
+                    async id => (await _cloudFileCategoryService.GetCloudFileCategoryByIdAsync(id))?.ParentCloudFileCategoryId ?? 0))
+                cloudFileCategory.ParentCloudFileCategoryId = storedParentId;
             await _cloudFileCategoryService.UpdateCloudFileCategoryAsync(cloudFileCategory);
             return Success();
         }

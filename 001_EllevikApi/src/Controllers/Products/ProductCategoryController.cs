@@ -184,9 +184,9 @@ namespace Ellevik.Api.Controllers.Products
             var parentproductCategory = await _productCategoryService.GetProductCategoryByGidAsync(parentGid.ToGuid());
             productCategory.ParentProductCategoryId = parentproductCategory?.Id ?? 0;
             // A parent that is the category itself or one of its descendants keeps the stored parent.
-            for (var ancestor = parentproductCategory; ancestor != null; ancestor = await _productCategoryService.GetEntityByIdAsync(ancestor.ParentProductCategoryId))
-                if (ancestor.Id == productCategory.Id)
-                    productCategory.ParentProductCategoryId = storedParentId;
+            if (await CommonHelper.IsSelfOrDescendantAsync(productCategory.Id, productCategory.ParentProductCategoryId,
+                    async id => (await _productCategoryService.GetEntityByIdAsync(id))?.ParentProductCategoryId ?? 0))
+                productCategory.ParentProductCategoryId = storedParentId;
 
             await _productCategoryService.UpdateAsync(productCategory);
 

@@ -188,7 +188,8 @@ public class NewsCategoryModelFactory : INewsCategoryModelFactory
             newsCategory = model.ToEntity(newsCategory);
             // A category cannot be placed under itself or one of its descendants; the previous
             // parent is kept in that case.
-            newsCategory.ParentNewsCategoryId = await IsSelfOrDescendantAsync(model.Id, parentNewsCategoryId)
+            newsCategory.ParentNewsCategoryId = await CommonHelper.IsSelfOrDescendantAsync(model.Id, parentNewsCategoryId,
+                    async id => (await _newsCategoryService.GetEntityByIdAsync(id))?.ParentNewsCategoryId ?? 0)
                 ? previousParentId
                 : parentNewsCategoryId;
             await _newsCategoryService.UpdateAsync(newsCategory);
@@ -274,26 +275,6 @@ public class NewsCategoryModelFactory : INewsCategoryModelFactory
                 localized.NewsCategoryName,
                 localized.LanguageId);
         }
-    }
-
-
-    private async Task<bool> IsSelfOrDescendantAsync(int categoryId, int candidateParentId)
-    {
-        var newsCategories = await (await this._newsCategoryService.GetListAsync()).ToListAsync();
-        var currentId = candidateParentId;
-        for (var i = 0; currentId != 0 && i <= newsCategories.Count; i++)
-        {
-            if (currentId == categoryId)
-                return true;
-
-            var current = newsCategories.Find(pc => pc.Id == currentId);
-            if (current == null)
-                return false;
-
-            currentId = current.ParentNewsCategoryId;
-        }
-
-        return false;
     }
 
 

@@ -247,20 +247,6 @@ namespace Ellevik.Api.Factories.Topics
             }).ToListAsync();
         }
 
-        private async Task<bool> IsSelfOrDescendantAsync(int candidateParentId, int topicId)
-        {
-            var topicList = await (await _topicService.GetListAsync()).ToListAsync();
-            var visited = new HashSet<int>();
-            var currentId = candidateParentId;
-            while (currentId != 0 && visited.Add(currentId))
-            {
-                if (currentId == topicId)
-                    return true;
-                currentId = topicList.Find(t => t.Id == currentId)?.ParentTopicId ?? 0;
-            }
-            return false;
-        }
-
         /// <summary>
         /// Post topic model
         /// </summary>
@@ -290,7 +276,8 @@ namespace Ellevik.Api.Factories.Topics
                 // does not set.
                 category = model.ToEntity<Topic, TopicModel>(category);
                 // A parent that is the topic itself or one of its descendants keeps the stored parent.
-                category.ParentTopicId = await IsSelfOrDescendantAsync(parentTopicId, model.Id) ? storedParentTopicId : parentTopicId;
+                category.ParentTopicId = await CommonHelper.IsSelfOrDescendantAsync(model.Id, parentTopicId,
+                    async id => (await _topicService.GetEntityByIdAsync(id))?.ParentTopicId ?? 0) ? storedParentTopicId : parentTopicId;
                 await _topicService.UpdateAsync(category);
             }
             // Translations and the slug are written only after the topic has been inserted or
