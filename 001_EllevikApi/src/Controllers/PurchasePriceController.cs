@@ -120,14 +120,16 @@ namespace Ellevik.Api.Controllers
                 }
             }
 
+            // The date is checked before anything is stored, so a refused date changes no stock.
+            DateTime parsedDate = default;
             if (!string.IsNullOrWhiteSpace(model.CompletedDate))
             {
-                if (!DateTime.TryParse(model.CompletedDate, out DateTime checkedDate))
+                if (!DateTime.TryParse(model.CompletedDate, out parsedDate))
                 {
                     return Error(ResponseCode.InternalServerError, "日期格式不正确");
                 }
 
-                if (DateTime.Compare(checkedDate, DateTime.Today) > 0)
+                if (DateTime.Compare(parsedDate, DateTime.Today) > 0)
                 {
                     return Error(ResponseCode.InternalServerError, "完成日期不能晚于今天");
                 }
@@ -176,17 +178,6 @@ namespace Ellevik.Api.Controllers
 
             if (!string.IsNullOrWhiteSpace(model.CompletedDate))
             {
-                if (!DateTime.TryParse(model.CompletedDate, out DateTime parsedDate))
-                {
-                    return Error(ResponseCode.InternalServerError, "日期格式不正确");
-                }
-
-                if (DateTime.Compare(parsedDate, DateTime.Today) > 0)
-                {
-                    return Error(ResponseCode.InternalServerError, "完成日期不能晚于今天");
-                }
-
-
                 if (purchase.PurchaseStatus == PurchaseStatus.Committed)
                 {
                     purchase.CompletionDateUtc = parsedDate.ToUniversalTime();
