@@ -83,22 +83,7 @@ namespace Ellevik.Api.Controllers.Configuration
         [HttpPost]
         public async Task<IActionResult> Post([FromBody] ProductDisplayFieldModel model)
         {
-            string key = string.Empty;
-            // The comparison is exact and case-sensitive, so any SourceType other than "Attribute"
-            // takes the BOM branch.
-            if (model.SourceType.Equals("Attribute"))
-            {
-                key = await _productCategoryAttributeService.GetEntityByIdAsync(model.ProductAttributeId).GetAsync(m => m.Key);
-            }
-            else
-            {
-                // For a BOM field the key is the system name of the category the BOM belongs to,
-                // not a key of the BOM itself.
-                var productCategoryId =
-                    await _productCategoryBomService.GetEntityByIdAsync(model.ProductCategoryBomId)
-                        .GetAsync(m => m.ProductCategoryId);
-                key = await _productCategoryService.GetEntityByIdAsync(productCategoryId).GetAsync(m => m.SystemName);
-            }
+            string key = await PrepareKeyAsync(model);
             var list = await _productDisplayFieldService.GetListAsync(model.ProductCategoryId,(ProductDisplayFieldType)model.ProductDisplayFieldTypeId);
             // Appends after the last field GetListAsync returns for this category and type. For
             // example, a last order of 4 gives 5, and an empty list gives 1.
@@ -118,17 +103,7 @@ namespace Ellevik.Api.Controllers.Configuration
             if (content == null) return await ErrorAsync(ResponseCode.NotFound);
             // DisplayOrder is not recomputed here, unlike in Post.
             content = model.ToEntity(content);
-            if (model.SourceType.Equals("Attribute"))
-            {
-                content.Key = await _productCategoryAttributeService.GetEntityByIdAsync(model.ProductAttributeId).GetAsync(m => m.Key);
-            }
-            else
-            {
-                var productCategoryId =
-                    await _productCategoryBomService.GetEntityByIdAsync(model.ProductCategoryBomId)
-                        .GetAsync(m => m.ProductCategoryId);
-                content.Key = await _productCategoryService.GetEntityByIdAsync(productCategoryId).GetAsync(m => m.SystemName);
-            }
+            content.Key = await PrepareKeyAsync(model);
             await _productDisplayFieldService.UpdateAsync(content);
             return Success();
         }
@@ -228,6 +203,27 @@ namespace Ellevik.Api.Controllers.Configuration
             // All reordered fields are written in a single update call.
             await _productDisplayFieldService.UpdateAsync(productDisplayFieldList);
             return Success();
+        }
+
+        private async Task<string> PrepareKeyAsync(ProductDisplayFieldModel model)
+        {
+            string key = string.Empty;
+            // The comparison is exact and case-sensitive, so any SourceType other than "Attribute"
+            // takes the BOM branch.
+            if (model.SourceType.Equals("Attribute"))
+            {
+                key = await _productCategoryAttributeService.GetEntityByIdAsync(model.ProductAttributeId).GetAsync(m => m.Key);
+            }
+            else
+            {
+                // For a BOM field the key is the system name of the category the BOM belongs to,
+                // not a key of the BOM itself.
+                var productCategoryId =
+                    await _productCategoryBomService.GetEntityByIdAsync(model.ProductCategoryBomId)
+                        .GetAsync(m => m.ProductCategoryId);
+                key = await _productCategoryService.GetEntityByIdAsync(productCategoryId).GetAsync(m => m.SystemName);
+            }
+            return key;
         }
 
         private static List<SelectListItem> PrepareSourceTypeList()
