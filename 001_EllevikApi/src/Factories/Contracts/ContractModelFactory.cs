@@ -363,16 +363,7 @@ namespace Ellevik.Api.Factories.Contracts
                 // the stored contract.
                 await _contractService.InsertAsync(contract);
 
-                foreach (var item in model.Attributes)
-                {
-                    // The record is linked to the value whose Name matches the posted text, the
-                    // same way as the update path below.
-                    var attribute = await _contractAttributeService.GetContractAttributeByKeyAsync(item.Key);
-                    var values = (await _contractAttributeValueService.GetListAsync(attribute.Id)).ToList();
-                    int AttributeValueId = values.Find(pcav => pcav.Name.Equals(item.Value))?.Id ?? 0;
-
-                    await _genericAttributeRecordService.SaveAttributeAsync(contract, item.Key, item.Value, AttributeValueId);
-                }
+                await SaveContractAttributesAsync(contract, model.Attributes);
 
                 _contractLogService.Information(contract.Id, currentUserinfo.Id, "创建合同信息");
             }
@@ -391,18 +382,7 @@ namespace Ellevik.Api.Factories.Contracts
                 await _contractService.UpdateAsync(contract);
 
 
-                foreach (var item in model.Attributes)
-                {
-                    var attribute = await _contractAttributeService.GetContractAttributeByKeyAsync(item.Key);
-             
-                    var values =(await _contractAttributeValueService.GetListAsync(attribute.Id)).ToList();
-                    // The record is linked to the value whose Name equals the posted text exactly,
-                    // as an ordinal, case-sensitive match. With no match, or no values at all, the
-                    // id is 0 and the stored text is shown as entered.
-                    int AttributeValueId = values.Count > 0 ? values.Find(pcav => pcav.Name.Equals(item.Value))?.Id ?? 0 : 0;
-
-                    await _genericAttributeRecordService.SaveAttributeAsync(contract, item.Key, item.Value, AttributeValueId);
-                }
+                await SaveContractAttributesAsync(contract, model.Attributes);
 
 
                 _contractLogService.Information(contract.Id, currentUserinfo.Id, "修改合同信息");
@@ -413,6 +393,25 @@ namespace Ellevik.Api.Factories.Contracts
             model.Gid = contract.Gid.ToString("N");
 
             return model;
+        }
+
+        /// <summary>
+        /// Saves the posted attribute values of a contract, on create and on update alike.
+        /// </summary>
+        private async Task SaveContractAttributesAsync(Contract contract, IList<AttributeModel> attributes)
+        {
+            foreach (var item in attributes)
+            {
+                var attribute = await _contractAttributeService.GetContractAttributeByKeyAsync(item.Key);
+
+                var values =(await _contractAttributeValueService.GetListAsync(attribute.Id)).ToList();
+                // The record is linked to the value whose Name equals the posted text exactly,
+                // as an ordinal, case-sensitive match. With no match, or no values at all, the
+                // id is 0 and the stored text is shown as entered.
+                int AttributeValueId = values.Count > 0 ? values.Find(pcav => pcav.Name.Equals(item.Value))?.Id ?? 0 : 0;
+
+                await _genericAttributeRecordService.SaveAttributeAsync(contract, item.Key, item.Value, AttributeValueId);
+            }
         }
 
         /// <summary>
