@@ -178,8 +178,7 @@ namespace Ellevik.Api.Controllers.Finance
             }
 
             //判断该回款是否有拆分合同
-            var ccMappings = await _contractCurrentAccountMappingService.GetListByCurrentAccountIdAsync(currentAccount.Id);
-            if (ccMappings.ToList().Sum(ac => ac.Money) > 0)
+            if (await HasAllotmentAsync(currentAccount))
             {
                 return await ErrorAsync(ResponseCode.InternalServerError, "请先删除已分配金额");
             }
@@ -213,8 +212,7 @@ namespace Ellevik.Api.Controllers.Finance
             }
 
             //判断该回款是否有拆分合同
-            var ccMappings = await _contractCurrentAccountMappingService.GetListByCurrentAccountIdAsync(currentAccount.Id);
-            if (ccMappings.ToList().Sum(ac => ac.Money) > 0)
+            if (await HasAllotmentAsync(currentAccount))
             {
                 return await ErrorAsync(ResponseCode.InternalServerError, "请先删除已分配金额");
             }
@@ -233,5 +231,8 @@ namespace Ellevik.Api.Controllers.Finance
 
             return Success();
         }
+
+        private async Task<bool> HasAllotmentAsync(CurrentAccount currentAccount)
+            => (await _contractCurrentAccountMappingService.GetListByCurrentAccountIdAsync(currentAccount.Id)).Sum(ac => ac.Money) > 0;
     }
 }
