@@ -59,7 +59,13 @@ public class AccountTests(AppFixture app)
         Assert.Equal(200, (int)result["code"]);
         Assert.Equal(gid, (string)result["data"]["userinfoGuid"]);
         Assert.Equal("R" + name, (string)(await client.GetJsonAsync("api/auth/user"))["realname"]);
+        Assert.Equal(PasswordFormatHashed, await PasswordFormatAsync(name));
     }
+
+    private const int PasswordFormatHashed = 1;
+
+    private async Task<int> PasswordFormatAsync(string username)
+        => Convert.ToInt32(await app.ScalarAsync("SELECT p.\"PasswordFormatId\" FROM \"UserinfoPassword\" p JOIN \"Userinfo\" u ON u.\"Id\" = p.\"UserinfoId\" WHERE u.\"Username\" = @name", ("name", username)));
 
     [Fact]
     public async Task Login_RefusesUnknownUserWrongPasswordAndUserOfAnotherStore()
@@ -71,14 +77,23 @@ public class AccountTests(AppFixture app)
         Assert.Equal((404, "用户不存在"), ((int)unknownMobile["code"], (string)unknownMobile["msg"]));
 
         var name = Unique("u");
-        await CreateUserAsync(name, "Pw-1234");
+        var gid = await CreateUserAsync(name, "Pw-1234");
         var wrong = await client.PostJsonAsync("api/auth/login", new { LoginName = name, Password = "Pw-12345" });
         Assert.Equal((404, "用户名或密码错误"), ((int)wrong["code"], (string)wrong["msg"]));
 
         await app.ExecuteAsync("UPDATE \"Userinfo\" SET \"StoreId\" = 99 WHERE \"Username\" = @name", ("name", name));
         var otherStore = await client.PostJsonAsync("api/auth/login", new { LoginName = name, Password = "Pw-1234" });
         Assert.Equal((500, "用户不存在，请检查登录域名是否正确"), ((int)otherStore["code"], (string)otherStore["msg"]));
+        var mobile = (string)await app.ScalarAsync("SELECT \"Mobile\" FROM \"Userinfo\" WHERE \"Username\" = @name", ("name", name));
+        var otherStoreMobile = await client.PostJsonAsync("api/auth/mobile", new { Mobile = mobile });
+        Assert.Equal((500, "用户不存在，请检查登录域名是否正确"), ((int)otherStoreMobile["code"], (string)otherStoreMobile["msg"]));
         Assert.Equal(JTokenType.Null, (await client.GetJsonAsync("api/auth/user")).Type);
+
+        // Another store's user is not found by this store's password screens.
+        Assert.Equal(404, (int)(await app.Admin.GetJsonAsync($"api/account/userinfopassword/{gid}"))["code"]);
+        Assert.Equal(404, (int)(await app.Admin.PutJsonAsync($"api/account/userinfopassword/{gid}", new { NewUserinfoPassword = "taken" }))["code"]);
+        await app.ExecuteAsync("UPDATE \"Userinfo\" SET \"StoreId\" = 1 WHERE \"Username\" = @name", ("name", name));
+        await LoginAsync(name, "Pw-1234");
     }
 
     [Fact]
@@ -299,6 +314,7 @@ public class AccountTests(AppFixture app)
         Assert.Equal(200, (int)(await client.GetJsonAsync($"api/personal/info/setpassword/{gid}?oldPassword=old&newPassword=new"))["code"]);
         Assert.Equal(404, (int)(await app.NewClient().PostJsonAsync("api/auth/login", new { LoginName = name, Password = "old" }))["code"]);
         await LoginAsync(name, "new");
+        Assert.Equal(PasswordFormatHashed, await PasswordFormatAsync(name));
     }
 
     [Fact]

@@ -669,8 +669,12 @@ public class SupplierTests(AppFixture app)
         Assert.Equal(supplierId.ToString(), (string)(await app.Admin.GetJsonAsync("api/suppliers/supplierquotation/GetSupplier?search=" + Uri.EscapeDataString(supplierName))).Single()["value"]);
         var quotation = await CreateQuotationAsync(supplier, system, 1, 2);
         Assert.Equal("D" + _u, (string)(await app.Admin.GetJsonAsync($"api/suppliers/supplierquotation/GetProductList?supplierQuotationId={quotation}")).Single()["productNo"]);
+        Assert.Single(await app.Admin.GetJsonAsync($"api/suppliers/supplierquotation/GetProductList?supplierQuotationId={quotation}&searchName=D{_u}"));
+        Assert.Empty(await app.Admin.GetJsonAsync($"api/suppliers/supplierquotation/GetProductList?supplierQuotationId={quotation}&searchName=X{_u}"));
 
         await app.Admin.GetJsonAsync($"api/suppliers/supplierquotation/AddProductPrice?supplierQuotationId={quotation}&productId={product}&price=9");
+        Assert.Equal(1, (int)(await app.Admin.GetJsonAsync($"api/suppliers/supplierquotation/detail/{quotation}?searchText=D{_u}"))["total"]);
+        Assert.Equal(0, (int)(await app.Admin.GetJsonAsync($"api/suppliers/supplierquotation/detail/{quotation}?searchText=X{_u}"))["total"]);
         var price = (int)(await app.Admin.GetJsonAsync($"api/suppliers/supplierquotation/detail/{quotation}"))["dataSource"].Single()["id"];
         Assert.Equal(200, (int)(await app.Admin.GetJsonAsync($"api/suppliers/supplierquotation/DeleteProductPrice?supplierQuotationId={quotation}&supplierProductPriceIds={price}"))["code"]);
         Assert.Equal(0, (int)(await app.Admin.GetJsonAsync($"api/suppliers/supplierquotation/detail/{quotation}"))["total"]);

@@ -132,6 +132,13 @@ public class FinanceReportTests(AppFixture app)
         return (string)(await app.Admin.GetJsonAsync("api/finance/currentaccount/list?bankId=" + t.BankId))["dataSource"][0]["gid"];
     }
 
+    /// <summary>A second customer of the trade's sales user; returns its gid.</summary>
+    private async Task<string> OtherCustomerAsync(Trade t)
+    {
+        Ok(await t.Sales.PostJsonAsync("api/customers/customer", new { CustomerName = "别的客户" + t.Suffix }));
+        return (string)(await t.Sales.GetJsonAsync("api/customers/customer/list?type=all"))["dataSource"].First(c => (string)c["customerName"] == "别的客户" + t.Suffix)["gid"];
+    }
+
     private Task<JToken> AllotAsync(Trade t, string currentAccountGid, int contractId, decimal money)
         => PostFormAsync(t.Sales, "api/finance/contractallotment/" + currentAccountGid, new()
         {
@@ -312,6 +319,35 @@ public class FinanceReportTests(AppFixture app)
     }
 
     [Fact]
+    public async Task CustomerContracts_ShowTheCallersTeamOnly_AndTheListFiltersByCustomer()
+    {
+        var t = await NewTradeAsync();
+        var other = await NewTradeAsync();
+        Assert.Equal(t.ContractGid, (string)(await t.Sales.GetJsonAsync("api/contracts/contract/customerlist?customerGid=" + t.CustomerGid))["dataSource"].Single()["gid"]);
+        Assert.Empty((await other.Sales.GetJsonAsync("api/contracts/contract/customerlist?customerGid=" + t.CustomerGid))["dataSource"] ?? new JArray());
+
+        Assert.Equal(t.ContractGid, (string)(await t.Sales.GetJsonAsync("api/contracts/contract/list?customerGid=" + t.CustomerGid))["dataSource"].Single()["gid"]);
+        Assert.Empty((await t.Sales.GetJsonAsync("api/contracts/contract/list?customerGid=" + await OtherCustomerAsync(t)))["dataSource"] ?? new JArray());
+    }
+
+    [Fact]
+    public async Task ContractIncome_ClaimOfAnEarlierMonth_RecalculatesThatMonth()
+    {
+        var t = await NewTradeAsync();
+        var gid = await IncomeAsync(t, 650);
+        var earlier = DateTime.Now.AddMonths(-2);
+        await app.ExecuteAsync("UPDATE \"CurrentAccount\" SET \"CreatedUtc\" = @d WHERE \"Gid\" = @g", ("d", earlier.ToUniversalTime()), ("g", Guid.Parse(gid)));
+        Ok(await t.Sales.GetJsonAsync($"api/finance/contractincome/receive?currentAccountGid={gid}&customerGid={t.CustomerGid}"));
+
+        // The month is recalculated in the background; the customer had no record for any month yet.
+        object received = null;
+        for (var i = 0; i < 50 && received == null; i++, await Task.Delay(200))
+            received = await ScalarAsync("SELECT r.\"ReceivedAmount\" FROM \"CustomerMonthlyRecord\" r JOIN \"Customer\" c ON c.\"Id\" = r.\"CustomerId\" WHERE c.\"Gid\" = @g AND r.\"StoreId\" = 0 AND r.\"Year\" = @y AND r.\"Month\" = @m AND r.\"ReceivedAmount\" > 0",
+                ("g", Guid.Parse(t.CustomerGid)), ("y", earlier.Year), ("m", earlier.Month));
+        Assert.Equal(650m, Convert.ToDecimal(received));
+    }
+
+    [Fact]
     public async Task ContractIncome_UnknownEntryOrCustomer_AndBackAfterAllotment_AreRefused()
     {
         var t = await NewTradeAsync();
@@ -399,10 +435,17 @@ public class FinanceReportTests(AppFixture app)
     {
         var (t, _, _) = await ShippedTradeAsync();
         Ok(await t.Sales.GetJsonAsync("api/finance/contractbalance/complete/" + t.ContractGid));
+        // Completing stores the contract's profit and profit rate on non-gift cost.
+        var contractId = Convert.ToInt32(await ScalarAsync("SELECT \"Id\" FROM \"Contract\" WHERE \"Gid\"=@g", ("g", Guid.Parse(t.ContractGid))));
+        var cost = Convert.ToDecimal(await ScalarAsync("SELECT sum(\"OrderTotalCostMoney\") FROM \"Order\" WHERE \"ContractId\"=@c AND \"ProductCategoryId\"<>5", ("c", contractId)));
+        var profit = Convert.ToDecimal(await ScalarAsync("SELECT \"Profit\" FROM \"ContractSettlement\" WHERE \"ContractId\"=@c", ("c", contractId)));
+        Assert.Equal(cost > 0 ? Math.Round(profit * 100 / cost, 2) : 0, Convert.ToDecimal(await ScalarAsync("SELECT \"ProfitRate\" FROM \"ContractSettlement\" WHERE \"ContractId\"=@c", ("c", contractId))));
         var statuses = (await t.Sales.GetJsonAsync("api/finance/contractsettlement/listpre"))["statusList"].Select(i => (string)i["value"]);
         Assert.Equal(["false", "true"], statuses);
         var row = (await t.Sales.GetJsonAsync("api/finance/contractsettlement/list?status=false"))["dataSource"].Single();
         Assert.False((bool)row["clearing"]);
+        Assert.Single((await t.Sales.GetJsonAsync("api/finance/contractsettlement/list?status=false&customerGid=" + t.CustomerGid))["dataSource"]);
+        Assert.Empty((await t.Sales.GetJsonAsync("api/finance/contractsettlement/list?status=false&customerGid=" + await OtherCustomerAsync(t)))["dataSource"]);
         Assert.Equal("HT-" + t.Suffix, (string)(await t.Sales.GetJsonAsync("api/finance/contractsettlement/detail/" + t.ContractGid))["contractNo"]);
 
         Assert.Equal(403, (int)(await t.Sales.PostJsonAsync("api/finance/contractsettlement/clearing", new[] { t.ContractGid }))["code"]);
@@ -515,6 +558,10 @@ public class FinanceReportTests(AppFixture app)
 
         var sheet = await WorkbookAsync(await t.Sales.GetJsonAsync("api/reports/orderitemsreport/export"));
         Assert.Contains("FINP-" + t.Suffix, Values(sheet));
+
+        Assert.Single((await t.Sales.GetJsonAsync("api/reports/orderitemsreport/list?searchText=FINP-" + t.Suffix))["dataSource"]);
+        Assert.Empty((await t.Sales.GetJsonAsync("api/reports/orderitemsreport/list?searchText=NONE-" + t.Suffix))["dataSource"] ?? new JArray());
+        Assert.DoesNotContain("FINP-" + t.Suffix, Values(await WorkbookAsync(await t.Sales.GetJsonAsync("api/reports/orderitemsreport/export?searchText=NONE-" + t.Suffix))));
     }
 
     [Fact]

@@ -292,6 +292,7 @@ public class WorkflowTests(AppFixture app)
     [Fact]
     public async Task PayFromAStep_PreparesTheAmount()
     {
+        await EnsureWorkflowAsync(8, "客户品牌"); // keeps the new workflow off the ids the code names
         var id = await NewWorkflowAsync("付款" + Unique());
         var (a, clientA) = await NewUserAsync("出纳");
         var (_, starter) = await NewUserAsync("申请人");
@@ -302,6 +303,15 @@ public class WorkflowTests(AppFixture app)
         Assert.Equal(120.5m, (decimal)prepared["money"]);
         Assert.False((bool)prepared["isAccountIncome"]);
         Assert.Equal(404, (int)(await clientA.GetJsonAsync($"{Approval}/GetCurrentAccount?workflowApprovalGuid={Guid.NewGuid():N}"))["code"]);
+
+        // The approver pays from a bank: the step passes and the bank pays out the amount.
+        var bankId = Convert.ToInt32(await app.ScalarAsync("INSERT INTO \"Bank\" (\"BankName\",\"BankAccount\",\"Money\",\"CurrencyId\") VALUES (@n,'6222000044445555',1000,1) RETURNING \"Id\"", ("n", "付款" + Unique())));
+        var typeId = Convert.ToInt32(await app.ScalarAsync("INSERT INTO \"CurrentAccountType\" (\"CurrentAccountTypeName\",\"IsAccountIncome\",\"IncomeExpenditureTypeId\",\"ReturnProduction\",\"Active\",\"DisplayOrder\") VALUES (@n,false,22,false,true,1) RETURNING \"Id\"", ("n", "付款" + Unique())));
+        var step = await StepIdAsync(clientA, gid, 1);
+        var paid = await PostFormAsync(clientA, $"{Approval}/PostCurrentAccount?workflowApprovalUserId={step}", ("CurrentAccountTypeId", typeId.ToString()), ("BankId", bankId.ToString()), ("Money", "120.5"), ("CurrencyCode", "CNY"), ("Gid", ""));
+        Assert.True(200 == (int)paid["code"], paid.ToString());
+        Assert.Equal(879.5m, Convert.ToDecimal(await app.ScalarAsync("SELECT \"Money\" FROM \"Bank\" WHERE \"Id\" = @id", ("id", bankId))));
+        Assert.True((bool)(await clientA.GetJsonAsync($"{Approval}/detail/{gid}"))["finished"]);
 
         // Started without money, the step has nothing to pay.
         var free = await PostFormAsync(starter, $"{Approval}/Post", ("WorkflowId", id.ToString()), ("Title", "无金额" + Unique()));

@@ -360,9 +360,9 @@ namespace Ellevik.Api.Controllers
         }
 
         [HttpPost("PostCurrentAccount")]
-        public async Task<IActionResult> PostCurrentAccount(CurrentAccountModel model)
+        public async Task<IActionResult> PostCurrentAccount(int workflowApprovalUserId, CurrentAccountModel model)
         {
-            var workflowApprovalUser = await _workflowApprovalUserService.GetEntityByIdAsync(0);
+            var workflowApprovalUser = await _workflowApprovalUserService.GetEntityByIdAsync(workflowApprovalUserId);
             if (workflowApprovalUser is null)
             {
                 return Error(ResponseCode.NotFound, "对象不存在");

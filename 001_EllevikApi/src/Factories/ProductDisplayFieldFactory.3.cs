@@ -97,9 +97,9 @@ public class ProductDisplayFieldFactory(
 				var customerProductBan = customerProductBom.AutoCreate;
 			}
 
-			// Records are matched to display fields by the field's Id. With no match the value
+			// Records are matched to display fields by the field's Key. With no match the value
 			// stays null; a matched value goes through ToPlaceHolderString with "-".
-			var value1 = pageDetailModel.Find(x => x.Id == productDisplayFieldValue.Id);
+			var value1 = pageDetailModel.Find(x => x.Key == productDisplayFieldValue.Key);
 			var val = value1?.Value.ToPlaceHolderString("-");
 			productDisplayField.Add(new PageDetailModel
 			{

@@ -39,5 +39,5 @@ public partial interface IUserinfoPasswordService
     /// <param name="password">Passsord</param>
     /// <param name="passwordFormat">Password format</param>
     /// <returns>A task that represents the asynchronous operation</returns>
-    Task SetUserinfoPasswordAsync(int userinfoId, string password, PasswordFormat passwordFormat = PasswordFormat.Encrypted);
+    Task SetUserinfoPasswordAsync(int userinfoId, string password, PasswordFormat passwordFormat = PasswordFormat.Hashed);
 }

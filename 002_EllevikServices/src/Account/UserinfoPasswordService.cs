@@ -82,7 +82,7 @@ public class UserinfoPasswordService : IUserinfoPasswordService {
     /// <param name="password">Passsord</param>
     /// <param name="passwordFormat">Password format</param>
     /// <returns>A task that represents the asynchronous operation</returns>
-    public virtual async Task SetUserinfoPasswordAsync(int userinfoId, string password, PasswordFormat passwordFormat = PasswordFormat.Encrypted) {
+    public virtual async Task SetUserinfoPasswordAsync(int userinfoId, string password, PasswordFormat passwordFormat = PasswordFormat.Hashed) {
         //get current userinfo password
         var userinfoPassword = await GetUserinfoPasswordByUserinfoIdAsync(userinfoId);
 

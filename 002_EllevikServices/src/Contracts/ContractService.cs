@@ -27,6 +27,7 @@ namespace Ellevik.Services.Contracts
 
         private readonly IRepository<Contract> _contractRepository;
         private readonly IRepository<Customer> _customerRepository;
+        private readonly IRepository<ContractSettlement> _contractSettlementRepository;
         private readonly IProductCategoryService _productCategoryService;
         private readonly IOrderService _orderService;
         private readonly IOrderProductService _orderProductService;
@@ -44,6 +45,7 @@ namespace Ellevik.Services.Contracts
 
         public ContractService(IRepository<Contract> contractRepository,
             IRepository<Customer> customerRepository,
+            IRepository<ContractSettlement> contractSettlementRepository,
             IProductCategoryService productCategoryService,
             IOrderService orderService,
             IOrderProductService orderProductService,
@@ -57,6 +59,7 @@ namespace Ellevik.Services.Contracts
         {
             _contractRepository = contractRepository;
             _customerRepository = customerRepository;
+            _contractSettlementRepository = contractSettlementRepository;
             _productCategoryService = productCategoryService;
             _orderService = orderService;
             _orderProductService = orderProductService;
@@ -187,9 +190,15 @@ namespace Ellevik.Services.Contracts
             int pageSize = int.MaxValue,
             bool showHidden = false,
             bool? clearingStatus = null,
-            SortType sortType = SortType.ModifiedOnDes)
+            SortType sortType = SortType.ModifiedOnDes,
+            int customerId = 0)
         {
             var contracts = _contractRepository.Table.Where(c => !c.Deleted);
+
+            if (customerId > 0)
+            {
+                contracts = contracts.Where(c => c.CustomerId == customerId);
+            }
 
             // A null array means no filter, but an empty array matches no contracts.
             if (userinfoIds is not null)
@@ -271,13 +280,19 @@ namespace Ellevik.Services.Contracts
             DateTime? endDateUtc = null,
             int pageIndex = 0,
             int pageSize = int.MaxValue,
-            bool showHidden = false)
+            bool showHidden = false,
+            int[] userinfoIds = null)
         {
             var contracts = _contractRepository.Table.Where(c => !c.Deleted);
 
             // The customer filter always applies, so customerId 0 only matches contracts stored
             // with CustomerId 0.
             contracts = contracts.Where(c => c.CustomerId == customerId);
+
+            if (userinfoIds is not null)
+            {
+                contracts = contracts.Where(c => userinfoIds.Contains(c.UserinfoId));
+            }
 
             if (!string.IsNullOrWhiteSpace(searchText))
             {
@@ -609,6 +624,8 @@ namespace Ellevik.Services.Contracts
 
             await UpdateAsync(contractRecord);
 
+            var salesCommissions = 0m;
+
             foreach (var productCategory in productCategoryList)
             {
                 var sumOrderCost = orderFilterList.FindAll(o => o.ProductCategoryId == productCategory.Id).Sum(o => o.OrderTotalCostMoney); ;
@@ -620,17 +637,28 @@ namespace Ellevik.Services.Contracts
 
                 if (profitRate > 10)
                 {
-                    _ = occupyMoney * (decimal)0.02;
+                    salesCommissions += occupyMoney * (decimal)0.02;
                 }
                 else if (profitRate >= 5 && profitRate <= 10)
                 {
-                    _ = profitTotal * occupyPer * (decimal)0.1;
+                    salesCommissions += profitTotal * occupyPer * (decimal)0.1;
                 }
                 else
                 {
-                    _ = occupyMoney * (decimal)0.005;
+                    salesCommissions += occupyMoney * (decimal)0.005;
                 }
             }
+
+            // One settlement row per contract holds its profit, profit rate and sales commissions.
+            var settlement = await _contractSettlementRepository.Table.FirstOrDefaultAsync(cs => cs.ContractId == contractRecord.Id)
+                ?? new ContractSettlement { ContractId = contractRecord.Id };
+            settlement.Profit = profitTotal;
+            settlement.ProfitRate = profitRate;
+            settlement.SalesCommissions = Math.Round(salesCommissions, 2);
+            if (settlement.Id == 0)
+                await _contractSettlementRepository.InsertAsync(settlement);
+            else
+                await _contractSettlementRepository.UpdateAsync(settlement);
         }
 
         /// <summary>

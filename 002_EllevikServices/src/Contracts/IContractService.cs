@@ -75,7 +75,7 @@ public partial interface IContractService
         string searchText = "", DateTime? launchStartDateUtc = null, DateTime? launchEndDateUtc = null,
         DateTime? finishStartDateUtc = null, DateTime? finishEndDateUtc = null, int pageIndex = 0,
         int pageSize = int.MaxValue, bool showHidden = false, bool? clearingStatus = null,
-        SortType sortType = SortType.LaunchDateDESC);
+        SortType sortType = SortType.LaunchDateDESC, int customerId = 0);
 
     /// <summary>
     /// Overload keyed by a single customer ID instead of salesperson and status arrays, with one
@@ -90,7 +90,7 @@ public partial interface IContractService
     /// </summary>
     Task<IPagedList<Contract>> GetPagedListAsync(int customerId = 0,
         string searchText = "", DateTime? startDateUtc = null, DateTime? endDateUtc = null, int pageIndex = 0,
-        int pageSize = int.MaxValue, bool showHidden = false);
+        int pageSize = int.MaxValue, bool showHidden = false, int[] userinfoIds = null);
 
     /// <summary>
     /// 获取合同集合

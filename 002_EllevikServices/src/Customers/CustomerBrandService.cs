@@ -1,3 +1,4 @@
+using Ellevik.Core.Domain.Brands;
 using Ellevik.Core.Domain.Customers;
 using Ellevik.Data;
 
@@ -8,14 +9,16 @@ namespace Ellevik.Services.Customers
         #region fields
 
         private readonly IRepository<CustomerBrand> _customerBrandRepository;
+        private readonly IRepository<Brand> _brandRepository;
 
         #endregion
 
         #region Ctor
 
-        public CustomerBrandService(IRepository<CustomerBrand> customerBrandRepository)
+        public CustomerBrandService(IRepository<CustomerBrand> customerBrandRepository, IRepository<Brand> brandRepository)
         {
             _customerBrandRepository = customerBrandRepository;
+            _brandRepository = brandRepository;
         }
 
         #endregion
@@ -43,12 +46,14 @@ namespace Ellevik.Services.Customers
         }
 
         /// <summary>
-        /// Brands of one customer, ordered by DisplayOrder only. Brands with equal DisplayOrder
-        /// have no defined order among themselves.
+        /// Brands of one customer whose name holds the search text, ordered by DisplayOrder only.
+        /// Brands with equal DisplayOrder have no defined order among themselves.
         /// </summary>
         public virtual async Task<IList<CustomerBrand>> GetListAsync(int customerId, string searchText = "")
         {
-            return await _customerBrandRepository.Table.Where(cb => cb.CustomerId == customerId).OrderBy(cb => cb.DisplayOrder).ToListAsync();
+            return await _customerBrandRepository.Table.Where(cb => cb.CustomerId == customerId)
+                .Where(cb => string.IsNullOrWhiteSpace(searchText) || _brandRepository.Table.Any(b => b.Id == cb.BrandId && b.BrandName.Contains(searchText)))
+                .OrderBy(cb => cb.DisplayOrder).ToListAsync();
         }
 
         #endregion

@@ -242,25 +242,25 @@ namespace Ellevik.Services.Customers
             var stores = await _storeService.GetAllStoresAsync();
             // Runs in the background and is not awaited, so the caller returns once the store list
             // is loaded. Any exception inside is caught and logged here and never reaches the
-            // caller. The month argument only decides whether the previous month is refreshed. The
-            // records actually recalculated are keyed to the current calendar month of the year
-            // argument.
+            // caller. The requested month is recalculated first when it is not the current one,
+            // then the current calendar month.
             _ = Task.Run(async () =>
             {
                 try {
-                    // The previous month is recalculated before the current one because the
+                    // The earlier month is recalculated before the current one because the
                     // current month copies its closing balance as the opening balance. Reversing
                     // the two blocks would carry a stale figure forward.
-                    if (month != DateTime.Now.Month)
+                    if (month != DateTime.Now.Month || year != DateTime.Now.Year)
                     {
                         // Store id 0 is the combined total across all warehouses. It is refreshed
-                        // alongside every individual store.
-                        var customerMonthlyRecord = await GetPreviousCustomerMonthlyRecordAsync(0, customerId, year, DateTime.Now.Month);
+                        // alongside every individual store. Get-or-create, so a month without a
+                        // record gets one.
+                        var customerMonthlyRecord = await GetCustomerMonthlyRecordAsync(0, customerId, year, month);
                         await UpdateCustomerMonthlyRecordRecordAsync(customerMonthlyRecord);
 
                         foreach (var store in stores)
                         {
-                            customerMonthlyRecord = await GetPreviousCustomerMonthlyRecordAsync(store.Id, customerId, year, DateTime.Now.Month);
+                            customerMonthlyRecord = await GetCustomerMonthlyRecordAsync(store.Id, customerId, year, month);
                             await UpdateCustomerMonthlyRecordRecordAsync(customerMonthlyRecord);
 
                         }
@@ -268,12 +268,12 @@ namespace Ellevik.Services.Customers
 
                     // This get-or-create call guarantees the current month has a row for the total
                     // and for every store before it is recalculated.
-                    var customerMonthlyRecord0 = await GetCustomerMonthlyRecordAsync(0, customerId, year, DateTime.Now.Month);
+                    var customerMonthlyRecord0 = await GetCustomerMonthlyRecordAsync(0, customerId, DateTime.Now.Year, DateTime.Now.Month);
                     await UpdateCustomerMonthlyRecordRecordAsync(customerMonthlyRecord0);
 
                     foreach (var store in stores)
                     {
-                        customerMonthlyRecord0 = await GetCustomerMonthlyRecordAsync(store.Id, customerId, year, DateTime.Now.Month);
+                        customerMonthlyRecord0 = await GetCustomerMonthlyRecordAsync(store.Id, customerId, DateTime.Now.Year, DateTime.Now.Month);
                         await UpdateCustomerMonthlyRecordRecordAsync(customerMonthlyRecord0);
 
                     }

@@ -45,7 +45,7 @@ public interface IOrderProductService
     /// salesIds defaults to null, not an empty array; includeGift defaults to false.
     /// </summary>
     Task<IPagedList<OrderProduct>> GetSalesListAsync(int storeId, DateTime startDate, DateTime endDate,
-        int[] salesIds = null, int pageIndex = 0, int pageSize = int.MaxValue, bool includeGift = false);
+        int[] salesIds = null, int pageIndex = 0, int pageSize = int.MaxValue, bool includeGift = false, string searchText = "");
 
     /// <summary>
     /// Returns a decimal amount; zero is the default for both productCategoryId and salesId.

@@ -211,17 +211,19 @@ namespace Ellevik.Services.Orders
         /// <param name="storeId">Store identifier; 0 for all</param>
         /// <returns>Order products</returns>
         public virtual async Task<IPagedList<OrderProduct>> GetSalesListAsync(int storeId, DateTime startDate, DateTime endDate, int[] salesIds = null,
-            int pageIndex = 0, int pageSize = int.MaxValue, bool includeGift = false)
+            int pageIndex = 0, int pageSize = int.MaxValue, bool includeGift = false, string searchText = "")
         {
             // Rows are joined through the line item's ContractId, not through its order. Only
             // contracts with ContractStatusId of 40 or more whose execution start is within the
-            // inclusive UTC range are kept. Category 5 is dropped unless includeGift is set.
+            // inclusive UTC range are kept. Category 5 is dropped unless includeGift is set. A
+            // search text keeps lines whose contract number, batch or product number holds it.
             var query = (from op in _orderProductRepository.Table
                          join c in _contractRepository.Table on op.ContractId equals c.Id
                          where c.ContractStatusId >= 40 && c.ExecutionStartDateUtc >= startDate && c.ExecutionStartDateUtc <= endDate
                                 && (salesIds == null || salesIds.Contains(c.UserinfoId))
                                 && (c.StoreId == storeId || storeId == 0)
                                 && (includeGift || op.ProductCategoryId != 5)
+                                && (string.IsNullOrEmpty(searchText) || c.ContractNo.Contains(searchText) || c.ContractBatch.Contains(searchText) || op.ProductNo.Contains(searchText))
                          orderby op.DisplayOrder
                          select op);
 

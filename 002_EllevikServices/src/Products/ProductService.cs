@@ -458,7 +458,7 @@ namespace Ellevik.Services.Products
             if (product == null)
                 return null;
 
-            var key = staticCacheManager.PrepareKeyForDefaultCache(EllevikProductDefaults.ProductFieldListByIdCacheKey,  productId);
+            var key = staticCacheManager.PrepareKeyForDefaultCache(EllevikProductDefaults.ProductParametersByIdCacheKey,  productId);
 
             return await staticCacheManager.GetAsync(key, async () =>
             {

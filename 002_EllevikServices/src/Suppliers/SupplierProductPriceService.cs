@@ -1,5 +1,6 @@
 using Ellevik.Core.Caching;
 using Ellevik.Core;
+using Ellevik.Core.Domain.Products;
 using Ellevik.Core.Domain.Suppliers;
 using Ellevik.Data;
 using System.Collections.Generic;
@@ -13,11 +14,13 @@ public class SupplierProductPriceService : ISupplierProductPriceService
 {
     private readonly IRepository<SupplierProductPrice> _supplierProductPriceRepository;
     private readonly IRepository<SupplierQuotation> _supplierQuotationRepository;
+    private readonly IRepository<Product> _productRepository;
 
-    public SupplierProductPriceService(IRepository<SupplierProductPrice> supplierProductPriceRepository, IRepository<SupplierQuotation> supplierQuotationRepository)
+    public SupplierProductPriceService(IRepository<SupplierProductPrice> supplierProductPriceRepository, IRepository<SupplierQuotation> supplierQuotationRepository, IRepository<Product> productRepository)
     {
         _supplierProductPriceRepository = supplierProductPriceRepository;
         _supplierQuotationRepository = supplierQuotationRepository;
+        _productRepository = productRepository;
     }
 
     public virtual async Task InsertAsync(SupplierProductPrice entity)
@@ -108,6 +111,14 @@ public class SupplierProductPriceService : ISupplierProductPriceService
         var query = from spp in _supplierProductPriceRepository.Table
                     where spp.SupplierQuotationId == supplierQuotationId
                     select spp;
+        if (!string.IsNullOrWhiteSpace(searchText))
+        {
+            // Prices whose product name or number holds the search text.
+            query = from spp in query
+                    join p in _productRepository.Table on spp.ProductId equals p.Id
+                    where p.ProductName.Contains(searchText) || p.ProductNo.Contains(searchText)
+                    select spp;
+        }
 
         // Ordering by Id keeps page boundaries stable between calls for the same quotation.
         query = query.OrderBy(spp => spp.Id);

@@ -43,7 +43,7 @@ public class UserinfoPasswordController : BaseAuthorizeController
     public async Task<IActionResult> Get(string gid)
     {
         var userinfo = await this._userinfoService.GetUserinfoByGuidAsync(gid.ToGuid());
-        if (userinfo == null || userinfo.Deleted)
+        if (userinfo == null || userinfo.Deleted || userinfo.StoreId != CurrentStore.Id)
         {
             return Error(ResponseCode.NotFound, "用户信息不存在"); ;
         }
@@ -60,7 +60,7 @@ public class UserinfoPasswordController : BaseAuthorizeController
     public async Task<IActionResult> Put(string gid, [FromBody] Models.Account.UserinfoPasswordModel model)
     {
         var userinfo = await this._userinfoService.GetUserinfoByGuidAsync(gid.ToGuid());
-        if (userinfo == null || userinfo.Deleted)
+        if (userinfo == null || userinfo.Deleted || userinfo.StoreId != CurrentStore.Id)
         {
             return Error(ResponseCode.NotFound, "该用户信息信息不存在");
         }

@@ -88,6 +88,9 @@ namespace Ellevik.Api.Controllers.Auth
             if (userinfo == null)
                 return Error(ResponseCode.NotFound, "用户不存在");
 
+            if (userinfo.Id != 1 && userinfo.StoreId != _storeContext.GetCurrentStore()?.Id)
+                return Error(ResponseCode.InternalServerError, "用户不存在，请检查登录域名是否正确");
+
             await _authService.SignInAsync(userinfo, true);
 
             var authUser = new AuthUserModel

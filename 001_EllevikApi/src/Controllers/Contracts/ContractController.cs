@@ -231,7 +231,8 @@ namespace Ellevik.Api.Controllers.Contracts
                 default:
                     break;
             }
-            var entityList = await _contractService.GetPagedListAsync(salesIds, contractStatusIds, searchText, null, null, null, null, model.PageIndex, model.PageSize, false, null, sortType);
+            var customer = await _customerService.GetCustomerByGuidAsync(customerGid.ToGuid());
+            var entityList = await _contractService.GetPagedListAsync(salesIds, contractStatusIds, searchText, null, null, null, null, model.PageIndex, model.PageSize, false, null, sortType, customer?.Id ?? 0);
             model = await _contractModelFactory.PrepareContractPagedListModelAsync(model, entityList);
             return Json(model);
         }
@@ -245,9 +246,10 @@ namespace Ellevik.Api.Controllers.Contracts
         public async Task<IActionResult> GetCustomerList(string customerGid = "", string searchText = "", int page = 1, int pageSize = 0)
         {
             var model = new ContractPagedListModel() { Page = page, PageSize = pageSize };
+            // The caller's staff and the caller, who has no department when he is the admin.
             int[] salesIds = await _deptService.GetSubordinateUserinfoIdsAsync(CurrentUserinfo, true);
             var customer = await _customerService.GetCustomerByGuidAsync(customerGid.ToGuid());
-            var entityList = await _contractService.GetPagedListAsync(customer.Id, searchText, null, null, model.PageIndex, model.PageSize, false);
+            var entityList = await _contractService.GetPagedListAsync(customer.Id, searchText, null, null, model.PageIndex, model.PageSize, false, [.. salesIds, CurrentUserinfo.Id]);
             model = await _contractModelFactory.PrepareContractPagedListModelAsync(model, entityList);
             return Json(model);
         }

@@ -96,7 +96,7 @@ namespace Ellevik.Api.Controllers.Finance
             var customer = await _customerService.GetCustomerByGuidAsync(customerGid.ToGuid());
             var customerId = customer?.Id ?? 0;
            
-            var pagedList = await _contractService.GetPagedListAsync(userinfoIds, [60],searchText,null,null,null,null,model.PageIndex,model.PageSize,false,status);
+            var pagedList = await _contractService.GetPagedListAsync(userinfoIds, [60],searchText,null,null,null,null,model.PageIndex,model.PageSize,false,status, customerId: customerId);
           
 
             //包装成模型

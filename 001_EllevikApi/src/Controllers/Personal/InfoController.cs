@@ -105,8 +105,8 @@ namespace Ellevik.Api.Controllers.Personal
             {
                 return Error(ResponseCode.NotFound, "原密码错误");
             }
-            // The new password is stored in Encrypted format, whatever format the old one had.
-            await _userinfoPasswordService.SetUserinfoPasswordAsync(userinfo.Id, newPassword, PasswordFormat.Encrypted);
+            // The new password is stored hashed, whatever format the old one had.
+            await _userinfoPasswordService.SetUserinfoPasswordAsync(userinfo.Id, newPassword, PasswordFormat.Hashed);
             return Success();
         }
     }

@@ -94,7 +94,7 @@ namespace Ellevik.Api.Controllers.Reports
 
             // The page index is read from the model, which derives it from Page.
             var items= await _orderProductService.GetSalesListAsync(  storeId, startDateUtc, endDateUtc, subordinateSaleIds,
-                model.PageIndex, model.PageSize);
+                model.PageIndex, model.PageSize, searchText: searchText);
 
             model = await _reportModelFactory.PrepareOrderItemsReportPagedListModelAsync(model, items);
              
@@ -133,7 +133,7 @@ namespace Ellevik.Api.Controllers.Reports
             // Index 0 with int.MaxValue as the page size fetches every matching row as one page
             // for the export.
             var items = await _orderProductService.GetSalesListAsync(storeId, startDateUtc, endDateUtc, subordinateSaleIds,
-                0, int.MaxValue);
+                0, int.MaxValue, searchText: searchText);
 
             model = await _reportModelFactory.PrepareOrderItemsReportPagedListModelAsync(model, items,true);
             var fileName = await _reportModelFactory.ExportOrderItemsReportToExcelAsync(model);

@@ -206,8 +206,8 @@ namespace Ellevik.Api.Controllers.Suppliers
             if (supplierQuotation == null)
                 return await ErrorAsync(ResponseCode.NotFound);
 
-            //获取该供应商的所有的SKU清单
-            var supplierProducts = (await _supplierProductService.GetListBySupplierIdAsync(supplierQuotation.SupplierId,0,"", 0,int.MaxValue)).ToList();
+            //获取该供应商名称或编号含搜索词的SKU清单
+            var supplierProducts = (await _supplierProductService.GetListBySupplierIdAsync(supplierQuotation.SupplierId,0,searchName, 0,int.MaxValue)).ToList();
 
             var list = await supplierProducts.Take(10).ToList().SelectAwait(async m => 
             {

@@ -1733,6 +1733,7 @@ namespace Ellevik.Api.Factories.PM
                 // parents or BOM paths collects into one row. That row keeps the OrderProductId of
                 // the first parent that created it.
                 var productionProduct = productionProductList.Find(pd => pd.ProductionId == production.Id && pd.ProductId == productBom.ProductId);
+                ProductionProduct share;
                 //不存在则新增
                 if (productionProduct == null)
                 {
@@ -1752,17 +1753,19 @@ namespace Ellevik.Api.Factories.PM
                         SalesQuantity = parentProductionProduct.SalesQuantity * number
                     };
                     productionProductList.Add(productionProduct);
+                    share = productionProduct;
                 }
                 else
                 {  //存在则增加
                     productionProduct.SalesQuantity += parentProductionProduct.SalesQuantity * productBom.Number;
+                    share = new ProductionProduct { ProductId = productBom.ProductId, OrderProductId = productionProduct.OrderProductId, SalesQuantity = parentProductionProduct.SalesQuantity * productBom.Number };
                 }
 
-                // Recursion descends from the child row just found or updated. Its current
-                // SalesQuantity therefore becomes the multiplier for the next BOM level. For
-                // example, a parent of 10, a child BOM number of 2 and a grandchild BOM number of
-                // 3 give 20 and then 60.
-                await CreateProductionProductByRecursiveAsync(allProductBomList, productionList, productList, productionProductList, productionProduct);
+                // Recursion descends with this parent's share of the child row: a new row passes
+                // on all it holds, a row found again only what was just added, since it passed on
+                // the rest before. For example, a parent of 10, a child BOM number of 2 and a
+                // grandchild BOM number of 3 give 20 and then 60.
+                await CreateProductionProductByRecursiveAsync(allProductBomList, productionList, productList, productionProductList, share);
 
             }
 

@@ -82,8 +82,8 @@ public partial class ReportModelFactory
             dictionary.Add("upbattery", orderProductRecords.Find(opr => opr.Key.Equals("upbattery"))?.Value.ToPlaceHolderString("-"));
             dictionary.Add("shellconfig", orderProductRecords.Find(opr => opr.Key.Equals("shellconfig"))?.Value.ToPlaceHolderString("-"));
             dictionary.Add("product_battery_type", orderProductRecords.Find(opr => opr.Key.Equals("product_battery_type"))?.Value.ToPlaceHolderString("-"));
-            // Only a Closed contract counts as settled. Every other status exports as "否".
-            dictionary.Add("clearing", contract.ContractStatus == ContractStatus.Closed ? "是" : "否");
+            // A contract counts as settled once its settlement has been cleared, as in the order report.
+            dictionary.Add("clearing", contract.Clearing ? "是" : "否");
         }
 
         return dictionary;

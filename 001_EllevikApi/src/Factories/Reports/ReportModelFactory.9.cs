@@ -87,8 +87,8 @@ namespace Ellevik.Api.Factories.Reports
                 mapDatas.Add("upbattery", productAttdrList.Find(opr => opr.Key.Equals("upbattery"))?.Value.ToPlaceHolderString("-"));
                 mapDatas.Add("shellconfig", productAttdrList.Find(opr => opr.Key.Equals("shellconfig"))?.Value.ToPlaceHolderString("-"));
                 mapDatas.Add("product_battery_type", productAttdrList.Find(opr => opr.Key.Equals("product_battery_type"))?.Value.ToPlaceHolderString("-"));
-                // Any other contract status counts as not cleared.
-                mapDatas.Add("clearing", contract.ContractStatus == ContractStatus.离港 ? "是" : "否");
+                // A contract counts as settled once its settlement has been cleared.
+                mapDatas.Add("clearing", contract.Clearing ? "是" : "否");
 
             }
 

@@ -26,6 +26,14 @@ public static class EllevikProductDefaults
     public static string ProductFieldListByIdPrefix => "Ellevik.product.fieldlist.byid.";
 
     /// <summary>
+    /// 通过产品Id获取产品参数 缓存密钥 (under the field-list prefix, so the same removals drop it)
+    /// </summary>
+    /// <remarks>
+    /// {0} : 产品ID
+    /// </remarks>
+    public static CacheKey ProductParametersByIdCacheKey => new("Ellevik.product.fieldlist.byid.{0}.parameters", ProductFieldListByIdPrefix);
+
+    /// <summary>
     /// 通过产品Gid获取产品 缓存密钥
     /// </summary>
     /// <remarks>
