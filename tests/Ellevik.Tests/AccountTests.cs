@@ -1,3 +1,4 @@
+using Ellevik.Core.Domain.Account;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -59,10 +60,8 @@ public class AccountTests(AppFixture app)
         Assert.Equal(200, (int)result["code"]);
         Assert.Equal(gid, (string)result["data"]["userinfoGuid"]);
         Assert.Equal("R" + name, (string)(await client.GetJsonAsync("api/auth/user"))["realname"]);
-        Assert.Equal(PasswordFormatHashed, await PasswordFormatAsync(name));
+        Assert.Equal((int)PasswordFormat.Hashed, await PasswordFormatAsync(name));
     }
-
-    private const int PasswordFormatHashed = 1;
 
     private async Task<int> PasswordFormatAsync(string username)
         => Convert.ToInt32(await app.ScalarAsync("SELECT p.\"PasswordFormatId\" FROM \"UserinfoPassword\" p JOIN \"Userinfo\" u ON u.\"Id\" = p.\"UserinfoId\" WHERE u.\"Username\" = @name", ("name", username)));
@@ -314,7 +313,7 @@ public class AccountTests(AppFixture app)
         Assert.Equal(200, (int)(await client.GetJsonAsync($"api/personal/info/setpassword/{gid}?oldPassword=old&newPassword=new"))["code"]);
         Assert.Equal(404, (int)(await app.NewClient().PostJsonAsync("api/auth/login", new { LoginName = name, Password = "old" }))["code"]);
         await LoginAsync(name, "new");
-        Assert.Equal(PasswordFormatHashed, await PasswordFormatAsync(name));
+        Assert.Equal((int)PasswordFormat.Hashed, await PasswordFormatAsync(name));
     }
 
     [Fact]
