@@ -679,10 +679,14 @@ public class ContractOrderTests
         Assert.True((bool)detail["displayWarehouseReturned"]);
 
         Assert.Equal("配用数量不能超过未发货数量", (string)(await Admin.PostJsonAsync("api/orders/warehousereturned", Body(lineId, 12)))["msg"]);
+        // the unshipped quantity is the stored one, not the one the client sends
+        var inflated = new { OrderId = orderId, DataSource = new[] { new { id = lineId, unshippedQuantity = 100, quantity = 12 } } };
+        Assert.Equal("配用数量不能超过未发货数量", (string)(await Admin.PostJsonAsync("api/orders/warehousereturned", inflated))["msg"]);
         Assert.Equal("配用数量不能必须大于零", (string)(await Admin.PostJsonAsync("api/orders/warehousereturned", Body(lineId, 0)))["msg"]);
         Assert.Equal("订单商品不属于当前订单", (string)(await Admin.PostJsonAsync("api/orders/warehousereturned", Body(lineId + 100000, 1)))["msg"]);
-        // the line's product names no 'upbattery' product to stock
+        // the line's product names no 'upbattery' product to stock, and the line is left as it was
         Assert.Equal("配用待包装电池不存在，编号：", (string)(await Admin.PostJsonAsync("api/orders/warehousereturned", Body(lineId, 2)))["msg"]);
+        Assert.Equal(10m, (decimal)(await Admin.GetJsonAsync("api/orders/warehousereturned/list?orderGid=" + order))["dataSource"].Single()["unshippedQuantity"]);
     }
 
     [Fact]
@@ -694,7 +698,7 @@ public class ContractOrderTests
             Assert.Equal(200, (int)(await Admin.PostJsonAsync("api/products/productcategory", new { SystemName = "upbattery", Name = "待包装电池", Published = true, Locales = Array.Empty<object>(), SelectParentProductCategory = Array.Empty<string>() }))["code"]);
         var upGid = ((Guid)await ScalarAsync("select \"Gid\" from \"ProductCategory\" where \"SystemName\"='upbattery'")).ToString("N");
         var partNo = "UP-" + U();
-        var part = await PostMultipartAsync("api/products/product", new Dictionary<string, string> { ["ProductCategoryGid"] = upGid, ["SelectProductCategory"] = upGid, ["ProductNo"] = partNo, ["ProductName"] = partNo, ["Published"] = "true", ["Locales[0].LanguageId"] = "1" });
+        var part = await PostMultipartAsync("api/products/product", new Dictionary<string, string> { ["ProductCategoryGid"] = upGid, ["SelectProductCategory"] = upGid, ["ProductNo"] = partNo, ["ProductName"] = partNo, ["Weight"] = "3", ["Published"] = "true", ["Locales[0].LanguageId"] = "1" });
         Assert.Equal(200, (int)part["code"]);
         var holder = "hold" + U();
         Assert.Equal(200, (int)(await Admin.PostJsonAsync("api/products/productcategory", new { SystemName = holder, Name = holder, Published = true, Locales = Array.Empty<object>(), SelectParentProductCategory = Array.Empty<string>() }))["code"]);
@@ -728,6 +732,41 @@ public class ContractOrderTests
         Assert.Equal(8m, (decimal)(await Admin.GetJsonAsync("api/orders/warehousereturned/list?orderGid=" + order))["dataSource"].Single()["unshippedQuantity"]);
         var partId = await IdAsync("select \"Id\" from \"Product\" where \"ProductNo\"=@n", ("n", partNo));
         Assert.Equal(2m, (decimal)await ScalarAsync("select sum(\"Quantity\") from \"WarehouseProduct\" where \"ProductId\"=@p", ("p", partId)));
+
+        // a second contract of the same product: the merged production summary weighs each line's battery once
+        var (contract2, _) = await NewContractAsync(r);
+        var (order2, _) = await NewOrderAsync(r, contract2);
+        Assert.Equal(200, (int)(await AddLineAsync(order2, (string)product["data"]["gid"], 80, 10))["code"]);
+        Assert.Equal(200, (int)(await AddPaymentAsync(r, contract2, 800))["code"]);
+        await Admin.GetJsonAsync("api/contracts/contract/audit/" + contract2);
+        Assert.Equal(200, (int)(await Admin.GetJsonAsync("api/contracts/contract/confirmation/" + contract2))["code"]);
+        const string productionOf = "select p.\"Id\" from \"Production\" p join \"Contract\" c on c.\"Id\"=p.\"ContractId\" where c.\"Gid\"=@g";
+        var ids = $"{await IdAsync(productionOf, ("g", Guid.Parse(contract)))},{await IdAsync(productionOf, ("g", Guid.Parse(contract2)))}";
+        var summary = await Admin.GetJsonAsync($"api/pm/production/summary?s={r.SystemName}&selectedIds={ids}&merge=true");
+        Assert.Equal(60m, (decimal)summary["upBatteryTotalWeight"]);
+    }
+
+    [Fact]
+    public async Task ProductionTypeOfABomSlot_MakesNoProductionForALineWithoutThatBom()
+    {
+        var r = await RefsAsync();
+        var holder = "slot" + U();
+        Assert.Equal(200, (int)(await Admin.PostJsonAsync("api/products/productcategory", new { SystemName = holder, Name = holder, Published = true, Locales = Array.Empty<object>(), SelectParentProductCategory = Array.Empty<string>() }))["code"]);
+        var holderGid = ((Guid)await ScalarAsync("select \"Gid\" from \"ProductCategory\" where \"SystemName\"=@s", ("s", holder))).ToString("N");
+        Assert.Equal(200, (int)(await Admin.PostJsonAsync("api/products/productcategory/bom", new { ParentProductCategoryGid = holderGid, Name = "槽", ProductCategorySystemName = r.SystemName, BasicConfig = true, Locales = Array.Empty<object>() }))["code"]);
+        var slot = (int)(await Admin.GetJsonAsync("api/products/productcategory/bom/list?productCategoryGid=" + holderGid))["data"].Single()["id"];
+        await _app.ExecuteAsync("insert into \"ProductionType\"(\"ProductionTypeName\",\"ProductCategoryId\",\"OrderCategoryId\",\"CategoryBomId\",\"SelfProduction\",\"DisplayOrder\") values (@n,@c,@c,@b,true,3)", ("n", holder), ("c", r.CategoryId), ("b", slot));
+        try
+        {
+            var (contract, _, _, _) = await ReadyContractAsync(r);
+            await Admin.GetJsonAsync("api/contracts/contract/audit/" + contract);
+            Assert.Equal(200, (int)(await Admin.GetJsonAsync("api/contracts/contract/confirmation/" + contract))["code"]);
+            Assert.Equal(0L, (long)await ScalarAsync("select count(*) from \"Production\" p join \"ProductionType\" t on t.\"Id\"=p.\"ProductionTypeId\" where t.\"ProductionTypeName\"=@n", ("n", holder)));
+        }
+        finally
+        {
+            await _app.ExecuteAsync("delete from \"ProductionType\" where \"ProductionTypeName\"=@n", ("n", holder));
+        }
     }
 
     [Fact]

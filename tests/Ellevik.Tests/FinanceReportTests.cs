@@ -413,6 +413,8 @@ public class FinanceReportTests(AppFixture app)
         Assert.Equal(1250m, (decimal)open["totalMoney"]);
         Assert.Equal(500m, (decimal)open["receivedMoney"]);
         Assert.Equal(500m, (decimal)(await t.Sales.GetJsonAsync("api/finance/contractbalance/detail/" + t.ContractGid))["receivedAmount"]);
+        Assert.Single((await t.Sales.GetJsonAsync("api/finance/contractbalance/list?status=1&customerGid=" + t.CustomerGid))["dataSource"]);
+        Assert.Empty((await t.Sales.GetJsonAsync("api/finance/contractbalance/list?status=1&customerGid=" + await OtherCustomerAsync(t)))["dataSource"] ?? new JArray());
 
         Ok(await t.Sales.GetJsonAsync("api/finance/contractbalance/complete/" + t.ContractGid));
         Assert.Equal(60, (int)(await ContractAsync(t))["contractStatusId"]);

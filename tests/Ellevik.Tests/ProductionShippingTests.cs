@@ -118,6 +118,7 @@ public class ProductionShippingTests(AppFixture app)
         Assert.Equal(200, (int)(await admin.GetJsonAsync($"api/pm/production/CompletedProduction?productionGid={c.ProductionGid}"))["code"]);
         Assert.Equal("错误：任务已完成或取消", (string)(await admin.GetJsonAsync($"api/pm/production/CompletedProduction?productionGid={c.ProductionGid}"))["msg"]);
         Assert.Equal("生产单已完成，不能修改数量", (string)(await admin.PostJsonAsync("api/pm/productionproduct/Post", new { Id = c.ProductionProductId, Gid = c.ProductionGid, Quantity = 1 }))["msg"]);
+        Assert.Equal("生产单已完成，不能修改数量", (string)(await admin.GetJsonAsync($"api/pm/productionproduct/Delete?productionProductId={c.ProductionProductId}"))["msg"]);
 
         var dated = await NewChainAsync(3);
         Assert.Equal(200, (int)(await admin.GetJsonAsync($"api/pm/production/SetCompletedDate?productionGid={dated.ProductionGid}&completedDate={Today}"))["code"]);

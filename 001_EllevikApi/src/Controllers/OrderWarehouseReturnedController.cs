@@ -108,25 +108,31 @@ namespace Ellevik.Api.Controllers
 
             int totoalQuantity = 0;
 
-            var orderProductIds = (await _orderProductService.GetPagedListAsync(order.Id, 0, int.MaxValue, false, true))
-                .Select(p => p.Id)
-                .ToHashSet();
+            var orderProducts = (await _orderProductService.GetPagedListAsync(order.Id, 0, int.MaxValue, false, true))
+                .ToDictionary(p => p.Id);
 
             foreach (var dic in dicList)
             {
-                int.TryParse(dic["unshippedQuantity"].ToString(), out int unshippedQuantity);
                 int.TryParse(dic["quantity"].ToString(), out int quantity);
 
                 if (quantity != 0)
                 {
-                    if (!int.TryParse(dic["id"].ToString(), out int itemId) || !orderProductIds.Contains(itemId))
+                    if (!int.TryParse(dic["id"].ToString(), out int itemId) || !orderProducts.TryGetValue(itemId, out var stored))
                     {
                         return Error(ResponseCode.InternalServerError, "订单商品不属于当前订单");
                     }
 
-                    if (quantity > unshippedQuantity)
+                    // The unshipped quantity is the stored one, as the list shows it.
+                    if (quantity > stored.SalesQuantity - stored.ShippedQuantity)
                     {
                         return Error(ResponseCode.InternalServerError, "配用数量不能超过未发货数量");
+                    }
+
+                    // The battery of every row to book is checked before any row is changed.
+                    var batteryNo = (await _orderProductRecordService.GetPagedListAsync(itemId, 0, int.MaxValue, false, false)).FirstOrDefault(r => r.Key.Equals("upbattery"))?.Value;
+                    if (quantity > 0 && await _productService.GetProductByProductNoAsync(batteryNo) == null)
+                    {
+                        return Error(ResponseCode.InternalServerError, $"配用待包装电池不存在，编号：{batteryNo}");
                     }
 
                     totoalQuantity += quantity;

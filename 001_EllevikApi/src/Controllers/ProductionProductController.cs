@@ -184,12 +184,16 @@ namespace Ellevik.Api.Controllers
         [HttpGet("Delete")]
         public async Task<IActionResult> Delete(int productionProductId)
         {
-            // The line is found by its own id alone, and no production order is loaded before
-            // deleting it.
+            // The line is found by its own id alone; its production order, like Post's, must not
+            // be completed.
             var productionProduct = await _productionProductService.GetEntityByIdAsync(productionProductId);
             if (productionProduct == null)
             {
                 return Error(ResponseCode.NotFound, "生产单商品信息不存在");
+            }
+            if ((await _productionService.GetEntityByIdAsync(productionProduct.ProductionId))?.ProductionStatus == ProductionStatus.Completed)
+            {
+                return Error(ResponseCode.NotFound, "生产单已完成，不能修改数量");
             }
             await _productionProductService.DeleteAsync(productionProduct);
 

@@ -105,6 +105,14 @@ public class NewsService : INewsService {
                 query = query.Where(comment => toUtc >= comment.CreatedUtc);
             }
 
+            if (storeId > 0) {
+                query = query.Where(comment => _newsRepository.Table.Any(n => n.Id == comment.NewsId && n.StoreId == storeId));
+            }
+
+            if (!string.IsNullOrEmpty(commentText)) {
+                query = query.Where(comment => comment.CommentText.Contains(commentText));
+            }
+
 
             query = query.OrderBy(nc => nc.CreatedUtc);
 

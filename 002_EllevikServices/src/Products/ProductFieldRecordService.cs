@@ -127,11 +127,9 @@ namespace Ellevik.Services.Products
             // The rebuild below therefore starts from an empty set.
             await DeleteAsync(listProductFieldRecords);
 
-            // The cached field list for this product is dropped so readers do not get rows from
-            // before the rebuild.
-            var cacheKey = _staticCacheManager.PrepareKeyForDefaultCache(EllevikProductDefaults.
-               ProductFieldListByIdCacheKey, productId);
-             await _staticCacheManager.RemoveAsync(cacheKey);
+            // The cached field lists for this product (in every language) are dropped so readers
+            // do not get rows from before the rebuild.
+             await _staticCacheManager.RemoveByPrefixAsync(EllevikProductDefaults.ProductFieldListByProductIdPrefix, productId);
 
             //取得產品
             var product = await _productService.GetEntityByIdAsync(productId);        

@@ -923,7 +923,7 @@ namespace Ellevik.Services.Products
             if (product == null)
                 return;
 
-            var key = staticCacheManager.PrepareKeyForDefaultCache(EllevikProductDefaults.ProductFieldListByIdCacheKey, productId);
+            var key = staticCacheManager.PrepareKeyForDefaultCache(EllevikProductDefaults.ProductFieldListByIdCacheKey, productId, languageId);
             key.CacheTime = 10080;
 
             var productFields = await staticCacheManager.GetAsync(key, async () =>
@@ -952,7 +952,7 @@ namespace Ellevik.Services.Products
                     if (productAttributeRecord.ProductCategoryAttributeValueId > 0)
                     {
                         var attributeValue = await productCategoryAttributeValueService.GetEntityByIdAsync(productAttributeRecord.ProductCategoryAttributeValueId);
-                        value = await localizationService.GetLocalizedAsync(attributeValue, x => x.Name);
+                        value = await localizationService.GetLocalizedAsync(attributeValue, x => x.Name, languageId);
                     }
                     fields.Add(new ProductField { Name = productAttributeRecord.Key, Value = value, FieldType = fieldType });
                 }

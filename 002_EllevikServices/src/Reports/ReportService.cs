@@ -537,7 +537,7 @@ public class ReportService : IReportService
         decimal shippedReceivedAmount = 0;
 
         //取得时间范围内涉及合同的金额
-        var contractAmountList = (await _contractService.GetListAsync(storeId: storeId, userinfoIds: null, contractStatusIds: null, launchStartDateUtc: startDate, launchEndDateUtc: endDate)).ToList();
+        var contractAmountList = (await _contractService.GetListAsync(storeId: storeId, userinfoIds: salesIds, contractStatusIds: null, launchStartDateUtc: startDate, launchEndDateUtc: endDate)).ToList();
 
         //计算合同金额
         decimal contractTotalMoney = contractAmountList.Sum(c => c.TotalMoney * c.Rate);
@@ -601,9 +601,9 @@ public class ReportService : IReportService
                     decimal sum2 = orderProductList.Sum(op =>
                                  op.SalesQuantity * op.ProductCost);
                     // This is the shipped share of ordered cost, rounded to 2 places; for example,
-                    // 3,000 / 12,000 gives 0.25.
+                    // 3,000 / 12,000 gives 0.25. That share of the contract total is due.
                     decimal rate = Math.Round(sum1 / sum2, 2);
-                    decimal test = Math.Round(0 * rate, 2);
+                    decimal test = Math.Round(contract.TotalMoney * rate, 2);
                     if (test >= contract.ReceivedAmount)
                     {
                         contractReceivedAmount = test - contract.ReceivedAmount;//合同待回款

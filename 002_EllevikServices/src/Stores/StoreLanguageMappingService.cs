@@ -39,10 +39,13 @@ namespace Ellevik.Services.Stores
         /// <summary>
         /// Inner join, so only languages mapped to the store come back, in the store's
         /// DisplayOrder. A store with no mappings gives an empty list, and a language mapped twice
-        /// to one store appears twice.
+        /// to one store appears twice. Store id 0 gives every language, in its own DisplayOrder.
         /// </summary>
         public async Task<IList<Language>> GetLanguagesByStoreIdAsync(int storeId)
         {
+            if (storeId == 0)
+                return await _languageRepository.Table.OrderBy(l => l.DisplayOrder).ToListAsync();
+
            var languages = await (from l in _languageRepository.Table
                                   join sl in _storeLanguageMappingRepository.Table on l.Id equals sl.LanguageId
                 where sl.StoreId == storeId

@@ -15,15 +15,18 @@ namespace Ellevik.Services.Warehouses
         #region Fields
 
         private readonly IRepository<Warehouse> _warehouseRepository;
+        private readonly IRepository<WarehouseProduct> _warehouseProductRepository;
 
         #endregion Fields
 
         #region Ctor
 
         public WarehouseService(
-            IRepository<Warehouse> warehouseRepository)
+            IRepository<Warehouse> warehouseRepository,
+            IRepository<WarehouseProduct> warehouseProductRepository)
         {
             _warehouseRepository = warehouseRepository;
+            _warehouseProductRepository = warehouseProductRepository;
         }
 
         #endregion Ctor
@@ -74,8 +77,11 @@ namespace Ellevik.Services.Warehouses
             bool showUsable = true)
         {
             // The newest warehouses come first by Id. The default pageSize of int.MaxValue returns
-            // every warehouse on one page.
-            return await _warehouseRepository.Table.OrderByDescending(c => c.Id).ToPagedListAsync(pageIndex,pageSize);
+            // every warehouse on one page. A product id keeps the warehouses that hold the product.
+            var query = _warehouseRepository.Table;
+            if (productId > 0)
+                query = query.Where(c => _warehouseProductRepository.Table.Any(wp => wp.WarehouseId == c.Id && wp.ProductId == productId));
+            return await query.OrderByDescending(c => c.Id).ToPagedListAsync(pageIndex,pageSize);
         }
 
         /// <summary>

@@ -102,7 +102,7 @@ namespace Ellevik.Api.Controllers.Finance
 
             var pagedEntityList = await _contractService.GetPagedListAsync(userinfoIds, contractStatusIds,
                 searchText,null, null,null,null,
-                model.PageIndex, model.PageSize, sortType: SortType.OrderDateDesc);
+                model.PageIndex, model.PageSize, sortType: SortType.OrderDateDesc, customerId: customerId ?? 0);
             model = await _financeContractFactory.PrepareContractBalancePagedListModelAsync(model, pagedEntityList);
 
             return Json(model);

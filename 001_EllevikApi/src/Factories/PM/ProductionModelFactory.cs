@@ -310,6 +310,9 @@ namespace Ellevik.Api.Factories.PM
                                 salesQuantity = op.SalesQuantity;
                             }
 
+                            // An order product without a BOM entry for the type's slot adds no row.
+                            if (productId == 0) continue;
+
                             // One row per product within this production. Later order products add
                             // to its SalesQuantity, and the first order product's Id is the one
                             // kept.
@@ -624,6 +627,24 @@ namespace Ellevik.Api.Factories.PM
             // One page starting at 0 with int.MaxValue as the size holds every row, so nothing is
             // paged away.
             var productionProductPagedList = new PagedList<ProductionProduct>(productionProductList, 0, int.MaxValue);
+            #region 上电池重量
+            decimal upBatteryTotalWeight = 0;
+            foreach (var item in productionProductList)
+            {
+                // Same weighting as in the detail model, taken over the rows passed in,
+                // before the merge below adds later rows into the first ones.
+                var upbatteryKeyValue = await _orderProductRecordService.GetValueAsync(item.OrderProductId, "upbattery");
+                var upbatteryProduct = await _productService.GetProductByProductNoAsync(upbatteryKeyValue);
+                if (upbatteryProduct != null)
+                {
+                    upBatteryTotalWeight += upbatteryProduct.Weight * item.SalesQuantity;
+                }
+
+            }
+
+            model.UpBatteryTotalWeight = upBatteryTotalWeight;
+            #endregion
+
             #region 合并重复产品
             // Merging keeps the first row of each ProductId and adds the later rows' SalesQuantity
             // onto that object. For example, rows for one product with 10 and 5 become a single
@@ -645,23 +666,6 @@ namespace Ellevik.Api.Factories.PM
                 productionProductPagedList = new PagedList<ProductionProduct>(mergeProductionProductList, 0, int.MaxValue);
             }
 
-            #endregion
-
-            #region 上电池重量
-            decimal upBatteryTotalWeight = 0;
-            foreach (var item in productionProductList)
-            {
-                // Same weighting as in the detail model, taken over the rows passed in.
-                var upbatteryKeyValue = await _orderProductRecordService.GetValueAsync(item.OrderProductId, "upbattery");
-                var upbatteryProduct = await _productService.GetProductByProductNoAsync(upbatteryKeyValue);
-                if (upbatteryProduct != null)
-                {
-                    upBatteryTotalWeight += upbatteryProduct.Weight * item.SalesQuantity;
-                }
-
-            }
-
-            model.UpBatteryTotalWeight = upBatteryTotalWeight;
             #endregion
 
             //产品显示字段
@@ -740,13 +744,13 @@ namespace Ellevik.Api.Factories.PM
             await _productionProductService.InsertAsync(productionProductList);
 
 
-            // Every production in productionList with no row in the new pool is deleted. This
-            // covers the ones inserted above and any other production of this order in those
-            // categories that got nothing from this expansion.
+            // Every production in productionList with no stored row, after the new pool is
+            // inserted, is deleted. This covers the ones inserted above that got nothing from this
+            // expansion; one filled by an earlier expansion keeps its rows.
             foreach (var production1 in productionList)
             {
                 //该生产记录无生产产品记录，则直接删除生产记录
-                if (productionProductList.FindAll(pd => pd.ProductionId == production1.Id).Count == 0)
+                if ((await _productionProductService.GetListAsync(production1.Id)).Count == 0)
                 {
                     await _productionService.DeleteAsync(production1);
                 }
@@ -1734,17 +1738,17 @@ namespace Ellevik.Api.Factories.PM
                 // the first parent that created it.
                 var productionProduct = productionProductList.Find(pd => pd.ProductionId == production.Id && pd.ProductId == productBom.ProductId);
                 ProductionProduct share;
+                // Children in categories 13 and 20 get their BOM number multiplied by 6, whether
+                // their row is created or found again. For example, a parent SalesQuantity of 10
+                // with a BOM number of 2 gives 120 instead of 20.
+                var number = productBom.Number;
+                if (product.ProductCategoryId == 13 || product.ProductCategoryId == 20)
+                {
+                    number = productBom.Number * 6;
+                }
                 //不存在则新增
                 if (productionProduct == null)
                 {
-                    // Children in categories 13 and 20 get their BOM number multiplied by 6 when
-                    // their row is first created. For example, a parent SalesQuantity of 10 with a
-                    // BOM number of 2 gives 120 instead of 20.
-                    var number = productBom.Number;
-                    if (product.ProductCategoryId == 13 || product.ProductCategoryId == 20)
-                    {
-                        number = productBom.Number * 6;
-                    }
                     productionProduct = new ProductionProduct
                     {
                         ProductionId = production.Id,
@@ -1757,8 +1761,8 @@ namespace Ellevik.Api.Factories.PM
                 }
                 else
                 {  //存在则增加
-                    productionProduct.SalesQuantity += parentProductionProduct.SalesQuantity * productBom.Number;
-                    share = new ProductionProduct { ProductId = productBom.ProductId, OrderProductId = productionProduct.OrderProductId, SalesQuantity = parentProductionProduct.SalesQuantity * productBom.Number };
+                    productionProduct.SalesQuantity += parentProductionProduct.SalesQuantity * number;
+                    share = new ProductionProduct { ProductId = productBom.ProductId, OrderProductId = productionProduct.OrderProductId, SalesQuantity = parentProductionProduct.SalesQuantity * number };
                 }
 
                 // Recursion descends with this parent's share of the child row: a new row passes

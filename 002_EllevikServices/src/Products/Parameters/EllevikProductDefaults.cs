@@ -16,8 +16,17 @@ public static class EllevikProductDefaults
     /// </summary>
     /// <remarks>
     /// {0} : 产品ID
+    /// {1} : language ID (attribute value names are localized)
     /// </remarks>
-    public static CacheKey ProductFieldListByIdCacheKey => new("Ellevik.product.fieldlist.byid.{0}", ProductFieldListByIdPrefix);
+    public static CacheKey ProductFieldListByIdCacheKey => new("Ellevik.product.fieldlist.byid.{0}.{1}", ProductFieldListByIdPrefix);
+
+    /// <summary>
+    /// One product's field lists in every language (and its parameters)
+    /// </summary>
+    /// <remarks>
+    /// {0} : 产品ID
+    /// </remarks>
+    public static string ProductFieldListByProductIdPrefix => "Ellevik.product.fieldlist.byid.{0}.";
 
     /// <summary>
     /// Must equal the key template up to "{0}". Category, category attribute and category BOM
