@@ -110,6 +110,7 @@ namespace Ellevik.Api.Controllers
 
             var orderProducts = (await _orderProductService.GetPagedListAsync(order.Id, 0, int.MaxValue, false, true))
                 .ToDictionary(p => p.Id);
+            var batteries = new Dictionary<int, Product>();
 
             foreach (var dic in dicList)
             {
@@ -128,11 +129,19 @@ namespace Ellevik.Api.Controllers
                         return Error(ResponseCode.InternalServerError, "配用数量不能超过未发货数量");
                     }
 
-                    // The battery of every row to book is checked before any row is changed.
-                    var batteryNo = (await _orderProductRecordService.GetPagedListAsync(itemId, 0, int.MaxValue, false, false)).FirstOrDefault(r => r.Key.Equals("upbattery"))?.Value;
-                    if (quantity > 0 && await _productService.GetProductByProductNoAsync(batteryNo) == null)
+                    // The battery of every row to book is found before any row is changed.
+                    if (quantity > 0)
                     {
-                        return Error(ResponseCode.InternalServerError, $"配用待包装电池不存在，编号：{batteryNo}");
+                        var opr = (await _orderProductRecordService.GetPagedListAsync(itemId, 0, int.MaxValue, false, false)).ToList();
+
+                        var upbatteryProductNo = opr.Find((opr) => opr.Key.Equals("upbattery"))?.Value;
+
+                        var product = await _productService.GetProductByProductNoAsync(upbatteryProductNo);
+                        if (product == null)
+                        {
+                            return Error(ResponseCode.InternalServerError, $"配用待包装电池不存在，编号：{upbatteryProductNo}");
+                        }
+                        batteries[itemId] = product;
                     }
 
                     totoalQuantity += quantity;
@@ -158,15 +167,7 @@ namespace Ellevik.Api.Controllers
 
                     await _orderProductService.UpdateAsync(orderProduct);
 
-                    var opr = (await _orderProductRecordService.GetPagedListAsync(orderProduct.Id, 0, int.MaxValue, false, false)).ToList();
-
-                    var upbatteryProductNo = opr.Find((opr) => opr.Key.Equals("upbattery"))?.Value;
-
-                    var product = await _productService.GetProductByProductNoAsync(upbatteryProductNo);
-                    if (product == null)
-                    {
-                        return Error(ResponseCode.InternalServerError, $"配用待包装电池不存在，编号：{upbatteryProductNo}");
-                    }
+                    var product = batteries[orderProductId];
 
                     //待包装仓库入库
                     await _warehouseProductService.InStockAsync(

@@ -19,8 +19,8 @@ public class ProductCacheEventConsumer : CacheEventConsumer<Product>
     {
         // Field list and sub-product BOM are keyed by product Id, but the product entry is keyed
         // by Gid, so both identifiers are needed.
+        // The prefix takes the field lists in every language and the parameters.
         await RemoveByPrefixAsync(EllevikProductDefaults.ProductFieldListByProductIdPrefix, entity.Id);
-        await RemoveAsync(EllevikProductDefaults.ProductParametersByIdCacheKey, entity.Id);
         // The "N" format must match the one used when the key was written, or this removal misses
         // the entry.
         await RemoveAsync(EllevikProductDefaults.ProductByGuidCacheKey, entity.Gid.ToString("N"));
